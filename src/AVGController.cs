@@ -5,29 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System;
-public enum AVGEffectType
-{
-	BlackMask1,//黑屏1
-	BlackPoint1,//黑点1
-	RunFast,//快跑
-	Blur,
-	Fire,//开火
-	Translation,//平移
-	Spark,//火花
-	BlackMask2,//黑屏2
-	BlackPoint2,//黑点2
-	BlackEyes,//睁眼
-	Wire,
-	Shake,//震屏
-	Scratch,//刮花
-	DestorySpark,//关闭火花
-	BlackScale,//拉伸
-	HitSeaCat,//打海猫2
-	AlphaSlowUp,//渐入
-	Destory,//特效销毁
-	CommunicationBox,//通讯框
-	NeightEffect//夜间
-}
 public class AVGController : MyMonoBehaviour, IPointerClickHandler
 {
 	public LinkedListNode<LineData> currentNode;

@@ -9,5 +9,8 @@ public enum ArmorDefenseType
     All_None,
     None_Defense,
     Armor_Defense,
-    Armor_Defense_Crit
+    Armor_Defense_Crit,
+    NONE = All_None,
+    none = All_None,
+    Close = All_None
 }

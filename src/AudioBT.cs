@@ -80,5 +80,12 @@ public enum AudioBT
     BT_Shot_1,
     BT_rifle_1,
     BT_rifle_2,
-    BT_rifle_3
+    BT_rifle_3,
+    BT_WpHitFlesh_1,
+    BT_WpHitFlesh_2,
+    BT_WpHitFlesh_3,
+    BT_WpPassBy_1,
+    BT_WpPassBy_2,
+    BT_WpPassBy_3,
+    BT_WpPassBy_4
 }

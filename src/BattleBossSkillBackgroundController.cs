@@ -6,7 +6,6 @@ using GF;
 using GF.Battle;
 using System.Collections;
 using System;
-using GF.Template;
 
 /// <summary>
 /// 战斗exSkill过场立绘控制器

@@ -63,7 +63,7 @@ public class BattleBulletController : MyMonoBehaviour {
 
     void Hit () {
         if (hitEffect != EffectType.@null)
-            BattleController.Instance.CreateEffect (hitEffect, transform, Vector3.zero, false, (uint) 0);
+            BattleController.Instance.CreateEffect (hitEffect, transform, Vector3.zero, false, 0);
 
         ArmorDefenseType armorDefenseType = ArmorDefenseType.All_None;
         // Piercing above the gun's base armor-piercing decides whether armor is beaten.

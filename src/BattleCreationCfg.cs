@@ -1,3 +1,4 @@
+using GF.Battle;
 using System.Collections.Generic;
 using UnityEngine;
 using System;

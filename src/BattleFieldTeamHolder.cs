@@ -1,3 +1,4 @@
+using BRIRETO.Battle;
 using System.Collections.Generic;
 using UnityEngine;
 using GF.Battle;

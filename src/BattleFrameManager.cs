@@ -214,7 +214,7 @@ public class BattleFrameManager : MonoBehaviour
 			List<EnemyInTeamInfo> tmpEnemyTeamInfo = GameData.dictTeamIdEnemyTeamInfo[tmpId];
 			foreach (EnemyInTeamInfo item in tmpEnemyTeamInfo)
 			{
-				cacheEnemyGunList.Add(new GF.Battle.EnemyGun(item).Init(GF.Battle.Belong.neutral, 0));
+				cacheEnemyGunList.Add(new EnemyGun(item).Init(Belong.neutral, 0));
 			}
 		}
 

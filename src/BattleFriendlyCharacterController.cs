@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GF.Battle;
-using GF.Frame;
 
 /// <summary>
 /// Friendly squad: takes a grid place on the field, advances until stopped or a target is found,

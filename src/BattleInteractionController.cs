@@ -1,7 +1,5 @@
 using UnityEngine;
 using GF.Battle;
-using GF.Battle.Trigger;
-using GF.Frame;
 using UnityEngine.EventSystems;
 
 /// <summary>

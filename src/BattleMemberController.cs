@@ -321,6 +321,37 @@ public partial class BattleMemberController : MyMonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The plain shot of a fire event, at the given target or else the squad's target. While a
+    /// skill instance runs, that skill deals the hurt and the shot only shows the muzzle flash.
+    /// Otherwise a pooled bullet flies to a random member of the target and deals the damage when
+    /// it lands: hit chance hit / (dodge + hit) as in the skill damage model, crit chance and crit
+    /// harm in percent. An isCount of 0 fires without damage.
+    /// </summary>
+    public virtual void DefaultFire(int isCount, MonoBehaviour invoker, BattleCharacterController target = null)
+    {
+        if (BattleController.Instance == null || BattleController.Instance.isBattleFinished) return;
+        this.goFire.SetActive(true);
+        AddFixedTimer(() => this.goFire.SetActive(false), 3);
+        CSkillInstance si = GetCurSkillInstance();
+        if (si != null && !si.IsFinish()) return;
+        if (target == null) target = this.character.target;
+        if (target == null || target.gun == null || target.gun.life <= 0 || target.listMember.Count == 0) return;
+        float hit = this.character.realtimeHit;
+        bool isMiss = !GameData.GetProb(hit / (target.realtimeDodge + hit));
+        bool isCrit = !isMiss && GameData.GetProb(this.character.realtimeCrit * 0.01f);
+        int damage = 0;
+        if (!isMiss && isCount != 0)
+        {
+            damage = Mathf.Max(Mathf.CeilToInt(this.character.realtimePow * (isCrit ? 1f + this.gun.criHarmRate * 0.01f : 1f)), 0);
+            if (this.character.isFriendly) BattleController.Instance.AddDamage(this.gun.id, damage);
+        }
+        this.bullet = this.listBulletPool.Count > 0 ? this.listBulletPool.Dequeue()
+            : ((GameObject)GameObject.Instantiate(ResManager.GetObjectByPath("Battle/Bullet", ".prefab"))).GetComponent<BattleBulletController>();
+        this.fireTargetPosition = target.listMember[UnityEngine.Random.Range(0, target.listMember.Count)].transform.position;
+        this.bullet.Init(isMiss, damage, isCrit, this, this.fireTargetPosition, target);
+    }
+
     public void StopAnimator()
     {
         // The global condition list is consulted only if the unit's own list did not switch the

@@ -14,6 +14,11 @@ public class BattleRecorderController : MonoBehaviour
     public float timeScale;
     public string fileName;
     public RecordType mode;
+    /// <summary>
+    /// The modes under the names the battle code uses; mode is compared with them.
+    /// </summary>
+    public static class Mode { public const RecordType Record = RecordType.Record; }
+    public static class RecordMode { public const RecordType Normal = RecordType.Normal; }
     public static BattleRecorderController Instance;
     public LinkedList<BattleRecordAction> listRecord = new LinkedList<BattleRecordAction>();
     public LinkedListNode<BattleRecordAction> nextAction;

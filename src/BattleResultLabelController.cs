@@ -125,7 +125,7 @@ public class BattleResultLabelController : CommonCharacterLabelControler {
 
         Data.SetTextGunType( gun.info.type, textType );
         // Types are numbered from 1, hence the minus one into the sprite array.
-        imageType.sprite = arrSpriteType[gun.info.type - 1];
+        imageType.sprite = arrSpriteType[(int)gun.info.type - 1];
 
         // Each rank star is 27 wide; rank 3 gives a 81 by 28 strip.
         transformRank.sizeDelta = new Vector2( 27 * gun.info.rank, 28 );

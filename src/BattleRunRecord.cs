@@ -14,7 +14,6 @@ using Ionic.Zip;
 
 using GF;
 using GF.Battle;
-using GF.Unity;
 using System.Linq;
 
 public class BattleRunRecord : MonoBehaviour

@@ -1,3 +1,4 @@
+using GF.Battle;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -291,8 +291,7 @@ public class BattleUIDefenseTrialTeamSelectionController : _tBaseUIInstanceDynam
 		{
 			CommonController.ConfirmBox(
 				Data.GetLang( LanguageConfig.ELANS_TYPE_MISSIONSELECTION.即将进入防御演习并扣除_83 ),
-				RegisterDelegate("StartDefenseTrialMission").Delegate_Void,
-				null
+				RegisterDelegate("StartDefenseTrialMission").Delegate_Void
 			);
 		}
 		else

@@ -98,7 +98,7 @@ public class BattleUIPauseController : _tBaseUIElement<BattleUIPauseController>
 		//撤退之前
 		if( GameData.currentSelectedMissionInfo != null && GameData.currentSelectedMissionInfo.duplicateType == 4 )
 		{
-			CommonController.ConfirmBox(Data.GetLang(10066), GF.Battle.BattleController.Instance.TriggerBattleFinishEvent, null);
+			CommonController.ConfirmBox(Data.GetLang(10066), GF.Battle.BattleController.Instance.TriggerBattleFinishEvent);
 		}
 		else
 		{

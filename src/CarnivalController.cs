@@ -102,7 +102,7 @@ public class CarnivalController : _tBaseUIInstance<CarnivalController>
     {
         CommonController.MessageBox(Data.GetLang(LanguageConfig.ELANS_TYPE_CARNIVAL.每日点开启新的任务已开_6),
             null,
-            /*"活动介绍"*/ Data.GetLang(LanguageConfig.ELANS_TYPE_CARNIVAL.活动介绍_7), autoTouchCoseTime: 0, showBackGround: true, messageBoxWindiwName: "InfoMessageBox");
+            /*"活动介绍"*/ Data.GetLang(LanguageConfig.ELANS_TYPE_CARNIVAL.活动介绍_7), path: "InfoMessageBox");
     }
 
     private void GetCarnivalInfoCallBack(RequestCarnival request)

@@ -5,7 +5,6 @@ using GF.Battle;
 using System.Text;
 using LitJson;
 using Spine.Unity;
-using GF.Entity;
 
 /// <summary>
 /// Merge screen: a main unit absorbs the units placed in up to three slots, and any slot left empty

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using UPOOL;
 using GF.Battle;
 
 /// <summary>

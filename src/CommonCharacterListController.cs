@@ -1,3 +1,4 @@
+using static FactoryCharacterListController;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -275,7 +276,7 @@ public class CommonCharacterListController : _tBaseUIInstanceDynamic<CommonChara
         }
     }
 
-    public void CreateList(ListType type, GameObject goInvoker) {
+    public void CreateList(ListType type, GameObject goInvoker = null) {
         this.goInvoker = goInvoker;
         queueIdleItem.Clear();
         // The reverse-order toggle appears only in store mode.

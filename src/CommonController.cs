@@ -285,7 +285,7 @@ public abstract class CommonController : MonoBehaviour
     /// <param name="holder">挂载（Holder）位置</param>
     /// <param name="offset">位置偏移</param>
     /// <returns></returns>
-    public static CommonPicController LoadSmallPic(Gun gun, Transform holder, Vector2 offset, Action callbackIfDownloaded = null)
+    public static CommonPicController LoadSmallPic(Gun gun, Transform holder, Vector2 offset = default(Vector2), Action callbackIfDownloaded = null)
     {
         // The skin comes from the gun's current skin. The damaged state is applied only after a
         // successful load.
@@ -378,12 +378,12 @@ public abstract class CommonController : MonoBehaviour
     /// <param name="holder">挂载（Holder）位置</param>
     /// <param name="offset">位置偏移</param>
     /// <returns></returns>
-    public static CommonPicController LoadSmallPic(GunInfo gunInfo, Transform holder, Vector2 offset, int skinId = 0, Action callbackIfDownloaded = null)
+    public static CommonPicController LoadSmallPic(GunInfo gunInfo, Transform holder, Vector2 offset = default(Vector2), int skinId = 0, Action callbackIfDownloaded = null)
     {
         return LoadSmallPic(gunInfo.code, holder, offset, skinId, callbackIfDownloaded);
     }
 
-    public static CommonPicController LoadSmallPic(string code, Transform holder, Vector2 offset, int skinId = 0, Action callbackIfDownloaded = null)
+    public static CommonPicController LoadSmallPic(string code, Transform holder, Vector2 offset = default(Vector2), int skinId = 0, Action callbackIfDownloaded = null)
     {
         // guns的小图
         StringBuilder pathBuilder = new StringBuilder();

@@ -294,7 +294,7 @@ public class CommonEquipmentListController : _tBaseUIInstance<CommonEquipmentLis
 	//向CommonEquipmentListController发送参数来控制显示的列表
 	//参数1：装备列表显示模式，在哪里被调用的，大概是这个意思
 	//参数2：调用者，用于OnClickReturn
-	public void CreateList( EquipListType listType , GameObject goInvoker , EquipCategory category , EquipType type ,Gun gun = null, int currentSelectSlot = 0,
+	public void CreateList( EquipListType listType , GameObject goInvoker = null, EquipCategory category = EquipCategory.none, EquipType type = EquipType.none,Gun gun = null, int currentSelectSlot = 0,
 	                       Equip equip2Levelup = null)
 	{
 		currentSelectGun = gun;

@@ -1,11 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using CME;
 using GF;
-using GF.Village;
-using Kopio.JsonContracts;
-using GameD.Med;
 using GF.Battle;
 
 /// <summary>

@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using GF.Battle.VFX;
 using GF;
-using GF.Log;
 using System;
-using GameD.Med;
 
 /// <summary>
 /// Gift inventory list with a type filter and sorting; one instance at a time, reachable through

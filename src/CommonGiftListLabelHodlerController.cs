@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GF;
-using GF.Log;
 
 /// <summary>
 /// Placeholder that creates its gift row only while near the visible area and hides it when far

@@ -38,7 +38,7 @@ public class CommonIconController : _tBaseUIElement<CommonIconController>, IPoin
                 // 180 below when the pointer is within 250 pixels of the screen centre or higher.
                 // That keeps the tooltip on the side of the icon that has more screen space.
                 Vector3 offset = new Vector3(0, 180, 0);
-                if (ScreenHeight / 2 - pointerScreenPosition.y < 250)
+                if (MyMonoBehaviour.ScreenHeight / 2 - MyMonoBehaviour.pointerScreenPosition.y < 250)
                 {
                     offset *= -1;
                 }
@@ -211,7 +211,7 @@ public class CommonIconController : _tBaseUIElement<CommonIconController>, IPoin
         else if (iconType == IconType.道具)
             rank = builder.itemInfo.rank;
         else if (iconType == IconType.装备)
-            rank = builder.equipInfo.rank;
+            rank = (int)builder.equipInfo.rank;
         else if (iconType == IconType.家具)
         {
             // Furniture and gift ranks are capped at 5. The rank indexes spriteRankBG below, so
@@ -451,7 +451,7 @@ public class CommonIconController : _tBaseUIElement<CommonIconController>, IPoin
         else if (iconType == IconType.道具)
             rank = builder.itemInfo.rank;
         else if (iconType == IconType.装备)
-            rank = builder.equipInfo.rank;
+            rank = (int)builder.equipInfo.rank;
         else if (iconType == IconType.家具)
             rank = builder.furnitureInfo.collection.rank > 5 ? 5 : builder.furnitureInfo.collection.rank;
         else if (iconType == IconType.礼物)

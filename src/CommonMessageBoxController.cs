@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using GameData;
 using System.Collections.Generic;
-using GameEvent;
 using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using GameData;
 using GF.Battle;
-using GameProtocol;
 
 /// <summary>
 /// Shows resource gains as counting numbers; a click anywhere closes it and restarts the home

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameData;
 using GF.Battle;
 
 public class CommonPicController : MonoBehaviour {
@@ -99,7 +98,7 @@ public class CommonPicController : MonoBehaviour {
     	/// <param name="blendTex">Blend tex.</param>
     	/// <param name="scalePic">Scale pic.</param>
     	/// <param name="offsetPic">Offset pic.</param>
-	public void ShowTuJian(Texture2D blendTex,float scalePic = 0.65F, float offsetPic = 0.35F){
+	public void ShowTuJian(Texture2D blendTex = null,float scalePic = 0.65F, float offsetPic = 0.35F){
 		if(arrPic[0] != null){
 			imagePic.sprite = arrPic[0];
 		}

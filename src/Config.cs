@@ -7,7 +7,9 @@ public enum VoiceLanguageType
 	Han,
 	Riben,
 	Yingqi,
-	YingZu
+	YingZu,
+	CN,
+	JP
 }
 
 /// <summary>
@@ -262,4 +264,15 @@ public class ConfigData : MonoBehaviour
 				ResCenter.NORMAL = true;
 		}
 	}
+}
+
+/// <summary>
+/// Display constants shared by the event screens.
+/// </summary>
+public static class Config
+{
+	/// <summary>
+	/// Remaining time of an event: {0} days, {1} hours (the same wording as the gashapon timer).
+	/// </summary>
+	public const string EVENT_TIME_REMAIN_FORMAT = "剩余{0}天{1}小时";
 }

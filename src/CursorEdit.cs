@@ -33,7 +33,9 @@ public class CursorEdit : MonoBehaviour
         RENDOM,
         DELETE,
         TimeDTA,
-        OneSupply
+        OneSupply,
+        NONE = Normal,
+        choose = Normal
     }
     
     //鼠标光标状态

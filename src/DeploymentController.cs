@@ -103,7 +103,7 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 
 	public static event AVGPointTriggerHandler AVGPointTriggerEvent;
 
-	public static void TriggerPlayPerformanceEndEvent(Action handler) {
+	public static void TriggerPlayPerformanceEndEvent(Action handler = null) {
 		if(PlayPerformanceEndEvent != null) {
 			PlayPerformanceEndEvent(handler);
 		}

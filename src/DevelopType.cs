@@ -5,5 +5,7 @@ public enum DevelopType
     /// </summary>
     Gun = 0,
     Equipment,
-    SpecialGun
+    SpecialGun,
+    Draw = Gun,
+    Collect = SpecialGun
 }

@@ -9,6 +9,14 @@ public class DormController : MonoBehaviour
 	static DormController _inst;
     DormMode _currentMode;
 
+    /// <summary>
+    /// interact_type of a dorm AI action besides -1 (furniture): Idle; any other value is a talk.
+    /// </summary>
+    public enum interactType
+    {
+        Idle = 0
+    }
+
 	#region 公共变量
 	public DormBoardHighlightGrid highlightPrefab;
 	public Furniture furnitureFloorBackground;

@@ -416,6 +416,23 @@ public partial class DormFurnitureController : MonoBehaviour, IDormDraggable
         return found == false;
     }
 
+    /// <summary>
+    /// Index of the first free interact slot, with its position, or -1 when all are taken.
+    /// </summary>
+    public int RequestOneInteractPosition(out Vector3 position)
+    {
+        for (int i = 0; i < interactCount; i++)
+        {
+            if (aiInteracting[i] == null)
+            {
+                position = transInteractPoints[i].position;
+                return i;
+            }
+        }
+        position = Vector3.zero;
+        return -1;
+    }
+
     public Vector3 GetInteractPosition(int index)
     {
         return transInteractPoints[index].position;

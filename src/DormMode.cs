@@ -22,5 +22,6 @@ public enum DormMode
     /// <summary>
     /// 赠送界面，换装模式
     /// </summary>
-    GiftDress
+    GiftDress,
+    MoveFurniture = Home
 }

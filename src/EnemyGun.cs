@@ -12,6 +12,7 @@ public class EnemyGun : Gun
     public float special;
     public float special2;
     public int specialAttack;
+    public int shield;
     public EnemyInTeamInfo enemy;
 
     public EnemyCharacterTypeInfo typeInfo;
@@ -102,11 +103,12 @@ public class EnemyGun : Gun
         // Each stat rescales the type's base value by the ratio of the standard attribute at the
         // target level to the one at the type's own level, so a type at its own level keeps its
         // base stats.
-        pow = Mathf.RoundToInt(typeInfo.pow * GameData.dictionaryEnemyStandardAttribute[level].pow / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].pow);
-        hit = Mathf.RoundToInt(typeInfo.hit * GameData.dictionaryEnemyStandardAttribute[level].hit / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].hit);
-        dodge = Mathf.RoundToInt(typeInfo.dodge * GameData.dictionaryEnemyStandardAttribute[level].dodge / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].dodge);
-        armor = Mathf.RoundToInt(typeInfo.armor * GameData.dictionaryEnemyStandardAttribute[level].armor / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].armor);
-        piercing = Mathf.RoundToInt(typeInfo.piercing * GameData.dictionaryEnemyStandardAttribute[level].piercing / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].piercing);
+        pow = Mathf.RoundToInt((float)(typeInfo.pow * GameData.dictionaryEnemyStandardAttribute[level].pow / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].pow));
+        hit = Mathf.RoundToInt((float)(typeInfo.hit * GameData.dictionaryEnemyStandardAttribute[level].hit / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].hit));
+        dodge = Mathf.RoundToInt((float)(typeInfo.dodge * GameData.dictionaryEnemyStandardAttribute[level].dodge / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].dodge));
+        armor = Mathf.RoundToInt((float)(typeInfo.armor * GameData.dictionaryEnemyStandardAttribute[level].armor / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].armor));
+        piercing = Mathf.RoundToInt((float)(typeInfo.piercing * GameData.dictionaryEnemyStandardAttribute[level].piercing / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].piercing));
+        shield = Mathf.RoundToInt((float)(typeInfo.shield * GameData.dictionaryEnemyStandardAttribute[level].shield / GameData.dictionaryEnemyStandardAttribute[typeInfo.level].shield));
         range = typeInfo.range;
         speed = typeInfo.speed;
         number = enemy.number;

@@ -16,4 +16,5 @@ public enum EquipCategory
     /// 装备
     /// </summary>
     BodyEquipment = 3,
+    None = none,
 }

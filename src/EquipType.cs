@@ -17,5 +17,7 @@ public enum EquipType
     EXOSkeleton = 10,
     Armoured = 11,
     Medal = 12,
-    BulletBox = 14
+    BulletBox = 14,
+    None = none,
+    Empty = none
 }

@@ -13,7 +13,10 @@ public class FactoryCharacterListController : MonoBehaviour
     {
         level,
         rank,
-        get
+        get,
+        id,
+        favor,
+        damage
     }
 
     public Image[] arrImageSortButton;

@@ -14,5 +14,7 @@ public enum FixedTimerType
     /// <summary>
     /// 所有，除了伤害无敌
     /// </summary>
-    All
+    All,
+    Normal = Default,
+    Battle = Default
 }

@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Text;
-using MobileConnection;
 using GF.Battle;
 using DG.Tweening;
 

@@ -1,5 +1,5 @@
+using static FactoryCharacterListController;
 using GF.Battle;
-using GF.UI;
 using LitJson;
 using System;
 using System.Collections;
@@ -2444,7 +2444,7 @@ public class GameData : MonoBehaviour
         }
     }
 
-    public static void AddItem(int itemId, int changeAmount)
+    public static void AddItem(int itemId, int changeAmount = 1)
     {
         if (!dictItem.ContainsKey(itemId))
         {
@@ -2602,7 +2602,7 @@ public class GameData : MonoBehaviour
                         ItemPackage pack = new ItemPackage(mission_win_result["item"].String.Split('-'));
                         pack.GetItems();
                         CommonController.MessageBox(
-                        pack.ToString(), null, customHint: Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.获得道具_284));
+                        pack.ToString(), null, title: Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.获得道具_284));
                     }
                     GameData.userInfo.Exp += missionResult.userExp;
                     JsonData mission_info = mission_win_result["mission_info"];

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using LitJson;
-using LanguageConfig;
+using static LanguageConfig;
 using System;
 using System.Collections.Generic;
 using System.IO;

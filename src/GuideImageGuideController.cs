@@ -11,6 +11,11 @@ public enum GuidePattern { None, DormFirstEnter, EquipGuide, NightMission, Marry
 public class GuideImageGuideController : _tBaseUIInstanceDynamic<GuideImageGuideController>
 {
     GuidePattern guidePattern;
+
+    public static void Open()
+    {
+        Open("UGUIPrefabs/Guide/ImageGuide");
+    }
     public Transform transBackground;
     public GuidePageController currentPage;
     int currentGuideCount;

@@ -24,6 +24,7 @@ public class HotUpdateController : _tBaseUIInstance<HotUpdateController>
         UseResourcesPath = 1,
         UseStreamingAssetsPath = 2,
         UseAssetBundleManager = 3,
+        None = UsePersistentDataPath,
     }
     const float UPDATE_RATE = 0.09f;
     const float BAR_WIDTH_MIN = 70f;

@@ -455,6 +455,16 @@ public static class LanguageConfig
         高级训练_282 = 1282,
         登录队列_283 = 1283,
         获得道具_284 = 1284,
+        消耗资源_50 = 1050,
+        消耗资源_52 = 1052,
+        消耗资源_54 = 1054,
+        消耗资源_56 = 1056,
+        修复完成 = 1131,
+        换装礼包 = 1196,
+        普通礼物 = 1197,
+        后勤支援 = 1208,
+        行动结束 = 1209,
+        緊急_02589 = 2589,
     }
     /// <summary>
     /// Block 90000 to 90078, where value = 90000 + suffix. 正在提交战斗结果 appears here as _0 (90000) and
@@ -542,6 +552,29 @@ public static class LanguageConfig
         摸摸头_76 = 90076,
         退回家具_77 = 90077,
         请求拆解_78 = 90078,
+        正在收取奖励 = 90011,
+        结束行动 = 90013,
+        结束自律作战 = 90014,
+        结束修复 = 90015,
+        访问梯队数据 = 90045,
+        访问排行数据 = 90046,
+        获取嘉年华任务信息 = 90053,
+        正在请求紧急修复 = 90054,
+        抽奖中 = 90055,
+        获取邮件列表 = 90056,
+        获取黑卡兑换信息 = 90057,
+        黑卡兑换 = 90058,
+        获取成就信息 = 90059,
+        更换副官 = 90060,
+        好感度上升中 = 90061,
+        获取奖励 = 90062,
+        换装中 = 90063,
+        提交订单 = 90064,
+        请求快速制造 = 90065,
+        开始防御演习 = 90066,
+        正在提交战斗结果 = 90067,
+        进入下一波 = 90068,
+        结束防御演习 = 90069,
     }
     /// <summary>
     /// Block 30000 to 30121, where value = 30000 + suffix. The name parts 在 (_28, _38) and
@@ -832,6 +865,8 @@ public static class LanguageConfig
         已使用面积_110 = 31405,
         获得结果_111 = 31406,
         家具容量_112 = 31407,
+        家具 = 31400,
+        套装效果 = 31075,
     }
     /// <summary>
     /// Block 80000 to 80014, where value = 80000 + suffix.
@@ -1029,6 +1064,10 @@ public static class LanguageConfig
         赠送效果_23 = 70023,
         该活动已结束_24 = 70024,
         兑换券不足无法完成采购_25 = 70025,
+        兑换成功 = 70020,
+        赠送获得好感度 = 70021,
+        解锁相应换装并获得一张 = 70022,
+        赠送效果 = 70023,
     }
     /// <summary>
     /// Here value = 20004 + suffix, not 20000 + suffix. 宿舍_0 is 20004 and 礼包兑换_51 is 20055. No
@@ -1091,6 +1130,7 @@ public static class LanguageConfig
         人力弹药口粮分钟回复点_49 = 20053,
         请输入兑换码_50 = 20054,
         礼包兑换_51 = 20055,
+        活动 = 20010,
     }
     /// <summary>
     /// Block 35000 to 35013, where value = 35000 + suffix. No block in this file starts at 34000.
@@ -1228,6 +1268,9 @@ public static class LanguageConfig
         永久有效_30 = 37030,
         当前没有邮件呦_31 = 37031,
         该邮件已过期_32 = 37032,
+        获得成就 = 37027,
+        月卡奖励 = 37028,
+        签到成功 = 37029,
     }
     /// <summary>
     /// Block 71000 to 71047, where value = 71000 + suffix. 月卡类商品只能在过期前 appears here as 71020 and
@@ -1434,6 +1477,7 @@ public static class LanguageConfig
         可能获得的报酬_141 = 40141,
         夜战视野_142 = 40142,
         自律作战行动归来_143 = 40143,
+        自律作战 = 40040,
     }
     /// <summary>
     /// The only six-digit block, 100000 to 100110, where value = 100000 + suffix. All enums here
@@ -1558,6 +1602,8 @@ public static class LanguageConfig
         当日奖励将会在每日gm_108 = 100108,
         套用公式_109 = 100109,
         中止作战将丢失当前作战_110 = 100110,
+        当前奖励已过期 = 100079,
+        更换副官成功 = 100096,
     }
     /// <summary>
     /// Block 38000 to 38006, where value = 38000 + suffix.
@@ -1571,6 +1617,7 @@ public static class LanguageConfig
         日常任务_4 = 38004,
         周常任务_5 = 38005,
         主线任务_6 = 38006,
+        领取奖励 = 38003,
     }
     /// <summary>
     /// Block 39000 to 39026, where value = 39000 + suffix.
@@ -1604,6 +1651,15 @@ public static class LanguageConfig
         中级_24 = 39024,
         高级_25 = 39025,
         所在区间_26 = 39026,
+        狩猎 = 39004,
+        人形收集 = 39006,
+        资料采样 = 39008,
+        防御演习 = 39010,
+        家具收集 = 39012,
+        敌方消灭数 = 39016,
+        累计分数 = 39019,
+        最优记录 = 39020,
+        防守波次 = 39021,
     }
     /// <summary>
     /// Block 50000 to 50027, where value = 50000 + suffix. 快速修复 (_3, _10) and 将会消耗个快速修复契约 (_11,
@@ -1751,5 +1807,46 @@ public static class LanguageConfig
         equip_3 = 53003,
         道具_4 = 53004,
         prop_5 = 53005,
+    }
+    /// <summary>
+    /// Block 55000 to 55018, where value = 55000 + position. ELANS_TYPE_EQUIP begins at 54000; these
+    /// are the equipment enhancement lines.
+    /// </summary>
+    public enum ELANS_TYPE_EQUIPMENT
+    {
+        火力 = 55000,
+        命中 = 55001,
+        回避 = 55002,
+        射速 = 55003,
+        装甲 = 55004,
+        装甲1 = 55005,
+        暴击 = 55006,
+        暴击伤害 = 55007,
+        伤害提升 = 55008,
+        伤害增加 = 55009,
+        受伤减少 = 55010,
+        技能升级 = 55011,
+        护盾值 = 55012,
+        索敌值 = 55013,
+        速度 = 55014,
+        装备强化已经到达等级上限 = 55015,
+        强化经验溢出浪费素材 = 55016,
+        注意高稀有度强化素材不可恢复 = 55017,
+        进行装备强化 = 55018,
+    }
+    /// <summary>
+    /// Here, as in 緊急_02589 of ELANS_TYPE_COMMON, value = the five-digit suffix (2544, 2545).
+    /// </summary>
+    public enum ELANS_TYPE_MISSION
+    {
+        自律作戦_02544 = 2544,
+        出撃_02545 = 2545,
+    }
+    /// <summary>
+    /// Value = the five-digit suffix (2612).
+    /// </summary>
+    public enum ELANS_TYPE_OPERATION
+    {
+        作戦展開中_02612 = 2612,
     }
 }

@@ -142,7 +142,7 @@ public class MallGoodController : MonoBehaviour
                 if (showOriginalPrice)
                     textOriginalPrice.text = good.originalPrice.ToString() + Data.GetLang(71009);
 
-                good.package.GetIconBuilder(noBackground: false, rank: 0)
+                good.package.GetIconBuilder(false, 0)
                     .SetItem(good.icon == string.Empty ? "Bundle" : good.icon)
                     .SetRank(1)
                     .SetTitle(good.giftName)
@@ -181,7 +181,7 @@ public class MallGoodController : MonoBehaviour
                 textTitle.text = good.package.ToString();
                 textPrice.text = good.gemPrice.ToString() + Data.GetLang(71009);
 
-                good.package.GetIconBuilder(noBackground: true, rank: 0).SetTitle(good.package.ToString()).Build().transform.SetParent(imageIcon.transform, false);
+                good.package.GetIconBuilder(true, 0).SetTitle(good.package.ToString()).Build().transform.SetParent(imageIcon.transform, false);
                 break;
             case GoodType.gemToItem:
                 if (good.label == MallGood.MallLabel.item)
@@ -194,7 +194,7 @@ public class MallGoodController : MonoBehaviour
                 }
 
 
-                good.package.GetIconBuilder(noBackground: true, rank: 0).Build().transform.SetParent(imageIcon.transform, false);
+                good.package.GetIconBuilder(true, 0).Build().transform.SetParent(imageIcon.transform, false);
                 textTitle.text = good.package.ToString();
                 textPrice.text = good.gemPrice.ToString() + Data.GetLang(71009);
                 break;

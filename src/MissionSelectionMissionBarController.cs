@@ -316,7 +316,7 @@ public class MissionSelectionMissionBarController : MonoBehaviour
             var GoMissionInfo = GameObject.Find("MissionInfo");
             if (GoMissionInfo && GoMissionInfo.activeInHierarchy)
             {
-                var goBtnNormalCamp = GuideManagerController.Instance.GetTargetByName("NormalCombat");
+                GuideManagerController.Instance.GetTargetByName("NormalCombat");
                 return;
             }
             else

@@ -66,7 +66,7 @@ public class MyMonoBehaviour : MonoBehaviour
     /// <param name="function">函数体</param>
     /// <param name="startTime">延迟时间，以秒为单位</param>
     /// <param name="ignoreTimeScale">是否忽略timeScale计时</param>
-    public void Invoke(InvokeAction function, float startTime, bool ignoreTimeScale = false, object[] args = null)
+    public void Invoke(InvokeAction function, float startTime, bool ignoreTimeScale = false, params object[] args)
     {
         Coroutine coroutine = StartCoroutine(DelayCoroutine(function, startTime, ignoreTimeScale, args));
         MyMonoBehaviour.InvokeListItem item = new MyMonoBehaviour.InvokeListItem();
@@ -95,7 +95,7 @@ public class MyMonoBehaviour : MonoBehaviour
         function(args);
     }
 
-    public void InvokeRepeating(InvokeAction function, float startTime, float loopTime, object[] args = null)
+    public void InvokeRepeating(InvokeAction function, float startTime, float loopTime, params object[] args)
     {
         Coroutine coroutine = StartCoroutine(RepeatingCoroutine(function, startTime, loopTime, args));
         MyMonoBehaviour.InvokeListItem item = new MyMonoBehaviour.InvokeListItem();

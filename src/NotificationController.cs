@@ -61,7 +61,7 @@ public class NotificationController : MonoBehaviour {
 
     static List<Notification> listNotification = new List<Notification>();
 
-    public static void ScheduleLocalNotification(string body, int delay, NotificationController.NotifiType type, int subId) {
+    public static void ScheduleLocalNotification(string body, int delay, NotificationController.NotifiType type, int subId = 0) {
 
         // Each type's own setting is checked before the global one. research, gunDevelop and
         // equipDevelop depend only on the global setting.
@@ -105,7 +105,7 @@ public class NotificationController : MonoBehaviour {
         listNotification.Add(notification);
     }
 
-    public static void CancelLocalNotification(NotificationController.NotifiType type, int id){
+    public static void CancelLocalNotification(NotificationController.NotifiType type, int id = 0){
         // Removes the entry from the list so it is not handed to Android the next time the app
         // loses focus.
         listNotification.RemoveAll(n => n.id == (int)type + id );

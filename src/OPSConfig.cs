@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using NewResourceSolution;
 
 /// <summary>
 /// 活动界面配置

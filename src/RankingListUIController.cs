@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using LitJson;
 using System.Text;
-using Stage;
 
 /// <summary>
 /// Leaderboard screen. Cached rankings are static, so they outlive the screen and are reused when

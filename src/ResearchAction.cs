@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using GF.Battle;
 using LitJson;
-using Data = GF.tData;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using GF.Battle;
-using Gconst;
 
 public enum SkillChooseButtonType
 {

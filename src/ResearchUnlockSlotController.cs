@@ -4,7 +4,6 @@ using UnityEngine.Events;
 
 using UnityEngine;
 using UnityEngine.UI;
-using GF.UI;
 
 
 

@@ -126,9 +126,9 @@ public class SettingController : _tBaseUIInstance<SettingController>
         goBGMClose.SetActive(!ConfigData.playBGM);
         goSEClose.SetActive(!ConfigData.playEffect);
         goVoiceClose.SetActive(!ConfigData.playVoice);
-        sliderBGM.value = ConfigData.BGMValue;
-        sliderSE.value = ConfigData.EffectValue;
-        sliderVoice.value = ConfigData.VoiceValue;
+        sliderBGM.value = (float)ConfigData.BGMValue;
+        sliderSE.value = (float)ConfigData.EffectValue;
+        sliderVoice.value = (float)ConfigData.VoiceValue;
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using FastBuilder;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,7 +12,7 @@ public class SpotNightQuad : MonoBehaviour {
         transform.localScale = Vector3.zero;
 	}
 
-    public void OpenBrightArea(float size,float time)
+    public void OpenBrightArea(float size,float time = 1f)
     {
         gameObject.SetActive(true);
         // Every open restarts from zero, even if the area is already showing.
@@ -21,7 +21,7 @@ public class SpotNightQuad : MonoBehaviour {
         transform.DOScale(target, time).SetEase(Ease.OutQuad).Play();
     }
 
-    public void CloseBrightArea(float time)
+    public void CloseBrightArea(float time = 1f)
     {
         // The object is deactivated only when the shrink finishes. SetClose hides it at once
         // instead.

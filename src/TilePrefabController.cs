@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using GF.Battle;
-using XFabric.PureMVC.Interfaces;
-using XFabric.PureMVC.Core;
 
 public class TilePrefabController : MonoBehaviour {
 

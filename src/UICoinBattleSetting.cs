@@ -133,7 +133,7 @@ public class UICoinBattleSetting : _tBaseUIInstanceDynamic<UICoinBattleSetting>
     {
         // The day check comes before the team check, so a closed mission sends the player home
         // whatever the team.
-        if (!BattleSimulatorDataHelper.Instance.DayOpened(GF.Battle.BattleSimulatorDataHelper.Instance.simulatorType))
+        if (!BattleSimulatorDataHelper.Instance.DayOpened(BattleSimulatorDataHelper.Instance.simulatorType))
         {
             CommonController.MessageBox(Data.GetLang(LanguageConfig.ELANS_TYPE_DEPLOYMENT.副本已关闭请返回_97), () =>
             {
@@ -141,7 +141,7 @@ public class UICoinBattleSetting : _tBaseUIInstanceDynamic<UICoinBattleSetting>
             });
             return;
         }
-        if (GF.Battle.BattleSimulatorDataHelper.Instance.listGun.Count == 0)
+        if (BattleSimulatorDataHelper.Instance.listGun.Count == 0)
         {
             CommonController.MessageBox(Data.GetLang(LanguageConfig.ELANS_TYPE_DEPLOYMENT.请先配置队伍_109));
             return;

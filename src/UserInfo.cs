@@ -4,8 +4,6 @@ using System.Linq;
 using GF.Battle;
 using LitJson;
 using UnityEngine;
-using ConnectionController = ConnectionController;
-using Data = GF.tData;
 
 public class UserInfo
 {

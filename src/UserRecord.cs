@@ -22,7 +22,7 @@ public class AdjutantInfo
         isDamage = false;
     }
 
-    public AdjutantInfo(GunInfo info, int skin, bool damage)
+    public AdjutantInfo(GunInfo info, int skin = 0, bool damage = false)
     {
         npcInfo = null;
         gunInfo = info;

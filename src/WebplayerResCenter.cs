@@ -4,11 +4,8 @@ using System.Collections;
 using LitJson;
 using AssetBundles;
 using System;
-using GF.Data;
 using GF.Battle;
 using System.Security.Cryptography;
-using GF.User;
-using GF.PVE;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Tween;
 using GF.Battle;
 using DG.Tweening;
 

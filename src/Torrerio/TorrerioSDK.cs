@@ -1,3 +1,4 @@
+using static Request;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

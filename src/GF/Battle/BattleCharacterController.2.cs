@@ -1,11 +1,7 @@
+using BRIRETO.Battle;
 using System.Collections.Generic;
 using UnityEngine;
 using GF;
-using GF.Battle.EffectProxy;
-using GF.Battle.CharacterCondition;
-using GF.Battle.EffectRule;
-using GF.Battle.EffectRuleProxy;
-using GF.Battle.WartarInformation;
 
 namespace GF.Battle
 {

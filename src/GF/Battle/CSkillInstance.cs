@@ -1,3 +1,4 @@
+using BRIRETO.Battle;
 using UnityEngine;
 using System.Collections.Generic;
 using Spine;

@@ -1,3 +1,4 @@
+using BRIRETO.Battle;
 using UnityEngine;
 
 namespace GF.Battle

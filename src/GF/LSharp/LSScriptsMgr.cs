@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using MonoGF.Cecil;
-using MonoGF.Cecil.Cil;
 using UnityEngine;
 using CLRSharp;
 

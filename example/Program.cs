@@ -1,0 +1,82 @@
+// The start: registers the scenes, loads "HotUpdate", runs the frame loop and takes the player's taps and typing as lines.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Scenes.Register();
+        EngineHost.LoadScene("HotUpdate");
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            if (words[0] == "quit") break;
+            try { Run(words); }
+            catch (Exception e) { Console.WriteLine("! " + e.Message); }
+        }
+    }
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "wait": EngineHost.Run(w.Length > 1 ? int.Parse(w[1]) : 1); break;
+            case "show": Show(w.Length > 1 ? Find(w[1]).transform : null); break;
+            case "click": GameObject target = Find(w[1]); EngineHost.RunGameCode(() => Click(target)); break;
+            case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
+            case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
+            default: Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+        }
+    }
+
+    // A path from a scene root, as show prints it: "Canvas/Button".
+    static GameObject Find(string path)
+    {
+        string[] parts = path.Split('/', 2);
+        GameObject root = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0] && r.activeSelf);
+        Transform t = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+        if (t == null || !t.gameObject.activeInHierarchy) throw new Exception("no active object " + path);
+        return t.gameObject;
+    }
+
+    static void Click(GameObject go)
+    {
+        PointerEventData e = new PointerEventData(EventSystem.current);
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (c is IPointerDownHandler down) down.OnPointerDown(e);
+            if (c is IPointerUpHandler up) up.OnPointerUp(e);
+            if (c is IPointerClickHandler click) click.OnPointerClick(e);
+        }
+    }
+
+    static void Call(GameObject go, string rest)
+    {
+        string[] w = rest.Split(' ', 2);
+        string[] cm = w[0].Split('.');
+        Component c = go.GetComponents<Component>().First(x => x.GetType().Name == cm[0]);
+        MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .First(x => x.Name == cm[1] && x.GetParameters().Length == (w.Length > 1 ? 1 : 0));
+        object[] args = w.Length > 1 ? new[] { Convert.ChangeType(w[1], m.GetParameters()[0].ParameterType) } : new object[0];
+        m.Invoke(c, args);
+    }
+
+    static void Show(Transform t, string indent = "")
+    {
+        if (t == null)
+        {
+            foreach (GameObject r in EngineHost.Roots) if (r.activeSelf) Show(r.transform);
+            return;
+        }
+        Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
+        Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
+    }
+}

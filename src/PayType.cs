@@ -1,0 +1,9 @@
+/// <summary>
+/// Payment channel the player picked.
+/// </summary>
+public enum PayType
+{
+    undefined,
+    alipay,
+    payceo
+}

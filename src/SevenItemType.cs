@@ -1,0 +1,8 @@
+/// <summary>
+/// Seven-day reward row: for logging in, or for paying.
+/// </summary>
+public enum SevenItemType
+{
+    sevenLogin,
+    sevenPay
+}

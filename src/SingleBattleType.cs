@@ -1,0 +1,9 @@
+/// <summary>
+/// What BattleSimulatorController runs, as the comment on its field says: the combat simulator
+/// or the auto-chess battle.
+/// </summary>
+public enum SingleBattleType
+{
+    Simulator,
+    AutoChess
+}

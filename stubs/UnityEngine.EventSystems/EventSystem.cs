@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): the scene's input hub; keeps the selected object.
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : UIBehaviour
+    {
+        private GameObject selected;
+
+        public static EventSystem current { get; set; }
+
+        public GameObject currentSelectedGameObject
+        {
+            get { return selected; }
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            this.selected = selected;
+        }
+
+        protected override void Awake()
+        {
+            if (current == null)
+            {
+                current = this;
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            if (current == this)
+            {
+                current = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.UI.Button (Unity engine): a click invokes onClick when the button is active and interactable.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        private ButtonClickedEvent clicked = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return clicked; }
+            set { clicked = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (Usable())
+            {
+                clicked.Invoke();
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine.UI.ScrollRect (Unity engine): a scroll view; keeps content and scroll position, a move fires onValueChanged.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UIBehaviour
+    {
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        // Normalized position: (0, 1) is the top left, where a new view starts.
+        private Vector2 position = new Vector2(0f, 1f);
+        private float elastic = 0.1f;
+        private ScrollRectEvent changed = new ScrollRectEvent();
+
+        public RectTransform content { get; set; }
+
+        public float elasticity
+        {
+            get { return elastic; }
+            set { elastic = value; }
+        }
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return changed; }
+            set { changed = value; }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return position.y; }
+            set
+            {
+                float next = Mathf.Clamp01(value);
+                if (next == position.y)
+                {
+                    return;
+                }
+
+                position = new Vector2(position.x, next);
+                changed.Invoke(position);
+            }
+        }
+    }
+}

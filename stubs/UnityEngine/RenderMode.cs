@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.RenderMode (Unity engine): how a Canvas is placed.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0
+    }
+}
