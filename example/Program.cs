@@ -13,13 +13,13 @@ public static class Program
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");
         string line;
-        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+        while (!EngineHost.QuitRequested && (line = System.Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#")) continue;
             if (words[0] == "quit") break;
             try { Run(words); }
-            catch (Exception e) { Console.WriteLine("! " + e.Message); }
+            catch (Exception e) { System.Console.WriteLine("! " + e.Message); }
         }
     }
 
@@ -32,7 +32,7 @@ public static class Program
             case "click": GameObject target = Find(w[1]); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
-            default: Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
         }
     }
 
@@ -76,7 +76,7 @@ public static class Program
             return;
         }
         Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
-        Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
         foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
     }
 }

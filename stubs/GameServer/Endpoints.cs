@@ -19,6 +19,12 @@ namespace GameServer
         private readonly Server server;
         private readonly Player player;
         private readonly Dictionary<string, Func<Call, string>> handlers;
+        /// <summary>
+        /// The last request of the session and its reply: a request sent again (the client's retry
+        /// after a lost reply) gets the same reply instead of being applied twice.
+        /// </summary>
+        private string lastReqId;
+        private string lastReply;
 
         public Endpoints(Server server)
         {
@@ -53,7 +59,22 @@ namespace GameServer
                 return Response.NotFound(call.Path);
             }
             string refusal = OpenSession(call);
-            return Response.Text(refusal ?? handler(call));
+            if (refusal != null)
+            {
+                return Response.Text(refusal);
+            }
+            string reqId = call.Field("req_id");
+            if (reqId != null && reqId == lastReqId)
+            {
+                return Response.Text(lastReply);
+            }
+            string reply = handler(call);
+            if (reqId != null)
+            {
+                lastReqId = reqId;
+                lastReply = reply;
+            }
+            return Response.Text(reply);
         }
 
         /// <summary>
@@ -124,6 +145,7 @@ namespace GameServer
             player.Uid = player.UserId;
             player.Sign = Guid.NewGuid().ToString("N");
             player.LastListedMailId = 0;
+            lastReqId = null;
             return Server.Encode(new JsonObject
             {
                 ["uid"] = player.Uid,

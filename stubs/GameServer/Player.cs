@@ -1,7 +1,7 @@
 // Stand-in for the game server's player store: the one player's data in memory, seeded from player.json and changed as calls ask.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -94,25 +94,38 @@ namespace GameServer
                 return 0;
             }
             JsonValue value = node.AsValue();
-            if (value.GetValueKind() == JsonValueKind.String)
+            long l;
+            int i;
+            double d;
+            string s;
+            bool b;
+            if (value.TryGetValue(out l))
             {
-                double d;
-                return double.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)d : 0;
+                return l;
             }
-            if (value.GetValueKind() == JsonValueKind.True || value.GetValueKind() == JsonValueKind.False)
+            if (value.TryGetValue(out i))
             {
-                return (bool)value ? 1 : 0;
+                return i;
             }
-            return (long)value.GetValue<double>();
+            if (value.TryGetValue(out d))
+            {
+                return (long)d;
+            }
+            if (value.TryGetValue(out s))
+            {
+                return double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)d : 0;
+            }
+            return value.TryGetValue(out b) && b ? 1 : 0;
         }
 
         public static string Text(JsonNode node)
         {
+            string s;
             if (node == null)
             {
                 return string.Empty;
             }
-            return node.AsValue().GetValueKind() == JsonValueKind.String ? (string)node : node.ToJsonString();
+            return node.AsValue().TryGetValue(out s) ? s : node.ToJsonString();
         }
 
         /// <summary>
@@ -121,7 +134,8 @@ namespace GameServer
         public static void Set(JsonObject row, string key, long value)
         {
             JsonNode old = row[key];
-            bool asString = old != null && old.AsValue().GetValueKind() == JsonValueKind.String;
+            string text;
+            bool asString = old != null && old.AsValue().TryGetValue(out text);
             row[key] = asString ? (JsonNode)value.ToString(CultureInfo.InvariantCulture) : value;
         }
 
@@ -352,9 +366,9 @@ namespace GameServer
             return reply;
         }
 
-        private static System.Collections.Generic.List<long[]> Pairs(string text)
+        private static List<long[]> Pairs(string text)
         {
-            var pairs = new System.Collections.Generic.List<long[]>();
+            var pairs = new List<long[]>();
             foreach (string part in text.Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] two = part.Split('-');
@@ -367,9 +381,9 @@ namespace GameServer
             return pairs;
         }
 
-        private static System.Collections.Generic.List<long> Ids(string text)
+        private static List<long> Ids(string text)
         {
-            var ids = new System.Collections.Generic.List<long>();
+            var ids = new List<long>();
             foreach (string part in text.Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 long id;
