@@ -13,14 +13,19 @@ public static class Program
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");
         string line;
-        while (!EngineHost.QuitRequested && (line = System.Console.ReadLine()) != null)
+        while (!EngineHost.QuitRequested && (line = System.Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#")) continue;
-            if (words[0] == "quit") break;
-            try { Run(words); }
-            catch (Exception e) { System.Console.WriteLine("! " + e.Message); }
+            Execute(line);
         }
+    }
+
+    /// <summary>One typed line of the player's (see README).</summary>
+    public static void Execute(string line)
+    {
+        string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return;
+        try { Run(w); }
+        catch (Exception e) { System.Console.WriteLine("! " + e.Message); }
     }
 
     static void Run(string[] w)

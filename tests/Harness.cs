@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the program as the README does (the server stand-in on 127.0.0.1, the start's scenes) and plays typed lines.
+public static class Harness
+{
+    static readonly string Root = FindRoot();
+    static Process server;
+
+    /// <summary>A fresh server with its seeded player, a fresh data folder, and the client in the scene HotUpdate.</summary>
+    public static void Start()
+    {
+        if (server != null && !server.HasExited) server.Kill();
+        string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"), "data");
+        Copy(Path.Combine(Root, "data"), data);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+        int port = FreePort();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        string config = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs/GameServer/bin", config, "net10.0/GameServer.dll"));
+        start.Environment["GAME_SERVER_PORT"] = port.ToString();
+        start.RedirectStandardOutput = start.RedirectStandardError = true;
+        server = Process.Start(start);
+        server.ErrorDataReceived += (s, e) => { };
+        server.BeginErrorReadLine();
+        Assert.Contains("listening", server.StandardOutput.ReadLine());
+
+        ConnectionController.queueRequest.Clear();
+        ConnectionController.existsRequest = false;
+        EngineHost.Reset();
+        Scenes.Register();
+        EngineHost.LoadScene("HotUpdate");
+    }
+
+    /// <summary>Plays the lines; returns what they printed.</summary>
+    public static string Play(params string[] lines)
+    {
+        TextWriter console = System.Console.Out;
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        try { foreach (string line in lines) Program.Execute(line); }
+        finally { System.Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    /// <summary>From the start to Home, signed in as the server stand-in's player.</summary>
+    public static string SignIn()
+    {
+        Start();
+        return Play("wait 60",
+            "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        foreach (string dir in Directory.GetDirectories(from))
+            if (Path.GetFileName(dir) != "Persistent") Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+    }
+
+    static string FindRoot()
+    {
+        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(d.FullName, "stubs"))) d = d.Parent;
+        return d.FullName;
+    }
+}

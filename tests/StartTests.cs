@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+// A: start, sign in, log out. B1: Home.
+public class StartTests
+{
+    [Fact]
+    public void StartReadsTheServerListAndReachesLogin()
+    {
+        Harness.Start();
+        string shown = Harness.Play("wait 60", "show Login");
+        Assert.Equal("Login", Application.loadedLevelName);
+        Assert.Contains("InputAccount", shown);
+        Assert.Single(ConnectionController.listServer);
+    }
+
+    [Fact]
+    public void SignInRefusesAWrongPasswordThenReachesHomeWithThePlayersData()
+    {
+        Harness.Start();
+        string refused = Harness.Play("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword wrong",
+            "click Login/Login/LoginButton", "wait 30", "show MessageBox(Clone)");
+        Assert.Contains("wrong account or password", refused);
+
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 30", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.False(string.IsNullOrEmpty(ConnectionController.sign));
+        string home = Harness.Play("show Home/Top");
+        Assert.Contains("txUserName \"Commander\"", home);
+        Assert.Contains("txMP \"" + GameData.userInfo.mp + "\"", home);
+    }
+
+    [Fact]
+    public void HomeFetchesTheMailsAndCollectsTheAchievementMail()
+    {
+        Harness.SignIn();
+        Assert.NotEmpty(GameData.listMail);
+        Assert.Contains("First login", Harness.Play("show MessageBox(Clone)"));
+    }
+
+    [Fact]
+    public void ReLoginGoesBackToHotUpdateAndLogin()
+    {
+        Harness.SignIn();
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 2");
+        Assert.Equal("HotUpdate", Application.loadedLevelName);
+        Assert.Equal(string.Empty, ConnectionController.sign);
+        Harness.Play("wait 60");
+        Assert.Equal("Login", Application.loadedLevelName);
+    }
+}
