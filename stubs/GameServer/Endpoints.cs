@@ -12,7 +12,8 @@ namespace GameServer
     /// request's JSON encoded with the sign) or signcode (the sign encoded with itself). A reply is
     /// the JSON encoded with the sign (Reply), "1" (One) or "error:N" as the client checks it: 0 for
     /// a session that is not the current one, 2 for a request the player's data does not allow.
-    /// Each job's handlers live in their own file (Endpoints.Home.cs, ...) and are listed here.
+    /// Each job's handlers live in their own file (Endpoints.Home.cs, ...); the start path's are listed here, the
+    /// others' are added by a method Register<Job> in their file.
     /// </summary>
     public partial class Endpoints
     {
@@ -43,6 +44,11 @@ namespace GameServer
                 { RequestUrls.RecoverResource, RecoverResource },
                 { RequestUrls.GetMallList, GetMallList },
             };
+            // The other jobs' files each add their handlers in a method named Register<Job>.
+            foreach (System.Reflection.MethodInfo register in typeof(Endpoints).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (register.Name.StartsWith("Register") && register.GetParameters().Length == 0) register.Invoke(this, null);
+            }
         }
 
         public Response Answer(Call call)
