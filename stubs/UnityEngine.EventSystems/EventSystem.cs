@@ -12,10 +12,6 @@ namespace UnityEngine.EventSystems
             get { return selected; }
         }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            this.selected = selected;
-        }
 
         protected override void Awake()
         {

@@ -13,6 +13,5 @@ namespace UnityEngine.SceneManagement
         }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineHost.LoadSceneAsync(sceneName); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return EngineHost.LoadSceneAsync(sceneName); }
-        public static Scene GetActiveScene() { return new Scene(Application.loadedLevelName); }
     }
 }

@@ -11,6 +11,5 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 }
