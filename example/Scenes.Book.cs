@@ -1,0 +1,80 @@
+// The scenes IllustratedBook, RankingList and Setting as the editor would have saved them: the canvas, the scene's root with
+// its controller, the camera the lists check their rows against, and the saved arrays of the prefabs they open.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void Scene_IllustratedBook()
+    {
+        Canvas();
+        Camera();
+        GameObject book = Root("IllustratedBook", typeof(IllustratedBookController)).gameObject;
+        // The four panel toggles share one group; the characters' is on.
+        Toggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
+        // The furniture sets and a set's pieces are lists of labels loaded by path; a set's pieces scroll.
+        BookList("UGUIPrefabs/IllustratedBook/FuClassList", "Items", "UGUIPrefabs/IllustratedBook/FuCollectionItem");
+        BookList("UGUIPrefabs/IllustratedBook/ShowFuClassDetail", "Windows/Show/Items", "UGUIPrefabs/IllustratedBook/FuDetailItem");
+        GameObject detail = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail");
+        detail.transform.Find("Windows/Show").gameObject.AddComponent<ScrollRect>().content = (RectTransform)detail.transform.Find("Windows/Show/Items");
+        BookPrefab<IllustratedBookFuCollectionItem>("UGUIPrefabs/IllustratedBook/FuCollectionItem");
+        BookPrefab<IllustratedBookFuDetailItem>("UGUIPrefabs/IllustratedBook/FuDetailItem");
+        // A story's portrait is saved shown nowhere yet: no name, id or place.
+        AVGPicController portrait = BookPrefab<AVGPicController>("UGUIPrefabs/AVG/PicController");
+        portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
+        // A piece's window: four rank sprites, two effect lines.
+        ShowFurnitureInfo furnitureInfo = BookPrefab<ShowFurnitureInfo>("UGUIPrefabs/Common/ShowFurnitureInfo");
+        furnitureInfo.rankSprite = new Sprite[4];
+        furnitureInfo.effectText = new Text[2];
+        // The count sits in a row of its own, hidden in the book.
+        furnitureInfo.numText = furnitureInfo.transform.Find("Windows/Num/numText").gameObject.AddComponent<Text>();
+        // A character's card holds four rank stars.
+        BookPrefab<IllustratedBookCharacterListLabelController>("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel").arrGoRank = new GameObject[4];
+    }
+
+    static void Scene_RankingList()
+    {
+        Canvas();
+        Camera();
+        GameObject ranking = Root("RankingList", typeof(RankingListUIController)).gameObject;
+        // The list toggles share one group; the screen turns its last list on.
+        Toggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
+        CommonListController items = ranking.transform.Find("Main/Items").gameObject.AddComponent<CommonListController>();
+        items.labelPath = "UGUIPrefabs/RankingList/RankingListItem";
+        items.childPrefab = (GameObject)Resources.Load(items.labelPath);
+        BookPrefab<RankingListItem>(items.labelPath);
+    }
+
+    // The toggles under Left/LeftButtonToggleGroup of a screen, in one group, the one named on.
+    static void Toggles(GameObject screen, string on, params string[] names)
+    {
+        ToggleGroup group = screen.transform.Find("Left/LeftButtonToggleGroup").gameObject.AddComponent<ToggleGroup>();
+        foreach (string name in names)
+        {
+            Toggle toggle = screen.transform.Find("Left/LeftButtonToggleGroup/" + name).gameObject.AddComponent<Toggle>();
+            toggle.isOn = name == on;
+            toggle.group = group;
+        }
+    }
+
+    // A list on a prefab whose labels are the prefab at labelPath.
+    static void BookList(string prefab, string items, string labelPath)
+    {
+        CommonListController list = ((GameObject)Resources.Load(prefab)).transform.Find(items).gameObject.AddComponent<CommonListController>();
+        list.labelPath = labelPath;
+        list.childPrefab = (GameObject)Resources.Load(labelPath);
+    }
+
+    static void Camera()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+    }
+
+    // The script on a prefab the scene opens; its copies get the values set here.
+    static T BookPrefab<T>(string path) where T : Component
+    {
+        return ((GameObject)Resources.Load(path)).GetComponent<T>();
+    }
+}
