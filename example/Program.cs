@@ -81,7 +81,9 @@ public static class Program
             return;
         }
         Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
-        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        Slider slider = t.GetComponents<Component>().OfType<Slider>().FirstOrDefault();
+        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : "")
+            + (slider != null ? " [" + slider.value + "]" : ""));
         foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
     }
 }

@@ -1,5 +1,6 @@
 // The scenes IllustratedBook, RankingList and Setting as the editor would have saved them: the canvas, the scene's root with
-// its controller, the camera the lists check their rows against, and the saved arrays of the prefabs they open.
+// its controller, the camera the lists check their rows against, the saved arrays of the prefabs they open, and the
+// handlers the inspector wired to toggles and sliders.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,6 +44,57 @@ public static partial class Scenes
         items.labelPath = "UGUIPrefabs/RankingList/RankingListItem";
         items.childPrefab = (GameObject)Resources.Load(items.labelPath);
         BookPrefab<RankingListItem>(items.labelPath);
+    }
+
+    static void Scene_Setting()
+    {
+        Canvas();
+        SettingController setting = (SettingController)Root("Setting", typeof(SettingController));
+        Transform root = setting.transform;
+        // The sound page: three sliders, each applying its volume as it moves, and the on/off pairs.
+        setting.sliderBGM = Part<Slider>(root, "goMusicMain/sliderBGM");
+        setting.sliderSE = Part<Slider>(root, "goMusicMain/sliderSE");
+        setting.sliderVoice = Part<Slider>(root, "goMusicMain/sliderVoice");
+        setting.sliderBGM.onValueChanged.AddListener(v => setting.OnBGMVolumeChanged());
+        setting.sliderSE.onValueChanged.AddListener(v => setting.OnSoundVolumeChanged());
+        setting.sliderVoice.onValueChanged.AddListener(v => setting.OnVoiceVolumeChanged());
+        Pair(root, "goMusicMain/BGM", out setting.goBGMOpen, out setting.goBGMClose, setting.OnClickBGM);
+        Pair(root, "goMusicMain/SE", out setting.goSEOpen, out setting.goSEClose, setting.OnClickSE);
+        Pair(root, "goMusicMain/Voice", out setting.goVoiceOpen, out setting.goVoiceClose, setting.OnClickVoice);
+        // The game page: the battle options, each an on/off pair.
+        Pair(root, "goGameMain/Switchs/Items/BulletTime", out setting.goBulletTimeOpen, out setting.goBulletTimeClose, setting.OnClickBulletTime);
+        Pair(root, "goGameMain/Switchs/Items/SkillPerformance", out setting.goSkillPerformanceOpen, out setting.goSkillPerformanceClose, setting.OnClickPerformance);
+        Pair(root, "goGameMain/Switchs/Items/BreakGunProtect", out setting.goBreakGunProtectOpen, out setting.goBreakGunProtectClose, setting.OnClickGunBreakProtect);
+        Pair(root, "goGameMain/Switchs/Items/BattleMessage", out setting.goBattleMessageOpen, out setting.goBattleMessageClose, setting.OnClickShowBattleMessage);
+        Pair(root, "goGameMain/Switchs/Items/AutoLock", out setting.goAutoLockOpen, out setting.goAutoLockClose, setting.OnClickAutoLock);
+        Pair(root, "goGameMain/Switchs/Items/Replay", out setting.goReplayButton, out setting.goNotReplayButton, setting.OnClickReplayOnceOrRepeat);
+        Pair(root, "goGameMain/Switchs/Items/AutoSupply", out setting.goAudioFeedButton, out setting.goNotAudioFeedButton, setting.OnClickAutoSupply);
+        // The notification page: an on/off pair per notification, the screen adds their handlers.
+        int count = ConfigData._arrLocalNotification.Length;
+        setting.arrGoLocalNotificationOpen = new GameObject[count];
+        setting.arrGoLocalNotificationClose = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            Pair(root, "goNotifiMain/" + (ConfigData.NotificationSetting)i, out setting.arrGoLocalNotificationOpen[i], out setting.arrGoLocalNotificationClose[i], null);
+        }
+    }
+
+    static T Part<T>(Transform root, string path) where T : Component
+    {
+        return root.Find(path).gameObject.AddComponent<T>();
+    }
+
+    // An on/off pair of toggles (Open, Close) in one group, their taps wired to the handler with true/false.
+    static void Pair(Transform root, string path, out GameObject open, out GameObject close, System.Action<bool> handler)
+    {
+        Part<CommonToggleGroupController>(root, path);
+        open = Part<ExToggle>(root, path + "/Open").gameObject;
+        close = Part<ExToggle>(root, path + "/Close").gameObject;
+        if (handler != null)
+        {
+            open.GetComponent<Button>().onClick.AddListener(() => handler(true));
+            close.GetComponent<Button>().onClick.AddListener(() => handler(false));
+        }
     }
 
     // The toggles under Left/LeftButtonToggleGroup of a screen, in one group, the one named on.
