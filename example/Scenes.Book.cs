@@ -117,6 +117,14 @@ public static partial class Scenes
         list.childPrefab = (GameObject)Resources.Load(labelPath);
     }
 
+    // Home with the saved values of the adjutant's prefabs (BookPrefabs).
+    static void Scene_Home()
+    {
+        Canvas();
+        Root("Home", typeof(HomeController));
+        new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
+    }
+
     static void Camera()
     {
         GameObject camera = new GameObject("Main Camera");
@@ -128,5 +136,28 @@ public static partial class Scenes
     static T BookPrefab<T>(string path) where T : Component
     {
         return ((GameObject)Resources.Load(path)).GetComponent<T>();
+    }
+}
+
+// The saved values of the adjutant's prefabs, set once the scene is built (so the rest of each prefab is wired as the
+// engine loads it): the list scrolls its items; a list row's holder leaves its list and its pooled label empty (the code
+// sets them); an outfit's name holds its background, its lock and its text, third.
+public class BookPrefabs : MonoBehaviour
+{
+    void Awake()
+    {
+        GameObject list = (GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantList");
+        ScrollRect scroll = list.transform.Find("Scroll").GetComponent<ScrollRect>();
+        if (scroll.content != null) return;  // set already, the prefab being still loaded
+        scroll.content = (RectTransform)list.transform.Find("Scroll/Items");
+        AdjutantListLabelHolderController holder = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantListLabelHolder")).GetComponent<AdjutantListLabelHolderController>();
+        DestroyImmediate(holder.parentController.gameObject);
+        DestroyImmediate(holder.currentLabel.gameObject);
+        holder.parentController = null;
+        holder.currentLabel = null;
+        Transform clothName = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantClothName")).transform;
+        clothName.Find("Background");
+        clothName.Find("Lock");
+        clothName.Find("Name").gameObject.AddComponent<Text>();
     }
 }
