@@ -9,10 +9,10 @@ public static partial class Scenes
     static void Scene_IllustratedBook()
     {
         Canvas();
-        Camera();
+        BookCamera();
         GameObject book = Root("IllustratedBook", typeof(IllustratedBookController)).gameObject;
         // The four panel toggles share one group; the characters' is on.
-        Toggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
+        BookToggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
         // The furniture sets and a set's pieces are lists of labels loaded by path; a set's pieces scroll.
         BookList("UGUIPrefabs/IllustratedBook/FuClassList", "Items", "UGUIPrefabs/IllustratedBook/FuCollectionItem");
         BookList("UGUIPrefabs/IllustratedBook/ShowFuClassDetail", "Windows/Show/Items", "UGUIPrefabs/IllustratedBook/FuDetailItem");
@@ -36,10 +36,10 @@ public static partial class Scenes
     static void Scene_RankingList()
     {
         Canvas();
-        Camera();
+        BookCamera();
         GameObject ranking = Root("RankingList", typeof(RankingListUIController)).gameObject;
         // The list toggles share one group; the screen turns its last list on.
-        Toggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
+        BookToggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
         CommonListController items = ranking.transform.Find("Main/Items").gameObject.AddComponent<CommonListController>();
         items.labelPath = "UGUIPrefabs/RankingList/RankingListItem";
         items.childPrefab = (GameObject)Resources.Load(items.labelPath);
@@ -52,44 +52,44 @@ public static partial class Scenes
         SettingController setting = (SettingController)Root("Setting", typeof(SettingController));
         Transform root = setting.transform;
         // The sound page: three sliders, each applying its volume as it moves, and the on/off pairs.
-        setting.sliderBGM = Part<Slider>(root, "goMusicMain/sliderBGM");
-        setting.sliderSE = Part<Slider>(root, "goMusicMain/sliderSE");
-        setting.sliderVoice = Part<Slider>(root, "goMusicMain/sliderVoice");
+        setting.sliderBGM = BookPart<Slider>(root, "goMusicMain/sliderBGM");
+        setting.sliderSE = BookPart<Slider>(root, "goMusicMain/sliderSE");
+        setting.sliderVoice = BookPart<Slider>(root, "goMusicMain/sliderVoice");
         setting.sliderBGM.onValueChanged.AddListener(v => setting.OnBGMVolumeChanged());
         setting.sliderSE.onValueChanged.AddListener(v => setting.OnSoundVolumeChanged());
         setting.sliderVoice.onValueChanged.AddListener(v => setting.OnVoiceVolumeChanged());
-        Pair(root, "goMusicMain/BGM", out setting.goBGMOpen, out setting.goBGMClose, setting.OnClickBGM);
-        Pair(root, "goMusicMain/SE", out setting.goSEOpen, out setting.goSEClose, setting.OnClickSE);
-        Pair(root, "goMusicMain/Voice", out setting.goVoiceOpen, out setting.goVoiceClose, setting.OnClickVoice);
+        BookPair(root, "goMusicMain/BGM", out setting.goBGMOpen, out setting.goBGMClose, setting.OnClickBGM);
+        BookPair(root, "goMusicMain/SE", out setting.goSEOpen, out setting.goSEClose, setting.OnClickSE);
+        BookPair(root, "goMusicMain/Voice", out setting.goVoiceOpen, out setting.goVoiceClose, setting.OnClickVoice);
         // The game page: the battle options, each an on/off pair.
-        Pair(root, "goGameMain/Switchs/Items/BulletTime", out setting.goBulletTimeOpen, out setting.goBulletTimeClose, setting.OnClickBulletTime);
-        Pair(root, "goGameMain/Switchs/Items/SkillPerformance", out setting.goSkillPerformanceOpen, out setting.goSkillPerformanceClose, setting.OnClickPerformance);
-        Pair(root, "goGameMain/Switchs/Items/BreakGunProtect", out setting.goBreakGunProtectOpen, out setting.goBreakGunProtectClose, setting.OnClickGunBreakProtect);
-        Pair(root, "goGameMain/Switchs/Items/BattleMessage", out setting.goBattleMessageOpen, out setting.goBattleMessageClose, setting.OnClickShowBattleMessage);
-        Pair(root, "goGameMain/Switchs/Items/AutoLock", out setting.goAutoLockOpen, out setting.goAutoLockClose, setting.OnClickAutoLock);
-        Pair(root, "goGameMain/Switchs/Items/Replay", out setting.goReplayButton, out setting.goNotReplayButton, setting.OnClickReplayOnceOrRepeat);
-        Pair(root, "goGameMain/Switchs/Items/AutoSupply", out setting.goAudioFeedButton, out setting.goNotAudioFeedButton, setting.OnClickAutoSupply);
+        BookPair(root, "goGameMain/Switchs/Items/BulletTime", out setting.goBulletTimeOpen, out setting.goBulletTimeClose, setting.OnClickBulletTime);
+        BookPair(root, "goGameMain/Switchs/Items/SkillPerformance", out setting.goSkillPerformanceOpen, out setting.goSkillPerformanceClose, setting.OnClickPerformance);
+        BookPair(root, "goGameMain/Switchs/Items/BreakGunProtect", out setting.goBreakGunProtectOpen, out setting.goBreakGunProtectClose, setting.OnClickGunBreakProtect);
+        BookPair(root, "goGameMain/Switchs/Items/BattleMessage", out setting.goBattleMessageOpen, out setting.goBattleMessageClose, setting.OnClickShowBattleMessage);
+        BookPair(root, "goGameMain/Switchs/Items/AutoLock", out setting.goAutoLockOpen, out setting.goAutoLockClose, setting.OnClickAutoLock);
+        BookPair(root, "goGameMain/Switchs/Items/Replay", out setting.goReplayButton, out setting.goNotReplayButton, setting.OnClickReplayOnceOrRepeat);
+        BookPair(root, "goGameMain/Switchs/Items/AutoSupply", out setting.goAudioFeedButton, out setting.goNotAudioFeedButton, setting.OnClickAutoSupply);
         // The notification page: an on/off pair per notification, the screen adds their handlers.
         int count = ConfigData._arrLocalNotification.Length;
         setting.arrGoLocalNotificationOpen = new GameObject[count];
         setting.arrGoLocalNotificationClose = new GameObject[count];
         for (int i = 0; i < count; i++)
         {
-            Pair(root, "goNotifiMain/" + (ConfigData.NotificationSetting)i, out setting.arrGoLocalNotificationOpen[i], out setting.arrGoLocalNotificationClose[i], null);
+            BookPair(root, "goNotifiMain/" + (ConfigData.NotificationSetting)i, out setting.arrGoLocalNotificationOpen[i], out setting.arrGoLocalNotificationClose[i], null);
         }
     }
 
-    static T Part<T>(Transform root, string path) where T : Component
+    static T BookPart<T>(Transform root, string path) where T : Component
     {
         return root.Find(path).gameObject.AddComponent<T>();
     }
 
     // An on/off pair of toggles (Open, Close) in one group, their taps wired to the handler with true/false.
-    static void Pair(Transform root, string path, out GameObject open, out GameObject close, System.Action<bool> handler)
+    static void BookPair(Transform root, string path, out GameObject open, out GameObject close, System.Action<bool> handler)
     {
-        Part<CommonToggleGroupController>(root, path);
-        open = Part<ExToggle>(root, path + "/Open").gameObject;
-        close = Part<ExToggle>(root, path + "/Close").gameObject;
+        BookPart<CommonToggleGroupController>(root, path);
+        open = BookPart<ExToggle>(root, path + "/Open").gameObject;
+        close = BookPart<ExToggle>(root, path + "/Close").gameObject;
         if (handler != null)
         {
             open.GetComponent<Button>().onClick.AddListener(() => handler(true));
@@ -98,7 +98,7 @@ public static partial class Scenes
     }
 
     // The toggles under Left/LeftButtonToggleGroup of a screen, in one group, the one named on.
-    static void Toggles(GameObject screen, string on, params string[] names)
+    static void BookToggles(GameObject screen, string on, params string[] names)
     {
         ToggleGroup group = screen.transform.Find("Left/LeftButtonToggleGroup").gameObject.AddComponent<ToggleGroup>();
         foreach (string name in names)
@@ -125,7 +125,7 @@ public static partial class Scenes
         new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
     }
 
-    static void Camera()
+    static void BookCamera()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
