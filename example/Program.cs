@@ -33,12 +33,18 @@ public static class Program
         switch (w[0])
         {
             case "wait": EngineHost.Run(w.Length > 1 ? int.Parse(w[1]) : 1); break;
-            case "show": Show(w.Length > 1 ? Find(w[1]).transform : null); break;
-            case "click": GameObject target = Find(w[1]); EngineHost.RunGameCode(() => Click(target)); break;
+            case "show": Show(w.Length > 1 ? Find(Rest(w)).transform : null); break;
+            case "click": GameObject target = Find(Rest(w)); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
             default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
         }
+    }
+
+    // The rest of a line that names only a path, which may hold spaces ("Main Camera/Canvas").
+    static string Rest(string[] w)
+    {
+        return w.Length > 2 ? w[1] + " " + w[2] : w[1];
     }
 
     // A path from a scene root, as show prints it: "Canvas/Button".

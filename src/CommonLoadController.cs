@@ -60,6 +60,11 @@ public class CommonLoadController : MonoBehaviour {
 
             ResManager.ResClean();
         }
+        else
+        {
+            // The lighter loader's closing animation starts the load; no animation plays here.
+            StartLoading();
+        }
     }
 
     public void ShowTipsCircle(){

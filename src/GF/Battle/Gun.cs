@@ -143,6 +143,7 @@ namespace GF.Battle
             favor = ReadInt(jsonGun, "favor", 0);
             soulBond = jsonGun.Contains("soul_bond") && jsonGun["soul_bond"].Bool;
             currentSkinId = ReadInt(jsonGun, "skin", 0);
+            canClick = ReadInt(jsonGun, "can_click", 0);
             isLocked = jsonGun.Contains("is_locked") && jsonGun["is_locked"].Bool;
 
             InitSkills();

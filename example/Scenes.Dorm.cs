@@ -1,0 +1,94 @@
+// The scene Dorm as the editor saved it: the dorm's canvas (DormUIController and its panels), the room with its boards,
+// the camera, and the inspector values of the prefabs the dorm opens.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void Scene_Dorm()
+    {
+        // The camera on its rig, which DormInteractionController moves over the room.
+        GameObject rig = new GameObject("CameraRig");
+        rig.transform.position = new Vector3(0f, 9.7f, -28f);
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.SetParent(rig.transform, false);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<DormCamera>();
+
+        // The canvas renders in front of the camera.
+        GameObject canvas = Canvas();
+        canvas.transform.position = new Vector3(0f, 9.7f, -27f);
+        DormUIController ui = canvas.AddComponent<DormUIController>();
+        ui.FuSprites = new Sprite[2];
+        ui.GiftSprites = new Sprite[2];
+        ui.progresses = new Scrollbar[3];
+        ui.rankPointSprites = new Sprite[4];
+        Child(canvas, "Home/Roomlist/RoomPrefab").AddComponent<RoomItem>().sprites = new Sprite[2];
+        Child(canvas, "BoxPanel/FurnitureList").AddComponent<CommonFurnitureListController>().sortImage = new Image[4];
+        Child(canvas, "BoxPanel/GiftList").AddComponent<CommonGiftListController>();
+        // The recycle button starts with no piece selected.
+        GameObject recycle = new GameObject("FuRecycle");
+        recycle.AddComponent<Image>();
+        recycle.AddComponent<DormFuRecycle>();
+        GameObject area = Child(canvas, "InteractionArea");
+        area.AddComponent<Button>();
+        area.AddComponent<DormInteractionController>().transCamera = rig.transform;
+        Child(area, "LoveItem/emojiObject/Image");
+        area.transform.Find("LoveItem").gameObject.AddComponent<ShowGunLoveItem>();
+
+        DormController room = (DormController)Root("Dorm", typeof(DormController));
+        room.matPrefabFloorBG = new Material(Shader.Find("Unlit/Texture"));
+        room.matPrefabWallBG = new Material(Shader.Find("Unlit/Texture"));
+        GameObject dorm = room.gameObject;
+        // The room's prefabs: the cell highlight and the furniture templates, whose scripts the code fills.
+        room.highlightPrefab = Prefab<DormBoardHighlightGrid>("DormBoardHighlightGrid");
+        Prefab<DormFurnitureController>("FurnitureTemplate");
+        Prefab<DormFurnitureController>("FloorDecoTemplate");
+        Prefab<DormFurnitureController>("WallDecoTemplate");
+        Board(dorm, "Boards/MainBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
+        Board(dorm, "Boards/WallBoard", 10f, 4f, DormFurnitureBoardController.BoardAxis.X_Y);
+        Board(dorm, "Boards/CarpetBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
+
+        // The lists make their rows from label prefabs (the lists keep no row of their own).
+        Child(canvas, "BoxPanel/FurnitureList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/FurnitureListLabel");
+        Child(canvas, "BoxPanel/GiftList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/GiftListLabel");
+
+        // The prefabs the dorm opens, with their saved arrays (their rank sprites).
+        CommonFurnitureListLabelController furnitureLabel = Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel");
+        furnitureLabel.RanSprites = new Sprite[4];
+        EngineHost.Wire(furnitureLabel);
+        CommonGiftListLabelController giftLabel = Prefab<CommonGiftListLabelController>("UGUIPrefabs/Common/GiftListLabel");
+        giftLabel.RanSprites = new Sprite[4];
+        EngineHost.Wire(giftLabel);
+        ShowSellFuInfo sellInfo = Prefab<ShowSellFuInfo>("UGUIPrefabs/Common/ShowSellFuInfo");
+        sellInfo.rankSprite = new Sprite[4];
+        EngineHost.Wire(sellInfo);
+        CommonIconController icon = Prefab<CommonIconController>("IconTemplate");
+        icon.spriteRankBG = new Sprite[6];
+        EngineHost.Wire(icon);
+        // The prize list window carries its script and renders in front of the camera; its rows' holders start without a label.
+        Prefab<CommonPrizeListController>("CommonPrizeListController").transform.position = canvas.transform.position;
+        Prefab<CommonPrizeListLabelHolderController>("UGUIPrefabs/Common/GashaPrizeListLabelHolder");
+    }
+
+    // A child at PATH under a layout object, made as the layout holds it.
+    static GameObject Child(GameObject parent, string path)
+    {
+        return parent.transform.Find(path).gameObject;
+    }
+
+    static void Board(GameObject dorm, string path, float width, float height, DormFurnitureBoardController.BoardAxis axis)
+    {
+        DormFurnitureBoardController board = Child(dorm, path).AddComponent<DormFurnitureBoardController>();
+        board.width = width;
+        board.height = height;
+        board.axis = axis;
+    }
+
+    // The script on a prefab the scene opens; its copies get the values set here (EngineHost.Wire fills the rest).
+    static T Prefab<T>(string path) where T : Component
+    {
+        return ((GameObject)Resources.Load(path)).GetComponent<T>();
+    }
+}
