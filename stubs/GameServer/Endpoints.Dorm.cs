@@ -290,8 +290,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// One or ten draws from a gacha's pool, each prize picked at random, paid with purchase
-        /// coins at the gacha's price; a draw on type 2 also gives exchange coins (1, or 11 for ten).
+        /// The draws made so far: the pool's prizes come in turn.
+        /// </summary>
+        private int gashaDraws;
+
+        /// <summary>
+        /// One or ten draws from a gacha's pool, the pool's prizes in turn, paid with purchase coins
+        /// at the gacha's price; a draw on type 2 also gives exchange coins (1, or 11 for ten).
         /// </summary>
         private string DrawGashaPrize(Call call)
         {
@@ -323,7 +328,7 @@ namespace GameServer
             JsonArray reply = new JsonArray();
             for (int i = 0; i < count; i++)
             {
-                reply.Add(GrantPrize(pool[Random.Shared.Next(pool.Count)].AsObject()));
+                reply.Add(GrantPrize(pool[gashaDraws++ % pool.Count].AsObject()));
             }
             return Reply(reply);
         }

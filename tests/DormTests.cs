@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using GF.Battle;
+using UnityEngine;
+using Xunit;
+
+// H: the Dorm, from Home.
+public class DormTests
+{
+    static DormController EnterDorm()
+    {
+        Harness.SignIn();
+        Harness.Play("click Home/Main/Right/btnDorm", "wait 60");
+        Assert.Equal("Dorm", Application.loadedLevelName);
+        return DormController.instance;
+    }
+
+    [Fact]
+    public void DormShowsThePlayersRoomTheCharactersWalkAndAPatRaisesFavorByTheReply()
+    {
+        DormController dorm = EnterDorm();
+        Assert.Equal(new long[] { 1, 2, 3 }, dorm.listFurnitureCurrentFloor.Select(f => f.id).OrderBy(id => id));
+        Assert.Equal(new long[] { 1, 2 }, dorm.listCharacterCurrentFloor.Select(c => c.gun.id));
+        Dictionary<DormCharacterController, HashSet<BoardVector>> visited = dorm.listCharacterCurrentFloor.ToDictionary(c => c, c => new HashSet<BoardVector>());
+        // An idle lasts up to about 20 s before the next action walks somewhere.
+        for (int i = 0; i < 120 && !visited.Values.Any(cells => cells.Count > 1); i++)
+        {
+            Harness.Play("wait 10");
+            foreach (DormCharacterController c in dorm.listCharacterCurrentFloor) visited[c].Add(c.posCurrent);
+        }
+        Assert.Contains(visited.Values, cells => cells.Count > 1);
+
+        Gun handgun = dorm.listCharacterCurrentFloor[0].gun;
+        Harness.Play("call Canvas/InteractionArea/LoveItem ShowGunLoveItem.OnClickReceiveFaver", "wait 30");
+        Assert.Equal(50000 + 30000, handgun.favor);
+        Assert.Equal(2, handgun.canClick);
+        // Patted once until the next reset: a second pat sends nothing.
+        Harness.Play("call Canvas/InteractionArea/LoveItem ShowGunLoveItem.OnClickReceiveFaver", "wait 30");
+        Assert.Equal(80000, handgun.favor);
+    }
+
+    [Fact]
+    public void EditModePlacesMovesAndSavesAPieceRefusesAnOverlapThenRecyclesAndSells()
+    {
+        DormController dorm = EnterDorm();
+        string label = "Canvas/BoxPanel/FurnitureList/ItemPanel/Holder/FurnitureListLabel(Clone)";
+        Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
+            "call " + label + " CommonFurnitureListLabelController.PutInHouse");
+        DormFurnitureController chair = dorm.listFurnitureControllerCurrentFloor.Last();
+        Drag(chair, new BoardVector(3, 4));
+        Harness.Play("call Canvas DormUIController.Save", "wait 30");
+        Assert.Equal(DormMode.Home, dorm.currentMode);
+        EngineHost.RunGameCode(DormController.RequestDormList);
+        Harness.Play("wait 30");
+        Furniture saved = GameData.listFurniture.Find(f => f.id == chair.furniture.id);
+        Assert.Equal(1, saved.level);
+        Assert.Equal(new BoardVector(3, 4), saved.pos);
+
+        // A second chair dropped on the first: the board marks both, and saving is refused.
+        Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
+            "call " + label + " CommonFurnitureListLabelController.PutInHouse");
+        DormFurnitureController second = dorm.listFurnitureControllerCurrentFloor.Last();
+        Drag(second, new BoardVector(3, 4));
+        Assert.False(second.PosAvilible);
+        Assert.Contains("当前有家具的摆放位置重", Harness.Play("call Canvas DormUIController.Save", "wait 30", "show MessageBox(Clone)"));
+        Assert.Equal(DormMode.Edit, dorm.currentMode);
+
+        // The second goes back to the warehouse, then is traded for its gift.
+        EngineHost.RunGameCode(() => ((IDormDraggable)second).OnClick());
+        EngineHost.RunGameCode(DormFuRecycle.instance.Recycle);
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "call Canvas DormUIController.Save", "wait 30");
+        Assert.Equal(DormMode.Home, dorm.currentMode);
+        int cakes = GameData.listGift.Find(g => g.info.id == 1).num;
+        Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
+            "call " + label + " CommonFurnitureListLabelController.SellFu", "click Canvas/ShowSellFuInfo(Clone)/Windows/Sell",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Equal(cakes + 1, GameData.listGift.Find(g => g.info.id == 1).num);
+        Assert.Equal(4, GameData.listFurniture.Count);
+    }
+
+    // What DormInteractionController does for a drag that ends on a cell.
+    static void Drag(IDormDraggable piece, BoardVector cell)
+    {
+        EngineHost.RunGameCode(() =>
+        {
+            piece.OnDragBegin(cell);
+            piece.OnDragging(cell);
+            piece.OnDragEnd(cell);
+        });
+    }
+
+    [Fact]
+    public void AGiftRaisesTheCharactersFavorAndIsSpent()
+    {
+        DormController dorm = EnterDorm();
+        Gift cake = GameData.listGift.Find(g => g.info.id == 1);
+        Harness.Play("call Canvas DormUIController.OpenBoxes 2", "wait 10",
+            "call Canvas/BoxPanel/GiftList/ItemPanel/Holder/GiftListLabel(Clone) CommonGiftListLabelController.GiveGunGift",
+            "call Canvas/InteractionArea/LoveItem(Clone) ShowGunLoveItem.OnClickGiveGift", "wait 30");
+        Assert.Equal(30000, dorm.listCharacterCurrentFloor[1].gun.favor);
+        Assert.Equal(1, cake.num);
+        Assert.Contains("faverText \"3\"", Harness.Play("show Canvas/InteractionArea/LoveItem(Clone)"));
+    }
+
+    [Fact]
+    public void TheGachaDrawsAPrizeThenItsCoinsExchangeForAnotherAndABlackCardForAnOutfit()
+    {
+        EnterDorm();
+        int owned = GameData.listFurniture.Count + GameData.listGift.Sum(g => g.num);
+        Harness.Play("call Canvas DormUIController.OpenSupplyButton", "wait 30", "click GashaponController(Clone)/Bottom/PrizeDrawOneBtn", "wait 30",
+            "click furniturePerformanceObj(Clone)/Main Camera/Canvas/Skip", "wait 5", "click GashaponController(Clone)/GashaponRewardController/ConfirmBtn");
+        Assert.Equal(90, GameData.userInfo.purchaseCoin);
+        Assert.Equal(1, GameData.userInfo.exchangeCoin);
+        Assert.Equal(owned + 1, GameData.listFurniture.Count + GameData.listGift.Sum(g => g.num));
+
+        // The exchange buttons of the prize rows.
+        int furniture = GameData.listFurniture.Count;
+        EngineHost.RunGameCode(() => GashaponController.Instance.RequestExchange(GameData.listGashaPrizeInfo.Find(p => p.id == 1)));
+        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Equal(0, GameData.userInfo.exchangeCoin);
+        Assert.Equal(furniture + 1, GameData.listFurniture.Count);
+        Assert.NotEqual(0, GameData.listFurniture.Last().id);
+
+        EngineHost.RunGameCode(() => GashaponController.Instance.RequestBlackCardExchange(GameData.listBlackCardPrizeInfo.Find(p => p.id == 3)));
+        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Equal(0, GameData.userInfo.blackCardExchange);
+        Assert.Contains(GameData.listGift, g => g.info.id == 2 && g.num == 1);
+    }
+
+    [Fact]
+    public void DormInformationShowsTheRoomsComfortAreaAndFurniture()
+    {
+        EnterDorm();
+        string shown = Harness.Play("call Canvas DormUIController.OnClickDormInfo", "show Canvas/DormInfo(Clone)");
+        Assert.Contains("txComfort \"50/1000\"", shown);
+        Assert.Contains("txUseArea \"141/240\"", shown);
+        Assert.Contains("DormArrange(Clone) \"Plain chair\"", shown);
+    }
+}
