@@ -55,20 +55,12 @@ public static partial class Scenes
         Child(canvas, "BoxPanel/GiftList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/GiftListLabel");
 
         // The prefabs the dorm opens, with their saved arrays (their rank sprites).
-        CommonFurnitureListLabelController furnitureLabel = Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel");
-        furnitureLabel.RanSprites = new Sprite[4];
-        EngineHost.Wire(furnitureLabel);
-        CommonGiftListLabelController giftLabel = Prefab<CommonGiftListLabelController>("UGUIPrefabs/Common/GiftListLabel");
-        giftLabel.RanSprites = new Sprite[4];
-        EngineHost.Wire(giftLabel);
-        ShowSellFuInfo sellInfo = Prefab<ShowSellFuInfo>("UGUIPrefabs/Common/ShowSellFuInfo");
-        sellInfo.rankSprite = new Sprite[4];
-        EngineHost.Wire(sellInfo);
-        CommonIconController icon = Prefab<CommonIconController>("IconTemplate");
-        icon.spriteRankBG = new Sprite[6];
-        EngineHost.Wire(icon);
-        // The prize list window carries its script and renders in front of the camera; its rows' holders start without a label.
-        Prefab<CommonPrizeListController>("CommonPrizeListController").transform.position = canvas.transform.position;
+        Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel", label => label.RanSprites = new Sprite[4]);
+        Prefab<CommonGiftListLabelController>("UGUIPrefabs/Common/GiftListLabel", label => label.RanSprites = new Sprite[4]);
+        Prefab<ShowSellFuInfo>("UGUIPrefabs/Common/ShowSellFuInfo", info => info.rankSprite = new Sprite[4]);
+        Prefab<CommonIconController>("IconTemplate", icon => icon.spriteRankBG = new Sprite[6]);
+        // The prize list window carries its script; its rows' holders start without a label.
+        Prefab<CommonPrizeListController>("CommonPrizeListController");
         Prefab<CommonPrizeListLabelHolderController>("UGUIPrefabs/Common/GashaPrizeListLabelHolder");
     }
 
@@ -86,9 +78,17 @@ public static partial class Scenes
         board.axis = axis;
     }
 
-    // The script on a prefab the scene opens; its copies get the values set here (EngineHost.Wire fills the rest).
+    // The script on a prefab the scene opens; its copies get the values set here.
     static T Prefab<T>(string path) where T : Component
     {
         return ((GameObject)Resources.Load(path)).GetComponent<T>();
+    }
+
+    // The same, with the saved values set and the other references wired to placeholders.
+    static void Prefab<T>(string path, System.Action<T> saved) where T : Component
+    {
+        T script = Prefab<T>(path);
+        saved(script);
+        EngineHost.Wire(script);
     }
 }

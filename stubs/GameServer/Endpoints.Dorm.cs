@@ -26,15 +26,6 @@ namespace GameServer
         /// </summary>
         private const long PurchaseCoin = 41, ExchangeCoin = 42, BlackCard = 43;
 
-        private JsonArray UserRows(string key)
-        {
-            if (player.User[key] == null)
-            {
-                player.User[key] = new JsonArray();
-            }
-            return player.User[key].AsArray();
-        }
-
         private static JsonObject FindRow(JsonArray rows, string key, long id)
         {
             foreach (JsonNode row in rows)
@@ -49,7 +40,7 @@ namespace GameServer
 
         private long ItemCount(long itemId)
         {
-            JsonObject row = FindRow(UserRows("item_with_user_info"), "item_id", itemId);
+            JsonObject row = FindRow(player.List("item_with_user_info"), "item_id", itemId);
             return row == null ? 0 : Player.Number(row["number"]);
         }
 
@@ -65,7 +56,7 @@ namespace GameServer
         /// </summary>
         private string DormList(Call call)
         {
-            return Reply(new JsonObject { ["furniture_with_user_info"] = UserRows("furniture_with_user_info").DeepClone() });
+            return Reply(new JsonObject { ["furniture_with_user_info"] = player.List("furniture_with_user_info").DeepClone() });
         }
 
         /// <summary>
@@ -74,7 +65,7 @@ namespace GameServer
         /// </summary>
         private string DormPet(Call call)
         {
-            JsonObject gun = FindRow(UserRows("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
+            JsonObject gun = FindRow(player.List("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
             if (gun == null || Player.Number(gun["team_id"]) != Number(call, "dorm_id") || Player.Number(gun["can_click"]) != 1)
             {
                 return Error(2);
@@ -92,7 +83,7 @@ namespace GameServer
         private string ChangeFurniture(Call call)
         {
             long dorm = Number(call, "dorm_id");
-            JsonArray rows = UserRows("furniture_with_user_info");
+            JsonArray rows = player.List("furniture_with_user_info");
             JsonArray placed = call.Data["furn_pos"] as JsonArray;
             if (dorm < 1 || dorm > Player.Number(player.UserInfo["maxdorm"]) || placed == null)
             {
@@ -128,7 +119,7 @@ namespace GameServer
         /// </summary>
         private string SellFurniture(Call call)
         {
-            JsonArray rows = UserRows("furniture_with_user_info");
+            JsonArray rows = player.List("furniture_with_user_info");
             JsonArray ids = call.Data["ids"] as JsonArray;
             if (ids == null || ids.Count == 0)
             {
@@ -166,8 +157,8 @@ namespace GameServer
         {
             long giftId = Number(call, "item_id");
             info = player.FindRow("gift_item_info", "id", giftId);
-            gun = FindRow(UserRows("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
-            JsonObject owned = FindRow(UserRows("gift_with_user_info"), "item_id", giftId);
+            gun = FindRow(player.List("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
+            JsonObject owned = FindRow(player.List("gift_with_user_info"), "item_id", giftId);
             if (info == null || gun == null || owned == null || Player.Number(owned["number"]) < 1 || Player.Number(info["type"]) != type)
             {
                 return false;
@@ -213,7 +204,7 @@ namespace GameServer
                 return Error(2);
             }
             long skin = Player.Number(info["skin"]);
-            if (FindRow(UserRows("skin_with_user_info"), "skin_id", skin) != null)
+            if (FindRow(player.List("skin_with_user_info"), "skin_id", skin) != null)
             {
                 player.AddItem(BlackCard, 1);
             }

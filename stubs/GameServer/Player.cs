@@ -144,7 +144,7 @@ namespace GameServer
             Set(row, key, Number(row[key]) + delta);
         }
 
-        private JsonArray List(string key)
+        public JsonArray List(string key)
         {
             if (User[key] == null)
             {
