@@ -9,7 +9,7 @@ public static partial class Scenes
     static void Scene_IllustratedBook()
     {
         Canvas();
-        BookCamera();
+        Camera();
         GameObject book = Root("IllustratedBook", typeof(IllustratedBookController)).gameObject;
         // The four panel toggles share one group; the characters' is on.
         BookToggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
@@ -18,32 +18,32 @@ public static partial class Scenes
         BookList("UGUIPrefabs/IllustratedBook/ShowFuClassDetail", "Windows/Show/Items", "UGUIPrefabs/IllustratedBook/FuDetailItem");
         GameObject detail = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail");
         detail.transform.Find("Windows/Show").gameObject.AddComponent<ScrollRect>().content = (RectTransform)detail.transform.Find("Windows/Show/Items");
-        BookPrefab<IllustratedBookFuCollectionItem>("UGUIPrefabs/IllustratedBook/FuCollectionItem");
-        BookPrefab<IllustratedBookFuDetailItem>("UGUIPrefabs/IllustratedBook/FuDetailItem");
+        Prefab<IllustratedBookFuCollectionItem>("UGUIPrefabs/IllustratedBook/FuCollectionItem");
+        Prefab<IllustratedBookFuDetailItem>("UGUIPrefabs/IllustratedBook/FuDetailItem");
         // A story's portrait is saved shown nowhere yet: no name, id or place.
-        AVGPicController portrait = BookPrefab<AVGPicController>("UGUIPrefabs/AVG/PicController");
+        AVGPicController portrait = Prefab<AVGPicController>("UGUIPrefabs/AVG/PicController");
         portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
         // A piece's window: four rank sprites, two effect lines.
-        ShowFurnitureInfo furnitureInfo = BookPrefab<ShowFurnitureInfo>("UGUIPrefabs/Common/ShowFurnitureInfo");
+        ShowFurnitureInfo furnitureInfo = Prefab<ShowFurnitureInfo>("UGUIPrefabs/Common/ShowFurnitureInfo");
         furnitureInfo.rankSprite = new Sprite[4];
         furnitureInfo.effectText = new Text[2];
         // The count sits in a row of its own, hidden in the book.
         furnitureInfo.numText = furnitureInfo.transform.Find("Windows/Num/numText").gameObject.AddComponent<Text>();
         // A character's card holds four rank stars.
-        BookPrefab<IllustratedBookCharacterListLabelController>("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel").arrGoRank = new GameObject[4];
+        Prefab<IllustratedBookCharacterListLabelController>("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel").arrGoRank = new GameObject[4];
     }
 
     static void Scene_RankingList()
     {
         Canvas();
-        BookCamera();
+        Camera();
         GameObject ranking = Root("RankingList", typeof(RankingListUIController)).gameObject;
         // The list toggles share one group; the screen turns its last list on.
         BookToggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
         CommonListController items = ranking.transform.Find("Main/Items").gameObject.AddComponent<CommonListController>();
         items.labelPath = "UGUIPrefabs/RankingList/RankingListItem";
         items.childPrefab = (GameObject)Resources.Load(items.labelPath);
-        BookPrefab<RankingListItem>(items.labelPath);
+        Prefab<RankingListItem>(items.labelPath);
     }
 
     static void Scene_Setting()
@@ -125,18 +125,6 @@ public static partial class Scenes
         new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
     }
 
-    static void BookCamera()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-    }
-
-    // The script on a prefab the scene opens; its copies get the values set here.
-    static T BookPrefab<T>(string path) where T : Component
-    {
-        return ((GameObject)Resources.Load(path)).GetComponent<T>();
-    }
 }
 
 // The saved values of the adjutant's prefabs, set once the scene is built (so the rest of each prefab is wired as the

@@ -24,17 +24,17 @@ public static partial class Scenes
         ui.GiftSprites = new Sprite[2];
         ui.progresses = new Scrollbar[3];
         ui.rankPointSprites = new Sprite[4];
-        Child(canvas, "Home/Roomlist/RoomPrefab").AddComponent<RoomItem>().sprites = new Sprite[2];
-        Child(canvas, "BoxPanel/FurnitureList").AddComponent<CommonFurnitureListController>().sortImage = new Image[4];
-        Child(canvas, "BoxPanel/GiftList").AddComponent<CommonGiftListController>();
+        Part(canvas, "Home/Roomlist/RoomPrefab").AddComponent<RoomItem>().sprites = new Sprite[2];
+        Part(canvas, "BoxPanel/FurnitureList").AddComponent<CommonFurnitureListController>().sortImage = new Image[4];
+        Part(canvas, "BoxPanel/GiftList").AddComponent<CommonGiftListController>();
         // The recycle button starts with no piece selected.
         GameObject recycle = new GameObject("FuRecycle");
         recycle.AddComponent<Image>();
         recycle.AddComponent<DormFuRecycle>();
-        GameObject area = Child(canvas, "InteractionArea");
+        GameObject area = Part(canvas, "InteractionArea");
         area.AddComponent<Button>();
         area.AddComponent<DormInteractionController>().transCamera = rig.transform;
-        Child(area, "LoveItem/emojiObject/Image");
+        Part(area, "LoveItem/emojiObject/Image");
         area.transform.Find("LoveItem").gameObject.AddComponent<ShowGunLoveItem>();
 
         DormController room = (DormController)Root("Dorm", typeof(DormController));
@@ -51,8 +51,8 @@ public static partial class Scenes
         Board(dorm, "Boards/CarpetBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
 
         // The lists make their rows from label prefabs (the lists keep no row of their own).
-        Child(canvas, "BoxPanel/FurnitureList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/FurnitureListLabel");
-        Child(canvas, "BoxPanel/GiftList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/GiftListLabel");
+        Part(canvas, "BoxPanel/FurnitureList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/FurnitureListLabel");
+        Part(canvas, "BoxPanel/GiftList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/GiftListLabel");
 
         // The prefabs the dorm opens, with their saved arrays (their rank sprites).
         Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel", label => label.RanSprites = new Sprite[4]);
@@ -64,24 +64,12 @@ public static partial class Scenes
         Prefab<CommonPrizeListLabelHolderController>("UGUIPrefabs/Common/GashaPrizeListLabelHolder");
     }
 
-    // A child at PATH under a layout object, made as the layout holds it.
-    static GameObject Child(GameObject parent, string path)
-    {
-        return parent.transform.Find(path).gameObject;
-    }
-
     static void Board(GameObject dorm, string path, float width, float height, DormFurnitureBoardController.BoardAxis axis)
     {
-        DormFurnitureBoardController board = Child(dorm, path).AddComponent<DormFurnitureBoardController>();
+        DormFurnitureBoardController board = Part(dorm, path).AddComponent<DormFurnitureBoardController>();
         board.width = width;
         board.height = height;
         board.axis = axis;
-    }
-
-    // The script on a prefab the scene opens; its copies get the values set here.
-    static T Prefab<T>(string path) where T : Component
-    {
-        return ((GameObject)Resources.Load(path)).GetComponent<T>();
     }
 
     // The same, with the saved values set and the other references wired to placeholders.

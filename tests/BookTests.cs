@@ -21,7 +21,7 @@ public class BookTests
         string piece = Harness.Play("click IllustratedBook/Left/LeftButtonToggleGroup/FurnitureButton", "wait 30",
             "click IllustratedBook/Main/FuClassList(Clone)/Items/Holder/FuCollectionItem(Clone)", "wait 30",
             "click Canvas/ShowFuClassDetail(Clone)/Windows/Show/Items/Holder/FuDetailItem(Clone)", "wait 10", "show Canvas");
-        Assert.Contains("Num \"2/3\"", Harness.Play("show IllustratedBook/Main/FuClassList(Clone)"));
+        Assert.Contains("Num \"3/4\"", Harness.Play("show IllustratedBook/Main/FuClassList(Clone)"));
         Assert.Contains("Name \"Plain chair\"", piece);
         Assert.Contains("explainText \"A wooden floor.\"", piece);
 
