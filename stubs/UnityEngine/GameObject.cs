@@ -487,6 +487,8 @@ namespace UnityEngine
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Array arr = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 0);
+                        // A list of art (sprites, textures, ...) the code picks from by index: blank entries for the indices it reads.
+                        if (arr.Length == 0 && !typeof(GameObject).IsAssignableFrom(ft.GetElementType()) && !typeof(Component).IsAssignableFrom(ft.GetElementType())) arr = Array.CreateInstance(ft.GetElementType(), 16);
                         for (int i = 0; i < arr.Length; i++)
                         {
                             if ((Object)arr.GetValue(i) == null) arr.SetValue(Placeholder(ft.GetElementType(), f.Name + i, sceneBuild), i);
