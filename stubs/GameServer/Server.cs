@@ -176,7 +176,7 @@ namespace GameServer
         /// <summary>
         /// The catchdata file by its path; the notice pages the server list names (player.json
         /// "pages"); a call naming a controller and action (c, a) to the server
-        /// list or the account server; anything else to the game endpoint its path ends with.
+        /// list, the account server or the billing; anything else to the game endpoint its path ends with.
         /// </summary>
         public Response Route(Call call)
         {
@@ -199,6 +199,10 @@ namespace GameServer
             if (c == "game" && a != null)
             {
                 return ServerList.Answer(a, call);
+            }
+            if ((c == "micasdk" || c == "sdk") && a != null)
+            {
+                return Endpoints.Billing(c + "/" + a, call);
             }
             return Endpoints.Answer(call);
         }
