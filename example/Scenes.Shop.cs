@@ -7,10 +7,7 @@ public static partial class Scenes
     static void Scene_Mall()
     {
         Canvas();
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        EngineHost.MarkLayout(camera);
-        camera.AddComponent<Camera>();
+        ShopMailCamera();
         Root("MelvofenAndroidUserCenter", typeof(MelvofenAndroidUserCenter));
         Transform mall = Root("Mall", typeof(MallController)).transform;
         Part("Top", typeof(MallTopController));

@@ -30,6 +30,11 @@ public class ShareButtonController : _tBaseUIElement<ShareButtonController>
 
     public void OnClick()
     {
+        if (BeforeShare != null)
+        {
+            BeforeShare(() => StartCoroutine(MelvofenAndroidUserCenter.Share()));
+            return;
+        }
         StartCoroutine(MelvofenAndroidUserCenter.Share());
     }
 }

@@ -1,0 +1,71 @@
+// The scenes Mail and Home as the editor would have saved them (Home: the parts the events panel needs), and the
+// achievements' list prefab.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // The mail list (its rows under it) shown, its empty-state marker and the open mail's panel (which hides the same list
+    // while a mail is open) hidden.
+    static void Scene_Mail()
+    {
+        Canvas();
+        MailController mail = (MailController)Root("Mail", typeof(MailController));
+        mail.goList = ShopMailPart(mail.transform, "goList", true);
+        mail.mailHolder = ShopMailPart(mail.goList.transform, "mailHolder", true).transform;
+        mail.goMailNoMail = ShopMailPart(mail.transform, "goMailNoMail", false);
+        mail.mailContentController = ShopMailPart(mail.transform, "mailContentController", false);
+        mail.mailContentController.AddComponent<MailContentController>().goList = mail.goList;
+    }
+
+    // The scene Home: the home screen and its events panel (HomeEventController, "HomeEvent"), whose panel (Event) is
+    // hidden until opened. The panel's side list holds, in the order the code indexes it, the daily and the event sign-in,
+    // the seven days, the first purchase and the lottery, and apart the CD key's entry; each entry's button shows its page
+    // (Event/Background/Main/...), the lottery's page holding DrawEventController.
+    static void Scene_Home()
+    {
+        Canvas();
+        Root("Home", typeof(HomeController));
+        HomeEventController events = (HomeEventController)Root("HomeEvent", typeof(HomeEventController));
+        events.canvas = events.gameObject;
+        Transform panel = ShopMailPart(events.transform, "Event", false).transform;
+        events.systemNoticeWindows = ShopMailPart(panel, "SystemAnnouncementWindow", false);
+        events.updataLogWindows = ShopMailPart(panel, "UpdateInfoWindow", false);
+        Transform side = ShopMailPart(panel, "Background/Left", true).transform;
+        Transform main = ShopMailPart(panel, "Background/Main", true).transform;
+        events.cursor = ShopMailPart(side, "cursor", true).transform;
+        events.listEvent = new System.Collections.Generic.List<HomeEventListItemController>();
+        events.goArray = new GameObject[5];
+        string[] pages = { "Attendance", "CDKey", "7days", "FirstPurchase", "Draw" };
+        for (int i = 0; i < pages.Length; i++) events.goArray[i] = ShopMailPart(main, pages[i], false);
+        events.goArray[4].AddComponent<DrawEventController>();
+        events.attendanceIconHolder = ShopMailPart(events.goArray[0].transform, "Icons", true).transform;
+        HomeEntry("Attendance1", HomeEventListItemController.EventType.attendance, 1);
+        HomeEntry("Attendance2", HomeEventListItemController.EventType.attendance, 2);
+        HomeEntry("SevenSupply", HomeEventListItemController.EventType.SevenSupply, 0);
+        HomeEntry("FirstPurchase", HomeEventListItemController.EventType.FirstPurchase, 0);
+        HomeEntry("Draw", HomeEventListItemController.EventType.draw, 0);
+        events.goCDKeyToggle = HomeEntry("CDKey", HomeEventListItemController.EventType.CDKey, 0).gameObject;
+        events.listEvent.Remove(events.goCDKeyToggle.GetComponent<HomeEventListItemController>());
+
+        HomeEventListItemController HomeEntry(string name, HomeEventListItemController.EventType type, int subId)
+        {
+            GameObject go = ShopMailPart(side, name, true);
+            HomeEventListItemController entry = go.AddComponent<HomeEventListItemController>();
+            entry.type = type;
+            entry.subId = subId;
+            go.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(entry.OnClick);
+            events.listEvent.Add(entry);
+            return entry;
+        }
+    }
+
+    // The achievements' list the illustrated book opens: its rows scroll in ScrollList, whose content is Items; the row
+    // they copy and the filter's options are hidden.
+    static void Prefabs_Achievements()
+    {
+        GameObject list = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/AchievementList");
+        list.transform.Find("ScrollList").gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)list.transform.Find("ScrollList/Items");
+        list.transform.Find("ScrollList/Items/Achievement").gameObject.SetActive(false);
+        list.transform.Find("Top/FilterBG/Options").gameObject.SetActive(false);
+    }
+}
