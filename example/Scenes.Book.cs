@@ -118,13 +118,6 @@ public static partial class Scenes
     }
 
     // Home with the saved values of the adjutant's prefabs (BookPrefabs).
-    static void Scene_Home()
-    {
-        Canvas();
-        Root("Home", typeof(HomeController));
-        new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
-    }
-
 }
 
 // The saved values of the adjutant's prefabs, set once the scene is built (so the rest of each prefab is wired as the

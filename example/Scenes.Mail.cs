@@ -25,6 +25,7 @@ public static partial class Scenes
     {
         Canvas();
         Root("Home", typeof(HomeController));
+        new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
         HomeEventController events = (HomeEventController)Root("HomeEvent", typeof(HomeEventController));
         events.canvas = events.gameObject;
         Transform panel = ShopMailPart(events.transform, "Event", false).transform;

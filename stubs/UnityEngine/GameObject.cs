@@ -517,7 +517,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 if (!CanStandIn(ft)) return null;
-                if (sceneBuild && !IsEngineType(ft))
+                if (!IsEngineType(ft))
                 {
                     foreach (GameObject g in SceneObjects())
                     {
