@@ -37,7 +37,8 @@ public static class Program
             case "click": GameObject target = Find(w[1]); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
-            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y | type PATH TEXT | show [PATH] | wait N | quit"); break;
         }
     }
 
@@ -60,6 +61,18 @@ public static class Program
             if (c is IPointerUpHandler up) up.OnPointerUp(e);
             if (c is IPointerClickHandler click) click.OnPointerClick(e);
         }
+    }
+
+    // A drag of the object to the screen point (X, Y) in pixels: begin, one move, end.
+    static void Drag(GameObject go, string point)
+    {
+        string[] xy = point.Split(' ');
+        Vector2 to = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+        PointerEventData e = new PointerEventData(EventSystem.current) { position = to, dragging = true, pointerDrag = go };
+        e.pointerCurrentRaycast = new RaycastResult { screenPosition = to };
+        foreach (Component c in go.GetComponents<Component>()) if (c is IBeginDragHandler begin) begin.OnBeginDrag(e);
+        foreach (Component c in go.GetComponents<Component>()) if (c is IDragHandler drag) drag.OnDrag(e);
+        foreach (Component c in go.GetComponents<Component>()) if (c is IEndDragHandler end) end.OnEndDrag(e);
     }
 
     static void Call(GameObject go, string rest)

@@ -142,7 +142,7 @@ namespace UnityEngine
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !asset) EngineHost.behaviours.Add(mb);
-            if (layout && !EngineHost.building) WireComponent(c, false);
+            if (layout && (!EngineHost.building || asset)) WireComponent(c, false);
             if (mb != null && !asset && !EngineHost.building && activeInHierarchy)
             {
                 mb.Awaken();
