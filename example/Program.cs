@@ -38,7 +38,7 @@ public static class Program
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
             case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
-            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | show [PATH] | wait N | quit"); break;
         }
     }
 
@@ -63,15 +63,17 @@ public static class Program
         }
     }
 
-    // A drag of the object to the screen point (X, Y) in pixels: begin, one move, end.
+    // A drag of the object to the screen point (X, Y) in pixels: begin, one move, the drop on TARGET (a path), end.
     static void Drag(GameObject go, string point)
     {
         string[] xy = point.Split(' ');
+        GameObject target = xy.Length > 2 ? Find(xy[2]) : null;
         Vector2 to = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
         PointerEventData e = new PointerEventData(EventSystem.current) { position = to, dragging = true, pointerDrag = go };
         e.pointerCurrentRaycast = new RaycastResult { screenPosition = to };
         foreach (Component c in go.GetComponents<Component>()) if (c is IBeginDragHandler begin) begin.OnBeginDrag(e);
         foreach (Component c in go.GetComponents<Component>()) if (c is IDragHandler drag) drag.OnDrag(e);
+        if (target != null) foreach (Component c in target.GetComponents<Component>()) if (c is IDropHandler drop) drop.OnDrop(e);
         foreach (Component c in go.GetComponents<Component>()) if (c is IEndDragHandler end) end.OnEndDrag(e);
     }
 

@@ -31,6 +31,42 @@ public static partial class Scenes
         }
         formation.commonToggleGruopController = formation.transform.Find("Formation/Left/Scroller/Team").gameObject.AddComponent<CommonToggleGroupController>();
         formation.listController = CharacterList(formation.gameObject);
+        TileSettingPrefab();
+    }
+
+    // The grid screen (FormationSettingController): nine tiles and their buff displays, each with the 3x3 preview of a
+    // character's buff cells.
+    static void TileSettingPrefab()
+    {
+        FormationSettingController setting = Prefab<FormationSettingController>("UGUIPrefabs/Formation/TileSetting");
+        Cells(setting.tilePrefabController.gameObject);
+        FormationTileController tile = setting.prefabTile.GetComponent<FormationTileController>();
+        Unset(tile.spine);
+        Unset(tile.effectedHud);
+        Unset(tile.currentHud);
+        Cells(Part(tile.gameObject, "TileGridLayout"));
+        FormationTileHUDController hud = setting.prefabHUD.GetComponent<FormationTileHUDController>();
+        Unset(hud.parentController);
+        hud.arrGoEffect = new GameObject[8];
+        hud.arrGoCurrent = new GameObject[8];
+        for (int i = 0; i < 8; i++)
+        {
+            hud.arrGoEffect[i] = Part(hud.gameObject, "Effect" + (i + 1));
+            hud.arrGoCurrent[i] = Part(hud.gameObject, "Current" + (i + 1));
+        }
+        hud.arrSpriteGunType = new Sprite[9];
+    }
+
+    // The nine cells of a 3x3 preview (TilePrefabController).
+    static void Cells(GameObject grid)
+    {
+        for (int i = 1; i <= 9; i++) Part(grid, "Cell" + i);
+    }
+
+    // The part of a prefab or layout at the path, as saved in it.
+    static GameObject Part(GameObject go, string path)
+    {
+        return go.transform.Find(path).gameObject;
     }
 
     // The character list (CommonCharacterListController) under a screen: its scroll view moves the holders into view.
