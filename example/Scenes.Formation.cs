@@ -7,9 +7,10 @@ public static partial class Scenes
 {
     static void Scene_Formation()
     {
-        Canvas();
+        GameObject canvas = Canvas();
         CharacterListPrefabs();
-        Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel").arrSprite = new Sprite[3];
+        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
+        if (First(teamLabel)) teamLabel.arrSprite = new Sprite[3];
 
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -18,6 +19,8 @@ public static partial class Scenes
         formation.goFormation = Child(formation.gameObject, "goFormation");
         formation.arrCharacterLabel = new FormationCharacterLabelController[5];
         formation.arrEquipInfo = new FormationShowEquipInfoController[5];
+        FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
+        if (First(slot)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
         for (int i = 0; i < 5; i++)
         {
             FormationCharacterLabelController label = Child(formation.goFormation, "Label" + (i + 1)).AddComponent<FormationCharacterLabelController>();
@@ -28,10 +31,57 @@ public static partial class Scenes
             tap.id = i + 1;
             formation.arrCharacterLabel[i] = label;
             formation.arrEquipInfo[i] = Child(label.gameObject, "EquipInfo").AddComponent<FormationShowEquipInfoController>();
+            formation.arrEquipInfo[i].prefabSlot = slot.gameObject;
         }
         formation.commonToggleGruopController = formation.transform.Find("Formation/Left/Scroller/Team").gameObject.AddComponent<CommonToggleGroupController>();
         formation.listController = CharacterList(formation.gameObject);
         TileSettingPrefab();
+        EquipmentList(canvas);
+    }
+
+    // The equipment list (CommonEquipmentListController) on the canvas, where the code looks for it first: its scroll view
+    // moves the holders into view; a holder's button picks its equipment. It waits, not yet asked for anything.
+    static void EquipmentList(GameObject canvas)
+    {
+        GameObject go = Child(canvas, "EquipmentList");
+        ScrollRect scroll = go.AddComponent<ScrollRect>();
+        CommonEquipmentListController list = go.AddComponent<CommonEquipmentListController>();
+        list.listType = EquipListType.Store;
+        list.transformItems = Child(go, "transformItems").transform;
+        list.arrSpriteOrderIcon = new Sprite[6];
+        list.arrSpriteFilterIcon = new Sprite[15];
+        list.arrGoCategory = new GameObject[0];
+        scroll.content = (RectTransform)list.transformItems;
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        foreach (string path in new[] { "UGUIPrefabs/Common/EquipmentListLabel", "UGUIPrefabs/Common/EquipmentListLabelEmpty" })
+        {
+            CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>(path);
+            if (!First(label)) continue;
+            Unset(label.parentController);
+            label.arrImageType = new Sprite[14];
+            label.arrImageRankBackground = new Sprite[5];
+            // The enhancement level sits in its frame, which the label hides at level 0.
+            Unset(label.textLevel);
+            label.textLevel = Part(label.gameObject, "LevelFrame/textLevel").GetComponent<Text>();
+            label.GetComponent<Button>().onClick.AddPersistentListener(label, "OnPointerClick");
+        }
+        CommonEquipmentListLabelHolderController holder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
+        if (First(holder))
+        {
+            Unset(holder.parentController);
+            Unset(holder.currentLabel);
+            holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
+        }
+        list.panelController = Child(go, "ChangePanel").AddComponent<CommonEquipmentListChangePanelController>();
+        list.panelController.leftLabel = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"));
+        list.panelController.rightLabel = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"));
+        list.panelController.leftLabel.transform.SetParent(list.panelController.transform, false);
+        list.panelController.rightLabel.transform.SetParent(list.panelController.transform, false);
+        list.panelController.gameObject.SetActive(false);
+        // The first entry, "take off", as the list makes it.
+        list.emptyLabelController = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabelEmpty"));
+        list.emptyLabelController.transform.SetParent(list.transformItems, false);
+        list.emptyLabelController.parentController = list;
     }
 
     // The grid screen (FormationSettingController): nine tiles and their buff displays, each with the 3x3 preview of a
@@ -39,6 +89,7 @@ public static partial class Scenes
     static void TileSettingPrefab()
     {
         FormationSettingController setting = Prefab<FormationSettingController>("UGUIPrefabs/Formation/TileSetting");
+        if (!First(setting)) return;
         Cells(setting.tilePrefabController.gameObject);
         FormationTileController tile = setting.prefabTile.GetComponent<FormationTileController>();
         Unset(tile.spine);
@@ -78,7 +129,7 @@ public static partial class Scenes
         list.transformItems = Child(go, "transformItems").transform;
         list.arrSpriteFilterIcon = new Sprite[9];
         scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddListener(v => list.OnListMove());
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
         go.SetActive(false);
         return list;
     }
@@ -88,6 +139,7 @@ public static partial class Scenes
         foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
         {
             CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>(path);
+            if (!First(label)) continue;
             CharacterLabelArrays(label);
             label.arrSpriteStatus = new Sprite[5];
             label.arrSpriteTeam = new Sprite[8];
@@ -95,8 +147,10 @@ public static partial class Scenes
             Unset(label.parentController);
         }
         CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
+        if (!First(holder)) return;
         Unset(holder.parentController);
         Unset(holder.currentLabel);
+        holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
     }
 
     // A character card's sprites: the dummy-link badges 2-5, the frames of ranks 4-6, one icon per gun type.
@@ -113,10 +167,18 @@ public static partial class Scenes
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
     }
 
+    static readonly System.Collections.Generic.HashSet<Object> setUp = new System.Collections.Generic.HashSet<Object>();
+
+    // Whether the prefab is met for the first time (it keeps what was set up on it across scene loads).
+    static bool First(Component prefab)
+    {
+        return setUp.Add(prefab);
+    }
+
     // A reference the game sets at run time, empty in the saved prefab: the blank stand-in made for it goes.
     static void Unset(Component c)
     {
-        Object.DestroyImmediate(c.gameObject);
+        if (c) Object.DestroyImmediate(c.gameObject);
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -28,11 +28,17 @@ public class Equip
     public EquipInfo info;
 
     /// <summary>
-    /// The gun wearing it and the slot (1 to 3); 0 / null when it lies in the warehouse.
+    /// The gun wearing it and the slot (1 to 3); 0 / null when it lies in the warehouse: an
+    /// equipment whose gunId is set to 0 holds no slot any more.
     /// </summary>
     public long gunId;
     public GF.Battle.Gun gun;
-    public int slotWithGun;
+    public int slotWithGun
+    {
+        get { return gunId != 0 ? slot : 0; }
+        set { slot = value; }
+    }
+    private int slot;
 
     public int equip_level;
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityEvent<T0> (Unity engine): an event with one argument that keeps and calls its listeners.
+// Stand-in for UnityEngine.Events.UnityEvent<T0> (Unity engine): an event with one argument that keeps and calls its listeners and its saved calls.
 namespace UnityEngine.Events
 {
     public class UnityEvent<T0> : UnityEventBase
@@ -19,6 +19,7 @@ namespace UnityEngine.Events
             {
                 call(arg0);
             }
+            InvokePersistent();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event with no argument that keeps and calls its listeners.
+// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event with no argument that keeps and calls its listeners and its saved calls.
 namespace UnityEngine.Events
 {
     public class UnityEvent : UnityEventBase
@@ -19,6 +19,7 @@ namespace UnityEngine.Events
             {
                 call();
             }
+            InvokePersistent();
         }
     }
 }

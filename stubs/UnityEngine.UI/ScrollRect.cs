@@ -6,6 +6,7 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
+        [System.Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
         }
