@@ -37,6 +37,39 @@ public static partial class Scenes
         formation.listController = CharacterList(formation.gameObject);
         TileSettingPrefab();
         EquipmentList(canvas);
+        GunStatePrefab();
+        IconTemplate();
+    }
+
+    // The icon of an item, equipment or character (CommonIconController): one background per rank.
+    static void IconTemplate()
+    {
+        CommonIconController icon = ((GameObject)Resources.Load("IconTemplate")).GetComponent<CommonIconController>();
+        if (First(icon)) icon.spriteRankBG = new Sprite[7];
+    }
+
+    // A character's detail screen (FormationCharacterStatusController): its card sprites, rank stars and the three
+    // equipment slots.
+    static void GunStatePrefab()
+    {
+        FormationCharacterStatusController state = Prefab<FormationCharacterStatusController>("GunState");
+        if (!First(state)) return;
+        state.arrSpriteType = new Sprite[8];
+        state.arrSpriteNumber = new Sprite[4];
+        // The oath button and the background each show one of two pictures: bonded or not.
+        state.buttonBond.GetComponent<CommonPicController>().arrPic = new Sprite[2];
+        Part(state.gameObject, "background").GetComponent<CommonPicController>().arrPic = new Sprite[2];
+        state.imageStar = new GameObject[6];
+        for (int i = 0; i < 6; i++) state.imageStar[i] = Part(state.gameObject, "Stars/Star" + (i + 1));
+        state.arrEquipLabel = new FormationEquipLabelController[3];
+        for (int i = 0; i < 3; i++)
+        {
+            FormationEquipLabelController slot = Part(state.goEquipment, "Slot" + (i + 1)).GetComponent<FormationEquipLabelController>();
+            slot.SlotID = i + 1;
+            slot.arrCategorySprite = new Sprite[3];
+            slot.prefabsEquipListLabel = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel").gameObject;
+            state.arrEquipLabel[i] = slot;
+        }
     }
 
     // The equipment list (CommonEquipmentListController) on the canvas, where the code looks for it first: its scroll view
