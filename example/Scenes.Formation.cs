@@ -1,5 +1,7 @@
 // The scenes Formation and StoreRoom (JOBS D) as the editor saved them: the objects their controllers are joined to,
-// the sizes of the sprite and label arrays their code indexes, and the prefabs these screens make, with their arrays.
+// the sizes of the sprite and label arrays their code indexes, and the prefabs these screens make, with their arrays and
+// their wired events.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,44 +10,136 @@ public static partial class Scenes
     static void Scene_Formation()
     {
         GameObject canvas = Canvas();
-        CharacterListPrefabs();
-        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
-        if (First(teamLabel)) teamLabel.arrSprite = new Sprite[3];
-
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        SharedPrefabs();
+        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
+        if (First(teamLabel)) teamLabel.arrSprite = new Sprite[3];
+        FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
+        if (First(slot)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
+        TileSettingPrefab();
+
         FormationController formation = (FormationController)Root("Formation", typeof(FormationController));
         formation.goFormation = Child(formation.gameObject, "goFormation");
         formation.arrCharacterLabel = new FormationCharacterLabelController[5];
         formation.arrEquipInfo = new FormationShowEquipInfoController[5];
-        FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
-        if (First(slot)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
         for (int i = 0; i < 5; i++)
         {
             FormationCharacterLabelController label = Child(formation.goFormation, "Label" + (i + 1)).AddComponent<FormationCharacterLabelController>();
             CharacterLabelArrays(label);
             label.arrSpriteStatus = new Sprite[4];
             label.arrGunEquipRank = new Image[3];
-            FormationCharacterLabelInteractionController tap = Child(label.gameObject, "Interaction").AddComponent<FormationCharacterLabelInteractionController>();
-            tap.id = i + 1;
+            Child(label.gameObject, "Interaction").AddComponent<FormationCharacterLabelInteractionController>().id = i + 1;
             formation.arrCharacterLabel[i] = label;
             formation.arrEquipInfo[i] = Child(label.gameObject, "EquipInfo").AddComponent<FormationShowEquipInfoController>();
             formation.arrEquipInfo[i].prefabSlot = slot.gameObject;
         }
         formation.commonToggleGruopController = formation.transform.Find("Formation/Left/Scroller/Team").gameObject.AddComponent<CommonToggleGroupController>();
-        formation.listController = CharacterList(formation.gameObject);
-        TileSettingPrefab();
-        EquipmentList(canvas);
-        GunStatePrefab();
-        IconTemplate();
+
+        // The character list waits hidden; the equipment list is found on the canvas by name, so it is there, not yet
+        // asked for anything.
+        GameObject characters = Child(formation.gameObject, "listController");
+        formation.listController = CharacterList(characters);
+        characters.SetActive(false);
+        CommonEquipmentListController equipment = EquipmentList(Child(canvas, "EquipmentList"));
+        equipment.listType = EquipListType.Store;
+        equipment.panelController = Child(equipment.gameObject, "ChangePanel").AddComponent<CommonEquipmentListChangePanelController>();
+        equipment.panelController.leftLabel = Made(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"), equipment.panelController.transform);
+        equipment.panelController.rightLabel = Made(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"), equipment.panelController.transform);
+        equipment.panelController.gameObject.SetActive(false);
+        // The first entry, "take off", as the list makes it.
+        equipment.emptyLabelController = Made(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabelEmpty"), equipment.transformItems);
+        equipment.emptyLabelController.parentController = equipment;
     }
 
-    // The icon of an item, equipment or character (CommonIconController): one background per rank.
-    static void IconTemplate()
+    static void Scene_StoreRoom()
     {
+        Canvas();
+        SharedPrefabs();
+        CommonCharacterListController characters = Prefab<CommonCharacterListController>("UGUIPrefabs/Common/CharacterList");
+        if (First(characters)) CharacterList(characters.gameObject);
+        CommonEquipmentListController equipment = Prefab<CommonEquipmentListController>("UGUIPrefabs/Common/EquipmentList");
+        if (First(equipment))
+        {
+            EquipmentList(equipment.gameObject);
+            Unset(equipment.emptyLabelController);
+        }
+        StoreRoomController store = (StoreRoomController)Root("StoreRoom", typeof(StoreRoomController));
+        // Each tab shows one of two pictures: chosen or not.
+        store.CharacterSprites = new Sprite[2];
+        store.EquipSprites = new Sprite[2];
+        store.PropSprites = new Sprite[2];
+    }
+
+    // The prefabs both screens make: the rows of the character and equipment lists, a character's detail screen, the icon.
+    static void SharedPrefabs()
+    {
+        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
+        {
+            CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>(path);
+            if (!First(label)) continue;
+            CharacterLabelArrays(label);
+            label.arrSpriteStatus = new Sprite[5];
+            label.arrSpriteTeam = new Sprite[8];
+            label.arrSpriteTeamLeader = new Sprite[8];
+            Unset(label.parentController);
+        }
+        CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
+        if (First(holder))
+        {
+            Unset(holder.parentController);
+            Unset(holder.currentLabel);
+            holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
+        }
+        foreach (string path in new[] { "UGUIPrefabs/Common/EquipmentListLabel", "UGUIPrefabs/Common/EquipmentListLabelEmpty" })
+        {
+            CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>(path);
+            if (!First(label)) continue;
+            label.arrImageType = new Sprite[14];
+            label.arrImageRankBackground = new Sprite[5];
+            // The enhancement level sits in its frame, which the label hides at level 0.
+            Unset(label.textLevel);
+            label.textLevel = Part(label.gameObject, "LevelFrame/textLevel").GetComponent<Text>();
+            label.GetComponent<Button>().onClick.AddPersistentListener(label, "OnPointerClick");
+        }
+        CommonEquipmentListLabelHolderController equipHolder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
+        if (First(equipHolder))
+        {
+            Unset(equipHolder.parentController);
+            Unset(equipHolder.currentLabel);
+            equipHolder.GetComponent<Button>().onClick.AddPersistentListener(equipHolder, "OnClick");
+        }
+        GunStatePrefab();
         CommonIconController icon = ((GameObject)Resources.Load("IconTemplate")).GetComponent<CommonIconController>();
+        // One background per rank.
         if (First(icon)) icon.spriteRankBG = new Sprite[7];
+    }
+
+    // The character list (CommonCharacterListController): its scroll view, when it moves, brings the holders into view.
+    static CommonCharacterListController CharacterList(GameObject go)
+    {
+        ScrollRect scroll = go.GetComponent<ScrollRect>();
+        CommonCharacterListController list = go.GetComponent<CommonCharacterListController>();
+        list.transformItems = Part(go, "transformItems").transform;
+        list.arrSpriteFilterIcon = new Sprite[9];
+        scroll.content = (RectTransform)list.transformItems;
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        return list;
+    }
+
+    // The equipment list (CommonEquipmentListController): the same scroll view; sort and filter icons.
+    static CommonEquipmentListController EquipmentList(GameObject go)
+    {
+        ScrollRect scroll = go.GetComponent<ScrollRect>();
+        CommonEquipmentListController list = go.GetComponent<CommonEquipmentListController>();
+        list.transformItems = Part(go, "transformItems").transform;
+        list.arrSpriteOrderIcon = new Sprite[6];
+        list.arrSpriteFilterIcon = new Sprite[15];
+        list.arrGoCategory = new GameObject[0];
+        scroll.content = (RectTransform)list.transformItems;
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        return list;
     }
 
     // A character's detail screen (FormationCharacterStatusController): its card sprites, rank stars and the three
@@ -70,51 +164,6 @@ public static partial class Scenes
             slot.prefabsEquipListLabel = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel").gameObject;
             state.arrEquipLabel[i] = slot;
         }
-    }
-
-    // The equipment list (CommonEquipmentListController) on the canvas, where the code looks for it first: its scroll view
-    // moves the holders into view; a holder's button picks its equipment. It waits, not yet asked for anything.
-    static void EquipmentList(GameObject canvas)
-    {
-        GameObject go = Child(canvas, "EquipmentList");
-        ScrollRect scroll = go.AddComponent<ScrollRect>();
-        CommonEquipmentListController list = go.AddComponent<CommonEquipmentListController>();
-        list.listType = EquipListType.Store;
-        list.transformItems = Child(go, "transformItems").transform;
-        list.arrSpriteOrderIcon = new Sprite[6];
-        list.arrSpriteFilterIcon = new Sprite[15];
-        list.arrGoCategory = new GameObject[0];
-        scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
-        foreach (string path in new[] { "UGUIPrefabs/Common/EquipmentListLabel", "UGUIPrefabs/Common/EquipmentListLabelEmpty" })
-        {
-            CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>(path);
-            if (!First(label)) continue;
-            Unset(label.parentController);
-            label.arrImageType = new Sprite[14];
-            label.arrImageRankBackground = new Sprite[5];
-            // The enhancement level sits in its frame, which the label hides at level 0.
-            Unset(label.textLevel);
-            label.textLevel = Part(label.gameObject, "LevelFrame/textLevel").GetComponent<Text>();
-            label.GetComponent<Button>().onClick.AddPersistentListener(label, "OnPointerClick");
-        }
-        CommonEquipmentListLabelHolderController holder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
-        if (First(holder))
-        {
-            Unset(holder.parentController);
-            Unset(holder.currentLabel);
-            holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
-        }
-        list.panelController = Child(go, "ChangePanel").AddComponent<CommonEquipmentListChangePanelController>();
-        list.panelController.leftLabel = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"));
-        list.panelController.rightLabel = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel"));
-        list.panelController.leftLabel.transform.SetParent(list.panelController.transform, false);
-        list.panelController.rightLabel.transform.SetParent(list.panelController.transform, false);
-        list.panelController.gameObject.SetActive(false);
-        // The first entry, "take off", as the list makes it.
-        list.emptyLabelController = Object.Instantiate(Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabelEmpty"));
-        list.emptyLabelController.transform.SetParent(list.transformItems, false);
-        list.emptyLabelController.parentController = list;
     }
 
     // The grid screen (FormationSettingController): nine tiles and their buff displays, each with the 3x3 preview of a
@@ -147,45 +196,6 @@ public static partial class Scenes
         for (int i = 1; i <= 9; i++) Part(grid, "Cell" + i);
     }
 
-    // The part of a prefab or layout at the path, as saved in it.
-    static GameObject Part(GameObject go, string path)
-    {
-        return go.transform.Find(path).gameObject;
-    }
-
-    // The character list (CommonCharacterListController) under a screen: its scroll view moves the holders into view.
-    static CommonCharacterListController CharacterList(GameObject parent)
-    {
-        GameObject go = Child(parent, "listController");
-        ScrollRect scroll = go.AddComponent<ScrollRect>();
-        CommonCharacterListController list = go.AddComponent<CommonCharacterListController>();
-        list.transformItems = Child(go, "transformItems").transform;
-        list.arrSpriteFilterIcon = new Sprite[9];
-        scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
-        go.SetActive(false);
-        return list;
-    }
-
-    static void CharacterListPrefabs()
-    {
-        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
-        {
-            CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>(path);
-            if (!First(label)) continue;
-            CharacterLabelArrays(label);
-            label.arrSpriteStatus = new Sprite[5];
-            label.arrSpriteTeam = new Sprite[8];
-            label.arrSpriteTeamLeader = new Sprite[8];
-            Unset(label.parentController);
-        }
-        CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
-        if (!First(holder)) return;
-        Unset(holder.parentController);
-        Unset(holder.currentLabel);
-        holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
-    }
-
     // A character card's sprites: the dummy-link badges 2-5, the frames of ranks 4-6, one icon per gun type.
     static void CharacterLabelArrays(CommonCharacterLabelControler label)
     {
@@ -200,7 +210,7 @@ public static partial class Scenes
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
     }
 
-    static readonly System.Collections.Generic.HashSet<Object> setUp = new System.Collections.Generic.HashSet<Object>();
+    static readonly HashSet<Object> setUp = new HashSet<Object>();
 
     // Whether the prefab is met for the first time (it keeps what was set up on it across scene loads).
     static bool First(Component prefab)
@@ -214,10 +224,26 @@ public static partial class Scenes
         if (c) Object.DestroyImmediate(c.gameObject);
     }
 
+    // An instance of a prefab saved in the scene under parent.
+    static T Made<T>(T prefab, Transform parent) where T : Component
+    {
+        T made = Object.Instantiate(prefab);
+        made.transform.SetParent(parent, false);
+        return made;
+    }
+
+    // The part of a prefab or layout at the path, as saved in it.
+    static GameObject Part(GameObject go, string path)
+    {
+        return go.transform.Find(path).gameObject;
+    }
+
+    // A part of the scene's layout under parent.
     static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
+        EngineHost.MarkLayout(go);
         return go;
     }
 }
