@@ -114,6 +114,8 @@ public static partial class Scenes
     {
         CommonListController list = ((GameObject)Resources.Load(prefab)).transform.Find(items).gameObject.AddComponent<CommonListController>();
         list.labelPath = labelPath;
+        // The prefab's list is wired as it is loaded: the blank row made for it goes.
+        Object.DestroyImmediate(list.childPrefab);
         list.childPrefab = (GameObject)Resources.Load(labelPath);
     }
 

@@ -204,12 +204,6 @@ public static partial class Scenes
         label.arrSpriteType = new Sprite[8];
     }
 
-    // The prefab at a resource path, as the game loads it, with its component T.
-    static T Prefab<T>(string path) where T : Component
-    {
-        return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
-    }
-
     static readonly HashSet<Object> setUp = new HashSet<Object>();
 
     // Whether the prefab is met for the first time (it keeps what was set up on it across scene loads).
@@ -218,32 +212,11 @@ public static partial class Scenes
         return setUp.Add(prefab);
     }
 
-    // A reference the game sets at run time, empty in the saved prefab: the blank stand-in made for it goes.
-    static void Unset(Component c)
-    {
-        if (c) Object.DestroyImmediate(c.gameObject);
-    }
-
     // An instance of a prefab saved in the scene under parent.
     static T Made<T>(T prefab, Transform parent) where T : Component
     {
         T made = Object.Instantiate(prefab);
         made.transform.SetParent(parent, false);
         return made;
-    }
-
-    // The part of a prefab or layout at the path, as saved in it.
-    static GameObject Part(GameObject go, string path)
-    {
-        return go.transform.Find(path).gameObject;
-    }
-
-    // A part of the scene's layout under parent.
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        EngineHost.MarkLayout(go);
-        return go;
     }
 }

@@ -70,11 +70,12 @@ public static partial class Scenes
         return go.AddComponent(component);
     }
 
-    // A new child object under parent, as the editor saved it.
+    // A part of the scene's layout under parent.
     static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
+        EngineHost.MarkLayout(go);
         return go;
     }
 
@@ -109,41 +110,6 @@ public static partial class Scenes
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-    }
-
-    // The character list (CommonCharacterListController) under a screen, with the label prefabs it makes its rows of:
-    // its scroll view's moves refresh the labels.
-    static CommonCharacterListController CharacterList(GameObject parent)
-    {
-        GameObject go = Child(parent, "CharacterList");
-        CommonCharacterListController list = go.AddComponent<CommonCharacterListController>();
-        list.arrSpriteFilterIcon = Sprites("FilterIcon", 9);
-        list.transformItems = Child(go, "transformItems").transform;
-        ScrollRect scroll = go.AddComponent<ScrollRect>();
-        scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddListener(v => list.OnListMove());
-        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
-        {
-            CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>(path);
-            CharacterLabelArt(label);
-            label.arrSpriteStatus = Sprites("GunStatus", 6);
-            label.arrSpriteTeam = Sprites("Team", 8);
-            label.arrSpriteTeamLeader = Sprites("TeamLeader", 8);
-            Unset(label.parentController);
-        }
-        // A holder lends a label from the list's pool; the list sets both their parents.
-        CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
-        Unset(holder.parentController);
-        Unset(holder.currentLabel);
-        return list;
-    }
-
-    // A character card's sprites: the dummy-link badges 2-5, the frames of ranks 4-6, one icon per gun type.
-    static void CharacterLabelArt(CommonCharacterLabelControler label)
-    {
-        label.arrSpriteType = Sprites("GunType", 8);
-        label.arrSpriteHighRankFrame = Sprites("HighRankFrame", 3);
-        label.arrSpriteNumber = Sprites("Number", 4);
     }
 
     // The systems that live on through scene loads (each keeps itself with DontDestroyOnLoad): made once.

@@ -94,12 +94,13 @@ public class DormTests
     {
         DormController dorm = EnterDorm();
         Gift cake = GameData.listGift.Find(g => g.info.id == 1);
+        int favor = dorm.listCharacterCurrentFloor[1].gun.favor;
         Harness.Play("call Canvas DormUIController.OpenBoxes 2", "wait 10",
             "call Canvas/BoxPanel/GiftList/ItemPanel/Holder/GiftListLabel(Clone) CommonGiftListLabelController.GiveGunGift",
             "call Canvas/InteractionArea/LoveItem(Clone) ShowGunLoveItem.OnClickGiveGift", "wait 30");
-        Assert.Equal(30000, dorm.listCharacterCurrentFloor[1].gun.favor);
+        Assert.Equal(favor + 30000, dorm.listCharacterCurrentFloor[1].gun.favor);
         Assert.Equal(1, cake.num);
-        Assert.Contains("faverText \"3\"", Harness.Play("show Canvas/InteractionArea/LoveItem(Clone)"));
+        Assert.Contains("faverText \"" + (favor + 30000) / 10000 + "\"", Harness.Play("show Canvas/InteractionArea/LoveItem(Clone)"));
     }
 
     [Fact]

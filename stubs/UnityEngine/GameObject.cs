@@ -317,7 +317,8 @@ namespace UnityEngine
             root.transform.eulerAngles = src.transform.eulerAngles;
             for (int i = 0; i < from.Count; i++) CopyFields(from[i], to[i], map);
             // A copy of a placeholder layout wires what the prefab's saved values left empty.
-            foreach (Component c in to) if (c.go.layout && !c.wired && !EngineHost.building) c.go.WireComponent(c, false);
+            // (A list the start sized on the prefab after it was wired gets its entries in each copy.)
+            foreach (Component c in to) if (c.go.layout && !EngineHost.building) c.go.WireComponent(c, false, c.wired);
             if (!EngineHost.building) AwakenTree(root);
             return map;
         }
@@ -475,9 +476,9 @@ namespace UnityEngine
         }
 
         // Sets the saved references of a script on a placeholder layout that are still empty to blank placeholders.
-        internal void WireComponent(Component c, bool sceneBuild)
+        internal void WireComponent(Component c, bool sceneBuild, bool listsOnly = false)
         {
-            if (c.wired) return;
+            if (c.wired && !listsOnly) return;
             c.wired = true;
             if (wireDepth >= 3) return;
             for (Type t = c.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
@@ -497,6 +498,7 @@ namespace UnityEngine
                         }
                         f.SetValue(c, arr);
                     }
+                    else if (listsOnly) continue;
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
                     {
                         if (f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(ft));
