@@ -41,14 +41,31 @@ public static class Program
         }
     }
 
-    // A path from a scene root, as show prints it: "Canvas/Button".
+    // A path from a scene root, as show prints it: "Canvas/Button"; "Name#N" is the N-th object of that name there.
     static GameObject Find(string path)
     {
         string[] parts = path.Split('/', 2);
-        GameObject root = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0] && r.activeSelf);
-        Transform t = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+        int n;
+        string name = Numbered(parts[0], out n);
+        GameObject root = EngineHost.Roots.Where(r => r.name == name && r.activeSelf).Skip(n - 1).FirstOrDefault();
+        Transform t = root == null ? null : root.transform;
+        if (t != null && parts.Length > 1)
+        {
+            foreach (string part in parts[1].Split('/'))
+            {
+                name = Numbered(part, out n);
+                t = t == null || n == 1 ? t?.Find(name) : t.Cast<Transform>().Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
+            }
+        }
         if (t == null || !t.gameObject.activeInHierarchy) throw new Exception("no active object " + path);
         return t.gameObject;
+    }
+
+    static string Numbered(string part, out int n)
+    {
+        int hash = part.LastIndexOf('#');
+        if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out n) || n < 1) { n = 1; return part; }
+        return part.Substring(0, hash);
     }
 
     static void Click(GameObject go)
@@ -73,15 +90,20 @@ public static class Program
         m.Invoke(c, args);
     }
 
-    static void Show(Transform t, string indent = "")
+    static void Show(Transform t, string indent = "", int n = 1)
     {
         if (t == null)
         {
-            foreach (GameObject r in EngineHost.Roots) if (r.activeSelf) Show(r.transform);
+            GameObject[] roots = EngineHost.Roots.Where(r => r.activeSelf).ToArray();
+            for (int i = 0; i < roots.Length; i++) Show(roots[i].transform, "", roots.Take(i).Count(r => r.name == roots[i].name) + 1);
             return;
         }
         Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
-        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
-        foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
+        System.Console.WriteLine(indent + t.name + (n > 1 ? "#" + n : "") + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        Transform[] children = t.Cast<Transform>().ToArray();
+        for (int i = 0; i < children.Length; i++)
+        {
+            if (children[i].gameObject.activeSelf) Show(children[i], indent + "  ", children.Take(i).Count(c => c.name == children[i].name) + 1);
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, SceneEntry> scenes = new Dictionary<string, SceneEntry>();
+        static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
         static bool inFrame;
         static bool loading;
         static string pendingScene;
@@ -63,6 +64,47 @@ namespace UnityEngine
             SceneEntry s;
             if (scenes.TryGetValue(name, out s)) s.build = build;
             else scenes[name] = new SceneEntry { index = scenes.Count, build = build };
+        }
+
+        /// <summary>Registers the saved values of a missing prefab (by its file name): when the blank placeholder is made, build adds the components whose inspector values the code needs and sets them (array sizes, references to the prefab's own objects, wired listeners); the references it leaves empty are then wired to blank placeholders.</summary>
+        public static void RegisterPrefab(string name, Action<GameObject> build)
+        {
+            prefabs[name] = build;
+        }
+
+        /// <summary>In a prefab's build: references of c that the prefab leaves empty (a prefab cannot point at the scene's objects; the code sets them), so they are not wired.</summary>
+        public static void KeepEmpty(Component c, params string[] fields)
+        {
+            keptEmpty.Add(new KeyValuePair<Component, string[]>(c, fields));
+        }
+
+        static readonly List<KeyValuePair<Component, string[]>> keptEmpty = new List<KeyValuePair<Component, string[]>>();
+
+        internal static void BuildPrefab(GameObject go)
+        {
+            Action<GameObject> build;
+            if (!prefabs.TryGetValue(go.name, out build)) return;
+            bool wasBuilding = building;
+            building = true;
+            keptEmpty.Clear();
+            try { build(go); }
+            catch (Exception e) { ReportError(e, go); }
+            finally { building = wasBuilding; }
+            foreach (GameObject g in go.Subtree())
+            {
+                g.layout = true;
+                foreach (Component c in g.components.ToArray()) g.WireComponent(c, false);
+            }
+            keptEmpty.Clear();
+        }
+
+        internal static bool KeptEmpty(Component c, string field)
+        {
+            foreach (KeyValuePair<Component, string[]> e in keptEmpty)
+            {
+                if (ReferenceEquals(e.Key, c) && Array.IndexOf(e.Value, field) >= 0) return true;
+            }
+            return false;
         }
 
         /// <summary>Marks an object and its children (in a scene builder: also those added under it later in the builder) as standing for a missing prefab/scene layout: Transform.Find makes missing children, GetComponent adds a missing component, scripts' empty references are wired to blank placeholders.</summary>
@@ -240,6 +282,7 @@ namespace UnityEngine
             invokes.Clear();
             destroyQueue.Clear();
             scenes.Clear();
+            prefabs.Clear();
             pendingOps.Clear();
             pendingScene = null;
             inFrame = loading = building = false;

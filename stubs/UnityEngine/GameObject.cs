@@ -482,11 +482,13 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f) || HasAttribute(f, "HideInInspectorAttribute")) continue;
+                    if (!IsSerialized(f) || HasAttribute(f, "HideInInspectorAttribute") || EngineHost.KeptEmpty(c, f.Name)) continue;
                     Type ft = f.FieldType;
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Array arr = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 0);
+                        // A list of art (sprites, textures, ...) the code picks from by index: blank entries for the indices it reads.
+                        if (arr.Length == 0 && !typeof(GameObject).IsAssignableFrom(ft.GetElementType()) && !typeof(Component).IsAssignableFrom(ft.GetElementType())) arr = Array.CreateInstance(ft.GetElementType(), 16);
                         for (int i = 0; i < arr.Length; i++)
                         {
                             if ((Object)arr.GetValue(i) == null) arr.SetValue(Placeholder(ft.GetElementType(), f.Name + i, sceneBuild), i);

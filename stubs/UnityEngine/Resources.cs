@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (Unity engine): loads by resource path from <data>/Resources/<path>.<ext>; what data/ lacks is a blank placeholder of the asked type (a placeholder-layout GameObject for a prefab).
+// Stand-in for UnityEngine.Resources (Unity engine): loads by resource path from <data>/Resources/<path>.<ext>; what data/ lacks is a blank placeholder of the asked type (a placeholder-layout GameObject for a prefab, with the saved values the start registered for it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,6 +70,7 @@ namespace UnityEngine
             {
                 GameObject go = new GameObject(name, true, null);
                 go.layout = true;
+                EngineHost.BuildPrefab(go);
                 return go;
             }
             if (typeof(Component).IsAssignableFrom(type))
