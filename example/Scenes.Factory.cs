@@ -36,6 +36,63 @@ public static partial class Scenes
         resource.listReduceImage = FactoryImages(resource.transform, "Reduce", 12);
         resource.listSelectFrame = FactoryImages(resource.transform, "Frame", 12);
         resource.listBackground = FactoryImages(resource.transform, "Background", 4);
+
+        // The build log: its page (DevelopLog) opens over the panels; the four filter toggles; the scroll view's content
+        // holds a holder per entry and tells of its moves (OnListMove).
+        FactoryDevelopLogController log = FactoryPart<FactoryDevelopLogController>(canvas, "DevelopLogMain");
+        log.transDevelopLog = FactoryNode(log.transform, "DevelopLog");
+        log.toggleGroupController = FactoryPart<CommonToggleGroupController>(log.transDevelopLog, "Filter");
+        for (int i = 1; i <= 4; i++) FactoryPart<ExToggle>(log.toggleGroupController.transform, "Toggle" + i);
+        ScrollRect logScroll = FactoryPart<ScrollRect>(log.transDevelopLog, "Scroll");
+        log.transSlotParent = FactoryNode(logScroll.transform, "Items");
+        logScroll.content = (RectTransform)log.transSlotParent;
+        logScroll.onValueChanged.AddListener(position => log.OnListMove());
+        log.transDevelopLog.gameObject.SetActive(false);
+
+        // The character list the retire, feed and dummy-link panels open: its scroll view's content holds a holder per
+        // character and tells of its moves (OnListMove). It waits closed.
+        CommonCharacterListController characters = FactoryPart<CommonCharacterListController>(canvas, "CharacterList");
+        ScrollRect characterScroll = characters.gameObject.AddComponent<ScrollRect>();
+        characters.transformItems = FactoryNode(characters.transform, "Items");
+        characterScroll.content = (RectTransform)characters.transformItems;
+        characterScroll.onValueChanged.AddListener(position => characters.OnListMove());
+        characters.gameObject.SetActive(false);
+
+        RetireController retire = FactoryPart<RetireController>(canvas, "Retire");
+        retire.itemHolder = FactoryNode(retire.transform, "ItemHolder");
+        retire.characterListController = characters;
+        factory.goRetire = retire.gameObject;
+
+        FeedController feed = FactoryPart<FeedController>(canvas, "Feed");
+        feed.mainGunItem = FactoryPart<CommonCharacterLabelControler>(feed.transform, "MainGun");
+        feed.itemHolder = FactoryNode(feed.transform, "ItemHolder");
+        feed.characterListController = characters;
+        factory.goFeed = feed.gameObject;
+
+        // Dummy-link: the main character, three slots for the characters linked into it, five figures.
+        CombineController combine = FactoryPart<CombineController>(canvas, "Combine");
+        combine.mainGunItem = FactoryPart<CommonCharacterLabelControler>(combine.transform, "MainGun");
+        combine.arrItem = new CombineGunItemController[3];
+        for (int i = 0; i < 3; i++) combine.arrItem[i] = FactoryPart<CombineGunItemController>(combine.transform, "Item" + (i + 1));
+        combine.SpineGrounp = new Transform[5];
+        combine.SpineAnimeGrounp = new TweenScale[5];
+        combine.characterListController = characters;
+        factory.goConbine = combine.gameObject;
+
+        // The equipment list the equipment retire panel opens, where the code looks for it (Canvas/EquipmentList), like
+        // the character list.
+        CommonEquipmentListController equips = FactoryPart<CommonEquipmentListController>(canvas, "EquipmentList");
+        ScrollRect equipScroll = equips.gameObject.AddComponent<ScrollRect>();
+        equips.transformItems = FactoryNode(equips.transform, "Items");
+        equipScroll.content = (RectTransform)equips.transformItems;
+        equipScroll.onValueChanged.AddListener(position => equips.OnListMove());
+        equips.gameObject.SetActive(false);
+
+        FactoryEquipmentRetireController equipRetire = FactoryPart<FactoryEquipmentRetireController>(canvas, "EquipmentRetire");
+        equipRetire.itemHolder = FactoryNode(equipRetire.transform, "ItemHolder");
+        equipRetire.equipmentListController = equips;
+        equipRetire.prefabEquipItem = Resources.Load<GameObject>("UGUIPrefabs/Factory/SmallEquipItem");
+        factory.goEquipmentRetire = equipRetire.gameObject;
     }
 
     static void Prefabs_Factory()
@@ -47,6 +104,30 @@ public static partial class Scenes
             slot.developItem16 = FactoryDevelopItem(go.transform.Find("Item16"));
             EngineHost.KeepEmpty(slot, "developController", "developEquipmentController");
         });
+        EngineHost.RegisterPrefab("DevelopLogHolder", go => EngineHost.KeepEmpty(go.AddComponent<FactoryDevelopLogListLabelHolderController>(), "currentLabel"));
+        EngineHost.RegisterPrefab("CharacterListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<CommonCharacterListLabelHolderController>(), "parentController", "currentLabel"));
+        EngineHost.RegisterPrefab("CharacterListLabel", go => EngineHost.KeepEmpty(go.AddComponent<CommonCharacterListLabelControler>(), "parentController"));
+        EngineHost.RegisterPrefab("SmallGunItem", go =>
+        {
+            FactorySmallGunItemController item = go.AddComponent<FactorySmallGunItemController>();
+            item.arrGoRank = new GameObject[4];
+            EngineHost.KeepEmpty(item, "retireController");
+        });
+        EngineHost.RegisterPrefab("SmallEquipItem", go =>
+        {
+            // The rank marks are off until Init lights as many as the rank.
+            FactorySmallEquipItemController item = go.AddComponent<FactorySmallEquipItemController>();
+            item.arrGoRank = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                item.arrGoRank[i] = go.transform.Find("Rank" + (i + 1)).gameObject;
+                item.arrGoRank[i].SetActive(false);
+            }
+            EngineHost.KeepEmpty(item, "retireController");
+        });
+        EngineHost.RegisterPrefab("EquipmentListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<CommonEquipmentListLabelHolderController>(), "parentController", "currentLabel"));
+        // The enhancement level's text sits in its frame, which the label hides at level 0.
+        EngineHost.RegisterPrefab("EquipmentListLabel", go => go.AddComponent<CommonEquipmentListLabelController>().textLevel = go.transform.Find("LevelFrame/textLevel").gameObject.AddComponent<Text>());
         EngineHost.RegisterPrefab("GetNewGun", go => go.AddComponent<CommonGetNewGunController>().spriteStar = new Image[5]);
     }
 

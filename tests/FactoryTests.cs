@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // C: the Factory scene from Home's factory button.
@@ -7,11 +8,26 @@ public class FactoryTests
     const string GunSlot1 = "Canvas/GunDevelopMain/SlotHolder/FactorySlotUnlocked(Clone)";
     const string GunSlot3 = "Canvas/GunDevelopMain/SlotHolder/FactorySlotUnlocked(Clone)#2";
     const string Resource = "Canvas/SetResource FactoryResourceController.";
+    const string List = "Canvas/CharacterList";
+    const string Holder = List + "/Items/CharacterListLabelHolder(Clone)";
 
     static void OpenFactory()
     {
         Harness.SignIn();
         Harness.Play("click Home/Main/Right/btnFactory", "wait 30");
+    }
+
+    // Builds a character in slot 1 with the least of each resource but parts (30 + parts: the server stand-in's
+    // pick), finishes it with a quick-build contract and closes the new character's popup.
+    static void BuildCharacter(int parts)
+    {
+        Harness.Play("call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
+            "call " + Resource + "OnChangeManClicked -999", "call " + Resource + "OnChangeAmmoClicked -999",
+            "call " + Resource + "OnChangeMreClicked -999", "call " + Resource + "OnChangePartsClicked -999",
+            "call " + Resource + "OnChangePartsClicked " + (parts - 30), "call " + Resource + "OnCommitClicked", "wait 5",
+            "call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5",
+            "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close", "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close");
     }
 
     [Fact]
@@ -37,5 +53,116 @@ public class FactoryTests
         Assert.Contains("当前资源不足", Harness.Play("show ConfirmBox(Clone)"));
         Assert.Single(GameData.listDevelopAction);
         Assert.Equal(2, GameData.userInfo.part);
+    }
+
+    [Fact]
+    public void BuildsEquipmentAndQuickFinishesIt()
+    {
+        OpenFactory();
+        string slot = "Canvas/EquipmentDevelopMain/SlotHolder/FactorySlotUnlocked(Clone)";
+        int equips = GameData.listEquip.Count;
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnEquipmentDevelop", "wait 2",
+            "call " + slot + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
+            "call " + Resource + "OnChangeManClicked -999", "call " + Resource + "OnChangeAmmoClicked -999",
+            "call " + Resource + "OnChangeMreClicked -999", "call " + Resource + "OnChangePartsClicked -999",
+            "call " + Resource + "OnCommitClicked", "wait 5");
+        Assert.Contains("textRestTime \"00:15:00\"", Harness.Play("show " + slot));
+        Harness.Play("call " + slot + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5", "call Canvas/GetNewEquip(Clone) GetEquipItem.Close", "wait 2");
+        Assert.Contains("textName \"Hollow points\"", Harness.Play("show Canvas/GetNewEquip(Clone)/equipFrame"));
+        Assert.Equal(equips + 1, GameData.listEquip.Count);
+        Assert.Equal(9, GameData.userInfo.equipContract);
+    }
+
+    [Fact]
+    public void TheBuildLogListsTheBuildsAndABookmarkIsAddedAndRemoved()
+    {
+        OpenFactory();
+        BuildCharacter(30);
+        string log = "Canvas/DevelopLogMain/DevelopLog/Scroll/Items";
+        Harness.Play("call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2", "call " + Resource + "OnClickDevLog", "wait 5",
+            "call Canvas/DevelopLogMain FactoryDevelopLogController.OnClickChangeFilter 2", "wait 10");
+        string shown = Harness.Play("show " + log);
+        Assert.Contains("textName \"Commander\"", shown);
+        Assert.Contains("textGunName \"Handgun One\"", shown);
+
+        Harness.Play("call " + log + "/DevelopLogHolder(Clone)/DevelopLogItem(Clone) FactoryDevelopLogListLabelController.OnClickCollect", "wait 5",
+            "call Canvas/DevelopLogMain FactoryDevelopLogController.OnClickChangeFilter 1", "wait 10");
+        Assert.Single(GameData.userInfo.listCollectedGunDevelopLog);
+        Assert.Contains("textGunName \"Handgun One\"", Harness.Play("show " + log));
+        Harness.Play("call " + log + "/DevelopLogHolder(Clone)/DevelopLogItem(Clone) FactoryDevelopLogListLabelController.OnClickCollect", "wait 10");
+        Assert.Empty(GameData.userInfo.listCollectedGunDevelopLog);
+        Assert.DoesNotContain("DevelopLogHolder", Harness.Play("show " + log));
+    }
+
+    [Fact]
+    public void RetiringTwoCharactersRemovesThemAndGivesResourcesBack()
+    {
+        OpenFactory();
+        BuildCharacter(30);
+        int guns = GameData.listGun.Count, core = GameData.userInfo.core;
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnRetire", "wait 2", "call Canvas/Retire RetireController.OnClickAdd", "wait 10",
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "call " + Holder + "#2 CommonCharacterListLabelHolderController.OnClick",
+            "call " + List + " CommonCharacterListController.OnClickConfirm", "wait 2");
+        RetireController retire = GameObject.Find("Canvas/Retire").GetComponent<RetireController>();
+        var retired = retire.listSelectedGunItem.Select(item => item.gun).ToList();
+        int mp = GameData.userInfo.mp + retire.mp;
+        Harness.Play("call Canvas/Retire RetireController.OnClickRetire", "wait 2", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
+        Assert.Equal(2, retired.Count);
+        Assert.Equal(guns - 2, GameData.listGun.Count);
+        Assert.DoesNotContain(GameData.listGun, g => retired.Contains(g));
+        Assert.Equal(mp, GameData.userInfo.mp);
+        Assert.True(GameData.userInfo.core > core);
+    }
+
+    [Fact]
+    public void FeedingRaisesTheTargetsStatsAndRemovesTheFedCharacter()
+    {
+        OpenFactory();
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnFeed", "wait 2", "call Canvas/Feed FeedController.ClickMainItem", "wait 10",
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "wait 2", "call Canvas/Feed FeedController.OnClickAdd", "wait 10",
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "call " + List + " CommonCharacterListController.OnClickConfirm", "wait 2");
+        FeedController feed = FeedController.inst;
+        var target = feed.mainGunItem.gun;
+        var fed = feed.listSelectedGunItem.Single().gun;
+        int pow = target.additionPow;
+        Harness.Play("call Canvas/Feed FeedController.OnClickConfirm", "wait 2", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 40");
+        Assert.Equal(pow + 1, target.additionPow);
+        Assert.DoesNotContain(fed, GameData.listGun);
+        Assert.Contains("textFeedPow \"" + target.BaseAndAdditionPow + " > ", Harness.Play("show Canvas/Feed"));
+    }
+
+    [Fact]
+    public void DummyLinkingRaisesTheTargetsNumberAndRemovesTheLinkedCharacter()
+    {
+        OpenFactory();
+        BuildCharacter(31);
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnCombine", "wait 2", "call Canvas/Combine CombineController.OnClickMainItem", "wait 10",
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "wait 2", "call Canvas/Combine CombineController.OnClickAdd 0", "wait 10",
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "wait 2");
+        CombineController combine = GameObject.Find("Canvas/Combine").GetComponent<CombineController>();
+        var target = combine.mainGunItem.gun;
+        var linked = combine.arrItem[0].gun;
+        Assert.Equal(target.info, linked.info);
+        Harness.Play("call Canvas/Combine CombineController.OnClickCombine", "wait 5");
+        Assert.Equal(2, target.number);
+        Assert.DoesNotContain(linked, GameData.listGun);
+        Assert.Contains("textCurrentNumber \"2\"", Harness.Play("show Canvas/Combine"));
+    }
+
+    [Fact]
+    public void RetiringEquipmentRemovesItAndGivesResourcesBack()
+    {
+        OpenFactory();
+        int mp = GameData.userInfo.mp;
+        Equip spare = GameData.listEquip.Single(e => e.gun == null);
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnEquipmentRetire", "wait 2",
+            "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickAdd", "wait 10",
+            "call Canvas/EquipmentList/Items/EquipmentListLabelHolder(Clone) CommonEquipmentListLabelHolderController.OnClick",
+            "call Canvas/EquipmentList CommonEquipmentListController.OnClickConfirm", "wait 2",
+            "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickRetire", "wait 2",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
+        Assert.DoesNotContain(spare, GameData.listEquip);
+        Assert.Equal(mp + spare.info.retireMp, GameData.userInfo.mp);
     }
 }

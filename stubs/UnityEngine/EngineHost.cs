@@ -89,12 +89,16 @@ namespace UnityEngine
             keptEmpty.Clear();
             try { build(go); }
             catch (Exception e) { ReportError(e, go); }
-            finally { building = wasBuilding; }
-            foreach (GameObject g in go.Subtree())
+            finally { building = false; }
+            try
             {
-                g.layout = true;
-                foreach (Component c in g.components.ToArray()) g.WireComponent(c, false);
+                foreach (GameObject g in go.Subtree())
+                {
+                    g.layout = true;
+                    foreach (Component c in g.components.ToArray()) g.WireComponent(c, false);
+                }
             }
+            finally { building = wasBuilding; }
             keptEmpty.Clear();
         }
 
