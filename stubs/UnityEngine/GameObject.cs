@@ -485,7 +485,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f) || HasAttribute(f, "HideInInspectorAttribute")) continue;
+                    if (!IsSerialized(f) || HasAttribute(f, "HideInInspectorAttribute") || EngineHost.KeptEmpty(c, f.Name)) continue;
                     Type ft = f.FieldType;
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
