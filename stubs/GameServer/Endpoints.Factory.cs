@@ -36,7 +36,6 @@ namespace GameServer
             handlers[RequestUrls.EatGun] = EatGun;
             handlers[RequestUrls.CombineGun] = CombineGun;
             handlers[RequestUrls.EquipmentRetire] = EquipmentRetire;
-            handlers[RequestUrls.GemQuickBuyResource] = QuickBuyResource;
         }
 
         #region Builds
@@ -156,30 +155,6 @@ namespace GameServer
         /// Resources bought with gems when a build is short of them ({"resource": {"mp": gems, ...}}):
         /// 8.33 manpower, ammo or rations per gem, 2.77 parts, rounded down, as the client counts them.
         /// </summary>
-        private string QuickBuyResource(Call call)
-        {
-            JsonObject resource = call.Data["resource"] as JsonObject;
-            long gems = 0;
-            foreach (var pair in resource ?? new JsonObject())
-            {
-                if (Array.IndexOf(new[] { "mp", "ammo", "mre", "part" }, pair.Key) < 0 || Player.Number(pair.Value) < 0)
-                {
-                    return Error(2);
-                }
-                gems += Player.Number(pair.Value);
-            }
-            if (resource == null || Player.Number(player.UserInfo["gem"]) < gems)
-            {
-                return Error(2);
-            }
-            Player.Add(player.UserInfo, "gem", -gems);
-            foreach (var pair in resource)
-            {
-                Player.Add(player.UserInfo, pair.Key, (long)Math.Floor(Player.Number(pair.Value) * (pair.Key == "part" ? 2.77f : 8.33f)));
-            }
-            return One();
-        }
-
         private JsonArray Builds(string key)
         {
             if (player.User[key] == null)
@@ -225,18 +200,6 @@ namespace GameServer
             }
             player.AddItem(contractItem, -contracts);
             return true;
-        }
-
-        private long ItemCount(long itemId)
-        {
-            foreach (JsonNode row in player.User["item_with_user_info"].AsArray())
-            {
-                if (Player.Number(row["item_id"]) == itemId)
-                {
-                    return Player.Number(row["number"]);
-                }
-            }
-            return 0;
         }
 
         /// <summary>

@@ -71,18 +71,6 @@ namespace GameServer
             player.Mails.Add(mail);
         }
 
-        private long MailItemCount(long itemId)
-        {
-            foreach (JsonNode row in player.User["item_with_user_info"].AsArray())
-            {
-                if (Player.Number(row["item_id"]) == itemId)
-                {
-                    return Player.Number(row["number"]);
-                }
-            }
-            return 0;
-        }
-
         /// <summary>
         /// The player's daily and weekly counts for every type the quest tables name (0 when the
         /// record has none).
@@ -185,7 +173,7 @@ namespace GameServer
             JsonObject draw = MailDrawEvent(Number(call, "id"));
             long times = Number(call, "type");
             long itemId = draw == null ? 0 : Player.Number(draw["item_id"]);
-            if (draw == null || (times != 1 && times != 10) || MailItemCount(itemId) < times)
+            if (draw == null || (times != 1 && times != 10) || ItemCount(itemId) < times)
             {
                 return Error(2);
             }
