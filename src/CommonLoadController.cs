@@ -60,6 +60,11 @@ public class CommonLoadController : MonoBehaviour {
 
             ResManager.ResClean();
         }
+        else
+        {
+            // The light loader's closing animation starts the load at its end.
+            CommonController.Invoke(StartLoading, closeCircleTime, this, true);
+        }
     }
 
     public void ShowTipsCircle(){

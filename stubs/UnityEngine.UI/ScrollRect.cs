@@ -44,5 +44,17 @@ namespace UnityEngine.UI
                 changed.Invoke(position);
             }
         }
+
+        // Without sizes the view holds all its content: content moved off its start (past either end) goes back there,
+        // and the move is reported, as a view with no elasticity does.
+        void LateUpdate()
+        {
+            if (content == null || content.localPosition.y == 0f)
+            {
+                return;
+            }
+            content.localPosition = new Vector3(content.localPosition.x, 0f, content.localPosition.z);
+            changed.Invoke(position);
+        }
     }
 }
