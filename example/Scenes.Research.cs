@@ -14,6 +14,24 @@ public static partial class Scenes
         CharacterLabelArt(Prefab<ReinforcementLabelController>("UGUIPrefabs/Reinforcement/ReinforcementCharacterLabel"));
     }
 
+    // Research: its top bar, the screen with its three tabs, the skill training panel (slots, the skill choice, the
+    // character list, hidden until a slot asks for it); the enhancement and calibration panels come from prefabs.
+    static void Scene_Research()
+    {
+        GameObject canvas = Canvas();
+        Child(canvas, "Top").AddComponent<CommonTopController>();
+        GameObject research = Root("Research", typeof(ResearchController)).gameObject;
+        GameObject main = Child(research, "Main");
+        ResearchSkillTrainingController training = Child(main, "SkillTrainingMain").AddComponent<ResearchSkillTrainingController>();
+        training.prefabsResearchUnlockSlot = Resources.Load<GameObject>("UGUIPrefabs/Research/ResearchUnlockSlot");
+        GameObject choose = Child(training.gameObject, "SkillChoosePanel");
+        ResearchSkillChoosePanle panel = choose.AddComponent<ResearchSkillChoosePanle>();
+        panel.arrSpriteCoinType = Sprites("CoinType", 3);
+        panel.arrBackgroundSprite = Sprites("SkillBackground", 2);
+        choose.SetActive(false);
+        CharacterList(training.gameObject).gameObject.SetActive(false);
+    }
+
     // The character list as the scenes hold it: its sprites, and its scroll view's content, whose moves refresh the labels.
     static CommonCharacterListController CharacterList(GameObject parent)
     {
