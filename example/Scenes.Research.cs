@@ -42,17 +42,17 @@ public static partial class Scenes
         ScrollRect scroll = go.AddComponent<ScrollRect>();
         scroll.content = (RectTransform)list.transformItems;
         scroll.onValueChanged.AddListener(v => list.OnListMove());
-        ListLabelArt(Prefab<CommonCharacterListLabelControler>("UGUIPrefabs/Common/CharacterListLabel"));
-        ListLabelArt(Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder").currentLabel);
-        return list;
-    }
-
-    static void ListLabelArt(CommonCharacterListLabelControler label)
-    {
+        // A holder lends a label from the list's pool; the list sets both their parents.
+        CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>("UGUIPrefabs/Common/CharacterListLabel");
         CharacterLabelArt(label);
         label.arrSpriteStatus = Sprites("GunStatus", 6);
         label.arrSpriteTeam = Sprites("Team", 8);
         label.arrSpriteTeamLeader = Sprites("TeamLeader", 8);
+        label.parentController = None(label.parentController);
+        CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
+        holder.currentLabel = None(holder.currentLabel);
+        holder.parentController = None(holder.parentController);
+        return list;
     }
 
     static void CharacterLabelArt(CommonCharacterLabelControler label)
@@ -66,6 +66,13 @@ public static partial class Scenes
     static T Prefab<T>(string path) where T : Component
     {
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
+    }
+
+    // A reference the prefab leaves empty (the code sets it): the placeholder that stood for it goes.
+    static T None<T>(T placeholder) where T : Component
+    {
+        if (placeholder) Object.DestroyImmediate(placeholder.gameObject);
+        return null;
     }
 
     static Sprite[] Sprites(string name, int count)

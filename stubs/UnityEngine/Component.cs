@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal GameObject go;
         internal bool wired;   // placeholder references already set (see GameObject.WireComponent)
-        internal bool built;   // placed by a scene's builder (one of the scene's own scripts)
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go == null ? null : go.transform; } }

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool keepOnLoad;   // DontDestroyOnLoad, set on a root
         internal bool asset;        // a loaded asset (prefab), not in the scene: no messages, not found by Find
         internal bool layout;       // stands for a missing prefab/scene layout (see EngineHost.MarkLayout)
-        internal bool prefab;       // a prefab (asset), a copy of one, or a child of either
         internal int wireDepth;     // how many placeholder references led to this object
         string tagName = "Untagged";
 
@@ -28,7 +27,6 @@ namespace UnityEngine
         {
             this.name = name;
             this.asset = asset;
-            prefab = asset || (parent != null && parent.go.prefab);
             RectTransform t = new RectTransform();
             t.go = this;
             components.Add(t);
@@ -141,7 +139,6 @@ namespace UnityEngine
             try { c = (Component)Activator.CreateInstance(componentType, true); }
             catch (TargetInvocationException e) { EngineHost.ReportError(e.InnerException ?? e, this); return null; }
             c.go = this;
-            c.built = EngineHost.building && !asset;
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !asset) EngineHost.behaviours.Add(mb);
@@ -330,7 +327,6 @@ namespace UnityEngine
             g.activeFlag = src.activeFlag;
             g.tagName = src.tagName;
             g.layout = src.layout;
-            g.prefab = src.prefab || src.asset;
             g.wireDepth = src.wireDepth;
             map[src] = g;
             map[src.transform] = g.transform;
@@ -518,8 +514,6 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 if (!CanStandIn(ft)) return null;
-                // A prefab cannot point at the scene's own scripts (those its builder placed): such a reference is set by the code.
-                if (prefab && !IsEngineType(ft) && SceneObjects().Exists(g => g.components.Exists(x => x.built && !x.destroyed && ft.IsInstanceOfType(x)))) return null;
                 if (sceneBuild && !IsEngineType(ft))
                 {
                     foreach (GameObject g in SceneObjects())
