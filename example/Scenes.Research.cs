@@ -30,6 +30,42 @@ public static partial class Scenes
         panel.arrBackgroundSprite = Sprites("SkillBackground", 2);
         choose.SetActive(false);
         CharacterList(training.gameObject).gameObject.SetActive(false);
+        // The canvas holds no equipment list in view (an inactive one is not found), so the panels make theirs from its prefab.
+        Child(canvas, "EquipmentList").SetActive(false);
+        EquipmentPrefabs();
+    }
+
+    // The prefabs of the enhancement and calibration panels and of the equipment list they open.
+    static void EquipmentPrefabs()
+    {
+        CommonEquipmentListController list = Prefab<CommonEquipmentListController>("UGUIPrefabs/Common/EquipmentList");
+        list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)list.transformItems;
+        list.imageYes.sprite = Resources.Load<Sprite>("选项_否");
+        list.spriteYesOrNo = Resources.Load<Sprite>("选项_是");
+        CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel");
+        label.arrImageType = Sprites("EquipType", 14);
+        label.arrImageRankBackground = Sprites("EquipRank", 4);
+        label.parentController = None(label.parentController);
+        CommonEquipmentListLabelHolderController holder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
+        holder.currentLabel = None(holder.currentLabel);
+        holder.parentController = None(holder.parentController);
+
+        ResearchEquipmentStrengthenController strengthen = Prefab<ResearchEquipmentStrengthenController>("UGUIPrefabs/Research/EquipStrengthen");
+        strengthen.currentLabel = None(strengthen.currentLabel);
+        strengthen.equipmentListController = None(strengthen.equipmentListController);
+        FactorySmallEquipItemController item = Prefab<FactorySmallEquipItemController>("UGUIPrefabs/Factory/SmallEquipItem");
+        item.arrSpriteType = Sprites("EquipType", 14);
+        item.arrSpriteNumber = Sprites("Number", 4);
+        item.retireController = None(item.retireController);
+        item.arrGoRank = new GameObject[6];
+        for (int i = 0; i < 6; i++) item.arrGoRank[i] = item.transform.Find("Rank" + i).gameObject;
+        Object.DestroyImmediate(strengthen.prefabEquipItem);
+        strengthen.prefabEquipItem = item.gameObject;
+
+        ResearchEquipmentCalibrationController calibration = Prefab<ResearchEquipmentCalibrationController>("UGUIPrefabs/Research/EquipCalibration");
+        calibration.currentLabel = None(calibration.currentLabel);
+        calibration.equipmentListController = None(calibration.equipmentListController);
+        Prefab<CommonEquipmentPropertyBarController>("UGUIPrefabs/Research/EquipPropertyBar").equipBounsSpitres = Sprites("EquipBonus", 15);
     }
 
     // The character list as the scenes hold it: its sprites, and its scroll view's content, whose moves refresh the labels.
