@@ -39,13 +39,17 @@ public static partial class Scenes
     static void EquipmentPrefabs()
     {
         CommonEquipmentListController list = Prefab<CommonEquipmentListController>("UGUIPrefabs/Common/EquipmentList");
-        list.gameObject.AddComponent<ScrollRect>().content = (RectTransform)list.transformItems;
+        list.GetComponent<ScrollRect>().content = (RectTransform)list.transformItems;
+        // The rows start after the list's first two children (CreateList orders them from sibling 2).
+        list.transformItems.Find("Head0");
+        list.transformItems.Find("Head1");
         list.imageYes.sprite = Resources.Load<Sprite>("选项_否");
         list.spriteYesOrNo = Resources.Load<Sprite>("选项_是");
         CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel");
         label.arrImageType = Sprites("EquipType", 14);
         label.arrImageRankBackground = Sprites("EquipRank", 4);
         label.parentController = None(label.parentController);
+        label.textLevel.transform.SetParent(label.transform.Find("LevelFrame"), false);
         CommonEquipmentListLabelHolderController holder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
         holder.currentLabel = None(holder.currentLabel);
         holder.parentController = None(holder.parentController);
@@ -59,7 +63,7 @@ public static partial class Scenes
         item.retireController = None(item.retireController);
         item.arrGoRank = new GameObject[6];
         for (int i = 0; i < 6; i++) item.arrGoRank[i] = item.transform.Find("Rank" + i).gameObject;
-        Object.DestroyImmediate(strengthen.prefabEquipItem);
+        if (strengthen.prefabEquipItem != item.gameObject) Object.DestroyImmediate(strengthen.prefabEquipItem);
         strengthen.prefabEquipItem = item.gameObject;
 
         ResearchEquipmentCalibrationController calibration = Prefab<ResearchEquipmentCalibrationController>("UGUIPrefabs/Research/EquipCalibration");
@@ -75,6 +79,8 @@ public static partial class Scenes
         CommonCharacterListController list = go.AddComponent<CommonCharacterListController>();
         list.arrSpriteFilterIcon = Sprites("FilterIcon", 9);
         list.transformItems = Child(go, "transformItems").transform;
+        // The rows start after the list's first child (CreateList orders them from sibling 1).
+        Child(list.transformItems.gameObject, "Head");
         ScrollRect scroll = go.AddComponent<ScrollRect>();
         scroll.content = (RectTransform)list.transformItems;
         scroll.onValueChanged.AddListener(v => list.OnListMove());

@@ -34,6 +34,8 @@ public static class Harness
 
         ConnectionController.queueRequest.Clear();
         ConnectionController.existsRequest = false;
+        // A top bar of the last test's scene (Reset sends it no OnDestroy) leaves the resource event.
+        CommonTopController.RefershResourceEvent = null;
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");
