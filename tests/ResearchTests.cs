@@ -59,6 +59,24 @@ public class ResearchTests
         Assert.Contains(Data.GetLang(LanguageConfig.ELANS_TYPE_REINFORCEMENT.没有需要修复的角色_17), Message());
     }
 
+    [Fact]
+    public void RepairsAndTrainingsUnderWayComeBackAtTheNextSignIn()
+    {
+        Open("btnReinforce");
+        Repair(Slot);
+        Harness.Play("click Canvas/Top/Return", "wait 100", "click Home/Main/Left/btnResearch", "wait 100");
+        Train();
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.Equal(2, Assert.Single(GameData.listFixAction).gunId);
+        ResearchAction training = Assert.Single(GameData.listResearchAction);
+        Assert.Equal(new long[] { 0, 1, 1 }, new long[] { training.slotId, training.gunId, training.skillNum });
+        Assert.InRange(training.endTime - GameData.GetCurrentTimeStamp(), 3590, 3600);
+        Assert.Equal(GunStatus.research, GameData.listGun.Find(g => g.id == 1).status);
+    }
+
     // The first character of the list (the highest level) starts training skill 1 in the first slot.
     static void Train()
     {
