@@ -8,10 +8,10 @@ public static partial class Scenes
     static void Scene_Reinforcement()
     {
         GameObject canvas = Canvas();
-        Child(canvas, "Top").AddComponent<ReinforcementTopController>();
-        CharacterList(canvas);
+        Parts.Child(canvas, "Top").AddComponent<ReinforcementTopController>();
+        Parts.CharacterList(canvas);
         Root("Reinforcement", typeof(ReinforcementController));
-        CharacterLabelArt(Prefab<ReinforcementLabelController>("UGUIPrefabs/Reinforcement/ReinforcementCharacterLabel"));
+        Parts.CharacterLabelArt(Parts.Prefab<ReinforcementLabelController>("UGUIPrefabs/Reinforcement/ReinforcementCharacterLabel"));
     }
 
     // Research: its top bar, the screen with its three tabs, the skill training panel (slots, the skill choice, the
@@ -19,24 +19,28 @@ public static partial class Scenes
     static void Scene_Research()
     {
         GameObject canvas = Canvas();
-        Child(canvas, "Top").AddComponent<CommonTopController>();
+        Parts.Child(canvas, "Top").AddComponent<CommonTopController>();
         GameObject research = Root("Research", typeof(ResearchController)).gameObject;
-        GameObject main = Child(research, "Main");
-        ResearchSkillTrainingController training = Child(main, "SkillTrainingMain").AddComponent<ResearchSkillTrainingController>();
+        GameObject main = Parts.Child(research, "Main");
+        ResearchSkillTrainingController training = Parts.Child(main, "SkillTrainingMain").AddComponent<ResearchSkillTrainingController>();
         training.prefabsResearchUnlockSlot = Resources.Load<GameObject>("UGUIPrefabs/Research/ResearchUnlockSlot");
-        GameObject choose = Child(training.gameObject, "SkillChoosePanel");
+        GameObject choose = Parts.Child(training.gameObject, "SkillChoosePanel");
         ResearchSkillChoosePanle panel = choose.AddComponent<ResearchSkillChoosePanle>();
-        panel.arrSpriteCoinType = Sprites("CoinType", 3);
-        panel.arrBackgroundSprite = Sprites("SkillBackground", 2);
+        panel.arrSpriteCoinType = Parts.Sprites("CoinType", 3);
+        panel.arrBackgroundSprite = Parts.Sprites("SkillBackground", 2);
         choose.SetActive(false);
-        CharacterList(training.gameObject).gameObject.SetActive(false);
+        Parts.CharacterList(training.gameObject).gameObject.SetActive(false);
         // The canvas holds no equipment list in view (an inactive one is not found), so the panels make theirs from its prefab.
-        Child(canvas, "EquipmentList").SetActive(false);
-        EquipmentPrefabs();
+        Parts.Child(canvas, "EquipmentList").SetActive(false);
+        Parts.EquipmentPrefabs();
     }
+}
 
+// The parts of the two scenes and the settings of their prefabs (this file's own helpers).
+file static class Parts
+{
     // The prefabs of the enhancement and calibration panels and of the equipment list they open.
-    static void EquipmentPrefabs()
+    public static void EquipmentPrefabs()
     {
         CommonEquipmentListController list = Prefab<CommonEquipmentListController>("UGUIPrefabs/Common/EquipmentList");
         list.GetComponent<ScrollRect>().content = (RectTransform)list.transformItems;
@@ -73,7 +77,7 @@ public static partial class Scenes
     }
 
     // The character list as the scenes hold it: its sprites, and its scroll view's content, whose moves refresh the labels.
-    static CommonCharacterListController CharacterList(GameObject parent)
+    public static CommonCharacterListController CharacterList(GameObject parent)
     {
         GameObject go = Child(parent, "CharacterList");
         CommonCharacterListController list = go.AddComponent<CommonCharacterListController>();
@@ -97,7 +101,7 @@ public static partial class Scenes
         return list;
     }
 
-    static void CharacterLabelArt(CommonCharacterLabelControler label)
+    public static void CharacterLabelArt(CommonCharacterLabelControler label)
     {
         label.arrSpriteType = Sprites("GunType", 8);
         label.arrSpriteHighRankFrame = Sprites("HighRankFrame", 3);
@@ -105,26 +109,26 @@ public static partial class Scenes
     }
 
     // The component of a prefab (a placeholder of the missing art), to set its inspector values before copies are made.
-    static T Prefab<T>(string path) where T : Component
+    public static T Prefab<T>(string path) where T : Component
     {
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
     }
 
     // A reference the prefab leaves empty (the code sets it): the placeholder that stood for it goes.
-    static T None<T>(T placeholder) where T : Component
+    public static T None<T>(T placeholder) where T : Component
     {
         if (placeholder) Object.DestroyImmediate(placeholder.gameObject);
         return null;
     }
 
-    static Sprite[] Sprites(string name, int count)
+    public static Sprite[] Sprites(string name, int count)
     {
         Sprite[] sprites = new Sprite[count];
         for (int i = 0; i < count; i++) sprites[i] = Resources.Load<Sprite>(name + i);
         return sprites;
     }
 
-    static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);

@@ -43,16 +43,16 @@ namespace GameServer
         {
             JsonObject guns = call.Data["fix_guns"] as JsonObject;
             bool quick = Number(call, "if_quick") == 1;
-            JsonArray fixes = UserList("fix_act_info");
-            if (guns == null || guns.Count == 0 || (quick && ItemCount(4) < guns.Count))
+            JsonArray fixes = Rows.List(player, "fix_act_info");
+            if (guns == null || guns.Count == 0 || (quick && Rows.ItemCount(player, 4) < guns.Count))
             {
                 return Error(2);
             }
             foreach (var pair in guns)
             {
                 long slot = Player.Number(pair.Value);
-                if (FindGun(long.Parse(pair.Key)) == null || Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
-                    || (!quick && (Find(fixes, "fix_slot", slot) != null || slot < 1 || slot > Player.Number(player.UserInfo["max_fix_slot"]))))
+                if (Rows.Gun(player, long.Parse(pair.Key)) == null || Rows.Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
+                    || (!quick && (Rows.Find(fixes, "fix_slot", slot) != null || slot < 1 || slot > Player.Number(player.UserInfo["max_fix_slot"]))))
                 {
                     return Error(2);
                 }
@@ -62,7 +62,7 @@ namespace GameServer
                 long gunId = long.Parse(pair.Key);
                 if (quick)
                 {
-                    FindGun(gunId).Remove("life");
+                    Rows.Gun(player, gunId).Remove("life");
                     player.AddItem(4, -1);
                 }
                 else
@@ -78,8 +78,8 @@ namespace GameServer
         /// </summary>
         private string QuickFix(Call call)
         {
-            JsonObject fix = Find(UserList("fix_act_info"), "fix_slot", Number(call, "fix_slot"));
-            if (fix == null || ItemCount(4) < 1)
+            JsonObject fix = Rows.Find(Rows.List(player, "fix_act_info"), "fix_slot", Number(call, "fix_slot"));
+            if (fix == null || Rows.ItemCount(player, 4) < 1)
             {
                 return Error(2);
             }
@@ -93,14 +93,14 @@ namespace GameServer
         /// </summary>
         private string FixFinish(Call call)
         {
-            JsonArray fixes = UserList("fix_act_info");
-            JsonObject fix = Find(fixes, "fix_slot", Number(call, "fix_slot"));
+            JsonArray fixes = Rows.List(player, "fix_act_info");
+            JsonObject fix = Rows.Find(fixes, "fix_slot", Number(call, "fix_slot"));
             if (fix == null)
             {
                 return Error(2);
             }
             fixes.Remove(fix);
-            JsonObject gun = FindGun(Player.Number(fix["gun_with_user_id"]));
+            JsonObject gun = Rows.Gun(player, Player.Number(fix["gun_with_user_id"]));
             if (gun != null)
             {
                 gun.Remove("life");
@@ -119,20 +119,20 @@ namespace GameServer
         /// </summary>
         private string SkillBeginTraining(Call call)
         {
-            JsonObject gun = FindGun(Number(call, "gun_with_user_id"));
+            JsonObject gun = Rows.Gun(player, Number(call, "gun_with_user_id"));
             long skill = Number(call, "skill");
             long slot = Number(call, "upgrade_slot");
             bool quick = Number(call, "if_quick") == 1;
-            JsonArray trainings = UserList("upgrade_act_info");
-            if (gun == null || (skill != 1 && skill != 2) || slot < 1 || Find(trainings, "upgrade_slot", slot) != null
-                || Find(trainings, "gun_with_user_id", Player.Number(gun["id"])) != null || (quick && ItemCount(8) < 1))
+            JsonArray trainings = Rows.List(player, "upgrade_act_info");
+            if (gun == null || (skill != 1 && skill != 2) || slot < 1 || Rows.Find(trainings, "upgrade_slot", slot) != null
+                || Rows.Find(trainings, "gun_with_user_id", Player.Number(gun["id"])) != null || (quick && Rows.ItemCount(player, 8) < 1))
             {
                 return Error(2);
             }
             string skillKey = "skill" + skill;
             int level = (int)Player.Number(gun[skillKey]);
-            string coin = "coin" + ConfigValue("skill_train_coin_type", level);
-            long price = (long)ConfigValue("skill_train_coin_num", level);
+            string coin = "coin" + Rows.ConfigValue(server.CatchData, "skill_train_coin_type", level);
+            long price = (long)Rows.ConfigValue(server.CatchData, "skill_train_coin_num", level);
             if (level >= 10 || Player.Number(player.UserInfo[coin]) < price)
             {
                 return Error(2);
@@ -144,7 +144,7 @@ namespace GameServer
                 Player.Add(gun, skillKey, 1);
                 return One();
             }
-            double hours = ConfigValue("skill_train_time", level);
+            double hours = Rows.ConfigValue(server.CatchData, "skill_train_time", level);
             long seconds = skill == 1 ? (long)hours * 3600 : (long)(hours * 3600);
             trainings.Add(new JsonObject
             {
@@ -172,9 +172,9 @@ namespace GameServer
         /// </summary>
         private string FinishTraining(long slot, bool quick)
         {
-            JsonArray trainings = UserList("upgrade_act_info");
-            JsonObject training = Find(trainings, "upgrade_slot", slot);
-            if (training == null || (quick && ItemCount(8) < 1))
+            JsonArray trainings = Rows.List(player, "upgrade_act_info");
+            JsonObject training = Rows.Find(trainings, "upgrade_slot", slot);
+            if (training == null || (quick && Rows.ItemCount(player, 8) < 1))
             {
                 return Error(2);
             }
@@ -183,7 +183,7 @@ namespace GameServer
                 player.AddItem(8, -1);
             }
             trainings.Remove(training);
-            JsonObject gun = FindGun(Player.Number(training["gun_with_user_id"]));
+            JsonObject gun = Rows.Gun(player, Player.Number(training["gun_with_user_id"]));
             if (gun != null)
             {
                 Player.Add(gun, "skill" + Player.Text(training["skill"]), 1);
@@ -204,8 +204,8 @@ namespace GameServer
         /// </summary>
         private string EquipmentLevelUp(Call call)
         {
-            JsonArray equips = UserList("equip_with_user_info");
-            JsonObject main = Find(equips, "id", Number(call, "equip_with_user_id"));
+            JsonArray equips = Rows.List(player, "equip_with_user_info");
+            JsonObject main = Rows.Find(equips, "id", Number(call, "equip_with_user_id"));
             JsonArray food = call.Data["food"] as JsonArray;
             JsonObject mainInfo = main == null ? null : player.FindRow("equip_info", "id", Player.Number(main["equip_id"]));
             if (mainInfo == null || food == null || food.Count == 0)
@@ -216,20 +216,20 @@ namespace GameServer
             long exp = 0;
             foreach (JsonNode id in food)
             {
-                JsonObject equip = Find(equips, "id", Player.Number(id));
+                JsonObject equip = Rows.Find(equips, "id", Player.Number(id));
                 if (equip == null || equip == main || eaten.Contains(equip) || Player.Number(equip["gun_with_user_id"]) != 0 || Player.Number(equip["is_locked"]) != 0)
                 {
                     return Error(2);
                 }
                 JsonObject info = player.FindRow("equip_info", "id", Player.Number(equip["equip_id"]));
-                long gain = (long)ConfigRate("basic_equip_exp", info == null ? 0 : Player.Number(info["rank"]));
-                exp += Player.Number(equip["equip_id"]) == Player.Number(main["equip_id"]) ? gain * (long)ConfigNumber("same_equip_exp_rate") : gain;
+                long gain = (long)Rows.ConfigRate(server.CatchData, "basic_equip_exp", info == null ? 0 : Player.Number(info["rank"]));
+                exp += Player.Number(equip["equip_id"]) == Player.Number(main["equip_id"]) ? gain * (long)Rows.ConfigNumber(server.CatchData, "same_equip_exp_rate") : gain;
                 eaten.Add(equip);
             }
             Dictionary<string, long> cost = new Dictionary<string, long>();
             foreach (string resource in new[] { "mp", "ammo", "mre", "part" })
             {
-                cost[resource] = (long)Math.Ceiling(Math.Round(Double(mainInfo["powerup_" + resource]) * exp, 2));
+                cost[resource] = (long)Math.Ceiling(Math.Round(Rows.Double(mainInfo["powerup_" + resource]) * exp, 2));
                 if (Player.Number(player.UserInfo[resource]) < cost[resource])
                 {
                     return Error(2);
@@ -245,9 +245,9 @@ namespace GameServer
             }
             Player.Add(main, "equip_exp", exp);
             JsonArray totals = server.CatchData["equip_exp_info"].AsArray();
-            double rate = ConfigRate("equip_exp_rate", Player.Number(mainInfo["rank"])) * (mainInfo.ContainsKey("exclusive_rate") ? Double(mainInfo["exclusive_rate"]) : 1);
+            double rate = Rows.ConfigRate(server.CatchData, "equip_exp_rate", Player.Number(mainInfo["rank"])) * (mainInfo.ContainsKey("exclusive_rate") ? Rows.Double(mainInfo["exclusive_rate"]) : 1);
             long level = 0;
-            while (level < Math.Min(totals.Count, (long)ConfigNumber("equip_lv_limit"))
+            while (level < Math.Min(totals.Count, (long)Rows.ConfigNumber(server.CatchData, "equip_lv_limit"))
                 && Math.Round(Player.Number(totals[(int)level]["exp"]) * rate) <= Player.Number(main["equip_exp"]))
             {
                 level++;
@@ -264,15 +264,15 @@ namespace GameServer
         /// </summary>
         private string EquipmentCalibration(Call call)
         {
-            JsonObject equip = Find(UserList("equip_with_user_info"), "id", Number(call, "equip_with_user_id"));
+            JsonObject equip = Rows.Find(Rows.List(player, "equip_with_user_info"), "id", Number(call, "equip_with_user_id"));
             JsonObject info = equip == null ? null : player.FindRow("equip_info", "id", Player.Number(equip["equip_id"]));
             if (info == null)
             {
                 return Error(2);
             }
-            string[] costs = ConfigText("rectify_cost").Split(',');
+            string[] costs = Rows.Config(server.CatchData, "rectify_cost").Split(',');
             long tickets = costs.Length > 4 ? long.Parse(costs[4]) : 0;
-            foreach (string pair in ConfigText("rectify_voucher_cost").Split(','))
+            foreach (string pair in Rows.Config(server.CatchData, "rectify_voucher_cost").Split(','))
             {
                 string[] two = pair.Split('-');
                 if (two.Length == 2 && long.Parse(two[0]) == Player.Number(equip["adjust_count"]) + 1)
@@ -288,7 +288,7 @@ namespace GameServer
                     return Error(2);
                 }
             }
-            if (ItemCount(44) < tickets)
+            if (Rows.ItemCount(player, 44) < tickets)
             {
                 return Error(2);
             }
@@ -302,7 +302,7 @@ namespace GameServer
             JsonObject after = new JsonObject();
             foreach (var column in info)
             {
-                if (Array.IndexOf(CalibratedAttributes, column.Key) < 0 || Player.Text(column.Value).Split(',').Length != 2)
+                if (Array.IndexOf(Rows.CalibratedAttributes, column.Key) < 0 || Player.Text(column.Value).Split(',').Length != 2)
                 {
                     continue;
                 }
@@ -321,7 +321,7 @@ namespace GameServer
         private string EquipmentResetCalibration(Call call)
         {
             long id = Number(call, "equip_with_user_id");
-            JsonObject equip = Find(UserList("equip_with_user_info"), "id", id);
+            JsonObject equip = Rows.Find(Rows.List(player, "equip_with_user_info"), "id", id);
             JsonObject before;
             if (equip == null)
             {
@@ -339,17 +339,24 @@ namespace GameServer
             return Reply(before.DeepClone());
         }
 
-        private static readonly string[] CalibratedAttributes =
+        #endregion
+    }
+
+    /// <summary>
+    /// The player's rows and the catchdata's config values these endpoints read (this file's own helpers).
+    /// </summary>
+    file static class Rows
+    {
+        /// <summary>
+        /// The attributes an equip_info row may give a range ("min,max") for.
+        /// </summary>
+        public static readonly string[] CalibratedAttributes =
         {
             "pow", "hit", "dodge", "speed", "rate", "critical_harm_rate", "critical_percent", "armor_piercing",
             "armor", "shield", "damage_amplify", "damage_reduction", "night_view_percent", "bullet_number_up",
         };
 
-        #endregion
-
-        #region Lookups
-
-        private JsonArray UserList(string key)
+        public static JsonArray List(Player player, string key)
         {
             if (!(player.User[key] is JsonArray))
             {
@@ -358,7 +365,7 @@ namespace GameServer
             return player.User[key].AsArray();
         }
 
-        private static JsonObject Find(JsonArray rows, string key, long value)
+        public static JsonObject Find(JsonArray rows, string key, long value)
         {
             foreach (JsonNode row in rows)
             {
@@ -370,26 +377,26 @@ namespace GameServer
             return null;
         }
 
-        private JsonObject FindGun(long id)
+        public static JsonObject Gun(Player player, long id)
         {
-            return Find(UserList("gun_with_user_info"), "id", id);
+            return Find(List(player, "gun_with_user_info"), "id", id);
         }
 
-        private long ItemCount(long itemId)
+        public static long ItemCount(Player player, long itemId)
         {
-            JsonObject item = Find(UserList("item_with_user_info"), "item_id", itemId);
+            JsonObject item = Find(List(player, "item_with_user_info"), "item_id", itemId);
             return item == null ? 0 : Player.Number(item["number"]);
         }
 
-        private static double Double(JsonNode node)
+        public static double Double(JsonNode node)
         {
             double d;
             return double.TryParse(Player.Text(node), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : Player.Number(node);
         }
 
-        private string ConfigText(string name)
+        public static string Config(JsonObject catchData, string name)
         {
-            foreach (JsonNode row in server.CatchData["game_config_info"].AsArray())
+            foreach (JsonNode row in catchData["game_config_info"].AsArray())
             {
                 if (Player.Text(row["parameter_name"]) == name)
                 {
@@ -399,26 +406,26 @@ namespace GameServer
             return string.Empty;
         }
 
-        private double ConfigNumber(string name)
+        public static double ConfigNumber(JsonObject catchData, string name)
         {
-            return Double(JsonValue.Create(ConfigText(name)));
+            return Double(JsonValue.Create(Config(catchData, name)));
         }
 
         /// <summary>
         /// Entry index of a comma-separated config list, clamped to the list as Ratio.GetValue does.
         /// </summary>
-        private double ConfigValue(string name, int index)
+        public static double ConfigValue(JsonObject catchData, string name, int index)
         {
-            string[] values = ConfigText(name).Split(',');
+            string[] values = Config(catchData, name).Split(',');
             return Double(JsonValue.Create(values[Math.Max(0, Math.Min(index, values.Length - 1))]));
         }
 
         /// <summary>
         /// The value for a key of a "key:value,..." config list; 0 when it has none.
         /// </summary>
-        private double ConfigRate(string name, long key)
+        public static double ConfigRate(JsonObject catchData, string name, long key)
         {
-            foreach (string pair in ConfigText(name).Split(','))
+            foreach (string pair in Config(catchData, name).Split(','))
             {
                 string[] two = pair.Split(':');
                 if (two.Length == 2 && two[0] == key.ToString())
@@ -428,7 +435,5 @@ namespace GameServer
             }
             return 0;
         }
-
-        #endregion
     }
 }
