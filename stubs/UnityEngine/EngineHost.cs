@@ -108,7 +108,8 @@ namespace UnityEngine
                 int index = scene == null ? -1 : scene.index;
                 foreach (MonoBehaviour mb in first ? new MonoBehaviour[0] : behaviours.ToArray())
                 {
-                    if (mb.awoken && mb.isActiveAndEnabled && !mb.go.asset) mb.SendMessageNow("OnLevelWasLoaded", index);
+                    // The message takes the scene's index, or nothing.
+                    if (mb.awoken && mb.isActiveAndEnabled && !mb.go.asset) { if (mb.HasMessage("OnLevelWasLoaded")) mb.SendMessageNow("OnLevelWasLoaded"); else mb.SendMessageNow("OnLevelWasLoaded", index); }
                 }
             }
             finally { loading = false; }
