@@ -1,6 +1,7 @@
 // The scenes of the start, as the engine's editor would have saved them: root objects, their components and inspector values.
 // A scene S holds its canvas (the missing layout) and a root "S" with the component SController; a method Scene_S in this
-// partial class builds a scene that holds more.
+// partial class builds a scene that holds more; a method Prefabs_<Area> registers the saved values of the missing prefabs
+// that its scenes instantiate (EngineHost.RegisterPrefab).
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -25,6 +26,10 @@ public static partial class Scenes
                 Canvas();
                 if (controller != null) Root(name, controller);
             });
+        }
+        foreach (MethodInfo prefabs in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            if (prefabs.Name.StartsWith("Prefabs_")) prefabs.Invoke(null, null);
         }
     }
 

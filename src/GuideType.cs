@@ -1,13 +1,14 @@
 /// <summary>
 /// Tutorial steps. Each value indexes CommonGuideController.arrGuideStatus (75 slots) and the
-/// "course" array the server keeps, so the values run from 0 without gaps and stay below 75.
+/// "course" array the server keeps, so the values run from 0 without gaps and stay below 75. Step 0 is
+/// the first login's tutorial: HotUpdateController.GotoHome reads step "0" to skip the Tutorial scene.
 /// </summary>
 public enum GuideType
 {
-    isInjured = 0,
+    isFirstLogin = 0,
     isQuest1 = 1,
     isQuest2 = 2,
-    isFirstLogin = 3,
+    isInjured = 3,
     isReinforcementStart = 4,
     isReinforcementQuickFinish = 5,
     isHomeToReinforcement = 6,

@@ -1,0 +1,115 @@
+// The scene Tutorial and the prefabs of the story scenes and guides as the editor would have saved them: the tutorial's
+// director (map spots, unit holders, guide dialogue, and the animator states whose events run the tutorial), the story
+// scene's dialogue box clips, its portraits, the guide overlay.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void Scene_Tutorial()
+    {
+        // The canvas the story scene and the loader go on; the tutorial's own layout is under its director.
+        new GameObject("Canvas").tag = "Canvas";
+        GameObject director = new GameObject("ChiefDirector");
+        EngineHost.MarkLayout(director);
+        TutorialController tutorial = director.AddComponent<TutorialController>();
+        // The director's timeline: the opening story; the guide's dialogue, its tap leads to the battle; back from the battle
+        // (state AVG04, whose story Start plays) the second story's end goes Home.
+        StoryAnimator(director,
+            ("Start", 0f, "Play", 0, "Guide"),
+            ("Guide", 0f, "ShowDialogue", 0, "Battle"),
+            ("Battle", 0.5f, "GotoBattle", 1, null),
+            ("AVG04", 0f, null, 0, "End"),
+            ("End", 0f, "GoHome", 0, null));
+
+        // The map's spots, each with its colour tween; the unit holders, the first seven children of the spine holder.
+        tutorial.spotHolder = StoryChild(director, "spotHolder");
+        for (int i = 0; i < 16; i++)
+        {
+            GameObject spot = StoryChild(tutorial.spotHolder, i.ToString());
+            spot.AddComponent<Image>();
+            spot.AddComponent<TweenColor>();
+        }
+        tutorial.spineHolder = StoryChild(director, "spineHolder");
+        tutorial.goSpineHolder = new GameObject[7];
+        for (int i = 0; i < 7; i++) tutorial.goSpineHolder[i] = StoryChild(tutorial.spineHolder, "Holder" + i);
+        foreach (string code in new[] { "M4A1", "Ripper", "Scarecrow", "VZ61", "PPsh41", "STG44" })
+        {
+            ((GameObject)ResManager.GetObjectByPath("Spine/" + code)).GetComponent<SkeletonAnimation>();
+        }
+
+        // The guide's dialogue, hidden until shown; a tap on it goes on.
+        tutorial.guideManager = StoryChild(director, "guideManager");
+        tutorial.textDialogue = StoryChild(tutorial.guideManager, "textDialogue").AddComponent<Text>();
+        tutorial.guideManager.AddComponent<Button>().onClick.AddListener(tutorial.OnClick);
+        tutorial.guideManager.SetActive(false);
+        tutorial.goOverTurn = StoryChild(director, "goOverTurn");
+        tutorial.goOverTurn.SetActive(false);
+        tutorial.arrRectTransform = new RectTransform[2];
+        for (int i = 0; i < 2; i++) tutorial.arrRectTransform[i] = (RectTransform)StoryChild(director, "GuideArea" + i).transform;
+        tutorial.arrRectTransform[1].gameObject.SetActive(false);
+    }
+
+    // Prefabs loaded by path (kept loaded, as the engine keeps an asset), their saved values set once.
+    static void Prefabs_Story()
+    {
+        // The story scene: its dialogue box comes in and calls for the line's text, goes out and calls for the next line.
+        GameObject avg = (GameObject)ResManager.GetObjectByPath("UGUIPrefabs/AVG/NewAVG");
+        AVGController controller = avg.GetComponent<AVGController>();
+        if (controller.animatorAVGEffect.gameObject != avg) Object.DestroyImmediate(controller.animatorAVGEffect.gameObject);
+        controller.animatorAVGEffect = StoryAnimator(avg,
+            ("DialogueBoxIn", 0.2f, "InitDialogueContent", 0, null),
+            ("DialogueBoxDisappear", 0.2f, "AnimatorEventDialogueBoxDisappear", 0, null));
+        // A portrait is saved shown nowhere yet: no name, id or place.
+        AVGPicController portrait = ((GameObject)ResManager.GetObjectByPath("UGUIPrefabs/AVG/PicController")).GetComponent<AVGPicController>();
+        portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
+        // The portraits the shipped stories show, one picture each.
+        foreach (string name in new[] { "M4A1" })
+        {
+            DialoguePicHolder holder = ((GameObject)ResManager.GetObjectByPath("AVGPicPrefabs/" + name)).GetComponent<DialoguePicHolder>();
+            holder.pic = new[] { Resources.Load<Sprite>(name + "0") };
+            holder.picAlpha = new[] { Resources.Load<Texture2D>(name + "Alpha0") };
+        }
+
+        // The guide overlay: its script sits on a child of the overlay it removes; the dialogue boxes, art and buttons are
+        // hidden until a step shows them.
+        GameObject guide = (GameObject)ResManager.GetObjectByPath("UGUIPrefabs/Guide/GuideManager");
+        GuideManagerController manager = guide.transform.Find("Guide").GetComponent<GuideManagerController>();
+        if (manager.parent != guide) Object.DestroyImmediate(manager.parent);
+        manager.parent = guide;
+        foreach (GameObject hidden in new[] { manager.guideDialogueLeftTop, manager.guideDialogueLeftBottom, manager.guideDialogueRightTop,
+            manager.guideDialogueRightBottom, manager.goLeftImage, manager.goRightImage, manager.buttonSkipLeft, manager.buttonSkipRight,
+            manager.buttonNext.gameObject, manager.buttonYesIKnow })
+        {
+            hidden.SetActive(false);
+        }
+        manager.positionSpeed = manager.picALerpSpeed = 0.05f;
+    }
+
+    // An Animator on go whose states each call one function (with its int argument) at a time of their clip; a state with a
+    // next state moves on to it at the trigger "PlayNext".
+    static Animator StoryAnimator(GameObject go, params (string state, float time, string function, int arg, string next)[] states)
+    {
+        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        controller.animationClips = new AnimationClip[states.Length];
+        for (int i = 0; i < states.Length; i++)
+        {
+            controller.animationClips[i] = new AnimationClip { name = states[i].state };
+            if (states[i].function != null)
+            {
+                controller.animationClips[i].AddEvent(new AnimationEvent { time = states[i].time, functionName = states[i].function, intParameter = states[i].arg });
+            }
+            if (states[i].next != null) controller.AddTransition(states[i].state, "PlayNext", states[i].next);
+        }
+        animator.runtimeAnimatorController = controller;
+        return animator;
+    }
+
+    static GameObject StoryChild(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// K1: tutorial. K2: guides. K3: story scenes.
+public class StoryTests
+{
+    const string Story = "Canvas/NewAVG(Clone)";
+
+    // Signs in as a player whose guide steps done are the course given (the server's setting GAME_GUIDE_COURSE).
+    static void SignInWithCourse(string course)
+    {
+        // The tutorial keeps its progress in statics until it ends: a new program starts them at zero.
+        TutorialController.id = TutorialController.currentAnimatorId = 0;
+        Environment.SetEnvironmentVariable("GAME_GUIDE_COURSE", course);
+        try { Harness.SignIn(); }
+        finally { Environment.SetEnvironmentVariable("GAME_GUIDE_COURSE", null); }
+    }
+
+    [Fact]
+    public void ANewPlayerGoesThroughTheTutorialItsBattleAndOnToHome()
+    {
+        SignInWithCourse("0");
+        Assert.Equal("Tutorial", Application.loadedLevelName);
+        Harness.Play("click " + Story, "wait 150", "click " + Story, "wait 30", "click ChiefDirector/guideManager", "wait 90");
+        Assert.Equal("Battle", Application.loadedLevelName);
+        Assert.Equal(1, BattleSimulatorController.tutorialBattleId);
+        // The battle is not in this branch: its end, as BattleController.RequestBattleFinish ends a simulated battle.
+        EngineHost.RunGameCode(() => CommonController.GotoScene("Tutorial"));
+        BattleSimulatorController.tutorialBattleId = -99;
+        Assert.Contains("The area is clear.", Harness.Play("wait 150", "show " + Story));
+        string home = Harness.Play("click " + Story, "wait 150", "click " + Story, "wait 150", "show Canvas");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.True(CommonGuideController.Instance.CheckGuide(GuideType.isFirstLogin));
+        Assert.Contains("tap Formation", home);
+    }
+
+    [Fact]
+    public void AGuideOnHomeIsSavedAndDoesNotRepeatAfterReLogin()
+    {
+        SignInWithCourse("1");
+        Assert.Contains("guideDialogueRightBottom \"Commander, tap Formation", Harness.Play("show Canvas/GuideManager(Clone)"));
+        Harness.Play("wait 300", "call Canvas/GuideManager(Clone)/Guide GuideManagerController.OnClickSkipButton",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.DoesNotContain("GuideManager(Clone)", Harness.Play("show Canvas"));
+
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander",
+            "click Login/Login/LoginButton", "wait 30", "click Login/EnterGame/EnterButton", "wait 150");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.True(CommonGuideController.Instance.CheckGuide(GuideType.isHomeToFormation));
+        Assert.DoesNotContain("GuideManager(Clone)", Harness.Play("show Canvas"));
+    }
+
+    [Fact]
+    public void AStoryPlaysLineByLineOnClicksAndItsEndReturnsToWhereItStarted()
+    {
+        SignInWithCourse("0");
+        Assert.Contains("textDialogueContent \"Commander, can you hear me? This is M4A1.\"", Harness.Play("show " + Story));
+        Assert.Contains("textDialogueName \"M4A1\"", Harness.Play("show " + Story));
+        string second = Harness.Play("click " + Story, "wait 150", "show " + Story);
+        Assert.Contains("textDialogueContent \"The enemy is closing in. We need your orders.\"", second);
+        string after = Harness.Play("click " + Story, "wait 30", "show");
+        Assert.DoesNotContain("NewAVG(Clone)", after);
+        Assert.Equal("Tutorial", Application.loadedLevelName);
+        Assert.Contains("textDialogue \"" + Data.GetLang(10025) + "\"", after);
+    }
+}
