@@ -50,7 +50,7 @@ public static partial class Scenes
         tutorial.arrRectTransform[1].gameObject.SetActive(false);
     }
 
-    // Prefabs loaded by path (kept loaded, as the engine keeps an asset), their saved values set once.
+    // Prefabs loaded by path (kept loaded, as the engine keeps an asset), their saved values set at the start.
     static void Prefabs_Story()
     {
         // The story scene: its dialogue box comes in and calls for the line's text, goes out and calls for the next line.
