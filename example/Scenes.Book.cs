@@ -134,8 +134,8 @@ public class BookPrefabs : MonoBehaviour
         if (scroll.content != null) return;  // set already, the prefab being still loaded
         scroll.content = (RectTransform)list.transform.Find("Scroll/Items");
         AdjutantListLabelHolderController holder = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantListLabelHolder")).GetComponent<AdjutantListLabelHolderController>();
-        DestroyImmediate(holder.parentController.gameObject);
-        DestroyImmediate(holder.currentLabel.gameObject);
+        if (holder.parentController) DestroyImmediate(holder.parentController.gameObject);
+        if (holder.currentLabel) DestroyImmediate(holder.currentLabel.gameObject);
         holder.parentController = null;
         holder.currentLabel = null;
         Transform clothName = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantClothName")).transform;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject (Unity engine): an object in the scene holding components, active state, Find, placeholder layouts.
+// Stand-in for UnityEngine.GameObject (Unity engine): an object in the scene holding components, active state, Find, placeholder layouts (a placeholder prefab's reference to a script the game keeps one of stays empty; a scene's takes the scene's one).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -513,6 +513,18 @@ namespace UnityEngine
             }
         }
 
+        static bool IsSingleton(Type type)
+        {
+            for (Type t = type; t != null && !IsEngineType(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.FieldType == type) return true;
+                }
+            }
+            return false;
+        }
+
         object Placeholder(Type ft, string childName, bool sceneBuild)
         {
             if (ft == typeof(GameObject)) return LayoutChild(childName, wireDepth + 1);
@@ -522,6 +534,9 @@ namespace UnityEngine
                 if (!CanStandIn(ft)) return null;
                 if (!IsEngineType(ft))
                 {
+                    // A script the game keeps one of (in a static field of its type): a prefab cannot point at the scene's
+                    // one and holds none of its own (a copy would take over the static), so the reference stays empty.
+                    if (asset && IsSingleton(ft)) return null;
                     foreach (GameObject g in SceneObjects())
                     {
                         Component existing = g.FindComponent(ft);
