@@ -29,8 +29,8 @@ public class FormationTests
             "call Formation/listController CommonCharacterListController.OnClickFilterButton 4", "wait 20",
             "click Formation/listController/transformItems/CharacterListLabelHolder(Clone)", "wait 5",
             "click Formation/goFormation/Label2/Interaction", "wait 20",
-            "call Formation/listController CommonCharacterListController.OnClickFilterButton 2", "wait 20",
-            "click Formation/listController/transformItems/CharacterListLabelHolder(Clone)", "wait 5",
+            "call Formation/listController CommonCharacterListController.OnClickFilterButton 2", "wait 20");
+        shown += Harness.Play("click " + Harness.CharacterHolder("Formation/listController", 2), "wait 5",
             "show Formation/goFormation/Label2",
             "drag Formation/goFormation/Label1 636 300", "wait 20");
         Assert.Contains("textName \"SMG One\"", shown);
@@ -105,9 +105,9 @@ public class FormationTests
     public void WarehouseListsEverythingAndLocks()
     {
         Harness.SignIn();
-        string shown = Harness.Play("click Home/Bottom/BottomButton/P2/btnStore", "wait 60",
-            "call Canvas/CharacterList(Clone) CommonCharacterListController.OnClickLock",
-            "click Canvas/CharacterList(Clone)/transformItems/CharacterListLabelHolder(Clone)",
+        Harness.Play("click Home/Bottom/BottomButton/P2/btnStore", "wait 60");
+        string shown = Harness.Play("call Canvas/CharacterList(Clone) CommonCharacterListController.OnClickLock",
+            "click " + Harness.CharacterHolder("Canvas/CharacterList(Clone)", 1),
             "call Canvas/CharacterList(Clone) CommonCharacterListController.OnClickLock", "wait 10",
             "click StoreRoom/Top/CharacterButton", "click StoreRoom/Top/EquipButton", "wait 20",
             "call Canvas/EquipmentList(Clone) CommonEquipmentListController.OnClickLock",

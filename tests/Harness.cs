@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -59,6 +60,18 @@ public static class Harness
         return Play("wait 60",
             "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
             "click Login/EnterGame/EnterButton", "wait 150");
+    }
+
+    /// <summary>The path of the holder of the gun in the character list at listPath, as typed lines name it (Name#N in the
+    /// list's order).</summary>
+    public static string CharacterHolder(string listPath, long gunId)
+    {
+        const string name = "CharacterListLabelHolder(Clone)";
+        Transform[] holders = GameObject.Find(listPath).GetComponent<CommonCharacterListController>().transformItems.Cast<Transform>()
+            .Where(t => t.name == name).ToArray();
+        int n = Array.FindIndex(holders, t => t.GetComponent<CommonCharacterListLabelHolderController>().gun.id == gunId) + 1;
+        Assert.True(n > 0, "no holder of gun " + gunId + " in " + listPath);
+        return listPath + "/transformItems/" + name + "#" + n;
     }
 
     static int FreePort()

@@ -77,11 +77,11 @@ public class ResearchTests
         Assert.Equal(GunStatus.research, GameData.listGun.Find(g => g.id == 1).status);
     }
 
-    // The first character of the list (the highest level) starts training skill 1 in the first slot.
+    // The leader (character 1, whose skill the data has rows for) starts training skill 1 in the first slot.
     static void Train()
     {
-        Harness.Play("call " + TrainingSlot + " ResearchUnlockSlotController.OnClick 1", "wait 5",
-            "call Research/Main/SkillTrainingMain/CharacterList/transformItems/CharacterListLabelHolder(Clone) CommonCharacterListLabelHolderController.OnClick", "wait 2",
+        Harness.Play("call " + TrainingSlot + " ResearchUnlockSlotController.OnClick 1", "wait 5");
+        Harness.Play("call " + Harness.CharacterHolder("Research/Main/SkillTrainingMain/CharacterList", 1) + " CommonCharacterListLabelHolderController.OnClick", "wait 2",
             "call Research/Main/SkillTrainingMain/SkillChoosePanel ResearchSkillChoosePanle.OnClick BeginTraining", "wait 10");
     }
 
