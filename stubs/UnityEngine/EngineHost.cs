@@ -10,6 +10,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool building;
+        internal static bool buildingPrefab;   // in a registered prefab build: its parts are wired at its end
 
         sealed class Invocation
         {
@@ -66,7 +67,7 @@ namespace UnityEngine
             else scenes[name] = new SceneEntry { index = scenes.Count, build = build };
         }
 
-        /// <summary>Registers the saved values of a missing prefab (by its file name): when the blank placeholder is made, build adds the components whose inspector values the code needs and sets them (array sizes, references to the prefab's own objects, wired listeners); the references it leaves empty are then wired to blank placeholders.</summary>
+        /// <summary>Registers the saved values of a missing prefab (by its file name): when the blank placeholder is made, build adds the components whose inspector values the code needs and sets them (array sizes, references to the prefab's own objects, wired listeners); the references it leaves empty are wired to blank placeholders at its end (not as each component is added, as a prefab's are elsewhere).</summary>
         public static void RegisterPrefab(string name, Action<GameObject> build)
         {
             prefabs[name] = build;
@@ -84,12 +85,12 @@ namespace UnityEngine
         {
             Action<GameObject> build;
             if (!prefabs.TryGetValue(go.name, out build)) return;
-            bool wasBuilding = building;
-            building = true;
+            bool wasBuilding = building, wasBuildingPrefab = buildingPrefab;
+            building = buildingPrefab = true;
             keptEmpty.Clear();
             try { build(go); }
             catch (Exception e) { ReportError(e, go); }
-            finally { building = false; }
+            finally { building = false; buildingPrefab = wasBuildingPrefab; }
             try
             {
                 foreach (GameObject g in go.Subtree())
