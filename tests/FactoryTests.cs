@@ -155,10 +155,12 @@ public class FactoryTests
     {
         OpenFactory();
         int mp = GameData.userInfo.mp;
-        Equip spare = GameData.listEquip.Single(e => e.gun == null);
         Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnEquipmentRetire", "wait 2",
-            "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickAdd", "wait 10",
-            "call Canvas/EquipmentList/Items/EquipmentListLabelHolder(Clone) CommonEquipmentListLabelHolderController.OnClick",
+            "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickAdd", "wait 10");
+        // The list's first equipment, a spare one, is retired.
+        Equip spare = GameObject.Find("Canvas/EquipmentList/Items/EquipmentListLabelHolder(Clone)").GetComponent<CommonEquipmentListLabelHolderController>().equip;
+        Assert.Null(spare.gun);
+        Harness.Play("call Canvas/EquipmentList/Items/EquipmentListLabelHolder(Clone) CommonEquipmentListLabelHolderController.OnClick",
             "call Canvas/EquipmentList CommonEquipmentListController.OnClickConfirm", "wait 2",
             "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickRetire", "wait 2",
             "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
