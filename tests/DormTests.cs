@@ -135,6 +135,6 @@ public class DormTests
         string shown = Harness.Play("call Canvas DormUIController.OnClickDormInfo", "show Canvas/DormInfo(Clone)");
         Assert.Contains("txComfort \"50/1000\"", shown);
         Assert.Contains("txUseArea \"141/240\"", shown);
-        Assert.Contains("DormArrange(Clone) \"Plain chair\"", shown);
+        Assert.Matches(@"DormArrange\(Clone\)(#\d+)? ""Plain chair""", shown);
     }
 }
