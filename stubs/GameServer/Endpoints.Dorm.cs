@@ -26,24 +26,6 @@ namespace GameServer
         /// </summary>
         private const long PurchaseCoin = 41, ExchangeCoin = 42, BlackCard = 43;
 
-        private static JsonObject FindRow(JsonArray rows, string key, long id)
-        {
-            foreach (JsonNode row in rows)
-            {
-                if (Player.Number(row[key]) == id)
-                {
-                    return row.AsObject();
-                }
-            }
-            return null;
-        }
-
-        private long ItemCount(long itemId)
-        {
-            JsonObject row = FindRow(player.List("item_with_user_info"), "item_id", itemId);
-            return row == null ? 0 : Player.Number(row["number"]);
-        }
-
         private JsonObject DormSeed
         {
             get { return player.Seed["dorm"].AsObject(); }
@@ -65,7 +47,7 @@ namespace GameServer
         /// </summary>
         private string DormPet(Call call)
         {
-            JsonObject gun = FindRow(player.List("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
+            JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             if (gun == null || Player.Number(gun["team_id"]) != Number(call, "dorm_id") || Player.Number(gun["can_click"]) != 1)
             {
                 return Error(2);
@@ -91,7 +73,7 @@ namespace GameServer
             }
             foreach (JsonNode pos in placed)
             {
-                if (!(pos is JsonArray) || pos.AsArray().Count != 3 || FindRow(rows, "id", Player.Number(pos[0])) == null)
+                if (!(pos is JsonArray) || pos.AsArray().Count != 3 || Player.Find(rows, "id", Player.Number(pos[0])) == null)
                 {
                     return Error(2);
                 }
@@ -105,7 +87,7 @@ namespace GameServer
             }
             foreach (JsonNode pos in placed)
             {
-                JsonObject row = FindRow(rows, "id", Player.Number(pos[0]));
+                JsonObject row = Player.Find(rows, "id", Player.Number(pos[0]));
                 Player.Set(row, "dorm", dorm);
                 Player.Set(row, "x", Player.Number(pos[1]));
                 Player.Set(row, "y", Player.Number(pos[2]));
@@ -127,7 +109,7 @@ namespace GameServer
             }
             foreach (JsonNode id in ids)
             {
-                JsonObject row = FindRow(rows, "id", Player.Number(id));
+                JsonObject row = Player.Find(rows, "id", Player.Number(id));
                 if (row == null || Player.Number(row["dorm"]) != 0)
                 {
                     return Error(2);
@@ -136,7 +118,7 @@ namespace GameServer
             JsonObject gifts = new JsonObject();
             foreach (JsonNode id in ids)
             {
-                JsonObject row = FindRow(rows, "id", Player.Number(id));
+                JsonObject row = Player.Find(rows, "id", Player.Number(id));
                 rows.Remove(row);
                 JsonObject info = player.FindRow("furniture_info", "id", Player.Number(row["furniture_id"]));
                 string gift = Player.Number(info["decompose_gift"]).ToString();
@@ -157,8 +139,8 @@ namespace GameServer
         {
             long giftId = Number(call, "item_id");
             info = player.FindRow("gift_item_info", "id", giftId);
-            gun = FindRow(player.List("gun_with_user_info"), "id", Number(call, "gun_with_user_id"));
-            JsonObject owned = FindRow(player.List("gift_with_user_info"), "item_id", giftId);
+            gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
+            JsonObject owned = Player.Find(player.List("gift_with_user_info"), "item_id", giftId);
             if (info == null || gun == null || owned == null || Player.Number(owned["number"]) < 1 || Player.Number(info["type"]) != type)
             {
                 return false;
@@ -204,7 +186,7 @@ namespace GameServer
                 return Error(2);
             }
             long skin = Player.Number(info["skin"]);
-            if (FindRow(player.List("skin_with_user_info"), "skin_id", skin) != null)
+            if (Player.Find(player.List("skin_with_user_info"), "skin_id", skin) != null)
             {
                 player.AddItem(BlackCard, 1);
             }
@@ -241,12 +223,12 @@ namespace GameServer
 
         private JsonObject Gasha(long type)
         {
-            return FindRow(DormSeed["gasha"]["activity_list"].AsArray(), "type", type);
+            return Player.Find(DormSeed["gasha"]["activity_list"].AsArray(), "type", type);
         }
 
         private JsonObject Prize(long id)
         {
-            return FindRow(DormSeed["gasha"]["reward_list"].AsArray(), "id", id);
+            return Player.Find(DormSeed["gasha"]["reward_list"].AsArray(), "id", id);
         }
 
         private static bool InPool(JsonObject prize, long type)
@@ -306,11 +288,10 @@ namespace GameServer
                     pool.Add(prize.DeepClone());
                 }
             }
-            if (ItemCount(PurchaseCoin) < price || pool.Count == 0)
+            if (pool.Count == 0 || !player.SpendItem(PurchaseCoin, price))
             {
                 return Error(2);
             }
-            player.AddItem(PurchaseCoin, -price);
             if (type == 2)
             {
                 player.AddItem(ExchangeCoin, count == 1 ? 1 : 11);
@@ -330,11 +311,10 @@ namespace GameServer
         {
             JsonObject prize = Prize(Number(call, "id"));
             if (prize == null || Player.Number(prize["is_exchange"]) == 0 || !InPool(prize, Number(call, "type"))
-                || ItemCount(ExchangeCoin) < Player.Number(prize["exchange_cost"]))
+                || !player.SpendItem(ExchangeCoin, Player.Number(prize["exchange_cost"])))
             {
                 return Error(2);
             }
-            player.AddItem(ExchangeCoin, -Player.Number(prize["exchange_cost"]));
             JsonObject granted = GrantPrize(prize);
             return Reply(new JsonObject { ["dorm_with_user_id"] = Player.Number(granted["dorm_with_user_id"]) });
         }
@@ -362,11 +342,10 @@ namespace GameServer
         {
             JsonObject prize = Prize(Number(call, "id"));
             if (prize == null || Player.Number(prize["is_blackcard_exchange"]) == 0
-                || ItemCount(BlackCard) < Player.Number(prize["blackcard_exchange_cost"]))
+                || !player.SpendItem(BlackCard, Player.Number(prize["blackcard_exchange_cost"])))
             {
                 return Error(2);
             }
-            player.AddItem(BlackCard, -Player.Number(prize["blackcard_exchange_cost"]));
             JsonObject granted = GrantPrize(prize);
             return Reply(new JsonObject { ["dorm_with_user_id"] = Player.Number(granted["dorm_with_user_id"]) });
         }

@@ -52,7 +52,7 @@ namespace GameServer
             long contracts = 1, cores = 0;
             if (level > 0)
             {
-                string[] input = Config("special_develop_input").Split(',');
+                string[] input = player.Config("special_develop_input").Split(',');
                 if (level > input.Length)
                 {
                     return Error(2);
@@ -60,14 +60,13 @@ namespace GameServer
                 contracts = long.Parse(input[level - 1].Split(':')[0]);
                 cores = long.Parse(input[level - 1].Split(':')[1]);
             }
-            if (FindBuild("develop_act_info", slot) != null || Player.Number(player.UserInfo["core"]) < cores || !Spend(call, contracts, 1))
+            if (FindBuild("develop_act_info", slot) != null || !Spend(call, cores, contracts, 1))
             {
                 return Error(2);
             }
-            Player.Add(player.UserInfo, "core", -cores);
             JsonObject gun = Chosen("gun_info", call);
             long now = Server.Now();
-            Builds("develop_act_info").Add(new JsonObject
+            player.List("develop_act_info").Add(new JsonObject
             {
                 ["build_slot"] = slot.ToString(),
                 ["start_time"] = now.ToString(),
@@ -89,7 +88,7 @@ namespace GameServer
         private string QuickDevelopGun(Call call)
         {
             long slot = Number(call, "build_slot");
-            long price = slot % 2 == 0 ? long.Parse(Config("special_develop_quickInput")) : 1;
+            long price = slot % 2 == 0 ? long.Parse(player.Config("special_develop_quickInput")) : 1;
             return Quick("develop_act_info", slot, price);
         }
 
@@ -117,13 +116,13 @@ namespace GameServer
         private string StartEquipDevelop(Call call)
         {
             long slot = Number(call, "build_slot");
-            if (FindBuild("develop_equip_act_info", slot) != null || !Spend(call, 1, 2))
+            if (FindBuild("develop_equip_act_info", slot) != null || !Spend(call, 0, 1, 2))
             {
                 return Error(2);
             }
             JsonObject equip = Chosen("equip_info", call);
             long now = Server.Now();
-            Builds("develop_equip_act_info").Add(new JsonObject
+            player.List("develop_equip_act_info").Add(new JsonObject
             {
                 ["build_slot"] = slot,
                 ["start_time"] = now,
@@ -152,54 +151,29 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Resources bought with gems when a build is short of them ({"resource": {"mp": gems, ...}}):
-        /// 8.33 manpower, ammo or rations per gem, 2.77 parts, rounded down, as the client counts them.
+        /// The build in the slot of the list (develop_act_info, develop_equip_act_info); null when the slot is free.
         /// </summary>
-        private JsonArray Builds(string key)
-        {
-            if (player.User[key] == null)
-            {
-                player.User[key] = new JsonArray();
-            }
-            return player.User[key].AsArray();
-        }
-
         private JsonObject FindBuild(string key, long slot)
         {
-            foreach (JsonNode build in Builds(key))
-            {
-                if (Player.Number(build["build_slot"]) == slot)
-                {
-                    return build.AsObject();
-                }
-            }
-            return null;
+            return Player.Find(player.List(key), "build_slot", slot);
         }
 
         /// <summary>
-        /// Takes the resources the request names (mp, ammo, mre, part) and the contracts (an item);
+        /// Takes the resources the request names (mp, ammo, mre, part), the cores and the contracts (an item);
         /// false, taking nothing, when the player has too little.
         /// </summary>
-        private bool Spend(Call call, long contracts, long contractItem)
+        private bool Spend(Call call, long cores, long contracts, long contractItem)
         {
-            string[] keys = { "mp", "ammo", "mre", "part" };
-            foreach (string key in keys)
+            Dictionary<string, long> amounts = new Dictionary<string, long> { ["core"] = cores };
+            foreach (string key in new[] { "mp", "ammo", "mre", "part" })
             {
-                if (Number(call, key) < 0 || Player.Number(player.UserInfo[key]) < Number(call, key))
+                if (Number(call, key) < 0)
                 {
                     return false;
                 }
+                amounts[key] = Number(call, key);
             }
-            if (ItemCount(contractItem) < contracts)
-            {
-                return false;
-            }
-            foreach (string key in keys)
-            {
-                Player.Add(player.UserInfo, key, -Number(call, key));
-            }
-            player.AddItem(contractItem, -contracts);
-            return true;
+            return player.Spend(amounts, contractItem, contracts);
         }
 
         /// <summary>
@@ -226,11 +200,10 @@ namespace GameServer
         private string Quick(string key, long slot, long price)
         {
             JsonObject build = FindBuild(key, slot);
-            if (build == null || ItemCount(3) < price)
+            if (build == null || !player.SpendItem(3, price))
             {
                 return Error(2);
             }
-            player.AddItem(3, -price);
             build["start_time"] = build["start_time"].GetValueKind() == System.Text.Json.JsonValueKind.String ? (JsonNode)"0" : 0;
             return One();
         }
@@ -251,20 +224,8 @@ namespace GameServer
             {
                 return null;
             }
-            Builds(key).Remove(build);
+            player.List(key).Remove(build);
             return build;
-        }
-
-        private string Config(string name)
-        {
-            foreach (JsonNode row in server.CatchData["game_config_info"].AsArray())
-            {
-                if (Player.Text(row["parameter_name"]) == name)
-                {
-                    return Player.Text(row["parameter_value"]);
-                }
-            }
-            return string.Empty;
         }
 
         #endregion
@@ -370,18 +331,6 @@ namespace GameServer
 
         #region Retire, feed, dummy-link
 
-        private JsonObject FindGun(long id)
-        {
-            foreach (JsonNode gun in player.User["gun_with_user_info"].AsArray())
-            {
-                if (Player.Number(gun["id"]) == id)
-                {
-                    return gun.AsObject();
-                }
-            }
-            return null;
-        }
-
         /// <summary>
         /// The characters of the ids, when each is the player's, unlocked, in no echelon and not
         /// the one kept out; else null.
@@ -391,7 +340,7 @@ namespace GameServer
             List<JsonObject> guns = new List<JsonObject>();
             foreach (JsonNode id in ids as JsonArray ?? new JsonArray())
             {
-                JsonObject gun = FindGun(Player.Number(id));
+                JsonObject gun = player.Owned("gun_with_user_info", Player.Number(id));
                 if (gun == null || guns.Contains(gun) || Player.Number(gun["id"]) == keptOut || Player.Number(gun["is_locked"]) != 0 || Player.Number(gun["team_id"]) != 0)
                 {
                     return null;
@@ -427,7 +376,7 @@ namespace GameServer
             {
                 return Error(2);
             }
-            string[] cores = Config("retire_get_core").Split(',');
+            string[] cores = player.Config("retire_get_core").Split(',');
             foreach (JsonObject gun in guns)
             {
                 JsonObject info = player.FindRow("gun_info", "id", Player.Number(gun["gun_id"]));
@@ -448,14 +397,13 @@ namespace GameServer
         /// </summary>
         private string EatGun(Call call)
         {
-            JsonObject target = FindGun(Number(call, "gun_with_user_id"));
+            JsonObject target = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             long capsules = Number(call, "item9_num");
             List<JsonObject> food = target == null ? null : FreeGuns(call.Data["food"], Player.Number(target["id"]));
-            if (food == null || capsules < 0 || food.Count + capsules == 0 || ItemCount(9) < capsules)
+            if (food == null || capsules < 0 || food.Count + capsules == 0 || !player.SpendItem(9, capsules))
             {
                 return Error(2);
             }
-            player.AddItem(9, -capsules);
             JsonObject reply = new JsonObject();
             foreach (string key in new[] { "pow", "hit", "dodge", "rate" })
             {
@@ -476,7 +424,7 @@ namespace GameServer
         /// </summary>
         private string CombineGun(Call call)
         {
-            JsonObject target = FindGun(Number(call, "gun_with_user_id"));
+            JsonObject target = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             List<JsonObject> guns = target == null ? null : FreeGuns(call.Data["combine"], Player.Number(target["id"]));
             if (guns == null || Player.Number(target["number"]) >= 5)
             {
@@ -490,13 +438,12 @@ namespace GameServer
                 }
             }
             JsonObject info = player.FindRow("gun_info", "id", Player.Number(target["gun_id"]));
-            long needed = long.Parse(Config("combine_need_number").Split(',')[Player.Number(target["number"]) - 1]);
-            long cores = Math.Max(0, needed - guns.Count) * long.Parse(Config("combine_need_core").Split(',')[Player.Number(info["rank"]) - 2]);
-            if (Player.Number(player.UserInfo["core"]) < cores)
+            long needed = long.Parse(player.Config("combine_need_number").Split(',')[Player.Number(target["number"]) - 1]);
+            long cores = Math.Max(0, needed - guns.Count) * long.Parse(player.Config("combine_need_core").Split(',')[Player.Number(info["rank"]) - 2]);
+            if (!player.Spend(new Dictionary<string, long> { ["core"] = cores }))
             {
                 return Error(2);
             }
-            Player.Add(player.UserInfo, "core", -cores);
             Player.Add(target, "number", 1);
             foreach (JsonObject gun in guns)
             {
@@ -515,14 +462,7 @@ namespace GameServer
             List<JsonObject> equips = new List<JsonObject>();
             foreach (JsonNode id in call.Data["equips"] as JsonArray ?? new JsonArray())
             {
-                JsonObject equip = null;
-                foreach (JsonNode row in warehouse)
-                {
-                    if (Player.Number(row["id"]) == Player.Number(id))
-                    {
-                        equip = row.AsObject();
-                    }
-                }
+                JsonObject equip = Player.Find(warehouse, "id", Player.Number(id));
                 if (equip == null || equips.Contains(equip) || Player.Number(equip["gun_with_user_id"]) != 0 || Player.Number(equip["is_locked"]) != 0)
                 {
                     return Error(2);

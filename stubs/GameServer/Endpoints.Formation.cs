@@ -26,23 +26,6 @@ namespace GameServer
             handlers[RequestUrls.EquipChangeLockStatus] = ChangeEquipLock;
         }
 
-        private JsonObject FindOwned(string list, long id)
-        {
-            JsonNode rows = player.User[list];
-            if (rows == null)
-            {
-                return null;
-            }
-            foreach (JsonNode row in rows.AsArray())
-            {
-                if (Player.Number(row["id"]) == id)
-                {
-                    return row.AsObject();
-                }
-            }
-            return null;
-        }
-
         private IEnumerable<JsonObject> Owned(string list)
         {
             JsonNode rows = player.User[list];
@@ -66,7 +49,7 @@ namespace GameServer
             long teamId = Number(call, "team_id");
             long gunId = Number(call, "gun_with_user_id");
             long location = Number(call, "location");
-            JsonObject gun = gunId == 0 ? null : FindOwned("gun_with_user_info", gunId);
+            JsonObject gun = gunId == 0 ? null : player.Owned("gun_with_user_info", gunId);
             if (teamId < 1 || teamId > Player.Number(player.UserInfo["maxteam"]) || location < 1 || location > 5 || (gunId != 0 && gun == null))
             {
                 return Error(2);
@@ -129,7 +112,7 @@ namespace GameServer
             foreach (var entry in guns)
             {
                 long id;
-                JsonObject gun = long.TryParse(entry.Key, out id) ? FindOwned("gun_with_user_info", id) : null;
+                JsonObject gun = long.TryParse(entry.Key, out id) ? player.Owned("gun_with_user_info", id) : null;
                 long location = Player.Number(entry.Value);
                 if (gun == null || Player.Number(gun["team_id"]) != teamId || location < 1 || location > 5)
                 {
@@ -158,7 +141,7 @@ namespace GameServer
             foreach (var entry in cells)
             {
                 long id;
-                JsonObject gun = long.TryParse(entry.Key, out id) ? FindOwned("gun_with_user_info", id) : null;
+                JsonObject gun = long.TryParse(entry.Key, out id) ? player.Owned("gun_with_user_info", id) : null;
                 long cell = Player.Number(entry.Value);
                 if (gun == null || Array.IndexOf(GridCells, cell) < 0)
                 {
@@ -181,8 +164,8 @@ namespace GameServer
         {
             long gunId = Number(call, "gun_with_user_id");
             long slot = Number(call, "equip_slot");
-            JsonObject gun = FindOwned("gun_with_user_info", gunId);
-            JsonObject equip = FindOwned("equip_with_user_info", Number(call, "equip_with_user_id"));
+            JsonObject gun = player.Owned("gun_with_user_info", gunId);
+            JsonObject equip = player.Owned("equip_with_user_info", Number(call, "equip_with_user_id"));
             if (gun == null || equip == null)
             {
                 return Error(2);
@@ -215,7 +198,7 @@ namespace GameServer
         /// </summary>
         private string ChangeCloth(Call call)
         {
-            JsonObject gun = FindOwned("gun_with_user_info", Number(call, "gun_with_user_id"));
+            JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             long skinId = Number(call, "skin_id");
             bool owned = skinId == 0;
             foreach (JsonObject skin in Owned("skin_with_user_info"))
@@ -235,21 +218,12 @@ namespace GameServer
         /// </summary>
         private string Contract(Call call)
         {
-            JsonObject gun = FindOwned("gun_with_user_info", Number(call, "gun_with_user_id"));
-            JsonObject ring = null;
-            foreach (JsonObject item in Owned("item_with_user_info"))
-            {
-                if (Player.Number(item["item_id"]) == RingItemId)
-                {
-                    ring = item;
-                }
-            }
-            if (gun == null || Player.Number(gun["soul_bond"]) == 1 || ring == null || Player.Number(ring["number"]) < 1)
+            JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
+            if (gun == null || Player.Number(gun["soul_bond"]) == 1 || !player.SpendItem(RingItemId, 1))
             {
                 return Error(2);
             }
             gun["soul_bond"] = 1;
-            Player.Add(ring, "number", -1);
             return One();
         }
 
@@ -278,7 +252,7 @@ namespace GameServer
                 }
                 foreach (JsonNode id in ids)
                 {
-                    JsonObject row = FindOwned(list, Player.Number(id));
+                    JsonObject row = player.Owned(list, Player.Number(id));
                     if (row == null)
                     {
                         return Error(2);

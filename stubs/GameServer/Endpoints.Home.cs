@@ -16,18 +16,6 @@ namespace GameServer
         /// </summary>
         private static readonly string[] MailRewardKeys = { "mp", "ammo", "mre", "part", "gem", "core", "bp", "item_ids", "coins", "gift", "skin", "gun_id", "equip_ids", "furniture" };
 
-        private JsonObject FindMail(long id)
-        {
-            foreach (JsonNode mail in player.Mails)
-            {
-                if (Player.Number(mail["id"]) == id)
-                {
-                    return mail.AsObject();
-                }
-            }
-            return null;
-        }
-
         private static bool Current(JsonObject mail, long now)
         {
             return Player.Number(mail["start_time"]) <= now && Player.Number(mail["end_time"]) > now;
@@ -82,7 +70,7 @@ namespace GameServer
         /// </summary>
         private string GetOneMail(Call call)
         {
-            JsonObject mail = FindMail(Number(call, "mail_with_user_id"));
+            JsonObject mail = Player.Find(player.Mails, "id", Number(call, "mail_with_user_id"));
             if (mail == null)
             {
                 return Error(2);
@@ -109,7 +97,7 @@ namespace GameServer
         /// </summary>
         private string GetMailResource(Call call)
         {
-            JsonObject mail = FindMail(Number(call, "mail_with_user_id"));
+            JsonObject mail = Player.Find(player.Mails, "id", Number(call, "mail_with_user_id"));
             if (mail == null || Player.Number(mail["end_time"]) <= Server.Now())
             {
                 return Error(2);

@@ -173,11 +173,10 @@ namespace GameServer
             JsonObject draw = MailDrawEvent(Number(call, "id"));
             long times = Number(call, "type");
             long itemId = draw == null ? 0 : Player.Number(draw["item_id"]);
-            if (draw == null || (times != 1 && times != 10) || ItemCount(itemId) < times)
+            if (draw == null || (times != 1 && times != 10) || !player.SpendItem(itemId, times))
             {
                 return Error(2);
             }
-            player.AddItem(itemId, -times);
             string[] prizes = Player.Text(draw["prize_ids"]).Split(',', StringSplitOptions.RemoveEmptyEntries);
             JsonArray list = new JsonArray();
             for (int i = 0; i < times; i++)

@@ -43,16 +43,16 @@ namespace GameServer
         {
             JsonObject guns = call.Data["fix_guns"] as JsonObject;
             bool quick = Number(call, "if_quick") == 1;
-            JsonArray fixes = Rows.List(player, "fix_act_info");
-            if (guns == null || guns.Count == 0 || (quick && Rows.ItemCount(player, 4) < guns.Count))
+            JsonArray fixes = player.List("fix_act_info");
+            if (guns == null || guns.Count == 0 || (quick && player.ItemCount(4) < guns.Count))
             {
                 return Error(2);
             }
             foreach (var pair in guns)
             {
                 long slot = Player.Number(pair.Value);
-                if (Rows.Gun(player, long.Parse(pair.Key)) == null || Rows.Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
-                    || (!quick && (Rows.Find(fixes, "fix_slot", slot) != null || slot < 1 || slot > Player.Number(player.UserInfo["max_fix_slot"]))))
+                if (player.Owned("gun_with_user_info", long.Parse(pair.Key)) == null || Player.Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
+                    || (!quick && (Player.Find(fixes, "fix_slot", slot) != null || slot < 1 || slot > Player.Number(player.UserInfo["max_fix_slot"]))))
                 {
                     return Error(2);
                 }
@@ -62,7 +62,7 @@ namespace GameServer
                 long gunId = long.Parse(pair.Key);
                 if (quick)
                 {
-                    Rows.Gun(player, gunId).Remove("life");
+                    player.Owned("gun_with_user_info", gunId).Remove("life");
                     player.AddItem(4, -1);
                 }
                 else
@@ -78,12 +78,11 @@ namespace GameServer
         /// </summary>
         private string QuickFix(Call call)
         {
-            JsonObject fix = Rows.Find(Rows.List(player, "fix_act_info"), "fix_slot", Number(call, "fix_slot"));
-            if (fix == null || Rows.ItemCount(player, 4) < 1)
+            JsonObject fix = Player.Find(player.List("fix_act_info"), "fix_slot", Number(call, "fix_slot"));
+            if (fix == null || !player.SpendItem(4, 1))
             {
                 return Error(2);
             }
-            player.AddItem(4, -1);
             fix["start_time"] = 0;
             return One();
         }
@@ -93,14 +92,14 @@ namespace GameServer
         /// </summary>
         private string FixFinish(Call call)
         {
-            JsonArray fixes = Rows.List(player, "fix_act_info");
-            JsonObject fix = Rows.Find(fixes, "fix_slot", Number(call, "fix_slot"));
+            JsonArray fixes = player.List("fix_act_info");
+            JsonObject fix = Player.Find(fixes, "fix_slot", Number(call, "fix_slot"));
             if (fix == null)
             {
                 return Error(2);
             }
             fixes.Remove(fix);
-            JsonObject gun = Rows.Gun(player, Player.Number(fix["gun_with_user_id"]));
+            JsonObject gun = player.Owned("gun_with_user_info", Player.Number(fix["gun_with_user_id"]));
             if (gun != null)
             {
                 gun.Remove("life");
@@ -119,32 +118,30 @@ namespace GameServer
         /// </summary>
         private string SkillBeginTraining(Call call)
         {
-            JsonObject gun = Rows.Gun(player, Number(call, "gun_with_user_id"));
+            JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             long skill = Number(call, "skill");
             long slot = Number(call, "upgrade_slot");
             bool quick = Number(call, "if_quick") == 1;
-            JsonArray trainings = Rows.List(player, "upgrade_act_info");
-            if (gun == null || (skill != 1 && skill != 2) || slot < 1 || Rows.Find(trainings, "upgrade_slot", slot) != null
-                || Rows.Find(trainings, "gun_with_user_id", Player.Number(gun["id"])) != null || (quick && Rows.ItemCount(player, 8) < 1))
+            JsonArray trainings = player.List("upgrade_act_info");
+            if (gun == null || (skill != 1 && skill != 2) || slot < 1 || Player.Find(trainings, "upgrade_slot", slot) != null
+                || Player.Find(trainings, "gun_with_user_id", Player.Number(gun["id"])) != null)
             {
                 return Error(2);
             }
             string skillKey = "skill" + skill;
             int level = (int)Player.Number(gun[skillKey]);
-            string coin = "coin" + Rows.ConfigValue(server.CatchData, "skill_train_coin_type", level);
-            long price = (long)Rows.ConfigValue(server.CatchData, "skill_train_coin_num", level);
-            if (level >= 10 || Player.Number(player.UserInfo[coin]) < price)
+            string coin = "coin" + Rows.ConfigValue(player, "skill_train_coin_type", level);
+            long price = (long)Rows.ConfigValue(player, "skill_train_coin_num", level);
+            if (level >= 10 || !player.Spend(new Dictionary<string, long> { [coin] = price }, quick ? 8 : 0, 1))
             {
                 return Error(2);
             }
-            Player.Add(player.UserInfo, coin, -price);
             if (quick)
             {
-                player.AddItem(8, -1);
                 Player.Add(gun, skillKey, 1);
                 return One();
             }
-            double hours = Rows.ConfigValue(server.CatchData, "skill_train_time", level);
+            double hours = Rows.ConfigValue(player, "skill_train_time", level);
             long seconds = skill == 1 ? (long)hours * 3600 : (long)(hours * 3600);
             trainings.Add(new JsonObject
             {
@@ -172,18 +169,14 @@ namespace GameServer
         /// </summary>
         private string FinishTraining(long slot, bool quick)
         {
-            JsonArray trainings = Rows.List(player, "upgrade_act_info");
-            JsonObject training = Rows.Find(trainings, "upgrade_slot", slot);
-            if (training == null || (quick && Rows.ItemCount(player, 8) < 1))
+            JsonArray trainings = player.List("upgrade_act_info");
+            JsonObject training = Player.Find(trainings, "upgrade_slot", slot);
+            if (training == null || (quick && !player.SpendItem(8, 1)))
             {
                 return Error(2);
             }
-            if (quick)
-            {
-                player.AddItem(8, -1);
-            }
             trainings.Remove(training);
-            JsonObject gun = Rows.Gun(player, Player.Number(training["gun_with_user_id"]));
+            JsonObject gun = player.Owned("gun_with_user_info", Player.Number(training["gun_with_user_id"]));
             if (gun != null)
             {
                 Player.Add(gun, "skill" + Player.Text(training["skill"]), 1);
@@ -204,8 +197,8 @@ namespace GameServer
         /// </summary>
         private string EquipmentLevelUp(Call call)
         {
-            JsonArray equips = Rows.List(player, "equip_with_user_info");
-            JsonObject main = Rows.Find(equips, "id", Number(call, "equip_with_user_id"));
+            JsonArray equips = player.List("equip_with_user_info");
+            JsonObject main = Player.Find(equips, "id", Number(call, "equip_with_user_id"));
             JsonArray food = call.Data["food"] as JsonArray;
             JsonObject mainInfo = main == null ? null : player.FindRow("equip_info", "id", Player.Number(main["equip_id"]));
             if (mainInfo == null || food == null || food.Count == 0)
@@ -216,28 +209,24 @@ namespace GameServer
             long exp = 0;
             foreach (JsonNode id in food)
             {
-                JsonObject equip = Rows.Find(equips, "id", Player.Number(id));
+                JsonObject equip = Player.Find(equips, "id", Player.Number(id));
                 if (equip == null || equip == main || eaten.Contains(equip) || Player.Number(equip["gun_with_user_id"]) != 0 || Player.Number(equip["is_locked"]) != 0)
                 {
                     return Error(2);
                 }
                 JsonObject info = player.FindRow("equip_info", "id", Player.Number(equip["equip_id"]));
-                long gain = (long)Rows.ConfigRate(server.CatchData, "basic_equip_exp", info == null ? 0 : Player.Number(info["rank"]));
-                exp += Player.Number(equip["equip_id"]) == Player.Number(main["equip_id"]) ? gain * (long)Rows.ConfigNumber(server.CatchData, "same_equip_exp_rate") : gain;
+                long gain = (long)Rows.ConfigRate(player, "basic_equip_exp", info == null ? 0 : Player.Number(info["rank"]));
+                exp += Player.Number(equip["equip_id"]) == Player.Number(main["equip_id"]) ? gain * (long)Rows.ConfigNumber(player, "same_equip_exp_rate") : gain;
                 eaten.Add(equip);
             }
             Dictionary<string, long> cost = new Dictionary<string, long>();
             foreach (string resource in new[] { "mp", "ammo", "mre", "part" })
             {
                 cost[resource] = (long)Math.Ceiling(Math.Round(Rows.Double(mainInfo["powerup_" + resource]) * exp, 2));
-                if (Player.Number(player.UserInfo[resource]) < cost[resource])
-                {
-                    return Error(2);
-                }
             }
-            foreach (var pair in cost)
+            if (!player.Spend(cost))
             {
-                Player.Add(player.UserInfo, pair.Key, -pair.Value);
+                return Error(2);
             }
             foreach (JsonObject equip in eaten)
             {
@@ -245,9 +234,9 @@ namespace GameServer
             }
             Player.Add(main, "equip_exp", exp);
             JsonArray totals = server.CatchData["equip_exp_info"].AsArray();
-            double rate = Rows.ConfigRate(server.CatchData, "equip_exp_rate", Player.Number(mainInfo["rank"])) * (mainInfo.ContainsKey("exclusive_rate") ? Rows.Double(mainInfo["exclusive_rate"]) : 1);
+            double rate = Rows.ConfigRate(player, "equip_exp_rate", Player.Number(mainInfo["rank"])) * (mainInfo.ContainsKey("exclusive_rate") ? Rows.Double(mainInfo["exclusive_rate"]) : 1);
             long level = 0;
-            while (level < Math.Min(totals.Count, (long)Rows.ConfigNumber(server.CatchData, "equip_lv_limit"))
+            while (level < Math.Min(totals.Count, (long)Rows.ConfigNumber(player, "equip_lv_limit"))
                 && Math.Round(Player.Number(totals[(int)level]["exp"]) * rate) <= Player.Number(main["equip_exp"]))
             {
                 level++;
@@ -264,15 +253,15 @@ namespace GameServer
         /// </summary>
         private string EquipmentCalibration(Call call)
         {
-            JsonObject equip = Rows.Find(Rows.List(player, "equip_with_user_info"), "id", Number(call, "equip_with_user_id"));
+            JsonObject equip = Player.Find(player.List("equip_with_user_info"), "id", Number(call, "equip_with_user_id"));
             JsonObject info = equip == null ? null : player.FindRow("equip_info", "id", Player.Number(equip["equip_id"]));
             if (info == null)
             {
                 return Error(2);
             }
-            string[] costs = Rows.Config(server.CatchData, "rectify_cost").Split(',');
+            string[] costs = player.Config("rectify_cost").Split(',');
             long tickets = costs.Length > 4 ? long.Parse(costs[4]) : 0;
-            foreach (string pair in Rows.Config(server.CatchData, "rectify_voucher_cost").Split(','))
+            foreach (string pair in player.Config("rectify_voucher_cost").Split(','))
             {
                 string[] two = pair.Split('-');
                 if (two.Length == 2 && long.Parse(two[0]) == Player.Number(equip["adjust_count"]) + 1)
@@ -281,28 +270,21 @@ namespace GameServer
                 }
             }
             string[] resources = { "mp", "ammo", "mre", "part" };
+            Dictionary<string, long> cost = new Dictionary<string, long>();
             for (int i = 0; i < resources.Length; i++)
             {
-                if (Player.Number(player.UserInfo[resources[i]]) < long.Parse(costs[i]))
-                {
-                    return Error(2);
-                }
+                cost[resources[i]] = long.Parse(costs[i]);
             }
-            if (Rows.ItemCount(player, 44) < tickets)
+            if (!player.Spend(cost, 44, tickets))
             {
                 return Error(2);
             }
-            for (int i = 0; i < resources.Length; i++)
-            {
-                Player.Add(player.UserInfo, resources[i], -long.Parse(costs[i]));
-            }
-            player.AddItem(44, -tickets);
             Player.Add(equip, "adjust_count", 1);
             JsonObject before = new JsonObject();
             JsonObject after = new JsonObject();
             foreach (var column in info)
             {
-                if (Array.IndexOf(Rows.CalibratedAttributes, column.Key) < 0 || Player.Text(column.Value).Split(',').Length != 2)
+                if (Array.IndexOf(Player.EquipAttributes, column.Key) < 0 || Player.Text(column.Value).Split(',').Length != 2)
                 {
                     continue;
                 }
@@ -321,7 +303,7 @@ namespace GameServer
         private string EquipmentResetCalibration(Call call)
         {
             long id = Number(call, "equip_with_user_id");
-            JsonObject equip = Rows.Find(Rows.List(player, "equip_with_user_info"), "id", id);
+            JsonObject equip = Player.Find(player.List("equip_with_user_info"), "id", id);
             JsonObject before;
             if (equip == null)
             {
@@ -343,89 +325,36 @@ namespace GameServer
     }
 
     /// <summary>
-    /// The player's rows and the catchdata's config values these endpoints read (this file's own helpers).
+    /// The catchdata's config values as numbers, as these endpoints read them (this file's own helpers).
     /// </summary>
     file static class Rows
     {
-        /// <summary>
-        /// The attributes an equip_info row may give a range ("min,max") for.
-        /// </summary>
-        public static readonly string[] CalibratedAttributes =
-        {
-            "pow", "hit", "dodge", "speed", "rate", "critical_harm_rate", "critical_percent", "armor_piercing",
-            "armor", "shield", "damage_amplify", "damage_reduction", "night_view_percent", "bullet_number_up",
-        };
-
-        public static JsonArray List(Player player, string key)
-        {
-            if (!(player.User[key] is JsonArray))
-            {
-                player.User[key] = new JsonArray();
-            }
-            return player.User[key].AsArray();
-        }
-
-        public static JsonObject Find(JsonArray rows, string key, long value)
-        {
-            foreach (JsonNode row in rows)
-            {
-                if (Player.Number(row[key]) == value)
-                {
-                    return row.AsObject();
-                }
-            }
-            return null;
-        }
-
-        public static JsonObject Gun(Player player, long id)
-        {
-            return Find(List(player, "gun_with_user_info"), "id", id);
-        }
-
-        public static long ItemCount(Player player, long itemId)
-        {
-            JsonObject item = Find(List(player, "item_with_user_info"), "item_id", itemId);
-            return item == null ? 0 : Player.Number(item["number"]);
-        }
-
         public static double Double(JsonNode node)
         {
             double d;
             return double.TryParse(Player.Text(node), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : Player.Number(node);
         }
 
-        public static string Config(JsonObject catchData, string name)
+        public static double ConfigNumber(Player player, string name)
         {
-            foreach (JsonNode row in catchData["game_config_info"].AsArray())
-            {
-                if (Player.Text(row["parameter_name"]) == name)
-                {
-                    return Player.Text(row["parameter_value"]);
-                }
-            }
-            return string.Empty;
-        }
-
-        public static double ConfigNumber(JsonObject catchData, string name)
-        {
-            return Double(JsonValue.Create(Config(catchData, name)));
+            return Double(JsonValue.Create(player.Config(name)));
         }
 
         /// <summary>
         /// Entry index of a comma-separated config list, clamped to the list as Ratio.GetValue does.
         /// </summary>
-        public static double ConfigValue(JsonObject catchData, string name, int index)
+        public static double ConfigValue(Player player, string name, int index)
         {
-            string[] values = Config(catchData, name).Split(',');
+            string[] values = player.Config(name).Split(',');
             return Double(JsonValue.Create(values[Math.Max(0, Math.Min(index, values.Length - 1))]));
         }
 
         /// <summary>
         /// The value for a key of a "key:value,..." config list; 0 when it has none.
         /// </summary>
-        public static double ConfigRate(JsonObject catchData, string name, long key)
+        public static double ConfigRate(Player player, string name, long key)
         {
-            foreach (string pair in Config(catchData, name).Split(','))
+            foreach (string pair in player.Config(name).Split(','))
             {
                 string[] two = pair.Split(':');
                 if (two.Length == 2 && two[0] == key.ToString())

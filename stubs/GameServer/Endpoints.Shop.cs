@@ -35,23 +35,21 @@ namespace GameServer
 
         private long ShopConfig(string name)
         {
-            foreach (JsonNode row in server.CatchData["game_config_info"].AsArray())
-            {
-                if (Player.Text(row["parameter_name"]) == name)
-                {
-                    return Player.Number(row["parameter_value"]);
-                }
-            }
-            return 0;
+            return Player.Number(JsonValue.Create(player.Config(name)));
         }
 
         /// <summary>
-        /// Gems spent raise Kalina's favor by as much, as the client counts it (UserInfo.gem).
+        /// Gems spent raise Kalina's favor by as much, as the client counts it (UserInfo.gem); false, taking
+        /// nothing, when the player has fewer.
         /// </summary>
-        private void ShopSpendGems(long gems)
+        private bool ShopSpendGems(long gems)
         {
-            Player.Add(player.UserInfo, "gem", -gems);
+            if (!player.Spend(new Dictionary<string, long> { ["gem"] = gems }))
+            {
+                return false;
+            }
             Player.Add(player.User["kalina_with_user_info"].AsObject(), "favor", gems);
+            return true;
         }
 
         private JsonObject ShopProduct(string id)
@@ -76,14 +74,7 @@ namespace GameServer
         private string GemBuyGood(Call call)
         {
             long id = Number(call, "mall_id");
-            JsonObject good = null;
-            foreach (JsonNode row in player.Seed["mall"]["mall_list"].AsArray())
-            {
-                if (Player.Number(row["id"]) == id)
-                {
-                    good = row.AsObject();
-                }
-            }
+            JsonObject good = Player.Find(player.Seed["mall"]["mall_list"].AsArray(), "id", id);
             long now = Server.Now();
             long endTime = good != null && good.ContainsKey("end_time") ? Player.Number(good["end_time"]) : -1;
             long rest = good != null && good.ContainsKey("rest_num") ? Player.Number(good["rest_num"]) : -1;
@@ -104,11 +95,10 @@ namespace GameServer
             {
                 price = Math.Min((long)Math.Ceiling(discount * 400), price * (Player.Number(record["bp_buy_count"]) + 1));
             }
-            if (Player.Number(player.UserInfo["gem"]) < price)
+            if (!ShopSpendGems(price))
             {
                 return Error(2);
             }
-            ShopSpendGems(price);
             if (Player.Number(good["type"]) == 3)
             {
                 Player.Add(record, "bp_buy_count", 1);
@@ -144,11 +134,10 @@ namespace GameServer
                     tier = row.AsObject();
                 }
             }
-            if (tier == null || Player.Number(player.UserInfo["gem"]) < Player.Number(tier["cost"]))
+            if (tier == null || !ShopSpendGems(Player.Number(tier["cost"])))
             {
                 return Error(2);
             }
-            ShopSpendGems(Player.Number(tier["cost"]));
             Player.Add(player.UserInfo, field, Player.Number(tier["step"]));
             return One();
         }
@@ -173,11 +162,10 @@ namespace GameServer
                 }
                 total += Player.Number(pair.Value);
             }
-            if (Player.Number(player.UserInfo["gem"]) < total)
+            if (!ShopSpendGems(total))
             {
                 return Error(2);
             }
-            ShopSpendGems(total);
             foreach (var pair in resource)
             {
                 float rate = pair.Key == "part" ? 2.77f : 8.33f;

@@ -163,16 +163,14 @@ namespace GameServer
             return max + 1;
         }
 
-        public JsonObject FindRow(string table, string key, long id)
+        /// <summary>
+        /// The first row whose key holds the number; null when none.
+        /// </summary>
+        public static JsonObject Find(JsonArray rows, string key, long value)
         {
-            JsonNode rows = catchData[table];
-            if (rows == null)
+            foreach (JsonNode row in rows)
             {
-                return null;
-            }
-            foreach (JsonNode row in rows.AsArray())
-            {
-                if (Number(row[key]) == id)
+                if (Number(row[key]) == value)
                 {
                     return row.AsObject();
                 }
@@ -180,9 +178,80 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>
+        /// The row of a catchdata table whose key holds the id; null when none.
+        /// </summary>
+        public JsonObject FindRow(string table, string key, long id)
+        {
+            JsonNode rows = catchData[table];
+            return rows == null ? null : Find(rows.AsArray(), key, id);
+        }
+
+        /// <summary>
+        /// A game_config_info value ("" when the table has none of that name).
+        /// </summary>
+        public string Config(string name)
+        {
+            foreach (JsonNode row in catchData["game_config_info"].AsArray())
+            {
+                if (Text(row["parameter_name"]) == name)
+                {
+                    return Text(row["parameter_value"]);
+                }
+            }
+            return string.Empty;
+        }
+
         #endregion
 
         #region What the player owns
+
+        /// <summary>
+        /// The player's record of a list (gun_with_user_info, equip_with_user_info, ...) with the id; null when none.
+        /// </summary>
+        public JsonObject Owned(string list, long id)
+        {
+            return Find(List(list), "id", id);
+        }
+
+        public long ItemCount(long itemId)
+        {
+            JsonObject row = Find(List("item_with_user_info"), "item_id", itemId);
+            return row == null ? 0 : Number(row["number"]);
+        }
+
+        /// <summary>
+        /// Takes what a price asks: amounts of user_info fields (resources, gems, cores, training data) and, for an
+        /// itemId other than 0, items of that kind; false, taking nothing, when the player has too little of one.
+        /// </summary>
+        public bool Spend(IDictionary<string, long> amounts, long itemId = 0, long items = 0)
+        {
+            foreach (var pair in amounts)
+            {
+                if (Number(UserInfo[pair.Key]) < pair.Value)
+                {
+                    return false;
+                }
+            }
+            if (itemId != 0 && ItemCount(itemId) < items)
+            {
+                return false;
+            }
+            foreach (var pair in amounts)
+            {
+                Add(UserInfo, pair.Key, -pair.Value);
+            }
+            if (itemId != 0)
+            {
+                AddItem(itemId, -items);
+            }
+            return true;
+        }
+
+        public bool SpendItem(long itemId, long items)
+        {
+            return Spend(new Dictionary<string, long>(), itemId, items);
+        }
 
         public void AddItem(long itemId, long amount)
         {
@@ -292,7 +361,10 @@ namespace GameServer
             return equip.DeepClone().AsObject();
         }
 
-        private static readonly string[] EquipAttributes = new string[]
+        /// <summary>
+        /// The attributes an equip_info row may give a range ("min,max") for.
+        /// </summary>
+        public static readonly string[] EquipAttributes = new string[]
         {
             "pow", "hit", "dodge", "speed", "rate", "critical_harm_rate", "critical_percent", "armor_piercing",
             "armor", "shield", "damage_amplify", "damage_reduction", "night_view_percent", "bullet_number_up",
