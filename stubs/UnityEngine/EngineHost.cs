@@ -67,7 +67,7 @@ namespace UnityEngine
             else scenes[name] = new SceneEntry { index = scenes.Count, build = build };
         }
 
-        /// <summary>Registers the saved values of a missing prefab (by its file name): when the blank placeholder is made, build adds the components whose inspector values the code needs and sets them (array sizes, references to the prefab's own objects, wired listeners); the references it leaves empty are wired to blank placeholders at its end (not as each component is added, as a prefab's are elsewhere).</summary>
+        /// <summary>Registers the saved values of a missing prefab (by its resource path, or its file name for every prefab of that name): when the blank placeholder is made, build adds the components whose inspector values the code needs and sets them (array sizes, references to the prefab's own objects, wired listeners); the references it leaves empty are wired to blank placeholders at its end (not as each component is added, as a prefab's are elsewhere).</summary>
         public static void RegisterPrefab(string name, Action<GameObject> build)
         {
             prefabs[name] = build;
@@ -81,10 +81,10 @@ namespace UnityEngine
 
         static readonly List<KeyValuePair<Component, string[]>> keptEmpty = new List<KeyValuePair<Component, string[]>>();
 
-        internal static void BuildPrefab(GameObject go)
+        internal static void BuildPrefab(GameObject go, string path)
         {
             Action<GameObject> build;
-            if (!prefabs.TryGetValue(go.name, out build)) return;
+            if ((path == null || !prefabs.TryGetValue(path, out build)) && !prefabs.TryGetValue(go.name, out build)) return;
             bool wasBuilding = building, wasBuildingPrefab = buildingPrefab;
             building = buildingPrefab = true;
             keptEmpty.Clear();

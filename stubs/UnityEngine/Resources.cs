@@ -31,7 +31,7 @@ namespace UnityEngine
             {
                 Type asked = type;
                 if (type == typeof(Object) && file != null) asked = ArtType(Path.GetExtension(file).ToLowerInvariant());
-                result = Placeholder(asked, name);
+                result = Placeholder(asked, name, path);
             }
             if (result != null) cache[key] = result;
             return result;
@@ -64,18 +64,18 @@ namespace UnityEngine
         }
 
         // A blank stand-in for missing art of the asked type: a placeholder-layout prefab for a GameObject or a component.
-        internal static Object Placeholder(Type type, string name)
+        internal static Object Placeholder(Type type, string name, string path = null)
         {
             if (type == typeof(GameObject) || type == typeof(Object))
             {
                 GameObject go = new GameObject(name, true, null);
                 go.layout = true;
-                EngineHost.BuildPrefab(go);
+                EngineHost.BuildPrefab(go, path);
                 return go;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject go = (GameObject)Placeholder(typeof(GameObject), name);
+                GameObject go = (GameObject)Placeholder(typeof(GameObject), name, path);
                 return go.GetComponent(type);
             }
             if (type == typeof(TextAsset)) return new TextAsset(name, new byte[0]);
