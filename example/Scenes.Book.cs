@@ -14,21 +14,18 @@ public static partial class Scenes
         // The four panel toggles share one group; the characters' is on.
         BookToggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
         // The furniture sets and a set's pieces are lists of labels loaded by path; a set's pieces scroll.
-        BookList("UGUIPrefabs/IllustratedBook/FuClassList", "Items", "UGUIPrefabs/IllustratedBook/FuCollectionItem");
-        BookList("UGUIPrefabs/IllustratedBook/ShowFuClassDetail", "Windows/Show/Items", "UGUIPrefabs/IllustratedBook/FuDetailItem");
+        LabelList(Part((GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/FuClassList"), "Items"), "UGUIPrefabs/IllustratedBook/FuCollectionItem");
+        LabelList(Part((GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail"), "Windows/Show/Items"), "UGUIPrefabs/IllustratedBook/FuDetailItem");
         GameObject detail = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail");
-        detail.transform.Find("Windows/Show").gameObject.AddComponent<ScrollRect>().content = (RectTransform)detail.transform.Find("Windows/Show/Items");
+        Part(detail, "Windows/Show").AddComponent<ScrollRect>().content = (RectTransform)Part(detail, "Windows/Show/Items").transform;
         Prefab<IllustratedBookFuCollectionItem>("UGUIPrefabs/IllustratedBook/FuCollectionItem");
         Prefab<IllustratedBookFuDetailItem>("UGUIPrefabs/IllustratedBook/FuDetailItem");
-        // A story's portrait is saved shown nowhere yet: no name, id or place.
-        AVGPicController portrait = Prefab<AVGPicController>("UGUIPrefabs/AVG/PicController");
-        portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
         // A piece's window: four rank sprites, two effect lines.
         ShowFurnitureInfo furnitureInfo = Prefab<ShowFurnitureInfo>("UGUIPrefabs/Common/ShowFurnitureInfo");
         furnitureInfo.rankSprite = new Sprite[4];
         furnitureInfo.effectText = new Text[2];
         // The count sits in a row of its own, hidden in the book.
-        furnitureInfo.numText = furnitureInfo.transform.Find("Windows/Num/numText").gameObject.AddComponent<Text>();
+        furnitureInfo.numText = Part(furnitureInfo.gameObject, "Windows/Num/numText").AddComponent<Text>();
         // A character's card holds four rank stars.
         Prefab<IllustratedBookCharacterListLabelController>("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel").arrGoRank = new GameObject[4];
     }
@@ -40,21 +37,18 @@ public static partial class Scenes
         GameObject ranking = Root("RankingList", typeof(RankingListUIController)).gameObject;
         // The list toggles share one group; the screen turns its last list on.
         BookToggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
-        CommonListController items = ranking.transform.Find("Main/Items").gameObject.AddComponent<CommonListController>();
-        items.labelPath = "UGUIPrefabs/RankingList/RankingListItem";
-        items.childPrefab = (GameObject)Resources.Load(items.labelPath);
-        Prefab<RankingListItem>(items.labelPath);
+        Prefab<RankingListItem>(LabelList(Part(ranking, "Main/Items"), "UGUIPrefabs/RankingList/RankingListItem").labelPath);
     }
 
     static void Scene_Setting()
     {
         Canvas();
         SettingController setting = (SettingController)Root("Setting", typeof(SettingController));
-        Transform root = setting.transform;
+        GameObject root = setting.gameObject;
         // The sound page: three sliders, each applying its volume as it moves, and the on/off pairs.
-        setting.sliderBGM = BookPart<Slider>(root, "goMusicMain/sliderBGM");
-        setting.sliderSE = BookPart<Slider>(root, "goMusicMain/sliderSE");
-        setting.sliderVoice = BookPart<Slider>(root, "goMusicMain/sliderVoice");
+        setting.sliderBGM = Part(root, "goMusicMain/sliderBGM").AddComponent<Slider>();
+        setting.sliderSE = Part(root, "goMusicMain/sliderSE").AddComponent<Slider>();
+        setting.sliderVoice = Part(root, "goMusicMain/sliderVoice").AddComponent<Slider>();
         setting.sliderBGM.onValueChanged.AddListener(v => setting.OnBGMVolumeChanged());
         setting.sliderSE.onValueChanged.AddListener(v => setting.OnSoundVolumeChanged());
         setting.sliderVoice.onValueChanged.AddListener(v => setting.OnVoiceVolumeChanged());
@@ -79,17 +73,12 @@ public static partial class Scenes
         }
     }
 
-    static T BookPart<T>(Transform root, string path) where T : Component
-    {
-        return root.Find(path).gameObject.AddComponent<T>();
-    }
-
     // An on/off pair of toggles (Open, Close) in one group, their taps wired to the handler with true/false.
-    static void BookPair(Transform root, string path, out GameObject open, out GameObject close, System.Action<bool> handler)
+    static void BookPair(GameObject root, string path, out GameObject open, out GameObject close, System.Action<bool> handler)
     {
-        BookPart<CommonToggleGroupController>(root, path);
-        open = BookPart<ExToggle>(root, path + "/Open").gameObject;
-        close = BookPart<ExToggle>(root, path + "/Close").gameObject;
+        Part(root, path).AddComponent<CommonToggleGroupController>();
+        open = Part(root, path + "/Open").AddComponent<ExToggle>().gameObject;
+        close = Part(root, path + "/Close").AddComponent<ExToggle>().gameObject;
         if (handler != null)
         {
             open.GetComponent<Button>().onClick.AddListener(() => handler(true));
@@ -100,23 +89,13 @@ public static partial class Scenes
     // The toggles under Left/LeftButtonToggleGroup of a screen, in one group, the one named on.
     static void BookToggles(GameObject screen, string on, params string[] names)
     {
-        ToggleGroup group = screen.transform.Find("Left/LeftButtonToggleGroup").gameObject.AddComponent<ToggleGroup>();
+        ToggleGroup group = Part(screen, "Left/LeftButtonToggleGroup").AddComponent<ToggleGroup>();
         foreach (string name in names)
         {
-            Toggle toggle = screen.transform.Find("Left/LeftButtonToggleGroup/" + name).gameObject.AddComponent<Toggle>();
+            Toggle toggle = Part(screen, "Left/LeftButtonToggleGroup/" + name).AddComponent<Toggle>();
             toggle.isOn = name == on;
             toggle.group = group;
         }
-    }
-
-    // A list on a prefab whose labels are the prefab at labelPath.
-    static void BookList(string prefab, string items, string labelPath)
-    {
-        CommonListController list = ((GameObject)Resources.Load(prefab)).transform.Find(items).gameObject.AddComponent<CommonListController>();
-        list.labelPath = labelPath;
-        // The prefab's list is wired as it is loaded: the blank row made for it goes.
-        Object.DestroyImmediate(list.childPrefab);
-        list.childPrefab = (GameObject)Resources.Load(labelPath);
     }
 
     // Home with the saved values of the adjutant's prefabs (BookPrefabs).

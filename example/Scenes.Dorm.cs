@@ -10,10 +10,8 @@ public static partial class Scenes
         // The camera on its rig, which DormInteractionController moves over the room.
         GameObject rig = new GameObject("CameraRig");
         rig.transform.position = new Vector3(0f, 9.7f, -28f);
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
+        GameObject camera = Camera();
         camera.transform.SetParent(rig.transform, false);
-        camera.AddComponent<Camera>();
         camera.AddComponent<DormCamera>();
 
         // The canvas renders in front of the camera.
@@ -51,14 +49,13 @@ public static partial class Scenes
         Board(dorm, "Boards/CarpetBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
 
         // The lists make their rows from label prefabs (the lists keep no row of their own).
-        Part(canvas, "BoxPanel/FurnitureList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/FurnitureListLabel");
-        Part(canvas, "BoxPanel/GiftList/ItemPanel").AddComponent<CommonListController>().childPrefab = (GameObject)Resources.Load("UGUIPrefabs/Common/GiftListLabel");
+        LabelList(Part(canvas, "BoxPanel/FurnitureList/ItemPanel"), "UGUIPrefabs/Common/FurnitureListLabel");
+        LabelList(Part(canvas, "BoxPanel/GiftList/ItemPanel"), "UGUIPrefabs/Common/GiftListLabel");
 
         // The prefabs the dorm opens, with their saved arrays (their rank sprites).
         Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel", label => label.RanSprites = new Sprite[4]);
         Prefab<CommonGiftListLabelController>("UGUIPrefabs/Common/GiftListLabel", label => label.RanSprites = new Sprite[4]);
         Prefab<ShowSellFuInfo>("UGUIPrefabs/Common/ShowSellFuInfo", info => info.rankSprite = new Sprite[4]);
-        Prefab<CommonIconController>("IconTemplate", icon => icon.spriteRankBG = new Sprite[6]);
         // The prize list window carries its script; its rows' holders start without a label.
         Prefab<CommonPrizeListController>("CommonPrizeListController");
         Prefab<CommonPrizeListLabelHolderController>("UGUIPrefabs/Common/GashaPrizeListLabelHolder");

@@ -10,10 +10,8 @@ public static partial class Scenes
     static void Scene_Formation()
     {
         GameObject canvas = Canvas();
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        SharedPrefabs();
+        Camera();
+        GunStatePrefab();
         CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
         if (First(teamLabel)) teamLabel.arrSprite = new Sprite[3];
         FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
@@ -26,8 +24,8 @@ public static partial class Scenes
         formation.arrEquipInfo = new FormationShowEquipInfoController[5];
         for (int i = 0; i < 5; i++)
         {
-            FormationCharacterLabelController label = Child(formation.goFormation, "Label" + (i + 1)).AddComponent<FormationCharacterLabelController>();
-            CharacterLabelArrays(label);
+            FormationCharacterLabelController label = Child<FormationCharacterLabelController>(formation.goFormation, "Label" + (i + 1));
+            CharacterLabelArt(label);
             label.arrSpriteStatus = new Sprite[4];
             label.arrGunEquipRank = new Image[3];
             Child(label.gameObject, "Interaction").AddComponent<FormationCharacterLabelInteractionController>().id = i + 1;
@@ -56,90 +54,12 @@ public static partial class Scenes
     static void Scene_StoreRoom()
     {
         Canvas();
-        SharedPrefabs();
-        CommonCharacterListController characters = Prefab<CommonCharacterListController>("UGUIPrefabs/Common/CharacterList");
-        if (First(characters)) CharacterList(characters.gameObject);
-        CommonEquipmentListController equipment = Prefab<CommonEquipmentListController>("UGUIPrefabs/Common/EquipmentList");
-        if (First(equipment))
-        {
-            EquipmentList(equipment.gameObject);
-            Unset(equipment.emptyLabelController);
-        }
+        GunStatePrefab();
         StoreRoomController store = (StoreRoomController)Root("StoreRoom", typeof(StoreRoomController));
         // Each tab shows one of two pictures: chosen or not.
         store.CharacterSprites = new Sprite[2];
         store.EquipSprites = new Sprite[2];
         store.PropSprites = new Sprite[2];
-    }
-
-    // The prefabs both screens make: the rows of the character and equipment lists, a character's detail screen, the icon.
-    static void SharedPrefabs()
-    {
-        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
-        {
-            CommonCharacterListLabelControler label = Prefab<CommonCharacterListLabelControler>(path);
-            if (!First(label)) continue;
-            CharacterLabelArrays(label);
-            label.arrSpriteStatus = new Sprite[5];
-            label.arrSpriteTeam = new Sprite[8];
-            label.arrSpriteTeamLeader = new Sprite[8];
-            Unset(label.parentController);
-        }
-        CommonCharacterListLabelHolderController holder = Prefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
-        if (First(holder))
-        {
-            Unset(holder.parentController);
-            Unset(holder.currentLabel);
-            holder.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
-        }
-        foreach (string path in new[] { "UGUIPrefabs/Common/EquipmentListLabel", "UGUIPrefabs/Common/EquipmentListLabelEmpty" })
-        {
-            CommonEquipmentListLabelController label = Prefab<CommonEquipmentListLabelController>(path);
-            if (!First(label)) continue;
-            label.arrImageType = new Sprite[14];
-            label.arrImageRankBackground = new Sprite[5];
-            // The enhancement level sits in its frame, which the label hides at level 0.
-            Unset(label.textLevel);
-            label.textLevel = Part(label.gameObject, "LevelFrame/textLevel").GetComponent<Text>();
-            label.GetComponent<Button>().onClick.AddPersistentListener(label, "OnPointerClick");
-        }
-        CommonEquipmentListLabelHolderController equipHolder = Prefab<CommonEquipmentListLabelHolderController>("UGUIPrefabs/Common/EquipmentListLabelHolder");
-        if (First(equipHolder))
-        {
-            Unset(equipHolder.parentController);
-            Unset(equipHolder.currentLabel);
-            equipHolder.GetComponent<Button>().onClick.AddPersistentListener(equipHolder, "OnClick");
-        }
-        GunStatePrefab();
-        CommonIconController icon = ((GameObject)Resources.Load("IconTemplate")).GetComponent<CommonIconController>();
-        // One background per rank.
-        if (First(icon)) icon.spriteRankBG = new Sprite[7];
-    }
-
-    // The character list (CommonCharacterListController): its scroll view, when it moves, brings the holders into view.
-    static CommonCharacterListController CharacterList(GameObject go)
-    {
-        ScrollRect scroll = go.GetComponent<ScrollRect>();
-        CommonCharacterListController list = go.GetComponent<CommonCharacterListController>();
-        list.transformItems = Part(go, "transformItems").transform;
-        list.arrSpriteFilterIcon = new Sprite[9];
-        scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
-        return list;
-    }
-
-    // The equipment list (CommonEquipmentListController): the same scroll view; sort and filter icons.
-    static CommonEquipmentListController EquipmentList(GameObject go)
-    {
-        ScrollRect scroll = go.GetComponent<ScrollRect>();
-        CommonEquipmentListController list = go.GetComponent<CommonEquipmentListController>();
-        list.transformItems = Part(go, "transformItems").transform;
-        list.arrSpriteOrderIcon = new Sprite[6];
-        list.arrSpriteFilterIcon = new Sprite[15];
-        list.arrGoCategory = new GameObject[0];
-        scroll.content = (RectTransform)list.transformItems;
-        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
-        return list;
     }
 
     // A character's detail screen (FormationCharacterStatusController): its card sprites, rank stars and the three
@@ -194,14 +114,6 @@ public static partial class Scenes
     static void Cells(GameObject grid)
     {
         for (int i = 1; i <= 9; i++) Part(grid, "Cell" + i);
-    }
-
-    // A character card's sprites: the dummy-link badges 2-5, the frames of ranks 4-6, one icon per gun type.
-    static void CharacterLabelArrays(CommonCharacterLabelControler label)
-    {
-        label.arrSpriteNumber = new Sprite[4];
-        label.arrSpriteHighRankFrame = new Sprite[3];
-        label.arrSpriteType = new Sprite[8];
     }
 
     static readonly HashSet<Object> setUp = new HashSet<Object>();

@@ -10,10 +10,12 @@ public static partial class Scenes
     {
         Canvas();
         MailController mail = (MailController)Root("Mail", typeof(MailController));
-        mail.goList = ShopMailPart(mail.transform, "goList", true);
-        mail.mailHolder = ShopMailPart(mail.goList.transform, "mailHolder", true).transform;
-        mail.goMailNoMail = ShopMailPart(mail.transform, "goMailNoMail", false);
-        mail.mailContentController = ShopMailPart(mail.transform, "mailContentController", false);
+        mail.goList = Part(mail.gameObject, "goList");
+        mail.mailHolder = Part(mail.goList, "mailHolder").transform;
+        mail.goMailNoMail = Part(mail.gameObject, "goMailNoMail");
+        mail.goMailNoMail.SetActive(false);
+        mail.mailContentController = Part(mail.gameObject, "mailContentController");
+        mail.mailContentController.SetActive(false);
         mail.mailContentController.AddComponent<MailContentController>().goList = mail.goList;
     }
 
@@ -28,18 +30,25 @@ public static partial class Scenes
         new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
         HomeEventController events = (HomeEventController)Root("HomeEvent", typeof(HomeEventController));
         events.canvas = events.gameObject;
-        Transform panel = ShopMailPart(events.transform, "Event", false).transform;
-        events.systemNoticeWindows = ShopMailPart(panel, "SystemAnnouncementWindow", false);
-        events.updataLogWindows = ShopMailPart(panel, "UpdateInfoWindow", false);
-        Transform side = ShopMailPart(panel, "Background/Left", true).transform;
-        Transform main = ShopMailPart(panel, "Background/Main", true).transform;
-        events.cursor = ShopMailPart(side, "cursor", true).transform;
+        GameObject panel = Part(events.gameObject, "Event");
+        panel.SetActive(false);
+        events.systemNoticeWindows = Part(panel, "SystemAnnouncementWindow");
+        events.systemNoticeWindows.SetActive(false);
+        events.updataLogWindows = Part(panel, "UpdateInfoWindow");
+        events.updataLogWindows.SetActive(false);
+        GameObject side = Part(panel, "Background/Left");
+        GameObject main = Part(panel, "Background/Main");
+        events.cursor = Part(side, "cursor").transform;
         events.listEvent = new System.Collections.Generic.List<HomeEventListItemController>();
         events.goArray = new GameObject[5];
         string[] pages = { "Attendance", "CDKey", "7days", "FirstPurchase", "Draw" };
-        for (int i = 0; i < pages.Length; i++) events.goArray[i] = ShopMailPart(main, pages[i], false);
+        for (int i = 0; i < pages.Length; i++)
+        {
+            events.goArray[i] = Part(main, pages[i]);
+            events.goArray[i].SetActive(false);
+        }
         events.goArray[4].AddComponent<DrawEventController>();
-        events.attendanceIconHolder = ShopMailPart(events.goArray[0].transform, "Icons", true).transform;
+        events.attendanceIconHolder = Part(events.goArray[0], "Icons").transform;
         HomeEntry("Attendance1", HomeEventListItemController.EventType.attendance, 1);
         HomeEntry("Attendance2", HomeEventListItemController.EventType.attendance, 2);
         HomeEntry("SevenSupply", HomeEventListItemController.EventType.SevenSupply, 0);
@@ -50,7 +59,7 @@ public static partial class Scenes
 
         HomeEventListItemController HomeEntry(string name, HomeEventListItemController.EventType type, int subId)
         {
-            GameObject go = ShopMailPart(side, name, true);
+            GameObject go = Part(side, name);
             HomeEventListItemController entry = go.AddComponent<HomeEventListItemController>();
             entry.type = type;
             entry.subId = subId;

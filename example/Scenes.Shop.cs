@@ -7,24 +7,17 @@ public static partial class Scenes
     static void Scene_Mall()
     {
         Canvas();
-        ShopMailCamera();
+        Camera();
         Root("MelvofenAndroidUserCenter", typeof(MelvofenAndroidUserCenter));
-        Transform mall = Root("Mall", typeof(MallController)).transform;
-        MallTopController top = (MallTopController)Part(mall, "Top", typeof(MallTopController));
+        GameObject mall = Root("Mall", typeof(MallController)).gameObject;
+        MallTopController top = Child<MallTopController>(mall, "Top");
         // Each resource's change counter of its own.
-        top.exMp = (CommonResourceExchangeController)Part(top.transform, "exMp", typeof(CommonResourceExchangeController));
-        top.exAmmo = (CommonResourceExchangeController)Part(top.transform, "exAmmo", typeof(CommonResourceExchangeController));
-        top.exMre = (CommonResourceExchangeController)Part(top.transform, "exMre", typeof(CommonResourceExchangeController));
-        top.exPart = (CommonResourceExchangeController)Part(top.transform, "exPart", typeof(CommonResourceExchangeController));
-        Part(mall, "KalinaFavor", typeof(MallKalinaFavorController));
-        Part(mall, "Kalina", typeof(KalinaController));
-
-        Component Part(Transform parent, string name, System.Type component)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.AddComponent(component);
-        }
+        top.exMp = Child<CommonResourceExchangeController>(top.gameObject, "exMp");
+        top.exAmmo = Child<CommonResourceExchangeController>(top.gameObject, "exAmmo");
+        top.exMre = Child<CommonResourceExchangeController>(top.gameObject, "exMre");
+        top.exPart = Child<CommonResourceExchangeController>(top.gameObject, "exPart");
+        Child<MallKalinaFavorController>(mall, "KalinaFavor");
+        Child<KalinaController>(mall, "Kalina");
     }
 
     // A good of the shop: its sold-out mark is hidden until the code shows it.

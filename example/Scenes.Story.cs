@@ -23,30 +23,30 @@ public static partial class Scenes
             ("End", 0f, "GoHome", 0, null));
 
         // The map's spots, each with its colour tween; the unit holders, the first seven children of the spine holder.
-        tutorial.spotHolder = StoryChild(director, "spotHolder");
+        tutorial.spotHolder = Child(director, "spotHolder");
         for (int i = 0; i < 16; i++)
         {
-            GameObject spot = StoryChild(tutorial.spotHolder, i.ToString());
+            GameObject spot = Child(tutorial.spotHolder, i.ToString());
             spot.AddComponent<Image>();
             spot.AddComponent<TweenColor>();
         }
-        tutorial.spineHolder = StoryChild(director, "spineHolder");
+        tutorial.spineHolder = Child(director, "spineHolder");
         tutorial.goSpineHolder = new GameObject[7];
-        for (int i = 0; i < 7; i++) tutorial.goSpineHolder[i] = StoryChild(tutorial.spineHolder, "Holder" + i);
+        for (int i = 0; i < 7; i++) tutorial.goSpineHolder[i] = Child(tutorial.spineHolder, "Holder" + i);
         foreach (string code in new[] { "M4A1", "Ripper", "Scarecrow", "VZ61", "PPsh41", "STG44" })
         {
             ((GameObject)ResManager.GetObjectByPath("Spine/" + code)).GetComponent<SkeletonAnimation>();
         }
 
         // The guide's dialogue, hidden until shown; a tap on it goes on.
-        tutorial.guideManager = StoryChild(director, "guideManager");
-        tutorial.textDialogue = StoryChild(tutorial.guideManager, "textDialogue").AddComponent<Text>();
+        tutorial.guideManager = Child(director, "guideManager");
+        tutorial.textDialogue = Child(tutorial.guideManager, "textDialogue").AddComponent<Text>();
         tutorial.guideManager.AddComponent<Button>().onClick.AddListener(tutorial.OnClick);
         tutorial.guideManager.SetActive(false);
-        tutorial.goOverTurn = StoryChild(director, "goOverTurn");
+        tutorial.goOverTurn = Child(director, "goOverTurn");
         tutorial.goOverTurn.SetActive(false);
         tutorial.arrRectTransform = new RectTransform[2];
-        for (int i = 0; i < 2; i++) tutorial.arrRectTransform[i] = (RectTransform)StoryChild(director, "GuideArea" + i).transform;
+        for (int i = 0; i < 2; i++) tutorial.arrRectTransform[i] = (RectTransform)Child(director, "GuideArea" + i).transform;
         tutorial.arrRectTransform[1].gameObject.SetActive(false);
     }
 
@@ -60,9 +60,6 @@ public static partial class Scenes
         controller.animatorAVGEffect = StoryAnimator(avg,
             ("DialogueBoxIn", 0.2f, "InitDialogueContent", 0, null),
             ("DialogueBoxDisappear", 0.2f, "AnimatorEventDialogueBoxDisappear", 0, null));
-        // A portrait is saved shown nowhere yet: no name, id or place.
-        AVGPicController portrait = ((GameObject)ResManager.GetObjectByPath("UGUIPrefabs/AVG/PicController")).GetComponent<AVGPicController>();
-        portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
         // The portraits the shipped stories show, one picture each.
         foreach (string name in new[] { "M4A1" })
         {
@@ -104,12 +101,5 @@ public static partial class Scenes
         }
         animator.runtimeAnimatorController = controller;
         return animator;
-    }
-
-    static GameObject StoryChild(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

@@ -79,6 +79,12 @@ public static partial class Scenes
         return go;
     }
 
+    // The same, holding the component T.
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
     // The part of a layout or prefab at the path, as saved in it (the missing layout makes it).
     static GameObject Part(GameObject go, string path)
     {
@@ -91,10 +97,23 @@ public static partial class Scenes
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
     }
 
-    // A reference the game sets at run time, empty in the saved prefab: the blank stand-in made for it goes.
-    static void Unset(Component c)
+    // A reference the game sets at run time, empty in the saved prefab: the blank stand-in made for it goes (null, to set).
+    static T Unset<T>(T c) where T : Component
     {
         if (c) UnityEngine.Object.DestroyImmediate(c.gameObject);
+        return null;
+    }
+
+    // A list of labels (CommonListController) on go, made from the label prefab at labelPath; on a prefab, the blank
+    // stand-in wired for the label goes.
+    static CommonListController LabelList(GameObject go, string labelPath)
+    {
+        CommonListController list = go.GetComponent<CommonListController>();
+        GameObject label = (GameObject)Resources.Load(labelPath);
+        if (list.childPrefab && list.childPrefab != label) UnityEngine.Object.DestroyImmediate(list.childPrefab);
+        list.labelPath = labelPath;
+        list.childPrefab = label;
+        return list;
     }
 
     // A saved list of sprites (blank art).
@@ -105,11 +124,128 @@ public static partial class Scenes
         return sprites;
     }
 
-    static void Camera()
+    // The main camera, a part of the layout (the code finds effects under it), which lists check their rows against.
+    static GameObject Camera()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
+        EngineHost.MarkLayout(camera);
         camera.AddComponent<Camera>();
+        return camera;
+    }
+
+    // The character list (CommonCharacterListController) on go: the holder of its rows (items), its filter icons, and its
+    // scroll view, whose moves bring the rows into view.
+    static CommonCharacterListController CharacterList(GameObject go, string items = "transformItems")
+    {
+        CommonCharacterListController list = go.GetComponent<CommonCharacterListController>();
+        list.transformItems = Part(go, items).transform;
+        list.arrSpriteFilterIcon = Sprites("FilterIcon", 9);
+        ScrollRect scroll = go.GetComponent<ScrollRect>();
+        scroll.content = (RectTransform)list.transformItems;
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        return list;
+    }
+
+    // The equipment list (CommonEquipmentListController) on go: the same, with its sort and filter icons.
+    static CommonEquipmentListController EquipmentList(GameObject go, string items = "transformItems")
+    {
+        CommonEquipmentListController list = go.GetComponent<CommonEquipmentListController>();
+        list.transformItems = Part(go, items).transform;
+        list.arrSpriteOrderIcon = Sprites("OrderIcon", 6);
+        list.arrSpriteFilterIcon = Sprites("EquipFilterIcon", 15);
+        list.arrGoCategory = new GameObject[0];
+        ScrollRect scroll = go.GetComponent<ScrollRect>();
+        scroll.content = (RectTransform)list.transformItems;
+        scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        return list;
+    }
+
+    // A character card's sprites: the dummy-link badges 2-5, the frames of ranks 4-6, one icon per gun type.
+    static void CharacterLabelArt(CommonCharacterLabelControler label)
+    {
+        label.arrSpriteType = Sprites("GunType", 8);
+        label.arrSpriteHighRankFrame = Sprites("HighRankFrame", 3);
+        label.arrSpriteNumber = Sprites("Number", 4);
+    }
+
+    // The saved values of the prefabs several screens make, set as each is made (EngineHost.RegisterPrefab): the rows of
+    // the character and equipment lists and those lists themselves, the small equipment card, the item icon, a story's
+    // portrait. The references they keep empty, the code sets.
+    static void Prefabs_Shared()
+    {
+        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
+        {
+            EngineHost.RegisterPrefab(path, go =>
+            {
+                CommonCharacterListLabelControler label = go.AddComponent<CommonCharacterListLabelControler>();
+                CharacterLabelArt(label);
+                label.arrSpriteStatus = Sprites("GunStatus", 6);
+                label.arrSpriteTeam = Sprites("Team", 8);
+                label.arrSpriteTeamLeader = Sprites("TeamLeader", 8);
+                EngineHost.KeepEmpty(label, "parentController");
+            });
+        }
+        // A holder lends a label from its list's pool (the list sets both); a tap on it picks its character.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/CharacterListLabelHolder", go =>
+        {
+            CommonCharacterListLabelHolderController holder = go.AddComponent<CommonCharacterListLabelHolderController>();
+            go.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
+            EngineHost.KeepEmpty(holder, "parentController", "currentLabel");
+        });
+        foreach (string path in new[] { "UGUIPrefabs/Common/EquipmentListLabel", "UGUIPrefabs/Common/EquipmentListLabelEmpty" })
+        {
+            EngineHost.RegisterPrefab(path, go =>
+            {
+                CommonEquipmentListLabelController label = go.AddComponent<CommonEquipmentListLabelController>();
+                label.arrImageType = Sprites("EquipType", 14);
+                label.arrImageRankBackground = Sprites("EquipRank", 5);
+                // The enhancement level's text sits in its frame, which the label hides at level 0.
+                label.textLevel = Part(go, "LevelFrame/textLevel").AddComponent<Text>();
+                go.GetComponent<Button>().onClick.AddPersistentListener(label, "OnPointerClick");
+                EngineHost.KeepEmpty(label, "parentController");
+            });
+        }
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/EquipmentListLabelHolder", go =>
+        {
+            CommonEquipmentListLabelHolderController holder = go.AddComponent<CommonEquipmentListLabelHolderController>();
+            go.GetComponent<Button>().onClick.AddPersistentListener(holder, "OnClick");
+            EngineHost.KeepEmpty(holder, "parentController", "currentLabel");
+        });
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/CharacterList", go => CharacterList(go));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/EquipmentList", go =>
+        {
+            CommonEquipmentListController list = EquipmentList(go);
+            // The rows start after the list's first two children (CreateList orders them from sibling 2).
+            Child(list.transformItems.gameObject, "Head0");
+            Child(list.transformItems.gameObject, "Head1");
+            list.imageYes = Part(go, "imageYes").AddComponent<Image>();
+            list.imageYes.sprite = Resources.Load<Sprite>("选项_否");
+            list.spriteYesOrNo = Resources.Load<Sprite>("选项_是");
+            EngineHost.KeepEmpty(list, "emptyLabelController");
+        });
+        // The small equipment card: its rank marks are off until Init lights as many as the rank.
+        EngineHost.RegisterPrefab("SmallEquipItem", go =>
+        {
+            FactorySmallEquipItemController item = go.AddComponent<FactorySmallEquipItemController>();
+            item.arrSpriteType = Sprites("EquipType", 14);
+            item.arrSpriteNumber = Sprites("Number", 4);
+            item.arrGoRank = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                item.arrGoRank[i] = Part(go, "Rank" + (i + 1));
+                item.arrGoRank[i].SetActive(false);
+            }
+            EngineHost.KeepEmpty(item, "retireController");
+        });
+        // An item's icon: one background per rank.
+        EngineHost.RegisterPrefab("IconTemplate", go => go.AddComponent<CommonIconController>().spriteRankBG = new Sprite[7]);
+        // A story's portrait is saved shown nowhere yet: no name, id or place.
+        EngineHost.RegisterPrefab("UGUIPrefabs/AVG/PicController", go =>
+        {
+            AVGPicController portrait = go.AddComponent<AVGPicController>();
+            portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
+        });
     }
 
     // The systems that live on through scene loads (each keeps itself with DontDestroyOnLoad): made once.
