@@ -33,22 +33,46 @@ public static class Program
         switch (w[0])
         {
             case "wait": EngineHost.Run(w.Length > 1 ? int.Parse(w[1]) : 1); break;
-            case "show": Show(w.Length > 1 ? Find(w[1]).transform : null); break;
-            case "click": GameObject target = Find(w[1]); EngineHost.RunGameCode(() => Click(target)); break;
+            case "show": Show(w.Length > 1 ? Find(Rest(w)).transform : null); break;
+            case "click": GameObject target = Find(Rest(w)); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
-            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | show [PATH] | wait N | quit"); break;
         }
     }
 
-    // A path from a scene root, as show prints it: "Canvas/Button".
+    // The rest of a line that names only a path, which may hold spaces ("Main Camera/Canvas").
+    static string Rest(string[] w)
+    {
+        return w.Length > 2 ? w[1] + " " + w[2] : w[1];
+    }
+
+    // A path from a scene root, as show prints it: "Canvas/Button"; "Name#N" is the N-th object of that name there.
     static GameObject Find(string path)
     {
         string[] parts = path.Split('/', 2);
-        GameObject root = EngineHost.Roots.FirstOrDefault(r => r.name == parts[0] && r.activeSelf);
-        Transform t = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+        int n;
+        string name = Numbered(parts[0], out n);
+        GameObject root = EngineHost.Roots.Where(r => r.name == name && r.activeSelf).Skip(n - 1).FirstOrDefault();
+        Transform t = root == null ? null : root.transform;
+        if (t != null && parts.Length > 1)
+        {
+            foreach (string part in parts[1].Split('/'))
+            {
+                name = Numbered(part, out n);
+                t = t == null || n == 1 ? t?.Find(name) : t.Cast<Transform>().Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
+            }
+        }
         if (t == null || !t.gameObject.activeInHierarchy) throw new Exception("no active object " + path);
         return t.gameObject;
+    }
+
+    static string Numbered(string part, out int n)
+    {
+        int hash = part.LastIndexOf('#');
+        if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out n) || n < 1) { n = 1; return part; }
+        return part.Substring(0, hash);
     }
 
     static void Click(GameObject go)
@@ -60,6 +84,20 @@ public static class Program
             if (c is IPointerUpHandler up) up.OnPointerUp(e);
             if (c is IPointerClickHandler click) click.OnPointerClick(e);
         }
+    }
+
+    // A drag of the object to the screen point (X, Y) in pixels: begin, one move, the drop on TARGET (a path), end.
+    static void Drag(GameObject go, string point)
+    {
+        string[] xy = point.Split(' ');
+        GameObject target = xy.Length > 2 ? Find(xy[2]) : null;
+        Vector2 to = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+        PointerEventData e = new PointerEventData(EventSystem.current) { position = to, dragging = true, pointerDrag = go };
+        e.pointerCurrentRaycast = new RaycastResult { screenPosition = to };
+        foreach (Component c in go.GetComponents<Component>()) if (c is IBeginDragHandler begin) begin.OnBeginDrag(e);
+        foreach (Component c in go.GetComponents<Component>()) if (c is IDragHandler drag) drag.OnDrag(e);
+        if (target != null) foreach (Component c in target.GetComponents<Component>()) if (c is IDropHandler drop) drop.OnDrop(e);
+        foreach (Component c in go.GetComponents<Component>()) if (c is IEndDragHandler end) end.OnEndDrag(e);
     }
 
     static void Call(GameObject go, string rest)
@@ -81,7 +119,9 @@ public static class Program
             return;
         }
         Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
-        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        Slider slider = t.GetComponents<Component>().OfType<Slider>().FirstOrDefault();
+        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : "")
+            + (slider != null ? " [" + slider.value + "]" : ""));
         foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
     }
 }

@@ -71,6 +71,12 @@ namespace UnityEngine
             if (go) go.MarkLayoutTree();
         }
 
+        /// <summary>In a scene builder, for a script put on a placeholder prefab: wires its empty references now, keeping what the builder set, as a scene's scripts are wired after the builder. A prefab script the builder does not wire keeps its empty references empty in every copy.</summary>
+        public static void Wire(Component c)
+        {
+            if (c) c.gameObject.WireComponent(c, false);
+        }
+
         /// <summary>Loads a scene: destroys the objects not kept by DontDestroyOnLoad, runs its builder (unknown: empty scene), then Awake/OnEnable. Called from game code during a frame, it happens at the end of the frame.</summary>
         public static void LoadScene(string name)
         {

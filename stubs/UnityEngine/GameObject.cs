@@ -142,7 +142,8 @@ namespace UnityEngine
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !asset) EngineHost.behaviours.Add(mb);
-            if (layout && !EngineHost.building) WireComponent(c, false);
+            // A scene build wires its own objects at its end; a prefab (an asset) is wired at once.
+            if (layout && (!EngineHost.building || asset)) WireComponent(c, false);
             if (mb != null && !asset && !EngineHost.building && activeInHierarchy)
             {
                 mb.Awaken();
@@ -316,6 +317,8 @@ namespace UnityEngine
             root.transform.localPosition = src.transform.position;
             root.transform.eulerAngles = src.transform.eulerAngles;
             for (int i = 0; i < from.Count; i++) CopyFields(from[i], to[i], map);
+            // A copy of a placeholder layout wires what the prefab's saved values left empty.
+            foreach (Component c in to) if (c.go.layout && !c.wired && !EngineHost.building) c.go.WireComponent(c, false);
             if (!EngineHost.building) AwakenTree(root);
             return map;
         }
@@ -487,6 +490,8 @@ namespace UnityEngine
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Array arr = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 0);
+                        // A list of art (sprites, textures, ...) the code picks from by index: blank entries for the indices it reads.
+                        if (arr.Length == 0 && !typeof(GameObject).IsAssignableFrom(ft.GetElementType()) && !typeof(Component).IsAssignableFrom(ft.GetElementType())) arr = Array.CreateInstance(ft.GetElementType(), 16);
                         for (int i = 0; i < arr.Length; i++)
                         {
                             if ((Object)arr.GetValue(i) == null) arr.SetValue(Placeholder(ft.GetElementType(), f.Name + i, sceneBuild), i);
