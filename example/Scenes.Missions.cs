@@ -76,6 +76,24 @@ public static partial class Scenes
         MissionSelectionPrefabs();
     }
 
+    // Root "SpecialOPS": the campaign tabs and time left (Left), the map with its size (MapBackground), and the mission
+    // detail (MissionDetail) with its row and buttons.
+    static void Scene_SpecialOPS()
+    {
+        Canvas();
+        SpecialOPSController ops = (SpecialOPSController)Root("SpecialOPS", typeof(SpecialOPSController));
+        Transform root = ops.transform;
+        SpecialOPSMapBackground map = MissionAdd<SpecialOPSMapBackground>(root, "MapBackground");
+        map.MapOriginalSize = new Vector2(2560, 1600);
+        map.SelectMapSize = new Vector2(2560, 1600);
+        MissionSelectionMissionDetailController detail = MissionAdd<MissionSelectionMissionDetailController>(root, "MissionDetail");
+        detail.goMissionBar = MissionBarArrays(MissionAdd<MissionSelectionMissionBarController>(root, "MissionDetail/UI/Main/MissionBar")).gameObject;
+        detail.buttonMission = MissionButton(root, "MissionDetail/UI/Main/NormalCombat", detail.OnClickNormalMission);
+        detail.buttonAutoMission = MissionButton(root, "MissionDetail/UI/Main/AutoMission", detail.OnClickAutoMission);
+        detail.buttonEvacuate = MissionButton(root, "MissionDetail/UI/Main/Evacuate", detail.OnClickEvacuate);
+        detail.buttonGotoBattle = MissionButton(root, "MissionDetail/UI/Main/GotoBattle", detail.GotoDeployment);
+    }
+
     // The prefabs the mission selection makes, with the objects their code indexes (their taps are `call` lines); the
     // references the code sets itself are left empty.
     static void MissionSelectionPrefabs()
@@ -83,13 +101,37 @@ public static partial class Scenes
         MissionBarArrays(MissionPrefab<MissionSelectionMissionBarController>("UGUIPrefabs/MissionSelection/MissionBar"));
         SimulatorSelectionMissionBarController sim = MissionPrefab<SimulatorSelectionMissionBarController>("UGUIPrefabs/MissionSelection/SimulatorMissionBar");
         sim.arrBackground = MissionObjects(sim.transform, "Background", 2);
+        sim.arrBackground[1].SetActive(false);
         sim.mMissionLevel = MissionObjects(sim.transform, "Level", 6);
+        foreach (GameObject level in sim.mMissionLevel) level.SetActive(false);
         MissionSelectionOperationBarController operation = MissionPrefab<MissionSelectionOperationBarController>("UGUIPrefabs/MissionSelection/OperationBar");
         operation.arrImageIconHolder = new Image[3];
         for (int i = 0; i < 3; i++) operation.arrImageIconHolder[i] = MissionAdd<Image>(operation.transform, "Reward" + (i + 1));
-        if (operation.parentController) Object.DestroyImmediate(operation.parentController.gameObject);
-        operation.parentController = null;
+        operation.parentController = MissionNone(operation.parentController);
         MissionPrefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel").arrSprite = new Sprite[3];
+        // The simulation's setting (day and night icons, two backgrounds) and its team of five, each card with its equipment.
+        UICoinBattleSetting setting = MissionPrefab<UICoinBattleSetting>("UICoinBattleSetting");
+        setting.dayNightIcon = MissionObjects(setting.transform, "DayNight", 2);
+        setting.BGs = MissionObjects(setting.transform, "Panel/BGs/Background", 2);
+        UISimulatorFormation formation = MissionPrefab<UISimulatorFormation>("UISimulatorFormation");
+        formation.arrCharacterLabel = new FormationSimulatorCharacterLabelController[5];
+        formation.arrEquipInfo = new FormationShowEquipInfoController[5];
+        for (int i = 0; i < 5; i++)
+        {
+            formation.arrCharacterLabel[i] = MissionAdd<FormationSimulatorCharacterLabelController>(formation.transform, "Labels/Label" + (i + 1) + "/Character");
+            formation.arrEquipInfo[i] = MissionAdd<FormationShowEquipInfoController>(formation.transform, "Labels/Label" + (i + 1) + "/EquipInfo");
+        }
+        // The character list the team's cards open scrolls its items (its scroll event, OnListMove, is a `call` line); its labels and their holders get their list and label from the code.
+        foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
+        {
+            CommonCharacterListLabelControler label = MissionPrefab<CommonCharacterListLabelControler>(path);
+            label.parentController = MissionNone(label.parentController);
+        }
+        CommonCharacterListController list = MissionPrefab<CommonCharacterListController>("UGUIPrefabs/Common/CharacterList");
+        MissionAdd<ScrollRect>(list.transform, "").content = (RectTransform)list.transformItems;
+        CommonCharacterListLabelHolderController holder = MissionPrefab<CommonCharacterListLabelHolderController>("UGUIPrefabs/Common/CharacterListLabelHolder");
+        holder.parentController = MissionNone(holder.parentController);
+        holder.currentLabel = MissionNone(holder.currentLabel);
         // The auto-battle's settlement shows each new character with its rank stars.
         CommonGetNewGunController newGun = Resources.Load<GameObject>("GetNewGun").GetComponent<CommonGetNewGunController>();
         newGun.spriteStar = new Image[5];
@@ -108,6 +150,13 @@ public static partial class Scenes
     static T MissionPrefab<T>(string path) where T : Component
     {
         return ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
+    }
+
+    // A reference the prefab leaves empty (the code sets it): the placeholder that stood for it goes.
+    static T MissionNone<T>(T placeholder) where T : Component
+    {
+        if (placeholder) Object.DestroyImmediate(placeholder.gameObject);
+        return null;
     }
 
     // The children NAME1 .. NAMEn of a layout object.

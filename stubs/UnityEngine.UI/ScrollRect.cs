@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity engine): a scroll view; keeps content and scroll position, a move fires onValueChanged.
+// Stand-in for UnityEngine.UI.ScrollRect (Unity engine): a scroll view; keeps content and scroll position, a move fires onValueChanged; content moved below its start comes back.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -27,6 +27,18 @@ namespace UnityEngine.UI
         {
             get { return changed; }
             set { changed = value; }
+        }
+
+        // Content pulled down past its top leaves the view empty above it: the view moves it back to the top and tells of the move.
+        private void LateUpdate()
+        {
+            if (content == null || content.localPosition.y >= 0f)
+            {
+                return;
+            }
+
+            content.localPosition = new Vector3(content.localPosition.x, 0f, content.localPosition.z);
+            changed.Invoke(position);
         }
 
         public float verticalNormalizedPosition
