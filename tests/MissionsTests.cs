@@ -1,0 +1,145 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// F: mission selection (F1), logistics (F2), auto-battle (F3), combat simulation (F4), special operations (F5).
+public class MissionsTests
+{
+    const string Bars = "MissionSelection/Combat/MissionBars/MissionBar(Clone)";
+    const string Detail = "MissionSelection/MissionInfo/UI/Main/";
+
+    // Signed in, from Home's combat button to the mission selection.
+    static void Enter()
+    {
+        Harness.SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "click Home/Main/Left/btnCombat", "wait 60");
+    }
+
+    // Runs frames while real time passes (the game's clock is the wall clock) until the condition holds.
+    static void Until(Func<bool> condition)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(15); !condition() && DateTime.Now < end; Thread.Sleep(200)) Harness.Play("wait 15");
+        Assert.True(condition());
+    }
+
+    [Fact]
+    public void CampaignsListTheirMissionsAndAMissionGoesToItsMap()
+    {
+        Enter();
+        Assert.Contains("\"Outpost raid\"", Harness.Play("click MissionSelection/Sub/Campaign/Campaigns/CampaignLabel(Clone)#3", "wait 10", "show " + Bars));
+        Assert.Contains("\"First sortie\"", Harness.Play("click MissionSelection/Sub/Campaign/Campaigns/CampaignLabel(Clone)#2", "wait 10", "show " + Bars));
+
+        string detail = Harness.Play("call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10", "show MissionSelection/MissionInfo");
+        Assert.Contains("textCode \"1-1\"", detail);
+        Harness.Play("click " + Detail + "NormalCombat", "wait 60");
+        Assert.Equal("Deployment", Application.loadedLevelName);
+        Assert.Equal(1, GameData.currentSelectedMissionInfo.id);
+    }
+
+    [Fact]
+    public void LogisticsKeepsTheEchelonOutUntilItsEndThenBringsItsRewards()
+    {
+        Enter();
+        Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10",
+            "click MissionSelection/Operation/OperationBars/OperationBar(Clone)", "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 30");
+        Assert.Contains(GameData.listOperationAction, o => o.operationInfo.id == 5 && o.teamId == 1);
+        string busy = Harness.Play("click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5", "show MessageBox(Clone)/text");
+        Assert.Contains(Data.GetLang(100046), busy);
+
+        int mp = GameData.userInfo.mp;
+        int item = GameData.GetItem(3);
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        Until(() => GameObject.Find("UIOperationSettlement(Clone)") != null);
+        Assert.Contains(GameData.userInfo.mp - mp, new[] { 60, 90 });
+        Assert.Equal(item + 1, GameData.GetItem(3));
+        Assert.Empty(GameData.listOperationAction);
+        Assert.Contains("textMissionState \"" + Data.GetLang(40068) + "\"", Harness.Play("show MissionSelection/Operation/OperationBars/OperationBar(Clone)"));
+    }
+
+    [Fact]
+    public void ARunningLogisticsIsKeptOverARelogin()
+    {
+        Enter();
+        int start = GameData.GetCurrentTimeStamp();
+        Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10",
+            "click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 30");
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 62", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+        Assert.Equal("Home", Application.loadedLevelName);
+        OperationAction operation = Assert.Single(GameData.listOperationAction);
+        Assert.Equal(6, operation.operationInfo.id);
+        Assert.Equal(1, operation.teamId);
+        Assert.InRange(operation.startTime, start - 2, start + 2);
+    }
+
+    [Fact]
+    public void AnAbortedAutoBattleGivesBackItsCostAndAFinishedOneItsRewards()
+    {
+        Enter();
+        string[] start =
+        {
+            "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10", "click " + Detail + "AutoMission", "wait 10",
+            "call MissionSelection/EchelonSelection/Main/Echelons/TeamFather/AutoMissionCharacterListLabel(Clone) MissionSelectionAutoMissionCharacterLableController.OnPointerClick",
+            "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 5", "click MissionSelection/EchelonSelection/Main/AutoMissionPart/StartMission", "wait 30",
+        };
+        Harness.Play("click MissionSelection/Sub/Campaign/Campaigns/CampaignLabel(Clone)#3", "wait 10");
+        int mp = GameData.userInfo.mp;
+        Harness.Play(start);
+        Assert.Equal(3, GameData.autoMissionAction.info.missionId);
+        Assert.Equal(mp - 40, GameData.userInfo.mp);
+        Harness.Play("call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10", "click " + Detail + "Evacuate", "wait 5",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Null(GameData.autoMissionAction);
+        Assert.Equal(mp, GameData.userInfo.mp);
+
+        int guns = GameData.listGun.Count;
+        int equips = GameData.listEquip.Count;
+        int exp = GameData.userInfo.Exp;
+        Harness.Play(start);
+        Until(() => GameObject.Find("UICombatSimulationSettlement(Clone)") != null);
+        Assert.Null(GameData.autoMissionAction);
+        Assert.Equal(exp + 120, GameData.userInfo.Exp);
+        Assert.Equal(guns + 1, GameData.listGun.Count);
+        Assert.Equal(equips + 1, GameData.listEquip.Count);
+        Assert.Contains("Outpost raid", Harness.Play("show Canvas/UICombatSimulationSettlement(Clone)/InfoBox/TextMissonName"));
+    }
+
+    [Fact]
+    public void TheSimulatorRecoversPointsAndTakesItsTeamIntoBattle()
+    {
+        Enter();
+        string info = Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30", "show MissionSelection/SimCombat/Info/textRestBP");
+        Assert.Contains("\"5/5\"", info);
+
+        Harness.Play("click MissionSelection/Sub/SimCampaign/ToggleGroup/Coin 3", "wait 10",
+            "call MissionSelection/SimCombat/MissionBars/SimulatorMissionBar(Clone) SimulatorSelectionMissionBarController.OnPointerClick", "wait 30",
+            "call UICoinBattleSetting(Clone) UICoinBattleSetting.OpenSettingView", "wait 30",
+            "call UISimulatorFormation(Clone)/Labels/Label1/Character FormationSimulatorCharacterLabelController.OnClickCharacterLabel", "wait 30",
+            "call UISimulatorFormation(Clone)/CharacterList(Clone) CommonCharacterListController.OnListMove", "wait 30",
+            "call UISimulatorFormation(Clone)/CharacterList(Clone)/transformItems/CharacterListLabelHolder(Clone) CommonCharacterListLabelHolderController.OnClick", "wait 30",
+            "click UISimulatorFormation(Clone)/Top/Return", "wait 30");
+        Assert.Contains("Handgun1_small", Harness.Play("show UICoinBattleSetting(Clone)/teamRoot"));
+
+        Harness.Play("call UICoinBattleSetting(Clone) UICoinBattleSetting.EnterBattle", "wait 10", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
+        Assert.Equal("Battle", Application.loadedLevelName);
+        Assert.Equal(7, GameData.currentSelectedMissionInfo.id);
+        Assert.Single(BattleSimulatorDataHelper.Instance.listGun);
+    }
+
+    [Fact]
+    public void SpecialOperationsShowTheEventsMissionsOnItsMap()
+    {
+        Enter();
+        string map = Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/SpecialOPSSelection", "wait 60", "show SpecialOPS/MapBackground");
+        Assert.Equal("SpecialOPS", Application.loadedLevelName);
+        Assert.Contains("Name \"Frontline relay\"", map);
+        Assert.Contains("Cause \"" + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.通关_126) + "Frontline relay", map);
+
+        string detail = Harness.Play("click SpecialOPS/MapBackground/101_1_8/BtnEvent", "wait 10", "show SpecialOPS/MissionDetail/UI/Main/MissionBar");
+        Assert.Contains("textCode \"101-1\"", detail);
+        Harness.Play("click SpecialOPS/Left/Return", "wait 60");
+        Assert.Equal("MissionSelection", Application.loadedLevelName);
+    }
+}
