@@ -111,17 +111,22 @@ public static class Program
         m.Invoke(c, args);
     }
 
-    static void Show(Transform t, string indent = "")
+    static void Show(Transform t, string indent = "", int n = 1)
     {
         if (t == null)
         {
-            foreach (GameObject r in EngineHost.Roots) if (r.activeSelf) Show(r.transform);
+            GameObject[] roots = EngineHost.Roots.Where(r => r.activeSelf).ToArray();
+            for (int i = 0; i < roots.Length; i++) Show(roots[i].transform, "", roots.Take(i).Count(r => r.name == roots[i].name) + 1);
             return;
         }
         Text text = t.GetComponents<Component>().OfType<Text>().FirstOrDefault();
         Slider slider = t.GetComponents<Component>().OfType<Slider>().FirstOrDefault();
-        System.Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : "")
+        System.Console.WriteLine(indent + t.name + (n > 1 ? "#" + n : "") + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : "")
             + (slider != null ? " [" + slider.value + "]" : ""));
-        foreach (Transform child in t) if (child.gameObject.activeSelf) Show(child, indent + "  ");
+        Transform[] children = t.Cast<Transform>().ToArray();
+        for (int i = 0; i < children.Length; i++)
+        {
+            if (children[i].gameObject.activeSelf) Show(children[i], indent + "  ", children.Take(i).Count(c => c.name == children[i].name) + 1);
+        }
     }
 }
