@@ -117,8 +117,8 @@ public class MissionsTests
             "call MissionSelection/SimCombat/MissionBars/SimulatorMissionBar(Clone) SimulatorSelectionMissionBarController.OnPointerClick", "wait 30",
             "call UICoinBattleSetting(Clone) UICoinBattleSetting.OpenSettingView", "wait 30",
             "call UISimulatorFormation(Clone)/Labels/Label1/Character FormationSimulatorCharacterLabelController.OnClickCharacterLabel", "wait 30",
-            "call UISimulatorFormation(Clone)/CharacterList(Clone) CommonCharacterListController.OnListMove", "wait 30",
-            "call UISimulatorFormation(Clone)/CharacterList(Clone)/transformItems/CharacterListLabelHolder(Clone) CommonCharacterListLabelHolderController.OnClick", "wait 30",
+            "call UISimulatorFormation(Clone)/CharacterList(Clone) CommonCharacterListController.OnListMove", "wait 30");
+        Harness.Play("call " + Harness.CharacterHolder("UISimulatorFormation(Clone)/CharacterList(Clone)", 1) + " CommonCharacterListLabelHolderController.OnClick", "wait 30",
             "click UISimulatorFormation(Clone)/Top/Return", "wait 30");
         Assert.Contains("Handgun1_small", Harness.Play("show UICoinBattleSetting(Clone)/teamRoot"));
 
