@@ -39,11 +39,7 @@ public static partial class Scenes
         room.matPrefabFloorBG = new Material(Shader.Find("Unlit/Texture"));
         room.matPrefabWallBG = new Material(Shader.Find("Unlit/Texture"));
         GameObject dorm = room.gameObject;
-        // The room's prefabs: the cell highlight and the furniture templates, whose scripts the code fills.
         room.highlightPrefab = Prefab<DormBoardHighlightGrid>("DormBoardHighlightGrid");
-        Prefab<DormFurnitureController>("FurnitureTemplate");
-        Prefab<DormFurnitureController>("FloorDecoTemplate");
-        Prefab<DormFurnitureController>("WallDecoTemplate");
         Board(dorm, "Boards/MainBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
         Board(dorm, "Boards/WallBoard", 10f, 4f, DormFurnitureBoardController.BoardAxis.X_Y);
         Board(dorm, "Boards/CarpetBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
@@ -51,14 +47,23 @@ public static partial class Scenes
         // The lists make their rows from label prefabs (the lists keep no row of their own).
         LabelList(Part(canvas, "BoxPanel/FurnitureList/ItemPanel"), "UGUIPrefabs/Common/FurnitureListLabel");
         LabelList(Part(canvas, "BoxPanel/GiftList/ItemPanel"), "UGUIPrefabs/Common/GiftListLabel");
+    }
 
-        // The prefabs the dorm opens, with their saved arrays (their rank sprites).
-        Prefab<CommonFurnitureListLabelController>("UGUIPrefabs/Common/FurnitureListLabel", label => label.RanSprites = new Sprite[4]);
-        Prefab<CommonGiftListLabelController>("UGUIPrefabs/Common/GiftListLabel", label => label.RanSprites = new Sprite[4]);
-        Prefab<ShowSellFuInfo>("UGUIPrefabs/Common/ShowSellFuInfo", info => info.rankSprite = new Sprite[4]);
-        // The prize list window carries its script; its rows' holders start without a label.
-        Prefab<CommonPrizeListController>("CommonPrizeListController");
-        Prefab<CommonPrizeListLabelHolderController>("UGUIPrefabs/Common/GashaPrizeListLabelHolder");
+    // The prefabs the dorm opens: the room's cell highlight and furniture templates, whose scripts the code fills; the
+    // prize list window and its rows' holders, which start without a label; the labels with their saved arrays (their
+    // rank sprites).
+    static void Prefabs_Dorm()
+    {
+        EngineHost.RegisterPrefab("DormBoardHighlightGrid", go => EngineHost.KeepEmpty(go.AddComponent<DormBoardHighlightGrid>()));
+        foreach (string name in new[] { "FurnitureTemplate", "FloorDecoTemplate", "WallDecoTemplate" })
+        {
+            EngineHost.RegisterPrefab(name, go => EngineHost.KeepEmpty(go.AddComponent<DormFurnitureController>()));
+        }
+        EngineHost.RegisterPrefab("CommonPrizeListController", go => EngineHost.KeepEmpty(go.AddComponent<CommonPrizeListController>()));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/GashaPrizeListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<CommonPrizeListLabelHolderController>()));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/FurnitureListLabel", go => go.AddComponent<CommonFurnitureListLabelController>().RanSprites = new Sprite[4]);
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/GiftListLabel", go => go.AddComponent<CommonGiftListLabelController>().RanSprites = new Sprite[4]);
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/ShowSellFuInfo", go => go.AddComponent<ShowSellFuInfo>().rankSprite = new Sprite[4]);
     }
 
     static void Board(GameObject dorm, string path, float width, float height, DormFurnitureBoardController.BoardAxis axis)
@@ -67,13 +72,5 @@ public static partial class Scenes
         board.width = width;
         board.height = height;
         board.axis = axis;
-    }
-
-    // The same, with the saved values set and the other references wired to placeholders.
-    static void Prefab<T>(string path, System.Action<T> saved) where T : Component
-    {
-        T script = Prefab<T>(path);
-        saved(script);
-        EngineHost.Wire(script);
     }
 }

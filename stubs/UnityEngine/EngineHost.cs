@@ -73,7 +73,7 @@ namespace UnityEngine
             prefabs[name] = build;
         }
 
-        /// <summary>In a prefab's build: references of c that the prefab leaves empty (a prefab cannot point at the scene's objects; the code sets them), so they are not wired.</summary>
+        /// <summary>In a prefab's build: references of c that the prefab leaves empty (a prefab cannot point at the scene's objects; the code sets them), so they are not wired; no fields: all of them.</summary>
         public static void KeepEmpty(Component c, params string[] fields)
         {
             keptEmpty.Add(new KeyValuePair<Component, string[]>(c, fields));
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             foreach (KeyValuePair<Component, string[]> e in keptEmpty)
             {
-                if (ReferenceEquals(e.Key, c) && Array.IndexOf(e.Value, field) >= 0) return true;
+                if (ReferenceEquals(e.Key, c) && (e.Value.Length == 0 || Array.IndexOf(e.Value, field) >= 0)) return true;
             }
             return false;
         }
@@ -116,12 +116,6 @@ namespace UnityEngine
         public static void MarkLayout(GameObject go)
         {
             if (go) go.MarkLayoutTree();
-        }
-
-        /// <summary>In a scene builder, for a script put on a placeholder prefab: wires its empty references now, keeping what the builder set, as a scene's scripts are wired after the builder. A prefab script the builder does not wire keeps its empty references empty in every copy.</summary>
-        public static void Wire(Component c)
-        {
-            if (c) c.gameObject.WireComponent(c, false);
         }
 
         /// <summary>Loads a scene: destroys the objects not kept by DontDestroyOnLoad, runs its builder (unknown: empty scene), then Awake/OnEnable. Called from game code during a frame, it happens at the end of the frame.</summary>
