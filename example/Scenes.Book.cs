@@ -98,28 +98,17 @@ public static partial class Scenes
         }
     }
 
-    // Home with the saved values of the adjutant's prefabs (BookPrefabs).
-}
-
-// The saved values of the adjutant's prefabs, set once the scene is built (so the rest of each prefab is wired as the
-// engine loads it): the list scrolls its items; a list row's holder leaves its list and its pooled label empty (the code
-// sets them); an outfit's name holds its background, its lock and its text, third.
-public class BookPrefabs : MonoBehaviour
-{
-    void Awake()
+    // The adjutant's prefabs: the list scrolls its items; a list row's holder leaves its list and its pooled label empty (the
+    // code sets them); an outfit's name holds its background, its lock and its text, third.
+    static void Prefabs_Book()
     {
-        GameObject list = (GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantList");
-        ScrollRect scroll = list.transform.Find("Scroll").GetComponent<ScrollRect>();
-        if (scroll.content != null) return;  // set already, the prefab being still loaded
-        scroll.content = (RectTransform)list.transform.Find("Scroll/Items");
-        AdjutantListLabelHolderController holder = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantListLabelHolder")).GetComponent<AdjutantListLabelHolderController>();
-        if (holder.parentController) DestroyImmediate(holder.parentController.gameObject);
-        if (holder.currentLabel) DestroyImmediate(holder.currentLabel.gameObject);
-        holder.parentController = null;
-        holder.currentLabel = null;
-        Transform clothName = ((GameObject)Resources.Load("UGUIPrefabs/Adjutant/AdjutantClothName")).transform;
-        clothName.Find("Background");
-        clothName.Find("Lock");
-        clothName.Find("Name").gameObject.AddComponent<Text>();
+        EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantList", go => Part(go, "Scroll").AddComponent<ScrollRect>().content = (RectTransform)Part(go, "Scroll/Items").transform);
+        EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<AdjutantListLabelHolderController>(), "parentController", "currentLabel"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantClothName", go =>
+        {
+            Part(go, "Background");
+            Part(go, "Lock");
+            Part(go, "Name").AddComponent<Text>();
+        });
     }
 }

@@ -27,7 +27,6 @@ public static partial class Scenes
     {
         Canvas();
         Root("Home", typeof(HomeController));
-        new GameObject("BookPrefabs").AddComponent<BookPrefabs>();
         HomeEventController events = (HomeEventController)Root("HomeEvent", typeof(HomeEventController));
         events.canvas = events.gameObject;
         GameObject panel = Part(events.gameObject, "Event");
