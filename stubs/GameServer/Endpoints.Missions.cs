@@ -42,14 +42,7 @@ namespace GameServer
 
         private JsonArray Operations
         {
-            get
-            {
-                if (!(player.User["operation_act_info"] is JsonArray))
-                {
-                    player.User["operation_act_info"] = new JsonArray();
-                }
-                return player.User["operation_act_info"].AsArray();
-            }
+            get { return player.List("operation_act_info"); }
         }
 
         private JsonObject AutoMissionAct
@@ -59,14 +52,7 @@ namespace GameServer
 
         private JsonObject Operation(long operationId)
         {
-            foreach (JsonNode row in Operations)
-            {
-                if (Player.Number(row["operation_id"]) == operationId)
-                {
-                    return row.AsObject();
-                }
-            }
-            return null;
+            return Player.Find(Operations, "operation_id", operationId);
         }
 
         private List<JsonObject> EchelonGuns(long teamId)
@@ -80,20 +66,6 @@ namespace GameServer
                 }
             }
             return guns;
-        }
-
-        private static List<long> IdList(string text)
-        {
-            List<long> ids = new List<long>();
-            foreach (string part in text.Split(',', StringSplitOptions.RemoveEmptyEntries))
-            {
-                long id;
-                if (long.TryParse(part, out id) && id != 0)
-                {
-                    ids.Add(id);
-                }
-            }
-            return ids;
         }
 
         /// <summary>
@@ -113,7 +85,7 @@ namespace GameServer
                     return false;
                 }
             }
-            if (AutoMissionAct != null && IdList(Player.Text(AutoMissionAct["team_ids"])).Contains(teamId))
+            if (AutoMissionAct != null && Player.Ids(Player.Text(AutoMissionAct["team_ids"])).Contains(teamId))
             {
                 return false;
             }
@@ -202,7 +174,7 @@ namespace GameServer
                 }
             }
             List<string> items = new List<string>();
-            foreach (long itemId in IdList(Player.Text(info["item_pool"])))
+            foreach (long itemId in Player.Ids(Player.Text(info["item_pool"])))
             {
                 player.AddItem(itemId, 1);
                 items.Add(itemId + "-1");
@@ -281,7 +253,7 @@ namespace GameServer
             }
             long experience = Player.Number(info["experience"]);
             Player.Add(player.UserInfo, "experience", experience);
-            List<long> teams = IdList(Player.Text(act["team_ids"]));
+            List<long> teams = Player.Ids(Player.Text(act["team_ids"]));
             JsonArray gunExp = new JsonArray();
             foreach (long teamId in teams)
             {
@@ -325,7 +297,7 @@ namespace GameServer
             List<long> pool = new List<long>();
             foreach (string key in new[] { "limit_" + kind + "s", kind + "_n_pool", kind + "_1_pool" })
             {
-                pool.AddRange(IdList(Player.Text(info[key])));
+                pool.AddRange(Player.Ids(Player.Text(info[key])));
             }
             List<long> drawn = new List<long>();
             for (int i = 0; i < count && pool.Count > 0; i++)
@@ -398,7 +370,7 @@ namespace GameServer
                 {
                     continue;
                 }
-                if (!long.TryParse(slot.Key, out location) || !OwnsGun(gunId))
+                if (!long.TryParse(slot.Key, out location) || player.Owned("gun_with_user_info", gunId) == null)
                 {
                     return Error(2);
                 }
@@ -411,18 +383,6 @@ namespace GameServer
             }
             player.User["team_in_coin_mission_info"] = team;
             return One();
-        }
-
-        private bool OwnsGun(long gunId)
-        {
-            foreach (JsonNode gun in player.User["gun_with_user_info"].AsArray())
-            {
-                if (Player.Number(gun["id"]) == gunId)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         #endregion

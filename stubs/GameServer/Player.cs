@@ -453,7 +453,10 @@ namespace GameServer
             return pairs;
         }
 
-        private static List<long> Ids(string text)
+        /// <summary>
+        /// The ids of a comma-separated list ("1,2,3"), leaving out 0 and what is not a number.
+        /// </summary>
+        public static List<long> Ids(string text)
         {
             var ids = new List<long>();
             foreach (string part in text.Split(',', StringSplitOptions.RemoveEmptyEntries))
