@@ -103,7 +103,6 @@ public static partial class Scenes
             item.arrGoRank = new GameObject[4];
             EngineHost.KeepEmpty(item, "retireController");
         });
-        EngineHost.RegisterPrefab("GetNewGun", go => go.AddComponent<CommonGetNewGunController>().spriteStar = new Image[5]);
     }
 
     static List<Image> FactoryImages(GameObject parent, string name, int count)

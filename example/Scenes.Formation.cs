@@ -12,8 +12,6 @@ public static partial class Scenes
         GameObject canvas = Canvas();
         Camera();
         GunStatePrefab();
-        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
-        if (First(teamLabel)) teamLabel.arrSprite = new Sprite[3];
         FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
         if (First(slot)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
         TileSettingPrefab();

@@ -91,6 +91,20 @@ public static partial class Scenes
         return go.transform.Find(path).gameObject;
     }
 
+    // The component T of the part at the path (the missing layout makes it and adds T).
+    static T Part<T>(GameObject go, string path) where T : Component
+    {
+        return Part(go, path).GetComponent<T>();
+    }
+
+    // The parts NAME1 .. NAMEn of a layout.
+    static GameObject[] Parts(GameObject go, string name, int count)
+    {
+        GameObject[] parts = new GameObject[count];
+        for (int i = 0; i < count; i++) parts[i] = Part(go, name + (i + 1));
+        return parts;
+    }
+
     // The component of a prefab loaded as the game loads it, to set its inspector values before copies are made.
     static T Prefab<T>(string path) where T : Component
     {
@@ -230,13 +244,18 @@ public static partial class Scenes
             FactorySmallEquipItemController item = go.AddComponent<FactorySmallEquipItemController>();
             item.arrSpriteType = Sprites("EquipType", 14);
             item.arrSpriteNumber = Sprites("Number", 4);
-            item.arrGoRank = new GameObject[6];
-            for (int i = 0; i < 6; i++)
-            {
-                item.arrGoRank[i] = Part(go, "Rank" + (i + 1));
-                item.arrGoRank[i].SetActive(false);
-            }
+            item.arrGoRank = Parts(go, "Rank", 6);
+            foreach (GameObject rank in item.arrGoRank) rank.SetActive(false);
             EngineHost.KeepEmpty(item, "retireController");
+        });
+        // An echelon's label: three pictures.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/TeamLabel", go => go.AddComponent<CommonTeamLabelController>().arrSprite = new Sprite[3]);
+        // A new character's popup shows its rank stars.
+        EngineHost.RegisterPrefab("GetNewGun", go =>
+        {
+            CommonGetNewGunController newGun = go.AddComponent<CommonGetNewGunController>();
+            newGun.spriteStar = new Image[5];
+            for (int i = 0; i < 5; i++) newGun.spriteStar[i] = Part<Image>(go, "Star" + (i + 1));
         });
         // An item's icon: one background per rank.
         EngineHost.RegisterPrefab("IconTemplate", go => go.AddComponent<CommonIconController>().spriteRankBG = new Sprite[7]);
