@@ -86,8 +86,8 @@ namespace UnityEngine
             Action<GameObject> build;
             if ((path == null || !prefabs.TryGetValue(path, out build)) && !prefabs.TryGetValue(go.name, out build)) return;
             bool wasBuilding = building, wasBuildingPrefab = buildingPrefab;
+            int kept = keptEmpty.Count;   // a build that loads another prefab keeps its own list
             building = buildingPrefab = true;
-            keptEmpty.Clear();
             try { build(go); }
             catch (Exception e) { ReportError(e, go); }
             finally { building = false; buildingPrefab = wasBuildingPrefab; }
@@ -99,8 +99,11 @@ namespace UnityEngine
                     foreach (Component c in g.components.ToArray()) g.WireComponent(c, false);
                 }
             }
-            finally { building = wasBuilding; }
-            keptEmpty.Clear();
+            finally
+            {
+                building = wasBuilding;
+                keptEmpty.RemoveRange(kept, keptEmpty.Count - kept);
+            }
         }
 
         internal static bool KeptEmpty(Component c, string field)
