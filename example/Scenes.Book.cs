@@ -13,21 +13,6 @@ public static partial class Scenes
         GameObject book = Root("IllustratedBook", typeof(IllustratedBookController)).gameObject;
         // The four panel toggles share one group; the characters' is on.
         BookToggles(book, "CharacterButton", "CharacterButton", "FurnitureButton", "AchievementButton", "PlayBack");
-        // The furniture sets and a set's pieces are lists of labels loaded by path; a set's pieces scroll.
-        LabelList(Part((GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/FuClassList"), "Items"), "UGUIPrefabs/IllustratedBook/FuCollectionItem");
-        LabelList(Part((GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail"), "Windows/Show/Items"), "UGUIPrefabs/IllustratedBook/FuDetailItem");
-        GameObject detail = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/ShowFuClassDetail");
-        Part(detail, "Windows/Show").AddComponent<ScrollRect>().content = (RectTransform)Part(detail, "Windows/Show/Items").transform;
-        Prefab<IllustratedBookFuCollectionItem>("UGUIPrefabs/IllustratedBook/FuCollectionItem");
-        Prefab<IllustratedBookFuDetailItem>("UGUIPrefabs/IllustratedBook/FuDetailItem");
-        // A piece's window: four rank sprites, two effect lines.
-        ShowFurnitureInfo furnitureInfo = Prefab<ShowFurnitureInfo>("UGUIPrefabs/Common/ShowFurnitureInfo");
-        furnitureInfo.rankSprite = new Sprite[4];
-        furnitureInfo.effectText = new Text[2];
-        // The count sits in a row of its own, hidden in the book.
-        furnitureInfo.numText = Part(furnitureInfo.gameObject, "Windows/Num/numText").AddComponent<Text>();
-        // A character's card holds four rank stars.
-        Prefab<IllustratedBookCharacterListLabelController>("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel").arrGoRank = new GameObject[4];
     }
 
     static void Scene_RankingList()
@@ -37,7 +22,7 @@ public static partial class Scenes
         GameObject ranking = Root("RankingList", typeof(RankingListUIController)).gameObject;
         // The list toggles share one group; the screen turns its last list on.
         BookToggles(ranking, null, "togExploit", "togCharacterCollect", "togDataSample", "togExercise", "togFuCollect", "togActivity");
-        Prefab<RankingListItem>(LabelList(Part(ranking, "Main/Items"), "UGUIPrefabs/RankingList/RankingListItem").labelPath);
+        LabelList(Part(ranking, "Main/Items"), "UGUIPrefabs/RankingList/RankingListItem");
     }
 
     static void Scene_Setting()
@@ -98,10 +83,31 @@ public static partial class Scenes
         }
     }
 
-    // The adjutant's prefabs: the list scrolls its items; a list row's holder leaves its list and its pooled label empty (the
-    // code sets them); an outfit's name holds its background, its lock and its text, third.
+    // The prefabs the book, the ranking and the adjutant open.
     static void Prefabs_Book()
     {
+        // The furniture sets and a set's pieces are lists of labels loaded by path; a set's pieces scroll.
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/FuClassList", go => LabelList(Part(go, "Items"), "UGUIPrefabs/IllustratedBook/FuCollectionItem"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/ShowFuClassDetail", go =>
+        {
+            LabelList(Part(go, "Windows/Show/Items"), "UGUIPrefabs/IllustratedBook/FuDetailItem");
+            Part<ScrollRect>(go, "Windows/Show").content = (RectTransform)Part(go, "Windows/Show/Items").transform;
+        });
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/FuCollectionItem", go => go.AddComponent<IllustratedBookFuCollectionItem>());
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/FuDetailItem", go => go.AddComponent<IllustratedBookFuDetailItem>());
+        // A piece's window: four rank sprites, two effect lines; the count sits in a row of its own, hidden in the book.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/ShowFurnitureInfo", go =>
+        {
+            ShowFurnitureInfo furnitureInfo = go.AddComponent<ShowFurnitureInfo>();
+            furnitureInfo.rankSprite = new Sprite[4];
+            furnitureInfo.effectText = new Text[2];
+            furnitureInfo.numText = Part<Text>(go, "Windows/Num/numText");
+        });
+        // A character's card holds four rank stars.
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/illustratedBookCharacterListLabel", go => go.AddComponent<IllustratedBookCharacterListLabelController>().arrGoRank = new GameObject[4]);
+        EngineHost.RegisterPrefab("UGUIPrefabs/RankingList/RankingListItem", go => go.AddComponent<RankingListItem>());
+        // The adjutant's list scrolls its items; a list row's holder leaves its list and its pooled label empty (the code
+        // sets them); an outfit's name holds its background, its lock and its text, third.
         EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantList", go => Part(go, "Scroll").AddComponent<ScrollRect>().content = (RectTransform)Part(go, "Scroll/Items").transform);
         EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<AdjutantListLabelHolderController>(), "parentController", "currentLabel"));
         EngineHost.RegisterPrefab("UGUIPrefabs/Adjutant/AdjutantClothName", go =>

@@ -72,9 +72,11 @@ public static partial class Scenes
     // they copy and the filter's options are hidden.
     static void Prefabs_Achievements()
     {
-        GameObject list = (GameObject)Resources.Load("UGUIPrefabs/IllustratedBook/AchievementList");
-        list.transform.Find("ScrollList").gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)list.transform.Find("ScrollList/Items");
-        list.transform.Find("ScrollList/Items/Achievement").gameObject.SetActive(false);
-        list.transform.Find("Top/FilterBG/Options").gameObject.SetActive(false);
+        EngineHost.RegisterPrefab("UGUIPrefabs/IllustratedBook/AchievementList", go =>
+        {
+            Part<UnityEngine.UI.ScrollRect>(go, "ScrollList").content = (RectTransform)Part(go, "ScrollList/Items").transform;
+            Part(go, "ScrollList/Items/Achievement").SetActive(false);
+            Part(go, "Top/FilterBG/Options").SetActive(false);
+        });
     }
 }

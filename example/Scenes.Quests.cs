@@ -9,7 +9,12 @@ public static partial class Scenes
         Canvas();
         Camera();
         GameObject quests = Root("Quests", typeof(QuestsController)).gameObject;
-        // The label prefab holds the label's script.
-        Prefab<QuestsLabelController>(LabelList(Part(quests, "Main/Items"), "UGUIPrefabs/Quests/QuestLabel").labelPath);
+        LabelList(Part(quests, "Main/Items"), "UGUIPrefabs/Quests/QuestLabel");
+    }
+
+    // The label prefab holds the label's script.
+    static void Prefabs_Quests()
+    {
+        EngineHost.RegisterPrefab("UGUIPrefabs/Quests/QuestLabel", go => go.AddComponent<QuestsLabelController>());
     }
 }

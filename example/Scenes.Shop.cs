@@ -23,6 +23,10 @@ public static partial class Scenes
     // A good of the shop: its sold-out mark is hidden until the code shows it.
     static void Prefabs_Shop()
     {
-        ((GameObject)Resources.Load("UGUIPrefabs/UI/MallGoodItem")).GetComponent<MallGoodController>().goSoldOut.SetActive(false);
+        EngineHost.RegisterPrefab("UGUIPrefabs/UI/MallGoodItem", go =>
+        {
+            go.AddComponent<MallGoodController>();
+            Part(go, "goSoldOut").SetActive(false);
+        });
     }
 }
