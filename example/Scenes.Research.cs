@@ -11,7 +11,6 @@ public static partial class Scenes
         Child<ReinforcementTopController>(canvas, "Top");
         ResearchCharacterList(canvas);
         Root("Reinforcement", typeof(ReinforcementController));
-        CharacterLabelArt(Prefab<ReinforcementLabelController>("UGUIPrefabs/Reinforcement/ReinforcementCharacterLabel"));
     }
 
     // Research: its top bar, the screen with its three tabs, the skill training panel (slots, the skill choice, the
@@ -31,7 +30,6 @@ public static partial class Scenes
         ResearchCharacterList(training.gameObject).gameObject.SetActive(false);
         // The canvas holds no equipment list in view (an inactive one is not found), so the panels make theirs from its prefab.
         Child(canvas, "EquipmentList").SetActive(false);
-        ResearchPanelPrefabs();
     }
 
     // The character list of the two scenes: its rows start after its first child (CreateList orders them from sibling 1).
@@ -42,19 +40,18 @@ public static partial class Scenes
         return list;
     }
 
-    // The enhancement and calibration panels: the equipment card the enhancement shows its food with, the bonus icons.
-    static void ResearchPanelPrefabs()
+    // The repair bay's character card; the enhancement and calibration panels, whose equipment label and list the code
+    // sets: the small equipment card the enhancement shows its food with, the bonus icons.
+    static void Prefabs_Research()
     {
-        ResearchEquipmentStrengthenController strengthen = Prefab<ResearchEquipmentStrengthenController>("UGUIPrefabs/Research/EquipStrengthen");
-        strengthen.currentLabel = Unset(strengthen.currentLabel);
-        strengthen.equipmentListController = Unset(strengthen.equipmentListController);
-        GameObject item = Prefab<FactorySmallEquipItemController>("UGUIPrefabs/Factory/SmallEquipItem").gameObject;
-        if (strengthen.prefabEquipItem != item) Object.DestroyImmediate(strengthen.prefabEquipItem);
-        strengthen.prefabEquipItem = item;
-
-        ResearchEquipmentCalibrationController calibration = Prefab<ResearchEquipmentCalibrationController>("UGUIPrefabs/Research/EquipCalibration");
-        calibration.currentLabel = Unset(calibration.currentLabel);
-        calibration.equipmentListController = Unset(calibration.equipmentListController);
-        Prefab<CommonEquipmentPropertyBarController>("UGUIPrefabs/Research/EquipPropertyBar").equipBounsSpitres = Sprites("EquipBonus", 15);
+        EngineHost.RegisterPrefab("UGUIPrefabs/Reinforcement/ReinforcementCharacterLabel", go => CharacterLabelArt(go.AddComponent<ReinforcementLabelController>()));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Research/EquipStrengthen", go =>
+        {
+            ResearchEquipmentStrengthenController strengthen = go.AddComponent<ResearchEquipmentStrengthenController>();
+            strengthen.prefabEquipItem = Prefab<FactorySmallEquipItemController>("UGUIPrefabs/Factory/SmallEquipItem").gameObject;
+            EngineHost.KeepEmpty(strengthen, "currentLabel", "equipmentListController");
+        });
+        EngineHost.RegisterPrefab("UGUIPrefabs/Research/EquipCalibration", go => EngineHost.KeepEmpty(go.AddComponent<ResearchEquipmentCalibrationController>(), "currentLabel", "equipmentListController"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Research/EquipPropertyBar", go => go.AddComponent<CommonEquipmentPropertyBarController>().equipBounsSpitres = Sprites("EquipBonus", 15));
     }
 }
