@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject (Unity engine): an object in the scene holding components, active state, Find, placeholder layouts (a placeholder prefab's reference to a script the game keeps one of stays empty; a scene's takes the scene's one).
+// Stand-in for UnityEngine.GameObject (Unity engine): an object in the scene holding components, active state, Find, placeholder layouts (a placeholder prefab's reference to a game script is a part of its own, empty for a script the game keeps one of; a scene object's takes the scene's instance).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -532,11 +532,12 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(ft))
             {
                 if (!CanStandIn(ft)) return null;
-                if (!IsEngineType(ft))
+                // A prefab cannot point at the scene's objects: its reference to a game script is a part of its own, but
+                // one to a script the game keeps one of (in a static field of its type) stays empty (a copy would take
+                // over the static). A scene object's takes the scene's instance when there is one.
+                if (!IsEngineType(ft) && asset && IsSingleton(ft)) return null;
+                if (!IsEngineType(ft) && !asset)
                 {
-                    // A script the game keeps one of (in a static field of its type): a prefab cannot point at the scene's
-                    // one and holds none of its own (a copy would take over the static), so the reference stays empty.
-                    if (asset && IsSingleton(ft)) return null;
                     foreach (GameObject g in SceneObjects())
                     {
                         Component existing = g.FindComponent(ft);
