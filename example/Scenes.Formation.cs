@@ -1,7 +1,6 @@
 // The scenes Formation and StoreRoom (JOBS D) as the editor saved them: the objects their controllers are joined to,
 // the sizes of the sprite and label arrays their code indexes, and the prefabs these screens make, with their arrays and
 // their wired events.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,9 +10,7 @@ public static partial class Scenes
     {
         GameObject canvas = Canvas();
         Camera();
-        GunStatePrefab();
         FormationEquipSlotButtonController slot = Prefab<FormationEquipSlotButtonController>("UGUIPrefabs/Formation/EquipSlotButton");
-        if (First(slot)) slot.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
         TileSettingPrefab();
 
         FormationController formation = (FormationController)Root("Formation", typeof(FormationController));
@@ -52,7 +49,6 @@ public static partial class Scenes
     static void Scene_StoreRoom()
     {
         Canvas();
-        GunStatePrefab();
         StoreRoomController store = (StoreRoomController)Root("StoreRoom", typeof(StoreRoomController));
         // Each tab shows one of two pictures: chosen or not.
         store.CharacterSprites = new Sprite[2];
@@ -60,36 +56,43 @@ public static partial class Scenes
         store.PropSprites = new Sprite[2];
     }
 
-    // A character's detail screen (FormationCharacterStatusController): its card sprites, rank stars and the three
-    // equipment slots.
-    static void GunStatePrefab()
+    // The prefabs these screens make: an equipment slot's button (its tap wired); a character's detail screen
+    // (FormationCharacterStatusController: its card sprites, the oath button and background with one of two pictures each,
+    // bonded or not, rank stars and the three equipment slots).
+    static void Prefabs_Formation()
     {
-        FormationCharacterStatusController state = Prefab<FormationCharacterStatusController>("GunState");
-        if (!First(state)) return;
-        state.arrSpriteType = new Sprite[8];
-        state.arrSpriteNumber = new Sprite[4];
-        // The oath button and the background each show one of two pictures: bonded or not.
-        state.buttonBond.GetComponent<CommonPicController>().arrPic = new Sprite[2];
-        Part(state.gameObject, "background").GetComponent<CommonPicController>().arrPic = new Sprite[2];
-        state.imageStar = new GameObject[6];
-        for (int i = 0; i < 6; i++) state.imageStar[i] = Part(state.gameObject, "Stars/Star" + (i + 1));
-        state.arrEquipLabel = new FormationEquipLabelController[3];
-        for (int i = 0; i < 3; i++)
+        EngineHost.RegisterPrefab("UGUIPrefabs/Formation/EquipSlotButton", go =>
         {
-            FormationEquipLabelController slot = Part(state.goEquipment, "Slot" + (i + 1)).GetComponent<FormationEquipLabelController>();
-            slot.SlotID = i + 1;
-            slot.arrCategorySprite = new Sprite[3];
-            slot.prefabsEquipListLabel = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel").gameObject;
-            state.arrEquipLabel[i] = slot;
-        }
+            FormationEquipSlotButtonController slot = go.AddComponent<FormationEquipSlotButtonController>();
+            go.GetComponent<Button>().onClick.AddPersistentListener(slot, "OnClickSlot");
+        });
+        EngineHost.RegisterPrefab("GunState", go =>
+        {
+            FormationCharacterStatusController state = go.AddComponent<FormationCharacterStatusController>();
+            state.arrSpriteType = new Sprite[8];
+            state.arrSpriteNumber = new Sprite[4];
+            Part<CommonPicController>(go, "buttonBond").arrPic = new Sprite[2];
+            Part<CommonPicController>(go, "background").arrPic = new Sprite[2];
+            state.imageStar = Parts(go, "Stars/Star", 6);
+            state.arrEquipLabel = new FormationEquipLabelController[3];
+            for (int i = 0; i < 3; i++)
+            {
+                FormationEquipLabelController slot = Part<FormationEquipLabelController>(go, "goEquipment/Slot" + (i + 1));
+                slot.SlotID = i + 1;
+                slot.arrCategorySprite = new Sprite[3];
+                slot.prefabsEquipListLabel = Prefab<CommonEquipmentListLabelController>("UGUIPrefabs/Common/EquipmentListLabel").gameObject;
+                state.arrEquipLabel[i] = slot;
+            }
+        });
     }
 
     // The grid screen (FormationSettingController): nine tiles and their buff displays, each with the 3x3 preview of a
-    // character's buff cells.
+    // character's buff cells. Set on the prefab once it is wired: the tile and display it holds stand in for prefabs of
+    // their own, live in each copy of the screen, and their references to the screen's parts are dropped after wiring.
     static void TileSettingPrefab()
     {
         FormationSettingController setting = Prefab<FormationSettingController>("UGUIPrefabs/Formation/TileSetting");
-        if (!First(setting)) return;
+        if (!setUp.Add(setting)) return;
         Cells(setting.tilePrefabController.gameObject);
         FormationTileController tile = setting.prefabTile.GetComponent<FormationTileController>();
         Unset(tile.spine);
@@ -98,28 +101,18 @@ public static partial class Scenes
         Cells(Part(tile.gameObject, "TileGridLayout"));
         FormationTileHUDController hud = setting.prefabHUD.GetComponent<FormationTileHUDController>();
         Unset(hud.parentController);
-        hud.arrGoEffect = new GameObject[8];
-        hud.arrGoCurrent = new GameObject[8];
-        for (int i = 0; i < 8; i++)
-        {
-            hud.arrGoEffect[i] = Part(hud.gameObject, "Effect" + (i + 1));
-            hud.arrGoCurrent[i] = Part(hud.gameObject, "Current" + (i + 1));
-        }
+        hud.arrGoEffect = Parts(hud.gameObject, "Effect", 8);
+        hud.arrGoCurrent = Parts(hud.gameObject, "Current", 8);
         hud.arrSpriteGunType = new Sprite[9];
     }
+
+    // The prefabs met already (they keep what was set up on them across scene loads).
+    static readonly System.Collections.Generic.HashSet<Object> setUp = new System.Collections.Generic.HashSet<Object>();
 
     // The nine cells of a 3x3 preview (TilePrefabController).
     static void Cells(GameObject grid)
     {
         for (int i = 1; i <= 9; i++) Part(grid, "Cell" + i);
-    }
-
-    static readonly HashSet<Object> setUp = new HashSet<Object>();
-
-    // Whether the prefab is met for the first time (it keeps what was set up on it across scene loads).
-    static bool First(Component prefab)
-    {
-        return setUp.Add(prefab);
     }
 
     // An instance of a prefab saved in the scene under parent.
