@@ -87,8 +87,9 @@ public static partial class Scenes
     }
 
     // The grid screen (FormationSettingController): nine tiles and their buff displays, each with the 3x3 preview of a
-    // character's buff cells. Set on the prefab once it is wired: the tile and display it holds stand in for prefabs of
-    // their own, live in each copy of the screen, and their references to the screen's parts are dropped after wiring.
+    // character's buff cells. Set on the prefab after it is wired, at the first visit, not as a registered setup: the tile
+    // and display it holds stand in for prefabs of their own and so live in each copy of the screen; the display's tile,
+    // dropped after wiring, still answers its Start (no character) where a reference never set would throw.
     static void TileSettingPrefab()
     {
         FormationSettingController setting = Prefab<FormationSettingController>("UGUIPrefabs/Formation/TileSetting");
