@@ -33,10 +33,6 @@ public static partial class Scenes
         tutorial.spineHolder = Child(director, "spineHolder");
         tutorial.goSpineHolder = new GameObject[7];
         for (int i = 0; i < 7; i++) tutorial.goSpineHolder[i] = Child(tutorial.spineHolder, "Holder" + i);
-        foreach (string code in new[] { "M4A1", "Ripper", "Scarecrow", "VZ61", "PPsh41", "STG44" })
-        {
-            ((GameObject)ResManager.GetObjectByPath("Spine/" + code)).GetComponent<SkeletonAnimation>();
-        }
 
         // The guide's dialogue, hidden until shown; a tap on it goes on.
         tutorial.guideManager = Child(director, "guideManager");
@@ -50,37 +46,43 @@ public static partial class Scenes
         tutorial.arrRectTransform[1].gameObject.SetActive(false);
     }
 
-    // Prefabs loaded by path (kept loaded, as the engine keeps an asset), their saved values set at the start.
+    // The prefabs of the story scenes, the guides and the tutorial, their saved values set as each is made.
     static void Prefabs_Story()
     {
         // The story scene: its dialogue box comes in and calls for the line's text, goes out and calls for the next line.
-        GameObject avg = (GameObject)ResManager.GetObjectByPath("UGUIPrefabs/AVG/NewAVG");
-        AVGController controller = avg.GetComponent<AVGController>();
-        if (controller.animatorAVGEffect.gameObject != avg) Object.DestroyImmediate(controller.animatorAVGEffect.gameObject);
-        controller.animatorAVGEffect = StoryAnimator(avg,
+        EngineHost.RegisterPrefab("UGUIPrefabs/AVG/NewAVG", go => go.AddComponent<AVGController>().animatorAVGEffect = StoryAnimator(go,
             ("DialogueBoxIn", 0.2f, "InitDialogueContent", 0, null),
-            ("DialogueBoxDisappear", 0.2f, "AnimatorEventDialogueBoxDisappear", 0, null));
+            ("DialogueBoxDisappear", 0.2f, "AnimatorEventDialogueBoxDisappear", 0, null)));
         // The portraits the shipped stories show, one picture each.
         foreach (string name in new[] { "M4A1" })
         {
-            DialoguePicHolder holder = ((GameObject)ResManager.GetObjectByPath("AVGPicPrefabs/" + name)).GetComponent<DialoguePicHolder>();
-            holder.pic = new[] { Resources.Load<Sprite>(name + "0") };
-            holder.picAlpha = new[] { Resources.Load<Texture2D>(name + "Alpha0") };
+            EngineHost.RegisterPrefab("AVGPicPrefabs/" + name, go =>
+            {
+                DialoguePicHolder holder = go.AddComponent<DialoguePicHolder>();
+                holder.pic = new[] { Resources.Load<Sprite>(name + "0") };
+                holder.picAlpha = new[] { Resources.Load<Texture2D>(name + "Alpha0") };
+            });
         }
 
         // The guide overlay: its script sits on a child of the overlay it removes; the dialogue boxes, art and buttons are
         // hidden until a step shows them.
-        GameObject guide = (GameObject)ResManager.GetObjectByPath("UGUIPrefabs/Guide/GuideManager");
-        GuideManagerController manager = guide.transform.Find("Guide").GetComponent<GuideManagerController>();
-        if (manager.parent != guide) Object.DestroyImmediate(manager.parent);
-        manager.parent = guide;
-        foreach (GameObject hidden in new[] { manager.guideDialogueLeftTop, manager.guideDialogueLeftBottom, manager.guideDialogueRightTop,
-            manager.guideDialogueRightBottom, manager.goLeftImage, manager.goRightImage, manager.buttonSkipLeft, manager.buttonSkipRight,
-            manager.buttonNext.gameObject, manager.buttonYesIKnow })
+        EngineHost.RegisterPrefab("UGUIPrefabs/Guide/GuideManager", go =>
         {
-            hidden.SetActive(false);
+            GuideManagerController manager = Part<GuideManagerController>(go, "Guide");
+            manager.parent = go;
+            foreach (string hidden in new[] { "guideDialogueLeftTop", "guideDialogueLeftBottom", "guideDialogueRightTop", "guideDialogueRightBottom",
+                "goLeftImage", "goRightImage", "buttonSkipLeft", "buttonSkipRight", "buttonNext", "buttonYesIKnow" })
+            {
+                Part(manager.gameObject, hidden).SetActive(false);
+            }
+            manager.positionSpeed = manager.picALerpSpeed = 0.05f;
+        });
+
+        // The tutorial's characters, with their skeletons.
+        foreach (string code in new[] { "M4A1", "Ripper", "Scarecrow", "VZ61", "PPsh41", "STG44" })
+        {
+            EngineHost.RegisterPrefab("Spine/" + code, go => go.AddComponent<SkeletonAnimation>());
         }
-        manager.positionSpeed = manager.picALerpSpeed = 0.05f;
     }
 
     // An Animator on go whose states each call one function (with its int argument) at a time of their clip; a state with a
