@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (Unity engine): loads by resource path from <data>/Resources/<path>.<ext>; what data/ lacks is a blank placeholder of the asked type (a placeholder-layout GameObject for a prefab, with the saved values the start registered for it).
+// Stand-in for UnityEngine.Resources (Unity engine): loads by resource path from <data>/Resources/<path>.<ext>; what data/ lacks is a blank placeholder of the asked type (a placeholder-layout GameObject for a prefab, one per path whether asked for as an Object or a GameObject, with the saved values the start registered for it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +19,12 @@ namespace UnityEngine
             string key = type.FullName + "|" + path;
             Object found;
             if (cache.TryGetValue(key, out found) && found) return found;
+            // A prefab is one asset, asked for as an Object or as a GameObject.
+            if ((type == typeof(Object) || type == typeof(GameObject)) && cache.TryGetValue((type == typeof(Object) ? typeof(GameObject) : typeof(Object)).FullName + "|" + path, out found) && found is GameObject && found)
+            {
+                cache[key] = found;
+                return found;
+            }
             string name = Path.GetFileName(path);
             string file = FindFile(path);
             Object result = null;
