@@ -94,12 +94,13 @@ public static partial class Scenes
     {
         FormationSettingController setting = Prefab<FormationSettingController>("UGUIPrefabs/Formation/TileSetting");
         if (!setUp.Add(setting)) return;
-        Cells(setting.tilePrefabController.gameObject);
+        // The nine cells of a 3x3 preview (TilePrefabController).
+        Parts(setting.tilePrefabController.gameObject, "Cell", 9);
         FormationTileController tile = setting.prefabTile.GetComponent<FormationTileController>();
         Unset(tile.spine);
         Unset(tile.effectedHud);
         Unset(tile.currentHud);
-        Cells(Part(tile.gameObject, "TileGridLayout"));
+        Parts(Part(tile.gameObject, "TileGridLayout"), "Cell", 9);
         FormationTileHUDController hud = setting.prefabHUD.GetComponent<FormationTileHUDController>();
         Unset(hud.parentController);
         hud.arrGoEffect = Parts(hud.gameObject, "Effect", 8);
@@ -109,12 +110,6 @@ public static partial class Scenes
 
     // The prefabs met already (they keep what was set up on them across scene loads).
     static readonly System.Collections.Generic.HashSet<Object> setUp = new System.Collections.Generic.HashSet<Object>();
-
-    // The nine cells of a 3x3 preview (TilePrefabController).
-    static void Cells(GameObject grid)
-    {
-        for (int i = 1; i <= 9; i++) Part(grid, "Cell" + i);
-    }
 
     // An instance of a prefab saved in the scene under parent.
     static T Made<T>(T prefab, Transform parent) where T : Component
