@@ -142,7 +142,7 @@ namespace UnityEngine
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !asset) EngineHost.behaviours.Add(mb);
-            if (layout && !EngineHost.building) WireComponent(c, false);
+            if (layout && (!EngineHost.building || asset)) WireComponent(c, false);
             if (mb != null && !asset && !EngineHost.building && activeInHierarchy)
             {
                 mb.Awaken();
@@ -487,6 +487,8 @@ namespace UnityEngine
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Array arr = (Array)f.GetValue(c) ?? Array.CreateInstance(ft.GetElementType(), 0);
+                        // A list of art (sprites, textures, ...) the code picks from by index: blank entries for the indices it reads.
+                        if (arr.Length == 0 && !typeof(GameObject).IsAssignableFrom(ft.GetElementType()) && !typeof(Component).IsAssignableFrom(ft.GetElementType())) arr = Array.CreateInstance(ft.GetElementType(), 16);
                         for (int i = 0; i < arr.Length; i++)
                         {
                             if ((Object)arr.GetValue(i) == null) arr.SetValue(Placeholder(ft.GetElementType(), f.Name + i, sceneBuild), i);

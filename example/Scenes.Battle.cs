@@ -1,0 +1,216 @@
+// The scenes of the map and the battle (JOBS G), as the editor would have saved them: the map's layers and panels, the
+// battle field with its team holders and the character prefabs, and the buttons the missing layout wires in the inspector.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using GF.Battle;
+
+public static partial class Scenes
+{
+    static void Scene_Deployment()
+    {
+        Canvas();
+        Camera();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        // The map's prefabs: spots, teams and their floating panels, the echelon labels (normal, selected, locked looks).
+        Prefab<DeploymentSpotController>("UGUIPrefabs/Deployment/DeploymentSpot", "currentTeam", "floatingSpotInfo");
+        Prefab<DeploymentEnemyTeamController>("UGUIPrefabs/Deployment/DeploymentEnemyTeam", "currentSpot", "floatingTeamInfo");
+        Prefab<DeploymentFriendlyTeamController>("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", "currentSpot", "floatingTeamInfo").belong = Belong.friendly;
+        Prefab<DeploymentFloatingTeamInfo>("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", "deploymentTeamController");
+        Prefab<DeploymentEnemyFloatingSpotInfo>("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", "deploymentTeamController");
+        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
+        teamLabel.arrSprite = new Sprite[] { teamLabel.arrSprite[0], teamLabel.arrSprite[1], Resources.Load<Sprite>("TeamLabelLocked") };
+
+        // The map: the ground (picture, route lines, spots, teams) that the drag controller pans and zooms.
+        GameObject canvasMap = new GameObject("CanvasMap");
+        EngineHost.MarkLayout(canvasMap);
+        GameObject map = Child(canvasMap, "Map");
+        map.AddComponent<DeploymentBackgroundController>();
+        canvasMap.AddComponent<DeploymentMapDragController>().map = map;
+
+        // The map's script and the options beside a spot hold the spots and teams the player picks: plain objects (a
+        // placeholder would make stand-ins for those references), with the parts they use.
+        GameObject deploymentObject = new GameObject("Deployment");
+        DeploymentController deployment = deploymentObject.AddComponent<DeploymentController>();
+        deploymentObject.AddComponent<AVGTrigger>();
+        deployment.transfromSpots = Child(map, "Spots").transform;
+        deployment.transformFriendly = Child(map, "Friendly").transform;
+        deployment.transformEnemy = Child(map, "Enemy").transform;
+        deployment.randomEventController = Part(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
+        deployment.textRestTime = Part(deploymentObject, "RestTime").AddComponent<Text>();
+        deployment.barRestTime = Part(deploymentObject, "RestTimeBar").AddComponent<Image>();
+        deployment.objectNightTurn = Part(deploymentObject, "NightTurn");
+        deployment.objectAbortMissionButton = Part(deploymentObject, "AbortMissionButton");
+        deployment.objectReturnSelectButton = Part(deploymentObject, "ReturnSelectButton");
+
+        GameObject movingOptionObject = new GameObject("MovingOption");
+        GameObject movingOptionTweens = Part(movingOptionObject, "Tweens");
+        DeploymentMovingOptionController movingOption = movingOptionObject.AddComponent<DeploymentMovingOptionController>();
+        movingOption.tweenFade = movingOptionTweens.AddComponent<TweenFade>();
+        movingOption.tweenScale = movingOptionTweens.AddComponent<TweenScale>();
+        movingOption.background = Part(movingOptionObject, "Background").transform;
+        PanelButton(Part(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
+        PanelButton(movingOptionObject.transform.Find("DeployMove").gameObject, "DeployButton", x => movingOption.OnClickDeploy(), null);
+        PanelButton(Part(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
+        PanelButton(movingOptionObject.transform.Find("ChangeChoose").gameObject, "ChooseButton", x => movingOption.OnClickChoose(), null);
+
+        // The overlay: start, end turn and abort (DeploymentUIController), and the echelon panel whose buttons it wires.
+        GameObject canvas = GameObject.Find("Canvas");
+        GameObject ui = Child(canvas, "UI");
+        ui.AddComponent<DeploymentUIController>();
+        deployment.objectUI = ui;
+        // The turn banner: its clip moves in, calls for its way out, moves out and ends the performance.
+        GameObject turnBanner = Child(canvas, "TurnAnimation");
+        turnBanner.AddComponent<DeploymentTurnAnimationController>().animatorTurnChange =
+            Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
+
+        // The echelon panel's script sits apart from the panel it opens (its Awake hides its own object); its references are
+        // the panel's parts, the echelon it shows is set by the code.
+        GameObject teamInfoObject = new GameObject("TeamInfo");
+        Child(teamInfoObject, "txMissionFixHint").AddComponent<Text>();
+        Child(Child(teamInfoObject, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
+        Child(teamInfoObject, "CharacterLabelHolder");
+        DeploymentTeamInfoController teamInfo = teamInfoObject.AddComponent<DeploymentTeamInfoController>();
+        teamInfo.goMain = Child(canvas, "TeamPanel");
+        teamInfo.goDeployButton = PanelButton(teamInfo.goMain, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
+        teamInfo.goLeaveButton = PanelButton(teamInfo.goMain, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
+        teamInfo.buttonSupply = PanelButton(teamInfo.goMain, "SupplyButton", teamInfo.OnClickButton, "Supply");
+        PanelButton(teamInfo.goMain, "CloseButton", teamInfo.OnClickButton, "Close");
+        teamInfo.goTeamLabel = Child(teamInfo.goMain, "TeamLabel");
+        teamInfo.textTotalPoint = Child(teamInfo.goMain, "TotalPoint").AddComponent<Text>();
+        teamInfo.textNightPoint = Child(teamInfo.goMain, "NightPoint").AddComponent<Text>();
+        teamInfo.goMain.SetActive(false);
+    }
+
+    static void Scene_Battle()
+    {
+        Canvas();
+        GameObject camera = Camera();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        Root("BattleFrameManager", typeof(BattleFrameManager));
+        Root("BattleRecorder", typeof(BattleRecorderController));
+
+        // The field: the friendly area moves forward with its squads, the enemies stand on the field itself.
+        BattleController battle = (BattleController)Root("BattleController", typeof(BattleController));
+        battle.friendlyArea = Child(battle.gameObject, "FriendlyArea").transform;
+        battle.friendlyTeamHolder = Child(battle.friendlyArea.gameObject, "FriendlyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.enemyTeamHolder = Child(battle.gameObject, "EnemyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.prefabFriendlyCharacter = Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        battle.prefabEnemyCharacter = Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        // The characters' skeletons: each member of a squad is one, its script on the skeleton's object.
+        for (int i = 0; i < GameData.listGunInfo.Count; i++) Member("Spine/" + GameData.listGunInfo.GetDataByIndex(i).code);
+        for (int i = 0; i < GameData.listEnemyCharacterTypeInfo.Count; i++) Member("Spine/" + GameData.listEnemyCharacterTypeInfo.GetDataByIndex(i).code);
+        BattleUILifeBarController lifeBar = Prefab<BattleUILifeBarController>("Battle/LifeBar");
+        lifeBar.arrLine = new Image[4];
+        for (int i = 0; i < lifeBar.arrLine.Length; i++) lifeBar.arrLine[i] = lifeBar.transform.Find("Line" + i).GetComponent<Image>();
+        battle.prefabFloatLifeBar = lifeBar.gameObject;
+        Prefab<BattleDamageTextController>("UGUIPrefabs/UI/DamageText", "controller");
+        // A character that drops below 30% life shows its damaged picture, which goes when its clip ends.
+        BattleDamagedPerformanceController damaged = Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance", "currentPic");
+        damaged.animator = Animator(damaged.gameObject, ("DamagedPerformance", 1.5f, "DestroySelf"));
+        battle.prefabDamagedPerformance = damaged.gameObject;
+
+        // The canvas holds the result screens; the battle's own overlay (hidden when the battle ends) is a part of it.
+        GameObject canvas = GameObject.Find("Canvas");
+        canvas.AddComponent<BattleUIController>();
+        GameObject ui = Child(canvas, "UI");
+        battle.objectUI = ui;
+        // The result screen shows each member of the echelon on a label of its own.
+        BattleResultController result = Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
+        result.listLabelController = new List<BattleResultLabelController>();
+        for (int i = 0; i < 5; i++) result.listLabelController.Add(result.transform.Find("Label" + i).GetComponent<BattleResultLabelController>());
+        Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
+        Child(ui, "Pause").AddComponent<BattleUIPauseController>();
+        Child(ui, "Damage").AddComponent<BattleUIDamageController>();
+
+        // The panel of a character the player taps and the skill cut-in hold the character they show: plain objects.
+        GameObject status = new GameObject("FloatingStatus");
+        BattleUIFloatingStatusController floatingStatus = status.AddComponent<BattleUIFloatingStatusController>();
+        floatingStatus.textLife = Part(status, "Life").AddComponent<Text>();
+        floatingStatus.textAmmo = Part(status, "Ammo").AddComponent<Text>();
+        floatingStatus.lineRenderer = Part(status, "Line").AddComponent<LineRenderer>();
+        floatingStatus.sourceFrame = Part(status, "Frame").transform;
+        floatingStatus.picHolder = Part(status, "Pic").transform;
+        PanelButton(Part(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
+
+        GameObject cutIn = new GameObject("SkillPerformance");
+        BattleSkillPerformanceController skillPerformance = cutIn.AddComponent<BattleSkillPerformanceController>();
+        skillPerformance.transformCamera = camera.transform;
+        skillPerformance.animator = Part(cutIn, "Animator").AddComponent<Animator>();
+        skillPerformance.picHolder = Part(cutIn, "Pic").transform;
+        skillPerformance.textGunCode = Part(cutIn, "GunCode").AddComponent<Text>();
+        skillPerformance.textSkillName = Part(cutIn, "SkillName").AddComponent<Text>();
+        skillPerformance.textGunType = Part(cutIn, "GunType").AddComponent<Text>();
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // A part of a plain object that stands for the missing layout below it.
+    static GameObject Part(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        EngineHost.MarkLayout(go);
+        return go;
+    }
+
+    // A button of the layout whose click the inspector wires to handler(argument).
+    static Button PanelButton(GameObject parent, string name, Action<string> handler, string argument)
+    {
+        Button button = Child(parent, name).AddComponent<Button>();
+        button.onClick.AddListener(() => handler(argument));
+        return button;
+    }
+
+    static GameObject Camera()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        return camera;
+    }
+
+    // A prefab of the missing art (as the game loads it) with the script the code takes from it; the script's references
+    // that the code sets itself are left empty, as the prefab leaves them.
+    static T Prefab<T>(string path, params string[] setByCode) where T : Component
+    {
+        T script = ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
+        foreach (string name in setByCode)
+        {
+            FieldInfo field = typeof(T).GetField(name);
+            Component made = field.GetValue(script) as Component;
+            if (made != null && made.gameObject != script.gameObject) UnityEngine.Object.DestroyImmediate(made.gameObject);
+            field.SetValue(script, null);
+        }
+        return script;
+    }
+
+    // The object's Animator with the clips of its states, each calling its script's function at a time of the clip.
+    static Animator Animator(GameObject go, params (string state, float time, string function)[] clips)
+    {
+        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        controller.animationClips = new AnimationClip[clips.Length];
+        for (int i = 0; i < clips.Length; i++)
+        {
+            controller.animationClips[i] = new AnimationClip { name = clips[i].state };
+            controller.animationClips[i].AddEvent(new AnimationEvent { time = clips[i].time, functionName = clips[i].function });
+        }
+        animator.runtimeAnimatorController = controller;
+        return animator;
+    }
+
+    static void Member(string path)
+    {
+        BattleMemberController member = Prefab<BattleMemberController>(path, "character", "skeletonAnimation");
+        member.skeletonAnimation = member.GetComponent<SkeletonAnimation>();
+    }
+}
