@@ -1,6 +1,7 @@
 // Stand-in for the game server's map and battle endpoints (JOBS G1, G2): a mission's start, moves, turns, supply, reinforcement, withdrawal, repair, abort and the battles' results.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -29,6 +30,10 @@ namespace GameServer
             handlers[RequestUrls.MissionFix] = MissionFix;
             handlers[RequestUrls.AbortMission] = AbortMission;
             handlers[RequestUrls.battleFinish] = BattleFinish;
+            handlers[RequestUrls.DefenseTrialMissionStart] = DefenseTrialMissionStart;
+            handlers[RequestUrls.DefenseTrialBattleStart] = DefenseTrialBattleStart;
+            handlers[RequestUrls.DefenseTrialBattleFinish] = DefenseTrialBattleFinish;
+            handlers[RequestUrls.DefenseTrialAbort] = DefenseTrialAbort;
         }
 
         #region The map
@@ -708,6 +713,174 @@ namespace GameServer
                 spot["team_id"] = "0";
             }
             return Reply(reply);
+        }
+
+        #endregion
+
+        #region The defense drill
+
+        /// <summary>
+        /// The drill in progress is the player's "trial_exercise_info" (the wave, the echelons, the
+        /// one fighting) and its record "trial_with_user_info" (drills run, highest wave), as
+        /// DefenseTrialAction reads them; "start_trial" and "cleared" keep where this run began and
+        /// the last wave it won. A run starts after the last checkpoint reached (a trial_info row
+        /// with a prize).
+        /// </summary>
+        private JsonObject Drill
+        {
+            get { return player.User["trial_exercise_info"] as JsonObject; }
+        }
+
+        private JsonObject DrillRecord
+        {
+            get
+            {
+                if (!(player.User["trial_with_user_info"] is JsonObject))
+                {
+                    player.User["trial_with_user_info"] = new JsonObject { ["counter"] = 0, ["max_trial"] = 0 };
+                }
+                return player.User["trial_with_user_info"].AsObject();
+            }
+        }
+
+        /// <summary>
+        /// DefenseTrialMissionStart: a drill with the chosen echelons begins, for 5 simulation
+        /// points, at the wave after the last checkpoint reached.
+        /// </summary>
+        private string DefenseTrialMissionStart(Call call)
+        {
+            List<long> teams = new List<long>();
+            foreach (string id in Player.Text(call.Data["team_ids"]).Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                teams.Add(long.Parse(id));
+            }
+            long battleTeam = Number(call, "battle_team");
+            if (Drill != null && Player.Number(Drill["trial_id"]) != 0 || !teams.Contains(battleTeam) || TeamGuns(battleTeam).Count == 0
+                || Player.Number(player.UserInfo["bp"]) < 5)
+            {
+                return Error(2);
+            }
+            long checkpoint = 0;
+            foreach (JsonNode row in server.CatchData["trial_info"].AsArray())
+            {
+                if (Player.Number(row["prize_id"]) != 0 && Player.Number(row["id"]) <= Player.Number(DrillRecord["max_trial"]))
+                {
+                    checkpoint = Math.Max(checkpoint, Player.Number(row["id"]));
+                }
+            }
+            Player.Add(player.UserInfo, "bp", -5);
+            Player.Add(DrillRecord, "counter", 1);
+            player.User["trial_exercise_info"] = new JsonObject
+            {
+                ["trial_id"] = checkpoint + 1,
+                ["team_ids"] = Player.Text(call.Data["team_ids"]),
+                ["battle_team"] = battleTeam,
+                ["start_trial"] = checkpoint + 1,
+                ["cleared"] = checkpoint,
+            };
+            return Reply(new JsonObject { ["trial_id"] = checkpoint + 1 });
+        }
+
+        /// <summary>
+        /// DefenseTrialBattleStart: the next wave, fought by the chosen echelon of the drill.
+        /// </summary>
+        private string DefenseTrialBattleStart(Call call)
+        {
+            long team = Number(call, "team_id");
+            if (Drill == null || !Player.Text(Drill["team_ids"]).Split(',').Contains(team.ToString())
+                || player.FindRow("trial_info", "id", Player.Number(Drill["cleared"]) + 1) == null)
+            {
+                return Error(2);
+            }
+            Drill["trial_id"] = Player.Number(Drill["cleared"]) + 1;
+            Drill["battle_team"] = team;
+            return One();
+        }
+
+        /// <summary>
+        /// DefenseTrialBattleFinish: the wave's result as the client reports it; the echelon keeps
+        /// its life. A won wave goes on to the next; a lost one, or the last wave won, ends the
+        /// drill with its rewards.
+        /// </summary>
+        private string DefenseTrialBattleFinish(Call call)
+        {
+            if (Drill == null)
+            {
+                return Error(2);
+            }
+            JsonObject guns = call.Data["battle_guns"] as JsonObject ?? new JsonObject();
+            JsonObject lives = Drill["lives"] as JsonObject ?? new JsonObject();
+            JsonObject dps = Drill["dps"] as JsonObject ?? new JsonObject();
+            foreach (var gun in guns)
+            {
+                lives[gun.Key] = Player.Number(gun.Value["life"]);
+                dps[gun.Key] = Player.Number(dps[gun.Key]) + Player.Number(gun.Value["dps"]);
+            }
+            Drill["lives"] = lives;
+            Drill["dps"] = dps;
+            if (Number(call, "if_win") == 1)
+            {
+                Drill["cleared"] = Player.Number(Drill["trial_id"]);
+                if (player.FindRow("trial_info", "id", Player.Number(Drill["cleared"]) + 1) != null)
+                {
+                    return Reply(new JsonObject());
+                }
+            }
+            return Reply(EndDrill());
+        }
+
+        /// <summary>
+        /// DefenseTrialAbort: the drill ends with the rewards of the waves won.
+        /// </summary>
+        private string DefenseTrialAbort(Call call)
+        {
+            return Drill == null ? Error(2) : Reply(EndDrill());
+        }
+
+        /// <summary>
+        /// The end of a drill: the highest wave won is recorded; the vouchers of the waves won (item
+        /// 44) and the prizes of the checkpoints passed are given; the reply carries them, the
+        /// echelons' life and the damage each character dealt.
+        /// </summary>
+        private JsonObject EndDrill()
+        {
+            JsonObject drill = Drill;
+            player.User["trial_exercise_info"] = null;
+            long cleared = Player.Number(drill["cleared"]);
+            DrillRecord["max_trial"] = Math.Max(cleared, Player.Number(DrillRecord["max_trial"]));
+            long voucher = 0;
+            JsonArray prizes = new JsonArray();
+            for (long wave = Player.Number(drill["start_trial"]); wave <= cleared; wave++)
+            {
+                JsonObject trial = player.FindRow("trial_info", "id", wave);
+                voucher += Player.Number(trial["reward_voucher"]);
+                JsonObject prize = player.FindRow("prize_info", "id", Player.Number(trial["prize_id"]));
+                if (prize != null)
+                {
+                    JsonObject given = player.Grant(prize);
+                    given["id"] = Player.Number(prize["id"]);
+                    prizes.Add(given);
+                }
+            }
+            player.AddItem(44, voucher);
+            JsonObject lives = drill["lives"] as JsonObject ?? new JsonObject();
+            foreach (var life in lives)
+            {
+                foreach (JsonNode gun in player.User["gun_with_user_info"].AsArray())
+                {
+                    if (Player.Text(gun["id"]) == life.Key || Player.Number(gun["id"]).ToString() == life.Key)
+                    {
+                        Player.Set(gun.AsObject(), "life", Player.Number(life.Value));
+                    }
+                }
+            }
+            return new JsonObject
+            {
+                ["reward_voucher"] = voucher,
+                ["prize"] = prizes,
+                ["guns_real_life"] = lives.DeepClone(),
+                ["guns_dps"] = (drill["dps"] as JsonObject ?? new JsonObject()).DeepClone(),
+            };
         }
 
         #endregion
