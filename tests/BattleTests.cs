@@ -37,6 +37,22 @@ public class BattleTests
         return GameObject.Find(path).GetComponent<Text>().text;
     }
 
+    // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
+    static void EnterBattle()
+    {
+        Harness.SignIn();
+        EnterMission(1);
+        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click Canvas/TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+            "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle" && BattleController.Instance != null
+            && BattleController.Instance.friendlyTeamHolder.listCharacter.Count > 0, 300));
+    }
+
+    static BattleCharacterController Fighter(string code)
+    {
+        return BattleController.Instance.friendlyTeamHolder.listCharacter.Find(c => c.gun.info.code == code);
+    }
+
     [Fact]
     public void AnEchelonDeploysMovesWinsItsBattleTakesTheHeadquartersAndWinsTheMission()
     {
@@ -78,5 +94,65 @@ public class BattleTests
         Harness.Play("wait 150", "click Canvas/UICombatSettlement(Clone)", "wait 150");
         Assert.Equal("Home", Application.loadedLevelName);
         Assert.Null(GameData.missionAction);
+    }
+
+    [Fact]
+    public void ASkillIsCastByHandTheBattlePausesAndTheEchelonWithdrawsLosingTheSpot()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        Assert.True(RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
+
+        // The skill button queues the skill; the character casts it on its next attack and it cools down.
+        Skill skill = handgun.gun.GetSkill(enumSkill.eSkill1);
+        Harness.Play("click Canvas/UI/ManualSkill/CharacterLabels/CharacterSkillLabel(Clone)");
+        Assert.True(RunUntil(() => skill.cdFrame > 0, 60));
+
+        // Paused, the battle stands still.
+        Harness.Play("click Canvas/UI/Pause/Hotarea");
+        int frame = BattleFrameManager.Instance.GetCurFrame();
+        Harness.Play("wait 30");
+        Assert.Equal(frame, BattleFrameManager.Instance.GetCurFrame());
+        Harness.Play("click Canvas/UI/Pause/Hotarea", "wait 5");
+        Assert.True(BattleFrameManager.Instance.GetCurFrame() > frame);
+
+        // Withdrawing ends the battle lost: no experience, and the echelon leaves the spot.
+        Harness.Play("call Canvas/UI/Pause BattleUIPauseController.OnClickWithdraw");
+        Assert.True(RunUntil(() => BattleResultController.Instance != null, 300));
+        Assert.True(BattleResultController.Instance.objlose.activeSelf);
+        Assert.Equal("+0exp", Text("Canvas/Result(Clone)/textExp"));
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+        Assert.Equal(0, Spot(102).friendlyTeamId);
+        Assert.Equal(1, Spot(102).enemyTeamId);
+    }
+
+    [Fact]
+    public void ADefenseDrillFightsAWaveAndEndsWithItsRewards()
+    {
+        Harness.SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        // The echelon chosen for the drill (the echelon selection is another job's screen); fewer than four is confirmed.
+        EngineHost.RunGameCode(() =>
+        {
+            MissionSelectionDefenseTrialController.Open();
+            MissionSelectionDefenseTrialController.Instance.EnterDefenseTrial(new[] { 1 });
+        });
+        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
+        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
+        int bp = GameData.userInfo.bp;
+        Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnNext", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
+        Assert.Equal(bp - 5, GameData.userInfo.bp);
+
+        // Wave 1 is fought on the drill's field and won; the echelon picks the next wave or leaves.
+        Assert.True(RunUntil(() => BattleController.Instance != null && BattleController.isDefense && BattleController.Instance.isBattleFinished, 3000));
+        Assert.Empty(BattleController.Instance.enemyTeamHolder.listCharacter);
+        Assert.True(RunUntil(() => BattleUIDefenseTrialTeamSelectionController.Instance != null, 300));
+        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave1"));
+
+        int vouchers = GameData.GetItem(44);
+        Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnExit", "wait 60");
+        Assert.Equal("x10", Text("Canvas/DefenseTrialResult(Clone)/Left/Rewards/Item0/count"));
+        Assert.Equal(vouchers + 10, GameData.GetItem(44));
+        Assert.Equal(1, GameData.defenseTrialAction.topTrialId);
     }
 }
