@@ -8,6 +8,14 @@ using Xunit;
 [Collection("engine")]
 public class BattleTests
 {
+    // The last test's scene is unloaded first, as the engine unloads it (the harness drops its objects without their
+    // OnDestroy, which would leave the map's and battle's static event listeners behind), then the player signs in.
+    static void SignIn()
+    {
+        EngineHost.LoadScene(string.Empty);
+        Harness.SignIn();
+    }
+
     // Enters a combat mission as its detail screen does (another job's screen).
     static void EnterMission(int missionId)
     {
@@ -40,7 +48,7 @@ public class BattleTests
     // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
     static void EnterBattle()
     {
-        Harness.SignIn();
+        SignIn();
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click Canvas/TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
@@ -56,7 +64,7 @@ public class BattleTests
     [Fact]
     public void AnEchelonDeploysMovesWinsItsBattleTakesTheHeadquartersAndWinsTheMission()
     {
-        Harness.SignIn();
+        SignIn();
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click Canvas/TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
         Assert.Equal(1, Spot(101).friendlyTeamId);
@@ -129,7 +137,7 @@ public class BattleTests
     [Fact]
     public void ADefenseDrillFightsAWaveAndEndsWithItsRewards()
     {
-        Harness.SignIn();
+        SignIn();
         Harness.Play("click MessageBox(Clone)/Frame/Button");
         // The echelon chosen for the drill (the echelon selection is another job's screen); fewer than four is confirmed.
         EngineHost.RunGameCode(() =>
@@ -154,5 +162,103 @@ public class BattleTests
         Assert.Equal("x10", Text("Canvas/DefenseTrialResult(Clone)/Left/Rewards/Item0/count"));
         Assert.Equal(vouchers + 10, GameData.GetItem(44));
         Assert.Equal(1, GameData.defenseTrialAction.topTrialId);
+    }
+
+    [Fact]
+    public void EachCharacterFiresAtTheNearestEnemyInRange()
+    {
+        EnterBattle();
+        foreach (BattleCharacterController fighter in BattleController.Instance.friendlyTeamHolder.listCharacter.ToArray())
+        {
+            Assert.True(RunUntil(() => fighter.target != null, 600));
+            BattleCharacterController nearest = null;
+            foreach (BattleCharacterController enemy in BattleController.Instance.listFriendlyTarget)
+            {
+                if (nearest == null || Flat(fighter, enemy) < Flat(fighter, nearest)) nearest = enemy;
+            }
+            Assert.Same(nearest, fighter.target);
+        }
+    }
+
+    static float Flat(BattleCharacterController a, BattleCharacterController b)
+    {
+        return Vector2.Distance(new Vector2(a.transform.position.x, a.transform.position.z), new Vector2(b.transform.position.x, b.transform.position.z));
+    }
+
+    [Fact]
+    public void ACharacterAttacksOnceEveryFiftyOverItsRateSeconds()
+    {
+        EnterBattle();
+        foreach (BattleCharacterController fighter in BattleController.Instance.friendlyTeamHolder.listCharacter.ToArray())
+        {
+            // The starts of its attack animation, in battle frames (30 a second).
+            BattleMemberController member = fighter.listMember[0];
+            System.Collections.Generic.List<int> starts = new System.Collections.Generic.List<int>();
+            Spine.TrackEntry last = null;
+            RunUntil(() =>
+            {
+                Spine.TrackEntry current = member.skeletonAnimation.state.GetCurrent(0);
+                if (current != last && current != null && current.Animation.Name == "attack") starts.Add(BattleFrameManager.Instance.GetCurFrame());
+                last = current;
+                return starts.Count == 4 || BattleController.Instance.isBattleFinished;
+            }, 900);
+            Assert.Equal(4, starts.Count);
+            int interval = (int)(50f / fighter.gun.rate * 30);
+            Assert.Equal(new[] { interval, interval }, new[] { starts[2] - starts[1], starts[3] - starts[2] });
+        }
+    }
+
+    [Fact]
+    public void AHitDealsTheShootersFirepowerWithinItsSpreadAndAMissDealsNothing()
+    {
+        EnterBattle();
+        BattleCharacterController shooter = Fighter("Handgun1");
+        // The battle's own steps stand still; one shot of the plain attack is stepped by hand at a target that cannot
+        // dodge, then at one that all but always does.
+        BattleFrameManager.GamePause(true);
+        BattleCharacterController sure = Target(shooter, 0);
+        BattleCharacterController nimble = Target(shooter, 1000000);
+        System.Collections.Generic.List<(int damage, bool crit, bool miss)> shown = new System.Collections.Generic.List<(int, bool, bool)>();
+        BattleController.Instance.ShowDamageEvent += (position, damage, isCrit, isMiss, armor) => shown.Add((damage, isCrit, isMiss));
+
+        Shoot(shooter, sure);
+        Assert.Single(shown);
+        Assert.False(shown[0].miss);
+        // Firepower times 0.9 to 1.1, plus armour piercing over armour up to 2, times 2.5 for a critical hit.
+        float low = (shooter.realtimePow * 0.9f + 2) * (shown[0].crit ? 2.5f : 1f);
+        float high = (shooter.realtimePow * 1.1f + 2) * (shown[0].crit ? 2.5f : 1f);
+        Assert.InRange(shown[0].damage, Mathf.CeilToInt(low), Mathf.CeilToInt(high));
+        Assert.Equal(10000 - shown[0].damage, sure.gun.life);
+
+        Shoot(shooter, nimble);
+        Assert.Equal(2, shown.Count);
+        Assert.True(shown[1].miss);
+        Assert.Equal(10000, nimble.gun.life);
+    }
+
+    // An enemy of one dummy link and 10000 life on the field, 3 ahead of the shooter, with the given dodge.
+    static BattleCharacterController Target(BattleCharacterController shooter, int dodge)
+    {
+        EnemyGun gun = new EnemyGun(GameData.dictTeamIdEnemyTeamInfo[1][1]).Init(Belong.neutral, 0);
+        gun.dodge = dodge;
+        gun.maxLife = gun.life = 10000;
+        BattleCharacterController target = UnityEngine.Object.Instantiate(BattleController.Instance.prefabEnemyCharacter).GetComponent<BattleCharacterController>();
+        BattleController.Instance.enemyTeamHolder.Add(target);
+        target.transform.position = shooter.transform.position + new Vector3(3, 0, 0);
+        target.Init(gun);
+        return target;
+    }
+
+    // The plain attack (battle skill 101) from the shooter's first member at the target's, stepped until it is over.
+    static void Shoot(BattleCharacterController shooter, BattleCharacterController target)
+    {
+        CSkillInstance shot = new CSkillInstance();
+        shot.ResetData(shooter.listMember[0], target.listMember[0], GameData.listBTSkillCfg.GetDataById(101));
+        shot.Play();
+        for (int i = 0; i < 60 && !shot.CanRemove(); i++)
+        {
+            shot.FrameMove();
+            BRIRETO.Battle.EffectManager.Instance.InvokerLoop(shooter);
+        }
     }
 }
