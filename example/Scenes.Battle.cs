@@ -123,9 +123,33 @@ public static partial class Scenes
         BattleResultController result = Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
         result.listLabelController = new List<BattleResultLabelController>();
         for (int i = 0; i < 5; i++) result.listLabelController.Add(result.transform.Find("Label" + i).GetComponent<BattleResultLabelController>());
+        // The simulation's result screen shows the data of each kind on a text of its own, hidden until given.
+        UISimulatorBattleResultController simulatorResult = Prefab<UISimulatorBattleResultController>("UGUIPrefabs/Battle/SimulatorResult");
+        simulatorResult.rewards = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            simulatorResult.rewards[i] = simulatorResult.transform.Find("Reward" + i).gameObject;
+            simulatorResult.rewards[i].GetComponent<Text>();
+            simulatorResult.rewards[i].transform.Find("Name").GetComponent<Text>();
+            simulatorResult.rewards[i].SetActive(false);
+        }
         Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
         Child(ui, "Pause").AddComponent<BattleUIPauseController>();
         Child(ui, "Damage").AddComponent<BattleUIDamageController>();
+
+        // The data sampling battle (a combat simulation) is fought by the simulator's echelon against the mission's boss team
+        // on a simulation field, against the clock; its simulator stands down in any other battle.
+        GameObject simulatorObject = new GameObject("BattleSimulator");
+        Child(simulatorObject, "FriendlyData");
+        BattleSimulatorController simulator = simulatorObject.AddComponent<BattleSimulatorController>();
+        simulator.simulatorId = -1000;
+        simulator.singleBattleType = SingleBattleType.Simulator;
+        simulator.friendlyTeamId = 99;
+        simulator.mapType = MapType.sim;
+        simulator.prefabHotUpdateSystem = Resources.Load<GameObject>("HotUpdateSystem");
+        GameObject timer = Child(ui, "CoinBattleTimer");
+        timer.AddComponent<Text>();
+        timer.AddComponent<UICoinBattleTimer>();
 
         // The panel of a character the player taps and the skill cut-in hold the character they show: plain objects.
         GameObject status = new GameObject("FloatingStatus");

@@ -135,6 +135,29 @@ public class BattleTests
     }
 
     [Fact]
+    public void ADataSamplingSimulationFightsTheBossTeamAndShowsItsRankAndData()
+    {
+        SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        // The simulator's echelon and the mission chosen on the combat simulation screens (another job's), then the battle
+        // entered as the data sampling setting screen enters it.
+        EngineHost.RunGameCode(() =>
+        {
+            BattleSimulatorDataHelper.Instance.InitTeamData(LitJson.JsonMapper.ToObject(
+                "{\"1\":{\"gun_with_user_id\":1,\"location\":1,\"position\":13},\"2\":{\"gun_with_user_id\":2,\"location\":2,\"position\":7}}"));
+            GameData.currentSelectedMissionInfo = GameData.listMissionInfo.Find(m => m.id == 301);
+            GameData.listMission.Add(new Mission { missionInfo = GameData.currentSelectedMissionInfo });
+            CommonController.GotoScene("Battle");
+        });
+        int coins = GameData.userInfo.coin1;
+        Assert.True(RunUntil(() => UISimulatorBattleResultController.Instance != null, 1200));
+        // The boss team fell within the 30 seconds: rank S, all of it destroyed, three data for the point spent.
+        Assert.Same(UISimulatorBattleResultController.Instance.imageRankSprite[0], UISimulatorBattleResultController.Instance.imageRank.sprite);
+        Assert.Equal("100%", UISimulatorBattleResultController.Instance.textFinished.text);
+        Assert.Equal(coins + 3, GameData.userInfo.coin1);
+    }
+
+    [Fact]
     public void ADefenseDrillFightsAWaveAndEndsWithItsRewards()
     {
         SignIn();

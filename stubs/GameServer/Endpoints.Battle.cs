@@ -30,6 +30,7 @@ namespace GameServer
             handlers[RequestUrls.MissionFix] = MissionFix;
             handlers[RequestUrls.AbortMission] = AbortMission;
             handlers[RequestUrls.battleFinish] = BattleFinish;
+            handlers[RequestUrls.CoinBattleFinish] = CoinBattleFinish;
             handlers[RequestUrls.DefenseTrialMissionStart] = DefenseTrialMissionStart;
             handlers[RequestUrls.DefenseTrialBattleStart] = DefenseTrialBattleStart;
             handlers[RequestUrls.DefenseTrialBattleFinish] = DefenseTrialBattleFinish;
@@ -713,6 +714,26 @@ namespace GameServer
                 spot["team_id"] = "0";
             }
             return Reply(reply);
+        }
+
+        /// <summary>
+        /// CoinBattleFinish: a combat simulation's battle as the client reports it (the boss team's
+        /// life left, the time) costs the mission's simulation points and gives its data (coin_type):
+        /// three for each point spent when the boss team fell, one otherwise.
+        /// </summary>
+        private string CoinBattleFinish(Call call)
+        {
+            JsonObject info = Mission(Number(call, "mission_id"));
+            long cost = info == null ? 0 : Player.Number(info["costbp"]);
+            if (info == null || Player.Number(info["duplicate_type"]) != 3 || Player.Number(player.UserInfo["bp"]) < cost)
+            {
+                return Error(2);
+            }
+            long coinType = Player.Number(info["coin_type"]);
+            long coins = cost * (Number(call, "boss_hp") == 0 ? 3 : 1);
+            Player.Add(player.UserInfo, "bp", -cost);
+            Player.Add(player.UserInfo, "coin" + coinType, coins);
+            return Reply(new JsonObject { ["coin_type"] = coinType, ["coin_num"] = coins });
         }
 
         #endregion
