@@ -13,21 +13,21 @@ public static partial class Scenes
     static void Scene_Deployment()
     {
         Canvas();
-        Camera();
+        MapAndBattle.Camera();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         // The map's prefabs: spots, teams and their floating panels, the echelon labels (normal, selected, locked looks).
-        Prefab<DeploymentSpotController>("UGUIPrefabs/Deployment/DeploymentSpot", "currentTeam", "floatingSpotInfo");
-        Prefab<DeploymentEnemyTeamController>("UGUIPrefabs/Deployment/DeploymentEnemyTeam", "currentSpot", "floatingTeamInfo");
-        Prefab<DeploymentFriendlyTeamController>("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", "currentSpot", "floatingTeamInfo").belong = Belong.friendly;
-        Prefab<DeploymentFloatingTeamInfo>("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", "deploymentTeamController");
-        Prefab<DeploymentEnemyFloatingSpotInfo>("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", "deploymentTeamController");
-        CommonTeamLabelController teamLabel = Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
+        MapAndBattle.Prefab<DeploymentSpotController>("UGUIPrefabs/Deployment/DeploymentSpot", "currentTeam", "floatingSpotInfo");
+        MapAndBattle.Prefab<DeploymentEnemyTeamController>("UGUIPrefabs/Deployment/DeploymentEnemyTeam", "currentSpot", "floatingTeamInfo");
+        MapAndBattle.Prefab<DeploymentFriendlyTeamController>("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", "currentSpot", "floatingTeamInfo").belong = Belong.friendly;
+        MapAndBattle.Prefab<DeploymentFloatingTeamInfo>("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", "deploymentTeamController");
+        MapAndBattle.Prefab<DeploymentEnemyFloatingSpotInfo>("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", "deploymentTeamController");
+        CommonTeamLabelController teamLabel = MapAndBattle.Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
         teamLabel.arrSprite = new Sprite[] { teamLabel.arrSprite[0], teamLabel.arrSprite[1], Resources.Load<Sprite>("TeamLabelLocked") };
 
         // The map: the ground (picture, route lines, spots, teams) that the drag controller pans and zooms.
         GameObject canvasMap = new GameObject("CanvasMap");
         EngineHost.MarkLayout(canvasMap);
-        GameObject map = Child(canvasMap, "Map");
+        GameObject map = MapAndBattle.Child(canvasMap, "Map");
         map.AddComponent<DeploymentBackgroundController>();
         canvasMap.AddComponent<DeploymentMapDragController>().map = map;
 
@@ -36,59 +36,59 @@ public static partial class Scenes
         GameObject deploymentObject = new GameObject("Deployment");
         DeploymentController deployment = deploymentObject.AddComponent<DeploymentController>();
         deploymentObject.AddComponent<AVGTrigger>();
-        deployment.transfromSpots = Child(map, "Spots").transform;
-        deployment.transformFriendly = Child(map, "Friendly").transform;
-        deployment.transformEnemy = Child(map, "Enemy").transform;
-        deployment.randomEventController = Part(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
-        deployment.textRestTime = Part(deploymentObject, "RestTime").AddComponent<Text>();
-        deployment.barRestTime = Part(deploymentObject, "RestTimeBar").AddComponent<Image>();
-        deployment.objectNightTurn = Part(deploymentObject, "NightTurn");
-        deployment.objectAbortMissionButton = Part(deploymentObject, "AbortMissionButton");
-        deployment.objectReturnSelectButton = Part(deploymentObject, "ReturnSelectButton");
+        deployment.transfromSpots = MapAndBattle.Child(map, "Spots").transform;
+        deployment.transformFriendly = MapAndBattle.Child(map, "Friendly").transform;
+        deployment.transformEnemy = MapAndBattle.Child(map, "Enemy").transform;
+        deployment.randomEventController = MapAndBattle.Part(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
+        deployment.textRestTime = MapAndBattle.Part(deploymentObject, "RestTime").AddComponent<Text>();
+        deployment.barRestTime = MapAndBattle.Part(deploymentObject, "RestTimeBar").AddComponent<Image>();
+        deployment.objectNightTurn = MapAndBattle.Part(deploymentObject, "NightTurn");
+        deployment.objectAbortMissionButton = MapAndBattle.Part(deploymentObject, "AbortMissionButton");
+        deployment.objectReturnSelectButton = MapAndBattle.Part(deploymentObject, "ReturnSelectButton");
 
         GameObject movingOptionObject = new GameObject("MovingOption");
-        GameObject movingOptionTweens = Part(movingOptionObject, "Tweens");
+        GameObject movingOptionTweens = MapAndBattle.Part(movingOptionObject, "Tweens");
         DeploymentMovingOptionController movingOption = movingOptionObject.AddComponent<DeploymentMovingOptionController>();
         movingOption.tweenFade = movingOptionTweens.AddComponent<TweenFade>();
         movingOption.tweenScale = movingOptionTweens.AddComponent<TweenScale>();
-        movingOption.background = Part(movingOptionObject, "Background").transform;
-        PanelButton(Part(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
-        PanelButton(movingOptionObject.transform.Find("DeployMove").gameObject, "DeployButton", x => movingOption.OnClickDeploy(), null);
-        PanelButton(Part(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
-        PanelButton(movingOptionObject.transform.Find("ChangeChoose").gameObject, "ChooseButton", x => movingOption.OnClickChoose(), null);
+        movingOption.background = MapAndBattle.Part(movingOptionObject, "Background").transform;
+        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
+        MapAndBattle.PanelButton(movingOptionObject.transform.Find("DeployMove").gameObject, "DeployButton", x => movingOption.OnClickDeploy(), null);
+        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
+        MapAndBattle.PanelButton(movingOptionObject.transform.Find("ChangeChoose").gameObject, "ChooseButton", x => movingOption.OnClickChoose(), null);
 
         // The overlay: start, end turn and abort (DeploymentUIController), and the echelon panel whose buttons it wires.
         GameObject canvas = GameObject.Find("Canvas");
-        GameObject ui = Child(canvas, "UI");
+        GameObject ui = MapAndBattle.Child(canvas, "UI");
         ui.AddComponent<DeploymentUIController>();
         deployment.objectUI = ui;
         // The turn banner: its clip moves in, calls for its way out, moves out and ends the performance.
-        GameObject turnBanner = Child(canvas, "TurnAnimation");
+        GameObject turnBanner = MapAndBattle.Child(canvas, "TurnAnimation");
         turnBanner.AddComponent<DeploymentTurnAnimationController>().animatorTurnChange =
-            Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
+            MapAndBattle.Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
 
         // The echelon panel's script sits apart from the panel it opens (its Awake hides its own object); its references are
         // the panel's parts, the echelon it shows is set by the code.
         GameObject teamInfoObject = new GameObject("TeamInfo");
-        Child(teamInfoObject, "txMissionFixHint").AddComponent<Text>();
-        Child(Child(teamInfoObject, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
-        Child(teamInfoObject, "CharacterLabelHolder");
+        MapAndBattle.Child(teamInfoObject, "txMissionFixHint").AddComponent<Text>();
+        MapAndBattle.Child(MapAndBattle.Child(teamInfoObject, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
+        MapAndBattle.Child(teamInfoObject, "CharacterLabelHolder");
         DeploymentTeamInfoController teamInfo = teamInfoObject.AddComponent<DeploymentTeamInfoController>();
-        teamInfo.goMain = Child(canvas, "TeamPanel");
-        teamInfo.goDeployButton = PanelButton(teamInfo.goMain, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
-        teamInfo.goLeaveButton = PanelButton(teamInfo.goMain, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
-        teamInfo.buttonSupply = PanelButton(teamInfo.goMain, "SupplyButton", teamInfo.OnClickButton, "Supply");
-        PanelButton(teamInfo.goMain, "CloseButton", teamInfo.OnClickButton, "Close");
-        teamInfo.goTeamLabel = Child(teamInfo.goMain, "TeamLabel");
-        teamInfo.textTotalPoint = Child(teamInfo.goMain, "TotalPoint").AddComponent<Text>();
-        teamInfo.textNightPoint = Child(teamInfo.goMain, "NightPoint").AddComponent<Text>();
+        teamInfo.goMain = MapAndBattle.Child(canvas, "TeamPanel");
+        teamInfo.goDeployButton = MapAndBattle.PanelButton(teamInfo.goMain, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
+        teamInfo.goLeaveButton = MapAndBattle.PanelButton(teamInfo.goMain, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
+        teamInfo.buttonSupply = MapAndBattle.PanelButton(teamInfo.goMain, "SupplyButton", teamInfo.OnClickButton, "Supply");
+        MapAndBattle.PanelButton(teamInfo.goMain, "CloseButton", teamInfo.OnClickButton, "Close");
+        teamInfo.goTeamLabel = MapAndBattle.Child(teamInfo.goMain, "TeamLabel");
+        teamInfo.textTotalPoint = MapAndBattle.Child(teamInfo.goMain, "TotalPoint").AddComponent<Text>();
+        teamInfo.textNightPoint = MapAndBattle.Child(teamInfo.goMain, "NightPoint").AddComponent<Text>();
         teamInfo.goMain.SetActive(false);
     }
 
     static void Scene_Battle()
     {
         Canvas();
-        GameObject camera = Camera();
+        GameObject camera = MapAndBattle.Camera();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         Root("BattleFrameManager", typeof(BattleFrameManager));
@@ -96,35 +96,35 @@ public static partial class Scenes
 
         // The field: the friendly area moves forward with its squads, the enemies stand on the field itself.
         BattleController battle = (BattleController)Root("BattleController", typeof(BattleController));
-        battle.friendlyArea = Child(battle.gameObject, "FriendlyArea").transform;
-        battle.friendlyTeamHolder = Child(battle.friendlyArea.gameObject, "FriendlyTeam").AddComponent<BattleFieldTeamHolder>();
-        battle.enemyTeamHolder = Child(battle.gameObject, "EnemyTeam").AddComponent<BattleFieldTeamHolder>();
-        battle.prefabFriendlyCharacter = Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
-        battle.prefabEnemyCharacter = Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        battle.friendlyArea = MapAndBattle.Child(battle.gameObject, "FriendlyArea").transform;
+        battle.friendlyTeamHolder = MapAndBattle.Child(battle.friendlyArea.gameObject, "FriendlyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.enemyTeamHolder = MapAndBattle.Child(battle.gameObject, "EnemyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.prefabFriendlyCharacter = MapAndBattle.Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        battle.prefabEnemyCharacter = MapAndBattle.Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
         // The characters' skeletons: each member of a squad is one, its script on the skeleton's object.
-        for (int i = 0; i < GameData.listGunInfo.Count; i++) Member("Spine/" + GameData.listGunInfo.GetDataByIndex(i).code);
-        for (int i = 0; i < GameData.listEnemyCharacterTypeInfo.Count; i++) Member("Spine/" + GameData.listEnemyCharacterTypeInfo.GetDataByIndex(i).code);
-        BattleUILifeBarController lifeBar = Prefab<BattleUILifeBarController>("Battle/LifeBar");
+        for (int i = 0; i < GameData.listGunInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listGunInfo.GetDataByIndex(i).code);
+        for (int i = 0; i < GameData.listEnemyCharacterTypeInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listEnemyCharacterTypeInfo.GetDataByIndex(i).code);
+        BattleUILifeBarController lifeBar = MapAndBattle.Prefab<BattleUILifeBarController>("Battle/LifeBar");
         lifeBar.arrLine = new Image[4];
         for (int i = 0; i < lifeBar.arrLine.Length; i++) lifeBar.arrLine[i] = lifeBar.transform.Find("Line" + i).GetComponent<Image>();
         battle.prefabFloatLifeBar = lifeBar.gameObject;
-        Prefab<BattleDamageTextController>("UGUIPrefabs/UI/DamageText", "controller");
+        MapAndBattle.Prefab<BattleDamageTextController>("UGUIPrefabs/UI/DamageText", "controller");
         // A character that drops below 30% life shows its damaged picture, which goes when its clip ends.
-        BattleDamagedPerformanceController damaged = Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance", "currentPic");
-        damaged.animator = Animator(damaged.gameObject, ("DamagedPerformance", 1.5f, "DestroySelf"));
+        BattleDamagedPerformanceController damaged = MapAndBattle.Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance", "currentPic");
+        damaged.animator = MapAndBattle.Animator(damaged.gameObject, ("DamagedPerformance", 1.5f, "DestroySelf"));
         battle.prefabDamagedPerformance = damaged.gameObject;
 
         // The canvas holds the result screens; the battle's own overlay (hidden when the battle ends) is a part of it.
         GameObject canvas = GameObject.Find("Canvas");
         canvas.AddComponent<BattleUIController>();
-        GameObject ui = Child(canvas, "UI");
+        GameObject ui = MapAndBattle.Child(canvas, "UI");
         battle.objectUI = ui;
         // The result screen shows each member of the echelon on a label of its own.
-        BattleResultController result = Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
+        BattleResultController result = MapAndBattle.Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
         result.listLabelController = new List<BattleResultLabelController>();
         for (int i = 0; i < 5; i++) result.listLabelController.Add(result.transform.Find("Label" + i).GetComponent<BattleResultLabelController>());
         // The simulation's result screen shows the data of each kind on a text of its own, hidden until given.
-        UISimulatorBattleResultController simulatorResult = Prefab<UISimulatorBattleResultController>("UGUIPrefabs/Battle/SimulatorResult");
+        UISimulatorBattleResultController simulatorResult = MapAndBattle.Prefab<UISimulatorBattleResultController>("UGUIPrefabs/Battle/SimulatorResult");
         simulatorResult.rewards = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
@@ -133,45 +133,49 @@ public static partial class Scenes
             simulatorResult.rewards[i].transform.Find("Name").GetComponent<Text>();
             simulatorResult.rewards[i].SetActive(false);
         }
-        Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
-        Child(ui, "Pause").AddComponent<BattleUIPauseController>();
-        Child(ui, "Damage").AddComponent<BattleUIDamageController>();
+        MapAndBattle.Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
+        MapAndBattle.Child(ui, "Pause").AddComponent<BattleUIPauseController>();
+        MapAndBattle.Child(ui, "Damage").AddComponent<BattleUIDamageController>();
 
         // The data sampling battle (a combat simulation) is fought by the simulator's echelon against the mission's boss team
         // on a simulation field, against the clock; its simulator stands down in any other battle.
         GameObject simulatorObject = new GameObject("BattleSimulator");
-        Child(simulatorObject, "FriendlyData");
+        MapAndBattle.Child(simulatorObject, "FriendlyData");
         BattleSimulatorController simulator = simulatorObject.AddComponent<BattleSimulatorController>();
         simulator.simulatorId = -1000;
         simulator.singleBattleType = SingleBattleType.Simulator;
         simulator.friendlyTeamId = 99;
         simulator.mapType = MapType.sim;
         simulator.prefabHotUpdateSystem = Resources.Load<GameObject>("HotUpdateSystem");
-        GameObject timer = Child(ui, "CoinBattleTimer");
+        GameObject timer = MapAndBattle.Child(ui, "CoinBattleTimer");
         timer.AddComponent<Text>();
         timer.AddComponent<UICoinBattleTimer>();
 
         // The panel of a character the player taps and the skill cut-in hold the character they show: plain objects.
         GameObject status = new GameObject("FloatingStatus");
         BattleUIFloatingStatusController floatingStatus = status.AddComponent<BattleUIFloatingStatusController>();
-        floatingStatus.textLife = Part(status, "Life").AddComponent<Text>();
-        floatingStatus.textAmmo = Part(status, "Ammo").AddComponent<Text>();
-        floatingStatus.lineRenderer = Part(status, "Line").AddComponent<LineRenderer>();
-        floatingStatus.sourceFrame = Part(status, "Frame").transform;
-        floatingStatus.picHolder = Part(status, "Pic").transform;
-        PanelButton(Part(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
+        floatingStatus.textLife = MapAndBattle.Part(status, "Life").AddComponent<Text>();
+        floatingStatus.textAmmo = MapAndBattle.Part(status, "Ammo").AddComponent<Text>();
+        floatingStatus.lineRenderer = MapAndBattle.Part(status, "Line").AddComponent<LineRenderer>();
+        floatingStatus.sourceFrame = MapAndBattle.Part(status, "Frame").transform;
+        floatingStatus.picHolder = MapAndBattle.Part(status, "Pic").transform;
+        MapAndBattle.PanelButton(MapAndBattle.Part(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
 
         GameObject cutIn = new GameObject("SkillPerformance");
         BattleSkillPerformanceController skillPerformance = cutIn.AddComponent<BattleSkillPerformanceController>();
         skillPerformance.transformCamera = camera.transform;
-        skillPerformance.animator = Part(cutIn, "Animator").AddComponent<Animator>();
-        skillPerformance.picHolder = Part(cutIn, "Pic").transform;
-        skillPerformance.textGunCode = Part(cutIn, "GunCode").AddComponent<Text>();
-        skillPerformance.textSkillName = Part(cutIn, "SkillName").AddComponent<Text>();
-        skillPerformance.textGunType = Part(cutIn, "GunType").AddComponent<Text>();
+        skillPerformance.animator = MapAndBattle.Part(cutIn, "Animator").AddComponent<Animator>();
+        skillPerformance.picHolder = MapAndBattle.Part(cutIn, "Pic").transform;
+        skillPerformance.textGunCode = MapAndBattle.Part(cutIn, "GunCode").AddComponent<Text>();
+        skillPerformance.textSkillName = MapAndBattle.Part(cutIn, "SkillName").AddComponent<Text>();
+        skillPerformance.textGunType = MapAndBattle.Part(cutIn, "GunType").AddComponent<Text>();
     }
+}
 
-    static GameObject Child(GameObject parent, string name)
+// The builders' parts, kept to this file: other areas' scene files have helpers of these names.
+file static class MapAndBattle
+{
+    internal static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
@@ -179,7 +183,7 @@ public static partial class Scenes
     }
 
     // A part of a plain object that stands for the missing layout below it.
-    static GameObject Part(GameObject parent, string name)
+    internal static GameObject Part(GameObject parent, string name)
     {
         GameObject go = Child(parent, name);
         EngineHost.MarkLayout(go);
@@ -187,14 +191,14 @@ public static partial class Scenes
     }
 
     // A button of the layout whose click the inspector wires to handler(argument).
-    static Button PanelButton(GameObject parent, string name, Action<string> handler, string argument)
+    internal static Button PanelButton(GameObject parent, string name, Action<string> handler, string argument)
     {
         Button button = Child(parent, name).AddComponent<Button>();
         button.onClick.AddListener(() => handler(argument));
         return button;
     }
 
-    static GameObject Camera()
+    internal static GameObject Camera()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -204,21 +208,28 @@ public static partial class Scenes
 
     // A prefab of the missing art (as the game loads it) with the script the code takes from it; the script's references
     // that the code sets itself are left empty, as the prefab leaves them.
-    static T Prefab<T>(string path, params string[] setByCode) where T : Component
+    internal static T Prefab<T>(string path, params string[] setByCode) where T : Component
     {
         T script = ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
         foreach (string name in setByCode)
         {
             FieldInfo field = typeof(T).GetField(name);
             Component made = field.GetValue(script) as Component;
-            if (made != null && made.gameObject != script.gameObject) UnityEngine.Object.DestroyImmediate(made.gameObject);
+            // Only the stand-in made for it on the prefab goes (a reference to an object of the scene stays there).
+            if (made != null && made.gameObject != script.gameObject && Below(made.transform, script.transform)) UnityEngine.Object.DestroyImmediate(made.gameObject);
             field.SetValue(script, null);
         }
         return script;
     }
 
+    static bool Below(Transform t, Transform ancestor)
+    {
+        for (Transform p = t.parent; p != null; p = p.parent) if (p == ancestor) return true;
+        return false;
+    }
+
     // The object's Animator with the clips of its states, each calling its script's function at a time of the clip.
-    static Animator Animator(GameObject go, params (string state, float time, string function)[] clips)
+    internal static Animator Animator(GameObject go, params (string state, float time, string function)[] clips)
     {
         Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
         RuntimeAnimatorController controller = new RuntimeAnimatorController();
@@ -232,7 +243,7 @@ public static partial class Scenes
         return animator;
     }
 
-    static void Member(string path)
+    internal static void Member(string path)
     {
         BattleMemberController member = Prefab<BattleMemberController>(path, "character", "skeletonAnimation");
         member.skeletonAnimation = member.GetComponent<SkeletonAnimation>();

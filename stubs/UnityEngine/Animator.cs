@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Animator (Unity engine): keeps its parameters and the state asked for; a state plays nothing but calls its clip's events on the object.
+// Stand-in for UnityEngine.Animator (Unity engine): keeps its parameters and the state asked for; a state plays nothing but calls its clip's events on the object; a trigger takes its state's transition.
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -30,7 +31,12 @@ namespace UnityEngine
         public void Play(int stateNameHash) { state = stateNameHash; }
         public void Stop() { state = null; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetTrigger(string name)
+        {
+            string next = runtimeAnimatorController != null && state is string ? runtimeAnimatorController.Transition((string)state, name) : null;
+            if (next != null) Play(next);
+            else triggers.Add(name);
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
         // Calls a playing clip's events, at their times, on the object's scripts (as SendMessage); a new state stops the last one's.
@@ -54,7 +60,11 @@ namespace UnityEngine
                     }
                     foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
                     {
-                        if (mb != this && mb.HasMessage(e.functionName)) mb.SendMessageNow(e.functionName);
+                        if (mb == this) continue;
+                        // A function of one argument gets the event's int or string, as its parameter's type asks.
+                        MethodInfo one = FindMethod(mb.GetType(), e.functionName, 1);
+                        if (mb.HasMessage(e.functionName)) mb.SendMessageNow(e.functionName);
+                        else if (one != null) mb.SendMessageNow(e.functionName, one.GetParameters()[0].ParameterType == typeof(string) ? (object)e.stringParameter : e.intParameter);
                     }
                 }
             }

@@ -142,6 +142,7 @@ namespace UnityEngine
             components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !asset) EngineHost.behaviours.Add(mb);
+            // A scene build wires its own objects at its end; a prefab (an asset) is wired at once.
             if (layout && (!EngineHost.building || asset)) WireComponent(c, false);
             if (mb != null && !asset && !EngineHost.building && activeInHierarchy)
             {
