@@ -136,6 +136,7 @@ public static partial class Scenes
         MapAndBattle.Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
         MapAndBattle.Child(ui, "Pause").AddComponent<BattleUIPauseController>();
         MapAndBattle.Child(ui, "Damage").AddComponent<BattleUIDamageController>();
+        MapAndBattle.Child(ui, "SkillText").AddComponent<SkillTextController>();
 
         // The data sampling battle (a combat simulation) is fought by the simulator's echelon against the mission's boss team
         // on a simulation field, against the clock; its simulator stands down in any other battle.

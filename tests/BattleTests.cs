@@ -111,10 +111,13 @@ public class BattleTests
         BattleCharacterController handgun = Fighter("Handgun1");
         Assert.True(RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
 
-        // The skill button queues the skill; the character casts it on its next attack and it cools down.
+        // The skill button queues the skill (Focus fire: firepower up for a while); the character casts it on its next attack
+        // and it cools down.
         Skill skill = handgun.gun.GetSkill(enumSkill.eSkill1);
+        float pow = handgun.realtimePow;
         Harness.Play("click Canvas/UI/ManualSkill/CharacterLabels/CharacterSkillLabel(Clone)");
         Assert.True(RunUntil(() => skill.cdFrame > 0, 60));
+        Assert.True(RunUntil(() => handgun.realtimePow > pow, 30));
 
         // Paused, the battle stands still.
         Harness.Play("click Canvas/UI/Pause/Hotarea");
