@@ -67,22 +67,21 @@ public static partial class Scenes
         turnBanner.AddComponent<DeploymentTurnAnimationController>().animatorTurnChange =
             MapAndBattle.Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
 
-        // The echelon panel's script sits apart from the panel it opens (its Awake hides its own object); its references are
-        // the panel's parts, the echelon it shows is set by the code.
-        GameObject teamInfoObject = new GameObject("TeamInfo");
-        MapAndBattle.Child(teamInfoObject, "txMissionFixHint").AddComponent<Text>();
-        MapAndBattle.Child(MapAndBattle.Child(teamInfoObject, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
-        MapAndBattle.Child(teamInfoObject, "CharacterLabelHolder");
-        DeploymentTeamInfoController teamInfo = teamInfoObject.AddComponent<DeploymentTeamInfoController>();
-        teamInfo.goMain = MapAndBattle.Child(canvas, "TeamPanel");
-        teamInfo.goDeployButton = MapAndBattle.PanelButton(teamInfo.goMain, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
-        teamInfo.goLeaveButton = MapAndBattle.PanelButton(teamInfo.goMain, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
-        teamInfo.buttonSupply = MapAndBattle.PanelButton(teamInfo.goMain, "SupplyButton", teamInfo.OnClickButton, "Supply");
-        MapAndBattle.PanelButton(teamInfo.goMain, "CloseButton", teamInfo.OnClickButton, "Close");
-        teamInfo.goTeamLabel = MapAndBattle.Child(teamInfo.goMain, "TeamLabel");
-        teamInfo.textTotalPoint = MapAndBattle.Child(teamInfo.goMain, "TotalPoint").AddComponent<Text>();
-        teamInfo.textNightPoint = MapAndBattle.Child(teamInfo.goMain, "NightPoint").AddComponent<Text>();
-        teamInfo.goMain.SetActive(false);
+        // The echelon panel (its script hides it as it wakes, shows it for a spot or an echelon): a plain object, its script
+        // holding the spot and echelon the player picks; its echelon labels, character labels and buttons.
+        GameObject panel = new GameObject("TeamPanel");
+        MapAndBattle.Part(panel, "txMissionFixHint").AddComponent<Text>();
+        MapAndBattle.Child(MapAndBattle.Part(panel, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
+        MapAndBattle.Part(panel, "CharacterLabelHolder");
+        DeploymentTeamInfoController teamInfo = panel.AddComponent<DeploymentTeamInfoController>();
+        teamInfo.goMain = panel;
+        teamInfo.goDeployButton = MapAndBattle.PanelButton(panel, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
+        teamInfo.goLeaveButton = MapAndBattle.PanelButton(panel, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
+        teamInfo.buttonSupply = MapAndBattle.PanelButton(panel, "SupplyButton", teamInfo.OnClickButton, "Supply");
+        MapAndBattle.PanelButton(panel, "CloseButton", teamInfo.OnClickButton, "Close");
+        teamInfo.goTeamLabel = MapAndBattle.Child(panel, "TeamLabel");
+        teamInfo.textTotalPoint = MapAndBattle.Child(panel, "TotalPoint").AddComponent<Text>();
+        teamInfo.textNightPoint = MapAndBattle.Child(panel, "NightPoint").AddComponent<Text>();
     }
 
     static void Scene_Battle()

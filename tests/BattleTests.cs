@@ -50,7 +50,7 @@ public class BattleTests
     {
         SignIn();
         EnterMission(1);
-        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click Canvas/TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
         Assert.True(RunUntil(() => Application.loadedLevelName == "Battle" && BattleController.Instance != null
             && BattleController.Instance.friendlyTeamHolder.listCharacter.Count > 0, 300));
@@ -66,7 +66,7 @@ public class BattleTests
     {
         SignIn();
         EnterMission(1);
-        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click Canvas/TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
+        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
         Assert.Equal(1, Spot(101).friendlyTeamId);
 
         // Spot 103 is on no route from 101: the move is refused, the echelon stays and keeps its action points.
