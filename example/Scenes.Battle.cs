@@ -1,0 +1,251 @@
+// The scenes of the map and the battle (JOBS G), as the editor would have saved them: the map's layers and panels, the
+// battle field with its team holders and the character prefabs, and the buttons the missing layout wires in the inspector.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using GF.Battle;
+
+public static partial class Scenes
+{
+    static void Scene_Deployment()
+    {
+        Canvas();
+        MapAndBattle.Camera();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        // The map's prefabs: spots, teams and their floating panels, the echelon labels (normal, selected, locked looks).
+        MapAndBattle.Prefab<DeploymentSpotController>("UGUIPrefabs/Deployment/DeploymentSpot", "currentTeam", "floatingSpotInfo");
+        MapAndBattle.Prefab<DeploymentEnemyTeamController>("UGUIPrefabs/Deployment/DeploymentEnemyTeam", "currentSpot", "floatingTeamInfo");
+        MapAndBattle.Prefab<DeploymentFriendlyTeamController>("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", "currentSpot", "floatingTeamInfo").belong = Belong.friendly;
+        MapAndBattle.Prefab<DeploymentFloatingTeamInfo>("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", "deploymentTeamController");
+        MapAndBattle.Prefab<DeploymentEnemyFloatingSpotInfo>("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", "deploymentTeamController");
+        CommonTeamLabelController teamLabel = MapAndBattle.Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
+        teamLabel.arrSprite = new Sprite[] { teamLabel.arrSprite[0], teamLabel.arrSprite[1], Resources.Load<Sprite>("TeamLabelLocked") };
+
+        // The map: the ground (picture, route lines, spots, teams) that the drag controller pans and zooms.
+        GameObject canvasMap = new GameObject("CanvasMap");
+        EngineHost.MarkLayout(canvasMap);
+        GameObject map = MapAndBattle.Child(canvasMap, "Map");
+        map.AddComponent<DeploymentBackgroundController>();
+        canvasMap.AddComponent<DeploymentMapDragController>().map = map;
+
+        // The map's script and the options beside a spot hold the spots and teams the player picks: plain objects (a
+        // placeholder would make stand-ins for those references), with the parts they use.
+        GameObject deploymentObject = new GameObject("Deployment");
+        DeploymentController deployment = deploymentObject.AddComponent<DeploymentController>();
+        deploymentObject.AddComponent<AVGTrigger>();
+        deployment.transfromSpots = MapAndBattle.Child(map, "Spots").transform;
+        deployment.transformFriendly = MapAndBattle.Child(map, "Friendly").transform;
+        deployment.transformEnemy = MapAndBattle.Child(map, "Enemy").transform;
+        deployment.randomEventController = MapAndBattle.Part(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
+        deployment.textRestTime = MapAndBattle.Part(deploymentObject, "RestTime").AddComponent<Text>();
+        deployment.barRestTime = MapAndBattle.Part(deploymentObject, "RestTimeBar").AddComponent<Image>();
+        deployment.objectNightTurn = MapAndBattle.Part(deploymentObject, "NightTurn");
+        deployment.objectAbortMissionButton = MapAndBattle.Part(deploymentObject, "AbortMissionButton");
+        deployment.objectReturnSelectButton = MapAndBattle.Part(deploymentObject, "ReturnSelectButton");
+
+        GameObject movingOptionObject = new GameObject("MovingOption");
+        GameObject movingOptionTweens = MapAndBattle.Part(movingOptionObject, "Tweens");
+        DeploymentMovingOptionController movingOption = movingOptionObject.AddComponent<DeploymentMovingOptionController>();
+        movingOption.tweenFade = movingOptionTweens.AddComponent<TweenFade>();
+        movingOption.tweenScale = movingOptionTweens.AddComponent<TweenScale>();
+        movingOption.background = MapAndBattle.Part(movingOptionObject, "Background").transform;
+        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
+        MapAndBattle.PanelButton(movingOptionObject.transform.Find("DeployMove").gameObject, "DeployButton", x => movingOption.OnClickDeploy(), null);
+        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
+        MapAndBattle.PanelButton(movingOptionObject.transform.Find("ChangeChoose").gameObject, "ChooseButton", x => movingOption.OnClickChoose(), null);
+
+        // The overlay: start, end turn and abort (DeploymentUIController), and the echelon panel whose buttons it wires.
+        GameObject canvas = GameObject.Find("Canvas");
+        GameObject ui = MapAndBattle.Child(canvas, "UI");
+        ui.AddComponent<DeploymentUIController>();
+        deployment.objectUI = ui;
+        // The turn banner: its clip moves in, calls for its way out, moves out and ends the performance.
+        GameObject turnBanner = MapAndBattle.Child(canvas, "TurnAnimation");
+        turnBanner.AddComponent<DeploymentTurnAnimationController>().animatorTurnChange =
+            MapAndBattle.Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
+
+        // The echelon panel (its script hides it as it wakes, shows it for a spot or an echelon): a plain object, its script
+        // holding the spot and echelon the player picks; its echelon labels, character labels and buttons.
+        GameObject panel = new GameObject("TeamPanel");
+        MapAndBattle.Part(panel, "txMissionFixHint").AddComponent<Text>();
+        MapAndBattle.Child(MapAndBattle.Part(panel, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
+        MapAndBattle.Part(panel, "CharacterLabelHolder");
+        DeploymentTeamInfoController teamInfo = panel.AddComponent<DeploymentTeamInfoController>();
+        teamInfo.goMain = panel;
+        teamInfo.goDeployButton = MapAndBattle.PanelButton(panel, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
+        teamInfo.goLeaveButton = MapAndBattle.PanelButton(panel, "LeaveButton", teamInfo.OnClickButton, "Leave").gameObject;
+        teamInfo.buttonSupply = MapAndBattle.PanelButton(panel, "SupplyButton", teamInfo.OnClickButton, "Supply");
+        MapAndBattle.PanelButton(panel, "CloseButton", teamInfo.OnClickButton, "Close");
+        teamInfo.goTeamLabel = MapAndBattle.Child(panel, "TeamLabel");
+        teamInfo.textTotalPoint = MapAndBattle.Child(panel, "TotalPoint").AddComponent<Text>();
+        teamInfo.textNightPoint = MapAndBattle.Child(panel, "NightPoint").AddComponent<Text>();
+    }
+
+    static void Scene_Battle()
+    {
+        Canvas();
+        GameObject camera = MapAndBattle.Camera();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        Root("BattleFrameManager", typeof(BattleFrameManager));
+        Root("BattleRecorder", typeof(BattleRecorderController));
+
+        // The field: the friendly area moves forward with its squads, the enemies stand on the field itself.
+        BattleController battle = (BattleController)Root("BattleController", typeof(BattleController));
+        battle.friendlyArea = MapAndBattle.Child(battle.gameObject, "FriendlyArea").transform;
+        battle.friendlyTeamHolder = MapAndBattle.Child(battle.friendlyArea.gameObject, "FriendlyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.enemyTeamHolder = MapAndBattle.Child(battle.gameObject, "EnemyTeam").AddComponent<BattleFieldTeamHolder>();
+        battle.prefabFriendlyCharacter = MapAndBattle.Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        battle.prefabEnemyCharacter = MapAndBattle.Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
+        // The characters' skeletons: each member of a squad is one, its script on the skeleton's object.
+        for (int i = 0; i < GameData.listGunInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listGunInfo.GetDataByIndex(i).code);
+        for (int i = 0; i < GameData.listEnemyCharacterTypeInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listEnemyCharacterTypeInfo.GetDataByIndex(i).code);
+        BattleUILifeBarController lifeBar = MapAndBattle.Prefab<BattleUILifeBarController>("Battle/LifeBar");
+        lifeBar.arrLine = new Image[4];
+        for (int i = 0; i < lifeBar.arrLine.Length; i++) lifeBar.arrLine[i] = lifeBar.transform.Find("Line" + i).GetComponent<Image>();
+        battle.prefabFloatLifeBar = lifeBar.gameObject;
+        MapAndBattle.Prefab<BattleDamageTextController>("UGUIPrefabs/UI/DamageText", "controller");
+        // A character that drops below 30% life shows its damaged picture, which goes when its clip ends.
+        BattleDamagedPerformanceController damaged = MapAndBattle.Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance", "currentPic");
+        damaged.animator = MapAndBattle.Animator(damaged.gameObject, ("DamagedPerformance", 1.5f, "DestroySelf"));
+        battle.prefabDamagedPerformance = damaged.gameObject;
+
+        // The canvas holds the result screens; the battle's own overlay (hidden when the battle ends) is a part of it.
+        GameObject canvas = GameObject.Find("Canvas");
+        canvas.AddComponent<BattleUIController>();
+        GameObject ui = MapAndBattle.Child(canvas, "UI");
+        battle.objectUI = ui;
+        // The result screen shows each member of the echelon on a label of its own.
+        BattleResultController result = MapAndBattle.Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
+        result.listLabelController = new List<BattleResultLabelController>();
+        for (int i = 0; i < 5; i++) result.listLabelController.Add(result.transform.Find("Label" + i).GetComponent<BattleResultLabelController>());
+        // The simulation's result screen shows the data of each kind on a text of its own, hidden until given.
+        UISimulatorBattleResultController simulatorResult = MapAndBattle.Prefab<UISimulatorBattleResultController>("UGUIPrefabs/Battle/SimulatorResult");
+        simulatorResult.rewards = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            simulatorResult.rewards[i] = simulatorResult.transform.Find("Reward" + i).gameObject;
+            simulatorResult.rewards[i].GetComponent<Text>();
+            simulatorResult.rewards[i].transform.Find("Name").GetComponent<Text>();
+            simulatorResult.rewards[i].SetActive(false);
+        }
+        MapAndBattle.Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
+        MapAndBattle.Child(ui, "Pause").AddComponent<BattleUIPauseController>();
+        MapAndBattle.Child(ui, "Damage").AddComponent<BattleUIDamageController>();
+        MapAndBattle.Child(ui, "SkillText").AddComponent<SkillTextController>();
+
+        // The data sampling battle (a combat simulation) is fought by the simulator's echelon against the mission's boss team
+        // on a simulation field, against the clock; its simulator stands down in any other battle.
+        GameObject simulatorObject = new GameObject("BattleSimulator");
+        MapAndBattle.Child(simulatorObject, "FriendlyData");
+        BattleSimulatorController simulator = simulatorObject.AddComponent<BattleSimulatorController>();
+        simulator.simulatorId = -1000;
+        simulator.singleBattleType = SingleBattleType.Simulator;
+        simulator.friendlyTeamId = 99;
+        simulator.mapType = MapType.sim;
+        simulator.prefabHotUpdateSystem = Resources.Load<GameObject>("HotUpdateSystem");
+        GameObject timer = MapAndBattle.Child(ui, "CoinBattleTimer");
+        timer.AddComponent<Text>();
+        timer.AddComponent<UICoinBattleTimer>();
+
+        // The panel of a character the player taps and the skill cut-in hold the character they show: plain objects.
+        GameObject status = new GameObject("FloatingStatus");
+        BattleUIFloatingStatusController floatingStatus = status.AddComponent<BattleUIFloatingStatusController>();
+        floatingStatus.textLife = MapAndBattle.Part(status, "Life").AddComponent<Text>();
+        floatingStatus.textAmmo = MapAndBattle.Part(status, "Ammo").AddComponent<Text>();
+        floatingStatus.lineRenderer = MapAndBattle.Part(status, "Line").AddComponent<LineRenderer>();
+        floatingStatus.sourceFrame = MapAndBattle.Part(status, "Frame").transform;
+        floatingStatus.picHolder = MapAndBattle.Part(status, "Pic").transform;
+        MapAndBattle.PanelButton(MapAndBattle.Part(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
+
+        GameObject cutIn = new GameObject("SkillPerformance");
+        BattleSkillPerformanceController skillPerformance = cutIn.AddComponent<BattleSkillPerformanceController>();
+        skillPerformance.transformCamera = camera.transform;
+        skillPerformance.animator = MapAndBattle.Part(cutIn, "Animator").AddComponent<Animator>();
+        skillPerformance.picHolder = MapAndBattle.Part(cutIn, "Pic").transform;
+        skillPerformance.textGunCode = MapAndBattle.Part(cutIn, "GunCode").AddComponent<Text>();
+        skillPerformance.textSkillName = MapAndBattle.Part(cutIn, "SkillName").AddComponent<Text>();
+        skillPerformance.textGunType = MapAndBattle.Part(cutIn, "GunType").AddComponent<Text>();
+    }
+}
+
+// The builders' parts, kept to this file: other areas' scene files have helpers of these names.
+file static class MapAndBattle
+{
+    internal static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // A part of a plain object that stands for the missing layout below it.
+    internal static GameObject Part(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name);
+        EngineHost.MarkLayout(go);
+        return go;
+    }
+
+    // A button of the layout whose click the inspector wires to handler(argument).
+    internal static Button PanelButton(GameObject parent, string name, Action<string> handler, string argument)
+    {
+        Button button = Child(parent, name).AddComponent<Button>();
+        button.onClick.AddListener(() => handler(argument));
+        return button;
+    }
+
+    internal static GameObject Camera()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        return camera;
+    }
+
+    // A prefab of the missing art (as the game loads it) with the script the code takes from it; the script's references
+    // that the code sets itself are left empty, as the prefab leaves them.
+    internal static T Prefab<T>(string path, params string[] setByCode) where T : Component
+    {
+        T script = ((GameObject)ResManager.GetObjectByPath(path)).GetComponent<T>();
+        foreach (string name in setByCode)
+        {
+            FieldInfo field = typeof(T).GetField(name);
+            Component made = field.GetValue(script) as Component;
+            // Only the stand-in made for it on the prefab goes (a reference to an object of the scene stays there).
+            if (made != null && made.gameObject != script.gameObject && Below(made.transform, script.transform)) UnityEngine.Object.DestroyImmediate(made.gameObject);
+            field.SetValue(script, null);
+        }
+        return script;
+    }
+
+    static bool Below(Transform t, Transform ancestor)
+    {
+        for (Transform p = t.parent; p != null; p = p.parent) if (p == ancestor) return true;
+        return false;
+    }
+
+    // The object's Animator with the clips of its states, each calling its script's function at a time of the clip.
+    internal static Animator Animator(GameObject go, params (string state, float time, string function)[] clips)
+    {
+        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        controller.animationClips = new AnimationClip[clips.Length];
+        for (int i = 0; i < clips.Length; i++)
+        {
+            controller.animationClips[i] = new AnimationClip { name = clips[i].state };
+            controller.animationClips[i].AddEvent(new AnimationEvent { time = clips[i].time, functionName = clips[i].function });
+        }
+        animator.runtimeAnimatorController = controller;
+        return animator;
+    }
+
+    internal static void Member(string path)
+    {
+        BattleMemberController member = Prefab<BattleMemberController>(path, "character", "skeletonAnimation");
+        member.skeletonAnimation = member.GetComponent<SkeletonAnimation>();
+    }
+}

@@ -1,0 +1,293 @@
+using System;
+using GF.Battle;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// G1-G3: a mission on the map, its battles, the defense drill; then the battle rules they rest on.
+[Collection("engine")]
+public class BattleTests
+{
+    // The last test's scene is unloaded first, as the engine unloads it (the harness drops its objects without their
+    // OnDestroy, which would leave the map's and battle's static event listeners behind), then the player signs in.
+    static void SignIn()
+    {
+        EngineHost.LoadScene(string.Empty);
+        Harness.SignIn();
+    }
+
+    // Enters a combat mission as its detail screen does (another job's screen).
+    static void EnterMission(int missionId)
+    {
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        EngineHost.RunGameCode(() =>
+        {
+            GameData.currentSelectedMissionInfo = GameData.listMissionInfo.Find(m => m.id == missionId);
+            CommonController.GotoScene("Deployment");
+        });
+        Harness.Play("wait 60");
+    }
+
+    // Runs frames until done holds, at most max of them.
+    static bool RunUntil(Func<bool> done, int max)
+    {
+        for (int i = 0; i < max && !done(); i++) EngineHost.Step();
+        return done();
+    }
+
+    static SpotAction Spot(int spotId)
+    {
+        return GameData.listSpotAction.Find(sa => sa.spotInfo.id == spotId);
+    }
+
+    static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<Text>().text;
+    }
+
+    // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
+    static void EnterBattle()
+    {
+        SignIn();
+        EnterMission(1);
+        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+            "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle" && BattleController.Instance != null
+            && BattleController.Instance.friendlyTeamHolder.listCharacter.Count > 0, 300));
+    }
+
+    static BattleCharacterController Fighter(string code)
+    {
+        return BattleController.Instance.friendlyTeamHolder.listCharacter.Find(c => c.gun.info.code == code);
+    }
+
+    [Fact]
+    public void AnEchelonDeploysMovesWinsItsBattleTakesTheHeadquartersAndWinsTheMission()
+    {
+        SignIn();
+        EnterMission(1);
+        Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
+        Assert.Equal(1, Spot(101).friendlyTeamId);
+
+        // Spot 103 is on no route from 101: the move is refused, the echelon stays and keeps its action points.
+        Harness.Play("click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Spots/103", "wait 30");
+        Assert.Equal(1, Spot(101).friendlyTeamId);
+        Assert.Equal(0, Spot(103).friendlyTeamId);
+        Assert.Equal(2, GameData.missionAction.ap);
+
+        int expBefore = GameData.listGun.Find(g => g.id == 1).experience + GameData.listGun.Find(g => g.id == 2).experience;
+        Harness.Play("click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle", 300));
+        Assert.True(RunUntil(() => BattleResultController.Instance != null, 3000));
+        BattleResultController result = BattleResultController.Instance;
+        // Both enemy squads fell and no character did: rank S, and 3 enemy levels x dummy links make 30 experience a
+        // character (double for the most damaging one) and half of it for the commander.
+        Assert.Equal("2", Text("Canvas/Result(Clone)/textEnemyDie"));
+        Assert.Equal("0", Text("Canvas/Result(Clone)/textFriendlyDie"));
+        Assert.Same(result.imageRankSprite[0], result.imageRank.sprite);
+        Assert.Equal("+15exp", Text("Canvas/Result(Clone)/textExp"));
+        Assert.Equal(expBefore + 90, GameData.listGun.Find(g => g.id == 1).experience + GameData.listGun.Find(g => g.id == 2).experience);
+
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+        Assert.Equal("Deployment", Application.loadedLevelName);
+        Assert.Equal(0, Spot(102).enemyTeamId);
+        Assert.Equal(1, Spot(102).friendlyTeamId);
+
+        // The echelon takes the enemy headquarters at the end of the turn: the mission is won.
+        Harness.Play("click Canvas/UI/Bottom/EndTurnButton", "wait 200");
+        Assert.Equal(Belong.friendly, Spot(102).belong);
+        Assert.Equal("First sortie", Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextMissonName"));
+        Assert.Equal("1", Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextBattleDestoryNum"));
+        Assert.Equal(Rank.A, GameData.missionResult.rank);
+        Harness.Play("wait 150", "click Canvas/UICombatSettlement(Clone)", "wait 150");
+        Assert.Equal("Home", Application.loadedLevelName);
+        Assert.Null(GameData.missionAction);
+    }
+
+    [Fact]
+    public void ASkillIsCastByHandTheBattlePausesAndTheEchelonWithdrawsLosingTheSpot()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        Assert.True(RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
+
+        // The skill button queues the skill (Focus fire: firepower up for a while); the character casts it on its next attack
+        // and it cools down.
+        Skill skill = handgun.gun.GetSkill(enumSkill.eSkill1);
+        float pow = handgun.realtimePow;
+        Harness.Play("click Canvas/UI/ManualSkill/CharacterLabels/CharacterSkillLabel(Clone)");
+        Assert.True(RunUntil(() => skill.cdFrame > 0, 60));
+        Assert.True(RunUntil(() => handgun.realtimePow > pow, 30));
+
+        // Paused, the battle stands still.
+        Harness.Play("click Canvas/UI/Pause/Hotarea");
+        int frame = BattleFrameManager.Instance.GetCurFrame();
+        Harness.Play("wait 30");
+        Assert.Equal(frame, BattleFrameManager.Instance.GetCurFrame());
+        Harness.Play("click Canvas/UI/Pause/Hotarea", "wait 5");
+        Assert.True(BattleFrameManager.Instance.GetCurFrame() > frame);
+
+        // Withdrawing ends the battle lost: no experience, and the echelon leaves the spot.
+        Harness.Play("call Canvas/UI/Pause BattleUIPauseController.OnClickWithdraw");
+        Assert.True(RunUntil(() => BattleResultController.Instance != null, 300));
+        Assert.True(BattleResultController.Instance.objlose.activeSelf);
+        Assert.Equal("+0exp", Text("Canvas/Result(Clone)/textExp"));
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+        Assert.Equal(0, Spot(102).friendlyTeamId);
+        Assert.Equal(1, Spot(102).enemyTeamId);
+    }
+
+    [Fact]
+    public void ADataSamplingSimulationFightsTheBossTeamAndShowsItsRankAndData()
+    {
+        SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        // The simulator's echelon and the mission chosen on the combat simulation screens (another job's), then the battle
+        // entered as the data sampling setting screen enters it.
+        EngineHost.RunGameCode(() =>
+        {
+            BattleSimulatorDataHelper.Instance.InitTeamData(LitJson.JsonMapper.ToObject(
+                "{\"1\":{\"gun_with_user_id\":1,\"location\":1,\"position\":13},\"2\":{\"gun_with_user_id\":2,\"location\":2,\"position\":7}}"));
+            GameData.currentSelectedMissionInfo = GameData.listMissionInfo.Find(m => m.id == 301);
+            GameData.listMission.Add(new Mission { missionInfo = GameData.currentSelectedMissionInfo });
+            CommonController.GotoScene("Battle");
+        });
+        int coins = GameData.userInfo.coin1;
+        Assert.True(RunUntil(() => UISimulatorBattleResultController.Instance != null, 1200));
+        // The boss team fell within the 30 seconds: rank S, all of it destroyed, three data for the point spent.
+        Assert.Same(UISimulatorBattleResultController.Instance.imageRankSprite[0], UISimulatorBattleResultController.Instance.imageRank.sprite);
+        Assert.Equal("100%", UISimulatorBattleResultController.Instance.textFinished.text);
+        Assert.Equal(coins + 3, GameData.userInfo.coin1);
+    }
+
+    [Fact]
+    public void ADefenseDrillFightsAWaveAndEndsWithItsRewards()
+    {
+        SignIn();
+        // The simulation tab recovers the simulation points that the drill spends.
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30");
+        // The echelon chosen for the drill (the echelon selection is another job's screen); fewer than four is confirmed.
+        EngineHost.RunGameCode(() =>
+        {
+            MissionSelectionDefenseTrialController.Open();
+            MissionSelectionDefenseTrialController.Instance.EnterDefenseTrial(new[] { 1 });
+        });
+        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
+        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
+        int bp = GameData.userInfo.bp;
+        Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnNext", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
+        Assert.Equal(bp - 5, GameData.userInfo.bp);
+
+        // Wave 1 is fought on the drill's field and won; the echelon picks the next wave or leaves.
+        Assert.True(RunUntil(() => BattleController.Instance != null && BattleController.isDefense && BattleController.Instance.isBattleFinished, 3000));
+        Assert.Empty(BattleController.Instance.enemyTeamHolder.listCharacter);
+        Assert.True(RunUntil(() => BattleUIDefenseTrialTeamSelectionController.Instance != null, 300));
+        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave1"));
+
+        int vouchers = GameData.GetItem(44);
+        Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnExit", "wait 60");
+        Assert.Equal("x10", Text("Canvas/DefenseTrialResult(Clone)/Left/Rewards/Item0/count"));
+        Assert.Equal(vouchers + 10, GameData.GetItem(44));
+        Assert.Equal(1, GameData.defenseTrialAction.topTrialId);
+    }
+
+    [Fact]
+    public void EachCharacterFiresAtTheNearestEnemyInRange()
+    {
+        EnterBattle();
+        foreach (BattleCharacterController fighter in BattleController.Instance.friendlyTeamHolder.listCharacter.ToArray())
+        {
+            Assert.True(RunUntil(() => fighter.target != null, 600));
+            BattleCharacterController nearest = null;
+            foreach (BattleCharacterController enemy in BattleController.Instance.listFriendlyTarget)
+            {
+                if (nearest == null || Flat(fighter, enemy) < Flat(fighter, nearest)) nearest = enemy;
+            }
+            Assert.Same(nearest, fighter.target);
+        }
+    }
+
+    static float Flat(BattleCharacterController a, BattleCharacterController b)
+    {
+        return Vector2.Distance(new Vector2(a.transform.position.x, a.transform.position.z), new Vector2(b.transform.position.x, b.transform.position.z));
+    }
+
+    [Fact]
+    public void ACharacterAttacksOnceEveryFiftyOverItsRateSeconds()
+    {
+        EnterBattle();
+        // The enemies are made to stand long enough for four attacks.
+        foreach (BattleCharacterController enemy in BattleController.Instance.enemyTeamHolder.listCharacter) enemy.gun.maxLife = enemy.gun.life = 1000000;
+        foreach (BattleCharacterController fighter in BattleController.Instance.friendlyTeamHolder.listCharacter.ToArray())
+        {
+            // The starts of its attack animation, in battle frames (30 a second).
+            BattleMemberController member = fighter.listMember[0];
+            System.Collections.Generic.List<int> starts = new System.Collections.Generic.List<int>();
+            Spine.TrackEntry last = null;
+            RunUntil(() =>
+            {
+                Spine.TrackEntry current = member.skeletonAnimation.state.GetCurrent(0);
+                if (current != last && current != null && current.Animation.Name == "attack") starts.Add(BattleFrameManager.Instance.GetCurFrame());
+                last = current;
+                return starts.Count == 4 || BattleController.Instance.isBattleFinished;
+            }, 900);
+            Assert.Equal(4, starts.Count);
+            int interval = (int)(50f / fighter.gun.rate * 30);
+            Assert.Equal(new[] { interval, interval }, new[] { starts[2] - starts[1], starts[3] - starts[2] });
+        }
+    }
+
+    [Fact]
+    public void AHitDealsTheShootersFirepowerWithinItsSpreadAndAMissDealsNothing()
+    {
+        EnterBattle();
+        BattleCharacterController shooter = Fighter("Handgun1");
+        // The battle's own steps stand still; one shot of the plain attack is stepped by hand at a target that cannot
+        // dodge, then at one that all but always does.
+        BattleFrameManager.GamePause(true);
+        BattleCharacterController sure = Target(shooter, 0);
+        BattleCharacterController nimble = Target(shooter, 1000000);
+        System.Collections.Generic.List<(int damage, bool crit, bool miss)> shown = new System.Collections.Generic.List<(int, bool, bool)>();
+        BattleController.Instance.ShowDamageEvent += (position, damage, isCrit, isMiss, armor) => shown.Add((damage, isCrit, isMiss));
+
+        Shoot(shooter, sure);
+        Assert.Single(shown);
+        Assert.False(shown[0].miss);
+        // Firepower times 0.9 to 1.1, plus armour piercing over armour up to 2, times 2.5 for a critical hit.
+        float low = (shooter.realtimePow * 0.9f + 2) * (shown[0].crit ? 2.5f : 1f);
+        float high = (shooter.realtimePow * 1.1f + 2) * (shown[0].crit ? 2.5f : 1f);
+        Assert.InRange(shown[0].damage, Mathf.CeilToInt(low), Mathf.CeilToInt(high));
+        Assert.Equal(10000 - shown[0].damage, sure.gun.life);
+
+        Shoot(shooter, nimble);
+        Assert.Equal(2, shown.Count);
+        Assert.True(shown[1].miss);
+        Assert.Equal(10000, nimble.gun.life);
+    }
+
+    // An enemy of one dummy link and 10000 life on the field, 3 ahead of the shooter, with the given dodge.
+    static BattleCharacterController Target(BattleCharacterController shooter, int dodge)
+    {
+        EnemyGun gun = new EnemyGun(GameData.dictTeamIdEnemyTeamInfo[1][1]).Init(Belong.neutral, 0);
+        gun.dodge = dodge;
+        gun.maxLife = gun.life = 10000;
+        BattleCharacterController target = UnityEngine.Object.Instantiate(BattleController.Instance.prefabEnemyCharacter).GetComponent<BattleCharacterController>();
+        BattleController.Instance.enemyTeamHolder.Add(target);
+        target.transform.position = shooter.transform.position + new Vector3(3, 0, 0);
+        target.Init(gun);
+        return target;
+    }
+
+    // The plain attack (battle skill 101) from the shooter's first member at the target's, stepped until it is over.
+    static void Shoot(BattleCharacterController shooter, BattleCharacterController target)
+    {
+        CSkillInstance shot = new CSkillInstance();
+        shot.ResetData(shooter.listMember[0], target.listMember[0], GameData.listBTSkillCfg.GetDataById(101));
+        shot.Play();
+        for (int i = 0; i < 60 && !shot.CanRemove(); i++)
+        {
+            shot.FrameMove();
+            BRIRETO.Battle.EffectManager.Instance.InvokerLoop(shooter);
+        }
+    }
+}
