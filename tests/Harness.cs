@@ -37,6 +37,8 @@ public static class Harness
         ConnectionController.existsRequest = false;
         // A top bar of the last test's scene (Reset sends it no OnDestroy) leaves the resource event.
         CommonTopController.RefershResourceEvent = null;
+        // The last test's tutorial battle leaves its id, which keeps any other simulator of the scene Battle away.
+        BattleSimulatorController.tutorialBattleId = -1000;
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");

@@ -35,6 +35,14 @@ public class MissionsTests
         Harness.Play("click " + Detail + "NormalCombat", "wait 60");
         Assert.Equal("Deployment", Application.loadedLevelName);
         Assert.Equal(1, GameData.currentSelectedMissionInfo.id);
+
+        // Started on the map and left running, the mission is evacuated from its detail.
+        Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+            "click Canvas/UI/Top/ReturnButton", "wait 90", "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10");
+        Assert.NotNull(GameData.missionAction);
+        Harness.Play("click " + Detail + "Evacuate", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 60");
+        Assert.Null(GameData.missionAction);
+        Assert.Contains("NormalCombat", Harness.Play("call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10", "show " + Detail));
     }
 
     [Fact]
