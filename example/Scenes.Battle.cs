@@ -147,6 +147,25 @@ public static partial class Scenes
         simulator.friendlyTeamId = 99;
         simulator.mapType = MapType.sim;
         simulator.prefabHotUpdateSystem = Resources.Load<GameObject>("HotUpdateSystem");
+        // The tutorial's battle (TutorialController.GotoBattle(1)): a handgun and a submachine gun against the enemy team 1.
+        GameObject tutorialObject = new GameObject("TutorialBattle1");
+        GameObject tutorialGuns = MapAndBattle.Child(tutorialObject, "FriendlyData");
+        BattleSimulatorController tutorial = tutorialObject.AddComponent<BattleSimulatorController>();
+        tutorial.simulatorId = 1;
+        // Not the combat simulator's kind of battle, whose check sends away a simulator outside a data sampling mission.
+        tutorial.singleBattleType = SingleBattleType.AutoChess;
+        tutorial.enemyTeamId = 1;
+        tutorial.mapType = MapType.village;
+        tutorial.prefabHotUpdateSystem = simulator.prefabHotUpdateSystem;
+        foreach ((string code, int position) in new[] { ("Handgun1", 13), ("Smg1", 7) })
+        {
+            BattleSimulatorGun gun = MapAndBattle.Child(tutorialGuns, code).AddComponent<BattleSimulatorGun>();
+            gun.code = code;
+            gun.position = position;
+            gun.level = 10;
+            gun.number = 1;
+            gun.ammo = gun.mre = 10;
+        }
         GameObject timer = MapAndBattle.Child(ui, "CoinBattleTimer");
         timer.AddComponent<Text>();
         timer.AddComponent<UICoinBattleTimer>();

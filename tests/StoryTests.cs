@@ -25,9 +25,11 @@ public class StoryTests
         Harness.Play("click " + Story, "wait 150", "click " + Story, "wait 30", "click ChiefDirector/guideManager", "wait 90");
         Assert.Equal("Battle", Application.loadedLevelName);
         Assert.Equal(1, BattleSimulatorController.tutorialBattleId);
-        // The battle is not in this branch: its end, as BattleController.RequestBattleFinish ends a simulated battle.
-        EngineHost.RunGameCode(() => CommonController.GotoScene("Tutorial"));
-        BattleSimulatorController.tutorialBattleId = -99;
+        // The tutorial's echelon fights the battle to its end and the tutorial goes on.
+        Harness.Play("wait 30");
+        Assert.Equal(2, GF.Battle.BattleController.Instance.friendlyTeamHolder.listCharacter.Count);
+        for (int i = 0; i < 3000 && Application.loadedLevelName == "Battle"; i++) EngineHost.Step();
+        Assert.Equal("Tutorial", Application.loadedLevelName);
         Assert.Contains("The area is clear.", Harness.Play("wait 150", "show " + Story));
         string home = Harness.Play("click " + Story, "wait 150", "click " + Story, "wait 150", "show Canvas");
         Assert.Equal("Home", Application.loadedLevelName);
