@@ -8,14 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class BattleTests
 {
-    // The last test's scene is unloaded first, as the engine unloads it (the harness drops its objects without their
-    // OnDestroy, which would leave the map's and battle's static event listeners behind), then the player signs in.
-    static void SignIn()
-    {
-        EngineHost.LoadScene(string.Empty);
-        Harness.SignIn();
-    }
-
     // Enters a combat mission as its detail screen does (another job's screen).
     static void EnterMission(int missionId)
     {
@@ -48,7 +40,7 @@ public class BattleTests
     // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
     static void EnterBattle()
     {
-        SignIn();
+        Harness.SignIn();
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
@@ -64,7 +56,7 @@ public class BattleTests
     [Fact]
     public void AnEchelonDeploysMovesWinsItsBattleTakesTheHeadquartersAndWinsTheMission()
     {
-        SignIn();
+        Harness.SignIn();
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
         Assert.Equal(1, Spot(101).friendlyTeamId);
@@ -140,7 +132,7 @@ public class BattleTests
     [Fact]
     public void ADataSamplingSimulationFightsTheBossTeamAndShowsItsRankAndData()
     {
-        SignIn();
+        Harness.SignIn();
         Harness.Play("click MessageBox(Clone)/Frame/Button");
         // The simulator's echelon and the mission chosen on the combat simulation screens (another job's), then the battle
         // entered as the data sampling setting screen enters it.
@@ -163,15 +155,12 @@ public class BattleTests
     [Fact]
     public void ADefenseDrillFightsAWaveAndEndsWithItsRewards()
     {
-        SignIn();
-        // The simulation tab recovers the simulation points that the drill spends.
-        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30");
-        // The echelon chosen for the drill (the echelon selection is another job's screen); fewer than four is confirmed.
-        EngineHost.RunGameCode(() =>
-        {
-            MissionSelectionDefenseTrialController.Open();
-            MissionSelectionDefenseTrialController.Instance.EnterDefenseTrial(new[] { 1 });
-        });
+        Harness.SignIn();
+        // The drill from the simulation tab (which recovers the points the drill spends): its start, echelon 1, fewer than four confirmed.
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30",
+            "click MissionSelection/Sub/SimCampaign/ToggleGroup/Coin 4", "wait 30", "click Canvas/SimCombat/DefenseTrial(Clone)/btnStart", "wait 10",
+            "call MissionSelection/EchelonSelection/Main/Echelons/TeamFather/AutoMissionCharacterListLabel(Clone) MissionSelectionAutoMissionCharacterLableController.OnPointerClick", "wait 5",
+            "click MissionSelection/TeamInfo/Button/Start", "wait 5", "click MissionSelection/EchelonSelection/Main/DefenseTrialPart/StartMission", "wait 5");
         Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
         Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
         int bp = GameData.userInfo.bp;

@@ -37,8 +37,13 @@ public static class Harness
         ConnectionController.existsRequest = false;
         // A top bar of the last test's scene (Reset sends it no OnDestroy) leaves the resource event.
         CommonTopController.RefershResourceEvent = null;
-        // The last test's tutorial battle leaves its id, which keeps any other simulator of the scene Battle away.
+        // What the last test left that a fresh program starts without: its tutorial battle's id (which keeps any other
+        // simulator of the scene Battle away) and the mission it chose (which a battle reads its echelon by).
         BattleSimulatorController.tutorialBattleId = -1000;
+        GameData.currentSelectedMissionInfo = null;
+        // The last test's scene is unloaded first, as the engine unloads it (Reset drops its objects without their OnDestroy,
+        // which would leave the map's and battle's static event listeners behind).
+        EngineHost.LoadScene(string.Empty);
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");

@@ -48,7 +48,9 @@ public class ToolTests
         Harness.SignIn();
         string log = Logged("click MessageBox(Clone)/Frame/Button", "wait 10", "scene LoadAssetTest", "wait 60");
         Assert.Contains("共含有0个物体", log);
-        Assert.Contains("FactorySlotLocked(Clone)", Harness.Play("show Canvas/GunDevelopMain/SlotHolder"));
+        // The factory (on the tab it was last left on) with the player's build slots.
+        Assert.Equal("Factory", Application.loadedLevelName);
+        Assert.Contains("textSlotAmount \"2\"", Harness.Play("show Canvas/Top"));
     }
 
     [Fact]
