@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Transform (Unity engine): hierarchy, find by path, sibling order, plain position values.
+// Stand-in for UnityEngine.Transform (Unity engine): hierarchy, find by path, sibling order, positions through the parents' positions and scales.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -141,14 +141,14 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-        // ---- placement: plain values; world = sum along the parent chain ----
+        // ---- placement: plain values; world = the parents' scales and positions applied in turn (no rotation) ----
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 
         public Vector3 position
         {
-            get { return parentT == null ? localPos : parentT.position + localPos; }
-            set { localPos = parentT == null ? value : value - parentT.position; }
+            get { return parentT == null ? localPos : parentT.TransformPoint(localPos); }
+            set { localPos = parentT == null ? value : parentT.InverseTransformPoint(value); }
         }
 
         public Vector3 localEulerAngles
@@ -177,8 +177,25 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return scale; } set { scale = value; } }
 
-        public Vector3 TransformPoint(Vector3 position) { return this.position + position; }
-        public Vector3 InverseTransformPoint(Vector3 position) { return position - this.position; }
+        Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 p = parentT == null ? Vector3.one : parentT.lossyScale;
+                return new Vector3(p.x * scale.x, p.y * scale.y, p.z * scale.z);
+            }
+        }
+
+        public Vector3 TransformPoint(Vector3 position)
+        {
+            Vector3 s = lossyScale;
+            return this.position + new Vector3(s.x * position.x, s.y * position.y, s.z * position.z);
+        }
+        public Vector3 InverseTransformPoint(Vector3 position)
+        {
+            Vector3 d = position - this.position, s = lossyScale;
+            return new Vector3(s.x != 0 ? d.x / s.x : 0, s.y != 0 ? d.y / s.y : 0, s.z != 0 ? d.z / s.z : 0);
+        }
 
         public void Rotate(Vector3 eulerAngles) { localEulerAngles = localEuler + eulerAngles; }
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
