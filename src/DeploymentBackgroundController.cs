@@ -39,10 +39,12 @@ public class DeploymentBackgroundController : MonoBehaviour
     /// <summary>
     /// Outermost spots of the map, found by AnarysicsSpot while the map is built.
     /// </summary>
-    public DeploymentSpotController leftSpot { get; private set; }
-    public DeploymentSpotController rightSpot { get; private set; }
-    public DeploymentSpotController upSpot { get; private set; }
-    public DeploymentSpotController downSpot { get; private set; }
+    public DeploymentSpotController leftSpot { get { return outermost.left; } }
+    public DeploymentSpotController rightSpot { get { return outermost.right; } }
+    public DeploymentSpotController upSpot { get { return outermost.up; } }
+    public DeploymentSpotController downSpot { get { return outermost.down; } }
+
+    private readonly OutermostSpots<DeploymentSpotController> outermost = new OutermostSpots<DeploymentSpotController>();
 
     private void Awake()
     {
@@ -110,22 +112,6 @@ public class DeploymentBackgroundController : MonoBehaviour
     /// </summary>
     public void AnarysicsSpot(DeploymentSpotController spot)
     {
-        Vector3 position = spot.transform.localPosition;
-        if (leftSpot == null || position.x < leftSpot.transform.localPosition.x)
-        {
-            leftSpot = spot;
-        }
-        if (rightSpot == null || position.x > rightSpot.transform.localPosition.x)
-        {
-            rightSpot = spot;
-        }
-        if (upSpot == null || position.y > upSpot.transform.localPosition.y)
-        {
-            upSpot = spot;
-        }
-        if (downSpot == null || position.y < downSpot.transform.localPosition.y)
-        {
-            downSpot = spot;
-        }
+        outermost.Add(spot);
     }
 }

@@ -39,10 +39,7 @@ public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler,
     /// </summary>
     public Vector2 mapSize;
 
-    private SpotEdit leftSpot;
-    private SpotEdit rightSpot;
-    private SpotEdit upSpot;
-    private SpotEdit downSpot;
+    private readonly OutermostSpots<SpotEdit> outermost = new OutermostSpots<SpotEdit>();
 
     private Transform view;
     private Vector3 viewBaseScale;
@@ -86,23 +83,7 @@ public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler,
     /// </summary>
     public void AnarysicsSpot(SpotEdit spot)
     {
-        Vector3 position = spot.transform.localPosition;
-        if (leftSpot == null || position.x < leftSpot.transform.localPosition.x)
-        {
-            leftSpot = spot;
-        }
-        if (rightSpot == null || position.x > rightSpot.transform.localPosition.x)
-        {
-            rightSpot = spot;
-        }
-        if (upSpot == null || position.y > upSpot.transform.localPosition.y)
-        {
-            upSpot = spot;
-        }
-        if (downSpot == null || position.y < downSpot.transform.localPosition.y)
-        {
-            downSpot = spot;
-        }
+        outermost.Add(spot);
     }
 
     /// <summary>
@@ -114,10 +95,10 @@ public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler,
     {
         float width = mapSize.x;
         float height = mapSize.y;
-        if (leftSpot != null && rightSpot != null && upSpot != null && downSpot != null)
+        if (outermost.left != null && outermost.right != null && outermost.up != null && outermost.down != null)
         {
-            width = Mathf.Max(width, rightSpot.transform.localPosition.x - leftSpot.transform.localPosition.x);
-            height = Mathf.Max(height, upSpot.transform.localPosition.y - downSpot.transform.localPosition.y);
+            width = Mathf.Max(width, outermost.right.transform.localPosition.x - outermost.left.transform.localPosition.x);
+            height = Mathf.Max(height, outermost.up.transform.localPosition.y - outermost.down.transform.localPosition.y);
         }
         if (width > 0f && height > 0f)
         {
