@@ -8,10 +8,10 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
         Scenes.Register();
-        EngineHost.LoadScene("HotUpdate");
+        EngineHost.LoadScene(args.Length > 0 ? args[0] : "HotUpdate");
         string line;
         while (!EngineHost.QuitRequested && (line = System.Console.ReadLine()) != null && line.Trim() != "quit")
         {
@@ -38,7 +38,9 @@ public static class Program
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
             case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
-            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
+            case "mouse": Mouse(w[1] == "down", w[2]); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | key NAME | mouse down|up N PATH [X Y] | show [PATH] | wait N | quit"); break;
         }
     }
 
@@ -98,6 +100,60 @@ public static class Program
         foreach (Component c in go.GetComponents<Component>()) if (c is IDragHandler drag) drag.OnDrag(e);
         if (target != null) foreach (Component c in target.GetComponents<Component>()) if (c is IDropHandler drop) drop.OnDrop(e);
         foreach (Component c in go.GetComponents<Component>()) if (c is IEndDragHandler end) end.OnEndDrag(e);
+    }
+
+    // A key pressed in one frame and released in the next.
+    static void Key(KeyCode key)
+    {
+        foreach (bool down in new[] { true, false })
+        {
+            Input.SetKey(key, down);
+            EngineHost.Step();
+            Input.EndFrame();
+        }
+    }
+
+    static GameObject over, pressed;
+
+    // Mouse button N pressed (down) or released (up) with the pointer over the object at PATH, at the screen point (X, Y)
+    // if given: the object the pointer leaves and the one it enters get their exit and enter handlers; a press goes to the
+    // object's down handlers, a release to the pressed object's up handlers and, if the pointer is still over it, its
+    // click handlers. Then one frame runs, in which the game reads the button.
+    static void Mouse(bool down, string rest)
+    {
+        string[] a = rest.Split(' ');
+        int n = a.Length;
+        float x, y;
+        if (n > 3 && float.TryParse(a[n - 2], out x) && float.TryParse(a[n - 1], out y))
+        {
+            Input.mousePosition = new Vector3(x, y);
+            n -= 2;
+        }
+        GameObject target = Find(string.Join(" ", a, 1, n - 1));
+        PointerEventData e = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        Input.SetMouseButton(int.Parse(a[0]), down);
+        EngineHost.RunGameCode(() =>
+        {
+            if (target != over)
+            {
+                if (over) foreach (IPointerExitHandler h in over.GetComponents<IPointerExitHandler>()) h.OnPointerExit(e);
+                over = target;
+                foreach (IPointerEnterHandler h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(e);
+            }
+            if (down)
+            {
+                pressed = target;
+                foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
+            }
+            else if (pressed)
+            {
+                foreach (IPointerUpHandler h in pressed.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
+                if (pressed == target) foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(e);
+                pressed = null;
+            }
+        });
+        EngineHost.Step();
+        Input.EndFrame();
     }
 
     static void Call(GameObject go, string rest)

@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         "HotUpdate", "Login", "Home", "Tutorial", "Factory", "Formation", "StoreRoom", "Reinforcement", "Research",
         "MissionSelection", "SpecialOPS", "Deployment", "Battle", "Dorm", "Mall", "Mail", "Quests", "Carnival",
-        "IllustratedBook", "RankingList", "Setting", "BattleMoni", "BattleRecord", "test",
+        "IllustratedBook", "RankingList", "Setting", "BattleMoni", "BattleRecord", "test", "MapEdit",
     };
 
     public static void Register()

@@ -7,9 +7,10 @@ using UnityEngine.EventSystems;
 /// (MapEdit.RefreshMap, MapEdit.SetOutLine). Dragging the frame in the plain cursor state moves
 /// the whole layout over the background picture: the offset follows, and every spot and curve
 /// handle (PointDrag) is shifted by the same amount through StartMovePosition and MovePosition.
-/// The mouse wheel zooms the editor view ("CanvasMap/Map").
+/// The mouse wheel zooms the editor view ("CanvasMap/Map"). A tap on it in a placing state
+/// (CursorEdit) places a spot there.
 /// </summary>
-public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler
 {
     public static MapBackgroundEdit instance;
 
@@ -155,6 +156,14 @@ public class MapBackgroundEdit : MonoBehaviour, IBeginDragHandler, IDragHandler,
         }
         moving = false;
         MapEdit.Instance.CaculateRouteLines();
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (!eventData.dragging && MapEdit.Instance != null && MapEdit.Instance.currentMapData != null)
+        {
+            MapEdit.Instance.CreateSpot(eventData.position);
+        }
     }
 
     private Vector3 PointerToLocal(Vector2 screenPosition)

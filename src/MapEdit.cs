@@ -48,6 +48,20 @@ public class MapEdit : MonoBehaviour
 
     public static bool readSucceed = false;
 
+    void Awake()
+    {
+        Instance = this;
+        map = Background.Find("Map").GetComponent<Image>();
+        leftMap = Background.Find("LeftMap").GetComponent<Image>();
+        rightMap = Background.Find("RightMap").GetComponent<Image>();
+        upMap = Background.Find("UpMap").GetComponent<Image>();
+        downMap = Background.Find("DownMap").GetComponent<Image>();
+        leftDownMap = Background.Find("LeftDownMap").GetComponent<Image>();
+        leftUpMap = Background.Find("LeftUpMap").GetComponent<Image>();
+        rightUpMap = Background.Find("RightUpMap").GetComponent<Image>();
+        rightDownMap = Background.Find("RightDownMap").GetComponent<Image>();
+    }
+
     public void ClearMapData()
     {
         foreach (var spot in SpotEdits)

@@ -15,8 +15,9 @@ public static class Harness
     static readonly string Root = FindRoot();
     static Process server;
 
-    /// <summary>A fresh server with its seeded player, a fresh data folder, and the client in the scene HotUpdate.</summary>
-    public static void Start()
+    /// <summary>A fresh server with its seeded player, a fresh data folder, and the client in the scene HotUpdate (or the
+    /// scene named, as the start's argument opens it).</summary>
+    public static void Start(string scene = "HotUpdate")
     {
         if (server != null && !server.HasExited) server.Kill();
         string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"), "data");
@@ -39,7 +40,7 @@ public static class Harness
         CommonTopController.RefershResourceEvent = null;
         EngineHost.Reset();
         Scenes.Register();
-        EngineHost.LoadScene("HotUpdate");
+        EngineHost.LoadScene(scene);
     }
 
     /// <summary>Plays the lines; returns what they printed.</summary>
