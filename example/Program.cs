@@ -38,7 +38,8 @@ public static class Program
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
             case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
             case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
-            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | show [PATH] | wait N | quit"); break;
+            case "load": EngineHost.LoadScene(w[1]); break;
+            default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | show [PATH] | wait N | load SCENE | quit"); break;
         }
     }
 

@@ -316,6 +316,7 @@ public class BattleMoni : MonoBehaviour
 
             maincanvas.gameObject.SetActive(true);
             maincanvas.GetComponent<GraphicRaycaster>().enabled = true;
+            ShowBattleResult();
         }
 
     }
@@ -426,6 +427,7 @@ public class BattleMoni : MonoBehaviour
         // The friendly team id and road map type are fixed for every replay; only the enemy team
         // and boss HP come from the record.
         defult.friendlyTeamId = 10;
+        defult.spotInfo = new SpotInfo();
         defult.spotInfo.mapType = MapType.road;
         defult.bossHp = JsonMapper.ToObject(battleRecord)["boss_hp"].Int;
         GameData.listSpotAction.Add(defult);

@@ -31,7 +31,7 @@ public class RecordItem:MonoBehaviour
         transform.GetComponent<Toggle>().onValueChanged.AddListener(Select);
     }
 
-    public void Select(bool check = true)
+    public void Select(bool check = false)
     {
         if (check)
         {

@@ -37,6 +37,9 @@ public static class Harness
         ConnectionController.existsRequest = false;
         // A top bar of the last test's scene (Reset sends it no OnDestroy) leaves the resource event.
         CommonTopController.RefershResourceEvent = null;
+        // The last test's scene is unloaded as the engine unloads it (its OnDestroy takes the map's and battle's static
+        // event listeners away), then everything is dropped.
+        EngineHost.LoadScene(string.Empty);
         EngineHost.Reset();
         Scenes.Register();
         EngineHost.LoadScene("HotUpdate");

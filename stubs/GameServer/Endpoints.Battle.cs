@@ -648,6 +648,7 @@ namespace GameServer
             {
                 return Error(2);
             }
+            RecordBattle(call, spot);
             bool win = call.Data["if_enemy_die"] != null && call.Data["if_enemy_die"].GetValue<bool>();
             long teamId = Player.Number(spot["team_id"]);
             long enemyTeamId = Player.Number(spot["enemy_team_id"]);

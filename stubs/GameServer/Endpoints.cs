@@ -14,6 +14,7 @@ namespace GameServer
     /// a session that is not the current one, 2 for a request the player's data does not allow.
     /// Each job's handlers live in their own file (Endpoints.Home.cs, ...); the start path's are listed here, the
     /// others' are added by a method Register<Job> in their file.
+    /// The battle record server's addresses (Endpoints.Replay.cs) take no session.
     /// </summary>
     public partial class Endpoints
     {
@@ -60,6 +61,10 @@ namespace GameServer
                 return Response.Text(GetUid(call));
             }
             Func<Call, string> handler;
+            if (recordServer.TryGetValue(path, out handler))
+            {
+                return Response.Text(handler(call));
+            }
             if (!handlers.TryGetValue(path, out handler))
             {
                 return Response.NotFound(call.Path);

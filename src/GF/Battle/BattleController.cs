@@ -815,9 +815,10 @@ namespace GF.Battle
             }
             else //replay
             {
-                // In replay mode the recorded time scale is applied rather than a new seed being
-                // saved.
+                // In replay mode the recorded time scale and seed are applied rather than a new
+                // seed being saved.
                 Time.timeScale = BattleRecorderController.Instance.timeScale;
+                UnityEngine.Random.seed = BattleRecorderController.Instance.seed;
             }
           
             NDebug.Log("Seed" + BattleRecorderController.Instance.seed);

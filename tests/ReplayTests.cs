@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// M2: the battle replay tool (scene BattleRecord) replays a battle the record server kept and shows it beside the record.
+[Collection("engine")]
+public class ReplayTests
+{
+    static bool RunUntil(Func<bool> done, int max)
+    {
+        for (int i = 0; i < max && !done(); i++) EngineHost.Step();
+        return done();
+    }
+
+    static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void ABattlePlayedOnTheMapIsFetchedReplayedAndShownBesideItsRecord()
+    {
+        // A battle of mission 1-1, as BattleTests plays it; its report is kept by the record server.
+        Harness.SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button");
+        EngineHost.RunGameCode(() =>
+        {
+            GameData.currentSelectedMissionInfo = GameData.listMissionInfo.Find(m => m.id == 1);
+            CommonController.GotoScene("Deployment");
+        });
+        Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+            "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        Assert.True(RunUntil(() => BattleResultController.Instance != null, 3000));
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+
+        // The tool fetches the region's players, their battles and the record, replays it in the battle scene and comes back.
+        Harness.Play("load BattleRecord", "wait 30", "type BattleRecord/Menu/Region 1001", "call BattleRecord BattleMoni.RunZIDData");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle", 300));
+        Assert.True(RunUntil(() => Application.loadedLevelName == "BattleRecord" && Text("BattleRecord/Menu/Results").Length > 0, 3000));
+        Assert.Contains("当前BattleID1", Text("BattleRecord/Menu/Current"));
+
+        // With the recorded seed the replay ends as the battle did: won, the same MVP and the same lives.
+        JsonData recorded = JsonMapper.ToObject(Text("BattleRecord/Menu/Record"))["battle_rec"];
+        JsonData replayed = JsonMapper.ToObject(Text("BattleRecord/Menu/Results").Trim());
+        Assert.True(recorded["if_enemy_die"].Bool);
+        Assert.True(replayed["if_enemy_die"].Bool);
+        Assert.Equal(recorded["mvp"].Int, replayed["mvp"].Int);
+        Assert.Equal(recorded["guns"].ToJson(), replayed["guns"].ToJson());
+    }
+
+    [Fact]
+    public void ARegionThatIsNotOneOfTheToolsIsRefusedWithItsMessage()
+    {
+        Harness.SignIn();
+        Harness.Play("load BattleRecord", "wait 30", "type BattleRecord/Menu/Region 9999");
+        TextWriter log = System.Console.Error;
+        StringWriter error = new StringWriter();
+        System.Console.SetError(error);
+        try { Harness.Play("call BattleRecord BattleMoni.RunZIDData", "wait 30"); }
+        finally { System.Console.SetError(log); }
+        Assert.Contains("大区ZID输入错误", error.ToString());
+        // Nothing is asked of the record server: no player is listed.
+        Assert.Equal(string.Empty, Text("BattleRecord/Menu/UIDs/Row/Text"));
+    }
+}
