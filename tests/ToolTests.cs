@@ -38,6 +38,7 @@ public class ToolTests
         Assert.Equal("", PlayerPrefs.GetString("account"));
         Assert.Equal(3, PlayerPrefs.GetInt("RESOURCE_VERSION"));
 
+        Assert.Contains("没有这个剧本", Logged("type test/AVGId 9-9-9", "call test testPelvetec.OnClickInstantiateAVGId"));
         string story = Harness.Play("type test/AVGId 1-1-1", "call test testPelvetec.OnClickInstantiateAVGId", "wait 30", "show Canvas/NewAVG(Clone)");
         Assert.Contains("textDialogueName \"Handgun1\"", story);
     }

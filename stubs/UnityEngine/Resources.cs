@@ -84,7 +84,8 @@ namespace UnityEngine
                 GameObject go = (GameObject)Placeholder(typeof(GameObject), name, path);
                 return go.GetComponent(type);
             }
-            if (type == typeof(TextAsset)) return new TextAsset(name, new byte[0]);
+            // A text or data file is no art: one that is missing is not there (null), as the engine answers.
+            if (type == typeof(TextAsset)) return null;
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o = GameObject.NewInstance(type) as Object;
             if (o != null) o.name = name;
