@@ -1,5 +1,6 @@
 // The scenes of the map and the battle (JOBS G), as the editor would have saved them: the map's layers and panels, the
-// battle field with its team holders and the character prefabs, and the buttons the missing layout wires in the inspector.
+// battle field with its team holders, the buttons the missing layout wires in the inspector, and the saved values of the
+// map's and battle's prefabs (Prefabs_Battle).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,15 +16,6 @@ public static partial class Scenes
         Canvas();
         MapAndBattle.Camera();
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        // The map's prefabs: spots, teams and their floating panels, the echelon labels (normal, selected, locked looks).
-        MapAndBattle.Prefab<DeploymentSpotController>("UGUIPrefabs/Deployment/DeploymentSpot", "currentTeam", "floatingSpotInfo");
-        MapAndBattle.Prefab<DeploymentEnemyTeamController>("UGUIPrefabs/Deployment/DeploymentEnemyTeam", "currentSpot", "floatingTeamInfo");
-        MapAndBattle.Prefab<DeploymentFriendlyTeamController>("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", "currentSpot", "floatingTeamInfo").belong = Belong.friendly;
-        MapAndBattle.Prefab<DeploymentFloatingTeamInfo>("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", "deploymentTeamController");
-        MapAndBattle.Prefab<DeploymentEnemyFloatingSpotInfo>("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", "deploymentTeamController");
-        CommonTeamLabelController teamLabel = MapAndBattle.Prefab<CommonTeamLabelController>("UGUIPrefabs/Common/TeamLabel");
-        teamLabel.arrSprite = new Sprite[] { teamLabel.arrSprite[0], teamLabel.arrSprite[1], Resources.Load<Sprite>("TeamLabelLocked") };
-
         // The map: the ground (picture, route lines, spots, teams) that the drag controller pans and zooms.
         GameObject canvasMap = new GameObject("CanvasMap");
         EngineHost.MarkLayout(canvasMap);
@@ -65,7 +57,7 @@ public static partial class Scenes
         // The turn banner: its clip moves in, calls for its way out, moves out and ends the performance.
         GameObject turnBanner = MapAndBattle.Child(canvas, "TurnAnimation");
         turnBanner.AddComponent<DeploymentTurnAnimationController>().animatorTurnChange =
-            MapAndBattle.Animator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime"), ("MoveOut", 0.5f, "DisactiveMain"));
+            ClipAnimator(turnBanner, ("MoveIn", 1f, "PlayChangeTurnEndAnime", 0, null), ("MoveOut", 0.5f, "DisactiveMain", 0, null));
 
         // The echelon panel (its script hides it as it wakes, shows it for a spot or an echelon): a plain object, its script
         // holding the spot and echelon the player picks; its echelon labels, character labels and buttons.
@@ -98,40 +90,19 @@ public static partial class Scenes
         battle.friendlyArea = MapAndBattle.Child(battle.gameObject, "FriendlyArea").transform;
         battle.friendlyTeamHolder = MapAndBattle.Child(battle.friendlyArea.gameObject, "FriendlyTeam").AddComponent<BattleFieldTeamHolder>();
         battle.enemyTeamHolder = MapAndBattle.Child(battle.gameObject, "EnemyTeam").AddComponent<BattleFieldTeamHolder>();
-        battle.prefabFriendlyCharacter = MapAndBattle.Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
-        battle.prefabEnemyCharacter = MapAndBattle.Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter", "enemyTeamData", "friendlyTeamData", "lifeBar").gameObject;
-        // The characters' skeletons: each member of a squad is one, its script on the skeleton's object.
+        battle.prefabFriendlyCharacter = Prefab<BattleFriendlyCharacterController>("Battle/FriendlyCharacter").gameObject;
+        battle.prefabEnemyCharacter = Prefab<BattleEnemyCharacterController>("Battle/EnemyCharacter").gameObject;
+        // The characters' skeletons (one a member of a squad, its script on the skeleton's object), as the data names them.
         for (int i = 0; i < GameData.listGunInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listGunInfo.GetDataByIndex(i).code);
         for (int i = 0; i < GameData.listEnemyCharacterTypeInfo.Count; i++) MapAndBattle.Member("Spine/" + GameData.listEnemyCharacterTypeInfo.GetDataByIndex(i).code);
-        BattleUILifeBarController lifeBar = MapAndBattle.Prefab<BattleUILifeBarController>("Battle/LifeBar");
-        lifeBar.arrLine = new Image[4];
-        for (int i = 0; i < lifeBar.arrLine.Length; i++) lifeBar.arrLine[i] = lifeBar.transform.Find("Line" + i).GetComponent<Image>();
-        battle.prefabFloatLifeBar = lifeBar.gameObject;
-        MapAndBattle.Prefab<BattleDamageTextController>("UGUIPrefabs/UI/DamageText", "controller");
-        // A character that drops below 30% life shows its damaged picture, which goes when its clip ends.
-        BattleDamagedPerformanceController damaged = MapAndBattle.Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance", "currentPic");
-        damaged.animator = MapAndBattle.Animator(damaged.gameObject, ("DamagedPerformance", 1.5f, "DestroySelf"));
-        battle.prefabDamagedPerformance = damaged.gameObject;
+        battle.prefabFloatLifeBar = Prefab<BattleUILifeBarController>("Battle/LifeBar").gameObject;
+        battle.prefabDamagedPerformance = Prefab<BattleDamagedPerformanceController>("Battle/DamagedPerformance").gameObject;
 
         // The canvas holds the result screens; the battle's own overlay (hidden when the battle ends) is a part of it.
         GameObject canvas = GameObject.Find("Canvas");
         canvas.AddComponent<BattleUIController>();
         GameObject ui = MapAndBattle.Child(canvas, "UI");
         battle.objectUI = ui;
-        // The result screen shows each member of the echelon on a label of its own.
-        BattleResultController result = MapAndBattle.Prefab<BattleResultController>("UGUIPrefabs/Battle/Result");
-        result.listLabelController = new List<BattleResultLabelController>();
-        for (int i = 0; i < 5; i++) result.listLabelController.Add(result.transform.Find("Label" + i).GetComponent<BattleResultLabelController>());
-        // The simulation's result screen shows the data of each kind on a text of its own, hidden until given.
-        UISimulatorBattleResultController simulatorResult = MapAndBattle.Prefab<UISimulatorBattleResultController>("UGUIPrefabs/Battle/SimulatorResult");
-        simulatorResult.rewards = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-        {
-            simulatorResult.rewards[i] = simulatorResult.transform.Find("Reward" + i).gameObject;
-            simulatorResult.rewards[i].GetComponent<Text>();
-            simulatorResult.rewards[i].transform.Find("Name").GetComponent<Text>();
-            simulatorResult.rewards[i].SetActive(false);
-        }
         MapAndBattle.Child(ui, "ManualSkill").AddComponent<BattleUIManualSkillController>();
         MapAndBattle.Child(ui, "Pause").AddComponent<BattleUIPauseController>();
         MapAndBattle.Child(ui, "Damage").AddComponent<BattleUIDamageController>();
@@ -189,9 +160,63 @@ public static partial class Scenes
         skillPerformance.textSkillName = MapAndBattle.Part(cutIn, "SkillName").AddComponent<Text>();
         skillPerformance.textGunType = MapAndBattle.Part(cutIn, "GunType").AddComponent<Text>();
     }
+
+    // The map's prefabs (spots, teams and their floating panels) and the battle's (characters, life bar, damage text,
+    // damaged picture, the result screens); the references the code sets stay empty.
+    static void Prefabs_Battle()
+    {
+        EngineHost.RegisterPrefab("UGUIPrefabs/Deployment/DeploymentSpot", go => EngineHost.KeepEmpty(go.AddComponent<DeploymentSpotController>(), "currentTeam", "floatingSpotInfo"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Deployment/DeploymentEnemyTeam", go => EngineHost.KeepEmpty(go.AddComponent<DeploymentEnemyTeamController>(), "currentSpot", "floatingTeamInfo"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Deployment/DeploymentFriendlyTeam", go =>
+        {
+            DeploymentFriendlyTeamController team = go.AddComponent<DeploymentFriendlyTeamController>();
+            team.belong = Belong.friendly;
+            EngineHost.KeepEmpty(team, "currentSpot", "floatingTeamInfo");
+        });
+        EngineHost.RegisterPrefab("UGUIPrefabs/Deployment/DeploymentFriendlyTeamInformationPanel", go => EngineHost.KeepEmpty(go.AddComponent<DeploymentFloatingTeamInfo>(), "deploymentTeamController"));
+        EngineHost.RegisterPrefab("UGUIPrefabs/Deployment/DeploymentEnemyTeamInformationPanel", go => EngineHost.KeepEmpty(go.AddComponent<DeploymentEnemyFloatingSpotInfo>(), "deploymentTeamController"));
+
+        EngineHost.RegisterPrefab("Battle/FriendlyCharacter", go => EngineHost.KeepEmpty(go.AddComponent<BattleFriendlyCharacterController>(), "enemyTeamData", "friendlyTeamData", "lifeBar"));
+        EngineHost.RegisterPrefab("Battle/EnemyCharacter", go => EngineHost.KeepEmpty(go.AddComponent<BattleEnemyCharacterController>(), "enemyTeamData", "friendlyTeamData", "lifeBar"));
+        EngineHost.RegisterPrefab("Battle/LifeBar", go =>
+        {
+            BattleUILifeBarController lifeBar = go.AddComponent<BattleUILifeBarController>();
+            lifeBar.arrLine = new Image[4];
+            for (int i = 0; i < lifeBar.arrLine.Length; i++) lifeBar.arrLine[i] = Part<Image>(go, "Line" + i);
+        });
+        EngineHost.RegisterPrefab("UGUIPrefabs/UI/DamageText", go => EngineHost.KeepEmpty(go.AddComponent<BattleDamageTextController>(), "controller"));
+        // A character that drops below 30% life shows its damaged picture, which goes when its clip ends.
+        EngineHost.RegisterPrefab("Battle/DamagedPerformance", go =>
+        {
+            BattleDamagedPerformanceController damaged = go.AddComponent<BattleDamagedPerformanceController>();
+            damaged.animator = ClipAnimator(go, ("DamagedPerformance", 1.5f, "DestroySelf", 0, null));
+            EngineHost.KeepEmpty(damaged, "currentPic");
+        });
+        // The result screen shows each member of the echelon on a label of its own.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Battle/Result", go =>
+        {
+            BattleResultController result = go.AddComponent<BattleResultController>();
+            result.listLabelController = new List<BattleResultLabelController>();
+            for (int i = 0; i < 5; i++) result.listLabelController.Add(Part<BattleResultLabelController>(go, "Label" + i));
+        });
+        // The simulation's result screen shows the data of each kind on a text of its own, hidden until given.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Battle/SimulatorResult", go =>
+        {
+            UISimulatorBattleResultController result = go.AddComponent<UISimulatorBattleResultController>();
+            result.rewards = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                result.rewards[i] = Part(go, "Reward" + i);
+                result.rewards[i].GetComponent<Text>();
+                Part<Text>(result.rewards[i], "Name");
+                result.rewards[i].SetActive(false);
+            }
+        });
+    }
 }
 
-// The builders' parts, kept to this file: other areas' scene files have helpers of these names.
+// The map's and battle's plain objects (the scene's objects that hold what the player picks, with no layout placeholder
+// below them) and their parts; a skeleton prefab named by the data.
 file static class MapAndBattle
 {
     internal static GameObject Child(GameObject parent, string name)
@@ -245,21 +270,6 @@ file static class MapAndBattle
     {
         for (Transform p = t.parent; p != null; p = p.parent) if (p == ancestor) return true;
         return false;
-    }
-
-    // The object's Animator with the clips of its states, each calling its script's function at a time of the clip.
-    internal static Animator Animator(GameObject go, params (string state, float time, string function)[] clips)
-    {
-        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
-        RuntimeAnimatorController controller = new RuntimeAnimatorController();
-        controller.animationClips = new AnimationClip[clips.Length];
-        for (int i = 0; i < clips.Length; i++)
-        {
-            controller.animationClips[i] = new AnimationClip { name = clips[i].state };
-            controller.animationClips[i].AddEvent(new AnimationEvent { time = clips[i].time, functionName = clips[i].function });
-        }
-        animator.runtimeAnimatorController = controller;
-        return animator;
     }
 
     internal static void Member(string path)

@@ -15,7 +15,7 @@ public static partial class Scenes
         TutorialController tutorial = director.AddComponent<TutorialController>();
         // The director's timeline: the opening story; the guide's dialogue, its tap leads to the battle; back from the battle
         // (state AVG04, whose story Start plays) the second story's end goes Home.
-        StoryAnimator(director,
+        ClipAnimator(director,
             ("Start", 0f, "Play", 0, "Guide"),
             ("Guide", 0f, "ShowDialogue", 0, "Battle"),
             ("Battle", 0.5f, "GotoBattle", 1, null),
@@ -50,7 +50,7 @@ public static partial class Scenes
     static void Prefabs_Story()
     {
         // The story scene: its dialogue box comes in and calls for the line's text, goes out and calls for the next line.
-        EngineHost.RegisterPrefab("UGUIPrefabs/AVG/NewAVG", go => go.AddComponent<AVGController>().animatorAVGEffect = StoryAnimator(go,
+        EngineHost.RegisterPrefab("UGUIPrefabs/AVG/NewAVG", go => go.AddComponent<AVGController>().animatorAVGEffect = ClipAnimator(go,
             ("DialogueBoxIn", 0.2f, "InitDialogueContent", 0, null),
             ("DialogueBoxDisappear", 0.2f, "AnimatorEventDialogueBoxDisappear", 0, null)));
         // The portraits the shipped stories show, one picture each.
@@ -83,25 +83,5 @@ public static partial class Scenes
         {
             EngineHost.RegisterPrefab("Spine/" + code, go => go.AddComponent<SkeletonAnimation>());
         }
-    }
-
-    // An Animator on go whose states each call one function (with its int argument) at a time of their clip; a state with a
-    // next state moves on to it at the trigger "PlayNext".
-    static Animator StoryAnimator(GameObject go, params (string state, float time, string function, int arg, string next)[] states)
-    {
-        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
-        RuntimeAnimatorController controller = new RuntimeAnimatorController();
-        controller.animationClips = new AnimationClip[states.Length];
-        for (int i = 0; i < states.Length; i++)
-        {
-            controller.animationClips[i] = new AnimationClip { name = states[i].state };
-            if (states[i].function != null)
-            {
-                controller.animationClips[i].AddEvent(new AnimationEvent { time = states[i].time, functionName = states[i].function, intParameter = states[i].arg });
-            }
-            if (states[i].next != null) controller.AddTransition(states[i].state, "PlayNext", states[i].next);
-        }
-        animator.runtimeAnimatorController = controller;
-        return animator;
     }
 }

@@ -248,8 +248,8 @@ public static partial class Scenes
             foreach (GameObject rank in item.arrGoRank) rank.SetActive(false);
             EngineHost.KeepEmpty(item, "retireController");
         });
-        // An echelon's label: three pictures.
-        EngineHost.RegisterPrefab("UGUIPrefabs/Common/TeamLabel", go => go.AddComponent<CommonTeamLabelController>().arrSprite = new Sprite[3]);
+        // An echelon's label: three pictures (normal, selected, locked).
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/TeamLabel", go => go.AddComponent<CommonTeamLabelController>().arrSprite = Sprites("TeamLabel", 3));
         // A new character's popup shows its rank stars.
         EngineHost.RegisterPrefab("GetNewGun", go =>
         {
@@ -265,6 +265,26 @@ public static partial class Scenes
             AVGPicController portrait = go.AddComponent<AVGPicController>();
             portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
         });
+    }
+
+    // An Animator on go whose states each call one function (with its int argument) at a time of their clip; a state with a
+    // next state moves on to it at the trigger "PlayNext".
+    static Animator ClipAnimator(GameObject go, params (string state, float time, string function, int arg, string next)[] states)
+    {
+        Animator animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        controller.animationClips = new AnimationClip[states.Length];
+        for (int i = 0; i < states.Length; i++)
+        {
+            controller.animationClips[i] = new AnimationClip { name = states[i].state };
+            if (states[i].function != null)
+            {
+                controller.animationClips[i].AddEvent(new AnimationEvent { time = states[i].time, functionName = states[i].function, intParameter = states[i].arg });
+            }
+            if (states[i].next != null) controller.AddTransition(states[i].state, "PlayNext", states[i].next);
+        }
+        animator.runtimeAnimatorController = controller;
+        return animator;
     }
 
     // The systems that live on through scene loads (each keeps itself with DontDestroyOnLoad): made once.
