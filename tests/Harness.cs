@@ -14,6 +14,7 @@ public static class Harness
 {
     static readonly string Root = FindRoot();
     static Process server;
+    static bool first = true;
 
     /// <summary>A fresh server with its seeded player, a fresh data folder, and the client in the scene HotUpdate (or the
     /// scene named, as the start's argument opens it).</summary>
@@ -30,6 +31,8 @@ public static class Harness
         start.Environment["GAME_SERVER_PORT"] = port.ToString();
         start.RedirectStandardOutput = start.RedirectStandardError = true;
         server = Process.Start(start);
+        if (first) AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!server.HasExited) server.Kill(); };
+        first = false;
         server.ErrorDataReceived += (s, e) => { };
         server.BeginErrorReadLine();
         Assert.Contains("listening", server.StandardOutput.ReadLine());
