@@ -51,26 +51,12 @@ namespace GameServer
 
         private JsonObject SpotAct(long spotId)
         {
-            foreach (JsonNode spot in SpotActs)
-            {
-                if (Player.Number(spot["spot_id"]) == spotId)
-                {
-                    return spot.AsObject();
-                }
-            }
-            return null;
+            return Player.Find(SpotActs, "spot_id", spotId);
         }
 
         private JsonObject SpotActOfTeam(long teamId)
         {
-            foreach (JsonNode spot in SpotActs)
-            {
-                if (teamId != 0 && Player.Number(spot["team_id"]) == teamId)
-                {
-                    return spot.AsObject();
-                }
-            }
-            return null;
+            return teamId == 0 ? null : Player.Find(SpotActs, "team_id", teamId);
         }
 
         private JsonObject SpotInfo(long spotId)
@@ -80,25 +66,7 @@ namespace GameServer
 
         private List<long> Route(long spotId)
         {
-            List<long> route = new List<long>();
-            foreach (string id in Player.Text(SpotInfo(spotId)["route"]).Split(',', StringSplitOptions.RemoveEmptyEntries))
-            {
-                route.Add(long.Parse(id));
-            }
-            return route;
-        }
-
-        private List<JsonObject> TeamGuns(long teamId)
-        {
-            List<JsonObject> guns = new List<JsonObject>();
-            foreach (JsonNode gun in player.User["gun_with_user_info"].AsArray())
-            {
-                if (Player.Number(gun["team_id"]) == teamId)
-                {
-                    guns.Add(gun.AsObject());
-                }
-            }
-            return guns;
+            return Player.Ids(Player.Text(SpotInfo(spotId)["route"]));
         }
 
         /// <summary>
@@ -107,7 +75,7 @@ namespace GameServer
         private long DeployCost(long teamId)
         {
             long cost = 0;
-            foreach (JsonObject gun in TeamGuns(teamId))
+            foreach (JsonObject gun in EchelonGuns(teamId))
             {
                 cost += 2 * Math.Max(1, Player.Number(gun["number"]));
             }
@@ -156,7 +124,7 @@ namespace GameServer
                 JsonObject spotInfo = SpotInfo(spotId);
                 if (spotInfo == null || Player.Number(spotInfo["mission_id"]) != missionId || Player.Text(spotInfo["belong"]) != "1"
                     || (Player.Text(spotInfo["type"]) != "1" && Player.Text(spotInfo["type"]) != "3")
-                    || TeamGuns(teamId).Count == 0 || teams.ContainsValue(teamId) || teams.ContainsKey(spotId))
+                    || EchelonGuns(teamId).Count == 0 || teams.ContainsValue(teamId) || teams.ContainsKey(spotId))
                 {
                     return Error(2);
                 }
@@ -410,12 +378,9 @@ namespace GameServer
             Ap = ActionPoints();
             foreach (JsonNode spot in SpotActs)
             {
-                foreach (JsonObject gun in TeamGuns(Player.Number(spot["team_id"])))
+                foreach (JsonObject gun in EchelonGuns(Player.Number(spot["team_id"])))
                 {
-                    if (Player.Number(spot["team_id"]) != 0)
-                    {
-                        Player.Set(gun, "mre", Math.Max(0, Number(gun, "mre", 10) - 1));
-                    }
+                    Player.Set(gun, "mre", Math.Max(0, Number(gun, "mre", 10) - 1));
                 }
             }
             return Reply(reply);
@@ -475,16 +440,10 @@ namespace GameServer
         private JsonObject MissionRecord(long missionId, bool make)
         {
             JsonArray records = player.User["mission_with_user_info"].AsArray();
-            foreach (JsonNode record in records)
+            JsonObject record = Player.Find(records, "mission_id", missionId);
+            if (record != null || !make)
             {
-                if (Player.Number(record["mission_id"]) == missionId)
-                {
-                    return record.AsObject();
-                }
-            }
-            if (!make)
-            {
-                return null;
+                return record;
             }
             JsonObject made = new JsonObject
             {
@@ -505,7 +464,7 @@ namespace GameServer
         /// </summary>
         private string SupplyTeam(Call call)
         {
-            List<JsonObject> guns = TeamGuns(Number(call, "team_id"));
+            List<JsonObject> guns = EchelonGuns(Number(call, "team_id"));
             long ammo = 0, mre = 0;
             foreach (JsonObject gun in guns)
             {
@@ -541,7 +500,7 @@ namespace GameServer
             JsonObject spot = SpotAct(Number(call, "spot_id"));
             long cost = DeployCost(teamId);
             if (MissionAct == null || spot == null || Player.Number(spot["team_id"]) != 0 || Player.Text(spot["belong"]) != "1"
-                || TeamGuns(teamId).Count == 0 || SpotActOfTeam(teamId) != null || Ap <= 0 || Player.Number(player.UserInfo["mp"]) < cost)
+                || EchelonGuns(teamId).Count == 0 || SpotActOfTeam(teamId) != null || Ap <= 0 || Player.Number(player.UserInfo["mp"]) < cost)
             {
                 return Error(2);
             }
@@ -572,35 +531,15 @@ namespace GameServer
         /// </summary>
         private string MissionFix(Call call)
         {
-            JsonObject gun = null;
-            foreach (JsonNode row in player.User["gun_with_user_info"].AsArray())
-            {
-                if (Player.Number(row["id"]) == Number(call, "gun_with_user_id"))
-                {
-                    gun = row.AsObject();
-                }
-            }
+            JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             JsonObject spot = SpotAct(Number(call, "spot_id"));
             if (MissionAct == null || gun == null || spot == null || Player.Number(spot["team_id"]) != Player.Number(gun["team_id"])
-                || !gun.ContainsKey("life") || !UseItem(4))
+                || !gun.ContainsKey("life") || !player.SpendItem(4, 1))
             {
                 return Error(2);
             }
             gun.Remove("life");
             return Reply(new JsonObject());
-        }
-
-        private bool UseItem(long itemId)
-        {
-            foreach (JsonNode row in (player.User["item_with_user_info"] as JsonArray) ?? new JsonArray())
-            {
-                if (Player.Number(row["item_id"]) == itemId && Player.Number(row["number"]) > 0)
-                {
-                    Player.Add(row.AsObject(), "number", -1);
-                    return true;
-                }
-            }
-            return false;
         }
 
         /// <summary>
@@ -615,13 +554,10 @@ namespace GameServer
             }
             foreach (JsonNode spot in SpotActs)
             {
-                foreach (JsonObject gun in TeamGuns(Player.Number(spot["team_id"])))
+                foreach (JsonObject gun in EchelonGuns(Player.Number(spot["team_id"])))
                 {
-                    if (Player.Number(spot["team_id"]) != 0)
-                    {
-                        Player.Set(gun, "ammo", 0);
-                        Player.Set(gun, "mre", 0);
-                    }
+                    Player.Set(gun, "ammo", 0);
+                    Player.Set(gun, "mre", 0);
                 }
             }
             player.User.Remove("mission_act_info");
@@ -669,7 +605,7 @@ namespace GameServer
             long fallen = 0;
             JsonArray gunLife = new JsonArray();
             JsonArray gunExp = new JsonArray();
-            foreach (JsonObject gun in TeamGuns(teamId))
+            foreach (JsonObject gun in EchelonGuns(teamId))
             {
                 long id = Player.Number(gun["id"]);
                 if (!lives.ContainsKey(id))
@@ -777,7 +713,7 @@ namespace GameServer
                 teams.Add(long.Parse(id));
             }
             long battleTeam = Number(call, "battle_team");
-            if (Drill != null && Player.Number(Drill["trial_id"]) != 0 || !teams.Contains(battleTeam) || TeamGuns(battleTeam).Count == 0
+            if (Drill != null && Player.Number(Drill["trial_id"]) != 0 || !teams.Contains(battleTeam) || EchelonGuns(battleTeam).Count == 0
                 || Player.Number(player.UserInfo["bp"]) < 5)
             {
                 return Error(2);

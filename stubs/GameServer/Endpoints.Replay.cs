@@ -46,7 +46,7 @@ namespace GameServer
                 report["user_rec"] = JsonNode.Parse(Player.Text(report["user_rec"]));
             }
             JsonArray guns = new JsonArray();
-            foreach (JsonObject gun in TeamGuns(Player.Number(spot["team_id"])))
+            foreach (JsonObject gun in EchelonGuns(Player.Number(spot["team_id"])))
             {
                 guns.Add(gun.DeepClone());
             }
