@@ -14,7 +14,7 @@ public static partial class Scenes
     static void Scene_Deployment()
     {
         Canvas();
-        MapAndBattle.Camera();
+        Camera();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         // The map: the ground (picture, route lines, spots, teams) that the drag controller pans and zooms.
         GameObject canvasMap = new GameObject("CanvasMap");
@@ -31,22 +31,22 @@ public static partial class Scenes
         deployment.transfromSpots = MapAndBattle.Child(map, "Spots").transform;
         deployment.transformFriendly = MapAndBattle.Child(map, "Friendly").transform;
         deployment.transformEnemy = MapAndBattle.Child(map, "Enemy").transform;
-        deployment.randomEventController = MapAndBattle.Part(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
-        deployment.textRestTime = MapAndBattle.Part(deploymentObject, "RestTime").AddComponent<Text>();
-        deployment.barRestTime = MapAndBattle.Part(deploymentObject, "RestTimeBar").AddComponent<Image>();
-        deployment.objectNightTurn = MapAndBattle.Part(deploymentObject, "NightTurn");
-        deployment.objectAbortMissionButton = MapAndBattle.Part(deploymentObject, "AbortMissionButton");
-        deployment.objectReturnSelectButton = MapAndBattle.Part(deploymentObject, "ReturnSelectButton");
+        deployment.randomEventController = Child(deploymentObject, "RandomEvent").AddComponent<DeploymentRandomEventController>();
+        deployment.textRestTime = Child(deploymentObject, "RestTime").AddComponent<Text>();
+        deployment.barRestTime = Child(deploymentObject, "RestTimeBar").AddComponent<Image>();
+        deployment.objectNightTurn = Child(deploymentObject, "NightTurn");
+        deployment.objectAbortMissionButton = Child(deploymentObject, "AbortMissionButton");
+        deployment.objectReturnSelectButton = Child(deploymentObject, "ReturnSelectButton");
 
         GameObject movingOptionObject = new GameObject("MovingOption");
-        GameObject movingOptionTweens = MapAndBattle.Part(movingOptionObject, "Tweens");
+        GameObject movingOptionTweens = Child(movingOptionObject, "Tweens");
         DeploymentMovingOptionController movingOption = movingOptionObject.AddComponent<DeploymentMovingOptionController>();
         movingOption.tweenFade = movingOptionTweens.AddComponent<TweenFade>();
         movingOption.tweenScale = movingOptionTweens.AddComponent<TweenScale>();
-        movingOption.background = MapAndBattle.Part(movingOptionObject, "Background").transform;
-        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
+        movingOption.background = Child(movingOptionObject, "Background").transform;
+        MapAndBattle.PanelButton(Child(movingOptionObject, "DeployMove"), "MoveButton", x => movingOption.OnClickMove(), null);
         MapAndBattle.PanelButton(movingOptionObject.transform.Find("DeployMove").gameObject, "DeployButton", x => movingOption.OnClickDeploy(), null);
-        MapAndBattle.PanelButton(MapAndBattle.Part(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
+        MapAndBattle.PanelButton(Child(movingOptionObject, "ChangeChoose"), "ExchangeButton", x => movingOption.OnClickExchange(), null);
         MapAndBattle.PanelButton(movingOptionObject.transform.Find("ChangeChoose").gameObject, "ChooseButton", x => movingOption.OnClickChoose(), null);
 
         // The overlay: start, end turn and abort (DeploymentUIController), and the echelon panel whose buttons it wires.
@@ -62,9 +62,9 @@ public static partial class Scenes
         // The echelon panel (its script hides it as it wakes, shows it for a spot or an echelon): a plain object, its script
         // holding the spot and echelon the player picks; its echelon labels, character labels and buttons.
         GameObject panel = new GameObject("TeamPanel");
-        MapAndBattle.Part(panel, "txMissionFixHint").AddComponent<Text>();
-        MapAndBattle.Child(MapAndBattle.Part(panel, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
-        MapAndBattle.Part(panel, "CharacterLabelHolder");
+        Child(panel, "txMissionFixHint").AddComponent<Text>();
+        MapAndBattle.Child(Child(panel, "TeamLabelScroller"), "Team").AddComponent<CommonToggleGroupController>();
+        Child(panel, "CharacterLabelHolder");
         DeploymentTeamInfoController teamInfo = panel.AddComponent<DeploymentTeamInfoController>();
         teamInfo.goMain = panel;
         teamInfo.goDeployButton = MapAndBattle.PanelButton(panel, "DeployButton", teamInfo.OnClickButton, "Deploy").gameObject;
@@ -79,7 +79,7 @@ public static partial class Scenes
     static void Scene_Battle()
     {
         Canvas();
-        GameObject camera = MapAndBattle.Camera();
+        GameObject camera = Camera();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         Root("BattleFrameManager", typeof(BattleFrameManager));
@@ -144,21 +144,21 @@ public static partial class Scenes
         // The panel of a character the player taps and the skill cut-in hold the character they show: plain objects.
         GameObject status = new GameObject("FloatingStatus");
         BattleUIFloatingStatusController floatingStatus = status.AddComponent<BattleUIFloatingStatusController>();
-        floatingStatus.textLife = MapAndBattle.Part(status, "Life").AddComponent<Text>();
-        floatingStatus.textAmmo = MapAndBattle.Part(status, "Ammo").AddComponent<Text>();
-        floatingStatus.lineRenderer = MapAndBattle.Part(status, "Line").AddComponent<LineRenderer>();
-        floatingStatus.sourceFrame = MapAndBattle.Part(status, "Frame").transform;
-        floatingStatus.picHolder = MapAndBattle.Part(status, "Pic").transform;
-        MapAndBattle.PanelButton(MapAndBattle.Part(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
+        floatingStatus.textLife = Child(status, "Life").AddComponent<Text>();
+        floatingStatus.textAmmo = Child(status, "Ammo").AddComponent<Text>();
+        floatingStatus.lineRenderer = Child(status, "Line").AddComponent<LineRenderer>();
+        floatingStatus.sourceFrame = Child(status, "Frame").transform;
+        floatingStatus.picHolder = Child(status, "Pic").transform;
+        MapAndBattle.PanelButton(Child(status, "ButtonWithdraw"), "Button", x => floatingStatus.OnClickWithdraw(), null);
 
         GameObject cutIn = new GameObject("SkillPerformance");
         BattleSkillPerformanceController skillPerformance = cutIn.AddComponent<BattleSkillPerformanceController>();
         skillPerformance.transformCamera = camera.transform;
-        skillPerformance.animator = MapAndBattle.Part(cutIn, "Animator").AddComponent<Animator>();
-        skillPerformance.picHolder = MapAndBattle.Part(cutIn, "Pic").transform;
-        skillPerformance.textGunCode = MapAndBattle.Part(cutIn, "GunCode").AddComponent<Text>();
-        skillPerformance.textSkillName = MapAndBattle.Part(cutIn, "SkillName").AddComponent<Text>();
-        skillPerformance.textGunType = MapAndBattle.Part(cutIn, "GunType").AddComponent<Text>();
+        skillPerformance.animator = Child(cutIn, "Animator").AddComponent<Animator>();
+        skillPerformance.picHolder = Child(cutIn, "Pic").transform;
+        skillPerformance.textGunCode = Child(cutIn, "GunCode").AddComponent<Text>();
+        skillPerformance.textSkillName = Child(cutIn, "SkillName").AddComponent<Text>();
+        skillPerformance.textGunType = Child(cutIn, "GunType").AddComponent<Text>();
     }
 
     // The map's prefabs (spots, teams and their floating panels) and the battle's (characters, life bar, damage text,
@@ -226,28 +226,12 @@ file static class MapAndBattle
         return go;
     }
 
-    // A part of a plain object that stands for the missing layout below it.
-    internal static GameObject Part(GameObject parent, string name)
-    {
-        GameObject go = Child(parent, name);
-        EngineHost.MarkLayout(go);
-        return go;
-    }
-
     // A button of the layout whose click the inspector wires to handler(argument).
     internal static Button PanelButton(GameObject parent, string name, Action<string> handler, string argument)
     {
         Button button = Child(parent, name).AddComponent<Button>();
         button.onClick.AddListener(() => handler(argument));
         return button;
-    }
-
-    internal static GameObject Camera()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        return camera;
     }
 
     // A prefab of the missing art (as the game loads it) with the script the code takes from it; the script's references

@@ -14,7 +14,12 @@ public static class Harness
 {
     static readonly string Root = FindRoot();
     static Process server;
-    static bool first = true;
+
+    // The last server stand-in stops with the test run.
+    static Harness()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (server != null && !server.HasExited) server.Kill(); };
+    }
 
     /// <summary>A fresh server with its seeded player, a fresh data folder, and the client in the scene HotUpdate (or the
     /// scene named, as the start's argument opens it).</summary>
@@ -31,8 +36,6 @@ public static class Harness
         start.Environment["GAME_SERVER_PORT"] = port.ToString();
         start.RedirectStandardOutput = start.RedirectStandardError = true;
         server = Process.Start(start);
-        if (first) AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!server.HasExited) server.Kill(); };
-        first = false;
         server.ErrorDataReceived += (s, e) => { };
         server.BeginErrorReadLine();
         Assert.Contains("listening", server.StandardOutput.ReadLine());
