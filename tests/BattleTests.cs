@@ -1,7 +1,6 @@
 using System;
 using GF.Battle;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // G1-G3: a mission on the map, its battles, the defense drill; then the battle rules they rest on.
@@ -20,21 +19,9 @@ public class BattleTests
         Harness.Play("wait 60");
     }
 
-    // Runs frames until done holds, at most max of them.
-    static bool RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) EngineHost.Step();
-        return done();
-    }
-
     static SpotAction Spot(int spotId)
     {
         return GameData.listSpotAction.Find(sa => sa.spotInfo.id == spotId);
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
     }
 
     // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
@@ -44,7 +31,7 @@ public class BattleTests
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle" && BattleController.Instance != null
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Battle" && BattleController.Instance != null
             && BattleController.Instance.friendlyTeamHolder.listCharacter.Count > 0, 300));
     }
 
@@ -69,15 +56,15 @@ public class BattleTests
 
         int expBefore = GameData.listGun.Find(g => g.id == 1).experience + GameData.listGun.Find(g => g.id == 2).experience;
         Harness.Play("click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle", 300));
-        Assert.True(RunUntil(() => BattleResultController.Instance != null, 3000));
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Battle", 300));
+        Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 3000));
         BattleResultController result = BattleResultController.Instance;
         // Both enemy squads fell and no character did: rank S, and 3 enemy levels x dummy links make 30 experience a
         // character (double for the most damaging one) and half of it for the commander.
-        Assert.Equal("2", Text("Canvas/Result(Clone)/textEnemyDie"));
-        Assert.Equal("0", Text("Canvas/Result(Clone)/textFriendlyDie"));
+        Assert.Equal("2", Harness.Text("Canvas/Result(Clone)/textEnemyDie"));
+        Assert.Equal("0", Harness.Text("Canvas/Result(Clone)/textFriendlyDie"));
         Assert.Same(result.imageRankSprite[0], result.imageRank.sprite);
-        Assert.Equal("+15exp", Text("Canvas/Result(Clone)/textExp"));
+        Assert.Equal("+15exp", Harness.Text("Canvas/Result(Clone)/textExp"));
         Assert.Equal(expBefore + 90, GameData.listGun.Find(g => g.id == 1).experience + GameData.listGun.Find(g => g.id == 2).experience);
 
         Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
@@ -88,8 +75,8 @@ public class BattleTests
         // The echelon takes the enemy headquarters at the end of the turn: the mission is won.
         Harness.Play("click Canvas/UI/Bottom/EndTurnButton", "wait 200");
         Assert.Equal(Belong.friendly, Spot(102).belong);
-        Assert.Equal("First sortie", Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextMissonName"));
-        Assert.Equal("1", Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextBattleDestoryNum"));
+        Assert.Equal("First sortie", Harness.Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextMissonName"));
+        Assert.Equal("1", Harness.Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextBattleDestoryNum"));
         Assert.Equal(Rank.A, GameData.missionResult.rank);
         Harness.Play("wait 150", "click Canvas/UICombatSettlement(Clone)", "wait 150");
         Assert.Equal("Home", Application.loadedLevelName);
@@ -101,15 +88,15 @@ public class BattleTests
     {
         EnterBattle();
         BattleCharacterController handgun = Fighter("Handgun1");
-        Assert.True(RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
+        Assert.True(Harness.RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
 
         // The skill button queues the skill (Focus fire: firepower up for a while); the character casts it on its next attack
         // and it cools down.
         Skill skill = handgun.gun.GetSkill(enumSkill.eSkill1);
         float pow = handgun.realtimePow;
         Harness.Play("click Canvas/UI/ManualSkill/CharacterLabels/CharacterSkillLabel(Clone)");
-        Assert.True(RunUntil(() => skill.cdFrame > 0, 60));
-        Assert.True(RunUntil(() => handgun.realtimePow > pow, 30));
+        Assert.True(Harness.RunUntil(() => skill.cdFrame > 0, 60));
+        Assert.True(Harness.RunUntil(() => handgun.realtimePow > pow, 30));
 
         // Paused, the battle stands still.
         Harness.Play("click Canvas/UI/Pause/Hotarea");
@@ -121,9 +108,9 @@ public class BattleTests
 
         // Withdrawing ends the battle lost: no experience, and the echelon leaves the spot.
         Harness.Play("call Canvas/UI/Pause BattleUIPauseController.OnClickWithdraw");
-        Assert.True(RunUntil(() => BattleResultController.Instance != null, 300));
+        Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 300));
         Assert.True(BattleResultController.Instance.objlose.activeSelf);
-        Assert.Equal("+0exp", Text("Canvas/Result(Clone)/textExp"));
+        Assert.Equal("+0exp", Harness.Text("Canvas/Result(Clone)/textExp"));
         Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
         Assert.Equal(0, Spot(102).friendlyTeamId);
         Assert.Equal(1, Spot(102).enemyTeamId);
@@ -145,7 +132,7 @@ public class BattleTests
             CommonController.GotoScene("Battle");
         });
         int coins = GameData.userInfo.coin1;
-        Assert.True(RunUntil(() => UISimulatorBattleResultController.Instance != null, 1200));
+        Assert.True(Harness.RunUntil(() => UISimulatorBattleResultController.Instance != null, 1200));
         // The boss team fell within the 30 seconds: rank S, all of it destroyed, three data for the point spent.
         Assert.Same(UISimulatorBattleResultController.Instance.imageRankSprite[0], UISimulatorBattleResultController.Instance.imageRank.sprite);
         Assert.Equal("100%", UISimulatorBattleResultController.Instance.textFinished.text);
@@ -162,20 +149,20 @@ public class BattleTests
             "call MissionSelection/EchelonSelection/Main/Echelons/TeamFather/AutoMissionCharacterListLabel(Clone) MissionSelectionAutoMissionCharacterLableController.OnPointerClick", "wait 5",
             "click MissionSelection/TeamInfo/Button/Start", "wait 5", "click MissionSelection/EchelonSelection/Main/DefenseTrialPart/StartMission", "wait 5");
         Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
-        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
+        Assert.Equal("1", Harness.Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
         int bp = GameData.userInfo.bp;
         Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnNext", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
         Assert.Equal(bp - 5, GameData.userInfo.bp);
 
         // Wave 1 is fought on the drill's field and won; the echelon picks the next wave or leaves.
-        Assert.True(RunUntil(() => BattleController.Instance != null && BattleController.isDefense && BattleController.Instance.isBattleFinished, 3000));
+        Assert.True(Harness.RunUntil(() => BattleController.Instance != null && BattleController.isDefense && BattleController.Instance.isBattleFinished, 3000));
         Assert.Empty(BattleController.Instance.enemyTeamHolder.listCharacter);
-        Assert.True(RunUntil(() => BattleUIDefenseTrialTeamSelectionController.Instance != null, 300));
-        Assert.Equal("1", Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave1"));
+        Assert.True(Harness.RunUntil(() => BattleUIDefenseTrialTeamSelectionController.Instance != null, 300));
+        Assert.Equal("1", Harness.Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave1"));
 
         int vouchers = GameData.GetItem(44);
         Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnExit", "wait 60");
-        Assert.Equal("x10", Text("Canvas/DefenseTrialResult(Clone)/Left/Rewards/Item0/count"));
+        Assert.Equal("x10", Harness.Text("Canvas/DefenseTrialResult(Clone)/Left/Rewards/Item0/count"));
         Assert.Equal(vouchers + 10, GameData.GetItem(44));
         Assert.Equal(1, GameData.defenseTrialAction.topTrialId);
     }
@@ -186,7 +173,7 @@ public class BattleTests
         EnterBattle();
         foreach (BattleCharacterController fighter in BattleController.Instance.friendlyTeamHolder.listCharacter.ToArray())
         {
-            Assert.True(RunUntil(() => fighter.target != null, 600));
+            Assert.True(Harness.RunUntil(() => fighter.target != null, 600));
             BattleCharacterController nearest = null;
             foreach (BattleCharacterController enemy in BattleController.Instance.listFriendlyTarget)
             {
@@ -213,7 +200,7 @@ public class BattleTests
             BattleMemberController member = fighter.listMember[0];
             System.Collections.Generic.List<int> starts = new System.Collections.Generic.List<int>();
             Spine.TrackEntry last = null;
-            RunUntil(() =>
+            Harness.RunUntil(() =>
             {
                 Spine.TrackEntry current = member.skeletonAnimation.state.GetCurrent(0);
                 if (current != last && current != null && current.Animation.Name == "attack") starts.Add(BattleFrameManager.Instance.GetCurFrame());

@@ -67,6 +67,30 @@ public static class Harness
         return output.ToString();
     }
 
+    /// <summary>What the game logged (to standard error) while the lines ran.</summary>
+    public static string Logged(params string[] lines)
+    {
+        TextWriter error = System.Console.Error;
+        StringWriter log = new StringWriter();
+        System.Console.SetError(log);
+        try { Play(lines); }
+        finally { System.Console.SetError(error); }
+        return log.ToString();
+    }
+
+    /// <summary>Runs frames until done holds, at most max of them; whether it holds.</summary>
+    public static bool RunUntil(Func<bool> done, int max)
+    {
+        for (int i = 0; i < max && !done(); i++) EngineHost.Step();
+        return done();
+    }
+
+    /// <summary>The text of the Text at the path.</summary>
+    public static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
     /// <summary>From the start to Home, signed in as the server stand-in's player.</summary>
     public static string SignIn()
     {

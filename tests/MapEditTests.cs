@@ -44,12 +44,7 @@ public class MapEditTests
     public void AnIdThatExistsIsRefusedWithTheEditorsMessage()
     {
         OpenWithNewSpot();
-        TextWriter log = System.Console.Error;
-        StringWriter warnings = new StringWriter();
-        System.Console.SetError(warnings);
-        try { Harness.Play("type " + Panel + "/id 102"); }
-        finally { System.Console.SetError(log); }
-        Assert.Contains("输入ID重复，请重新再试", warnings.ToString());
+        Assert.Contains("输入ID重复，请重新再试", Harness.Logged("type " + Panel + "/id 102"));
         Assert.Contains("Id \"204\"", Harness.Play("show CanvasMap/Map/Spots"));
     }
 }

@@ -1,25 +1,11 @@
-using System;
-using System.IO;
 using LitJson;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // M2: the battle replay tool (scene BattleRecord) replays a battle the record server kept and shows it beside the record.
 [Collection("engine")]
 public class ReplayTests
 {
-    static bool RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) EngineHost.Step();
-        return done();
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void ABattlePlayedOnTheMapIsFetchedReplayedAndShownBesideItsRecord()
     {
@@ -33,18 +19,18 @@ public class ReplayTests
         });
         Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
-        Assert.True(RunUntil(() => BattleResultController.Instance != null, 3000));
+        Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 3000));
         Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
 
         // The tool fetches the region's players, their battles and the record, replays it in the battle scene and comes back.
         Harness.Play("scene BattleRecord", "wait 30", "type BattleRecord/Menu/Region 1001", "call BattleRecord BattleMoni.RunZIDData");
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Battle", 300));
-        Assert.True(RunUntil(() => Application.loadedLevelName == "BattleRecord" && Text("BattleRecord/Menu/Results").Length > 0, 3000));
-        Assert.Contains("当前BattleID1", Text("BattleRecord/Menu/Current"));
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Battle", 300));
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "BattleRecord" && Harness.Text("BattleRecord/Menu/Results").Length > 0, 3000));
+        Assert.Contains("当前BattleID1", Harness.Text("BattleRecord/Menu/Current"));
 
         // With the recorded seed the replay ends as the battle did: won, the same MVP and the same lives.
-        JsonData recorded = JsonMapper.ToObject(Text("BattleRecord/Menu/Record"))["battle_rec"];
-        JsonData replayed = JsonMapper.ToObject(Text("BattleRecord/Menu/Results").Trim());
+        JsonData recorded = JsonMapper.ToObject(Harness.Text("BattleRecord/Menu/Record"))["battle_rec"];
+        JsonData replayed = JsonMapper.ToObject(Harness.Text("BattleRecord/Menu/Results").Trim());
         Assert.True(recorded["if_enemy_die"].Bool);
         Assert.True(replayed["if_enemy_die"].Bool);
         Assert.Equal(recorded["mvp"].Int, replayed["mvp"].Int);
@@ -56,13 +42,8 @@ public class ReplayTests
     {
         Harness.SignIn();
         Harness.Play("scene BattleRecord", "wait 30", "type BattleRecord/Menu/Region 9999");
-        TextWriter log = System.Console.Error;
-        StringWriter error = new StringWriter();
-        System.Console.SetError(error);
-        try { Harness.Play("call BattleRecord BattleMoni.RunZIDData", "wait 30"); }
-        finally { System.Console.SetError(log); }
-        Assert.Contains("大区ZID输入错误", error.ToString());
+        Assert.Contains("大区ZID输入错误", Harness.Logged("call BattleRecord BattleMoni.RunZIDData", "wait 30"));
         // Nothing is asked of the record server: no player is listed.
-        Assert.Equal(string.Empty, Text("BattleRecord/Menu/UIDs/Row/Text"));
+        Assert.Equal(string.Empty, Harness.Text("BattleRecord/Menu/UIDs/Row/Text"));
     }
 }

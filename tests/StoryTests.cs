@@ -28,8 +28,7 @@ public class StoryTests
         // The tutorial's echelon fights the battle to its end and the tutorial goes on.
         Harness.Play("wait 30");
         Assert.Equal(2, GF.Battle.BattleController.Instance.friendlyTeamHolder.listCharacter.Count);
-        for (int i = 0; i < 3000 && Application.loadedLevelName == "Battle"; i++) EngineHost.Step();
-        Assert.Equal("Tutorial", Application.loadedLevelName);
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Tutorial", 3000));
         Assert.Contains("The area is clear.", Harness.Play("wait 150", "show " + Story));
         string home = Harness.Play("click " + Story, "wait 150", "click " + Story, "wait 150", "show Canvas");
         Assert.Equal("Home", Application.loadedLevelName);

@@ -10,22 +10,11 @@ using Xunit;
 // M3: the test panel (scene test), LoadAssetTest, the console of the CD-key box; M4: the hot-update patch (GF/LSharp).
 public class ToolTests
 {
-    // What the game logged (to standard error) while the lines ran.
-    static string Logged(params string[] lines)
-    {
-        TextWriter error = System.Console.Error;
-        StringWriter log = new StringWriter();
-        System.Console.SetError(log);
-        try { Harness.Play(lines); }
-        finally { System.Console.SetError(error); }
-        return log.ToString();
-    }
-
     [Fact]
     public void TheTestPanelSetsItsSwitchesClearsThePrefsAndPlaysAStoryByItsId()
     {
         Harness.SignIn();
-        string opened = Logged("click MessageBox(Clone)/Frame/Button", "wait 10", "scene test", "wait 30");
+        string opened = Harness.Logged("click MessageBox(Clone)/Frame/Button", "wait 10", "scene test", "wait 30");
         Assert.Contains("进入游戏", opened);
         Assert.Contains("\naaaa\n", opened);
 
@@ -38,7 +27,7 @@ public class ToolTests
         Assert.Equal("", PlayerPrefs.GetString("account"));
         Assert.Equal(3, PlayerPrefs.GetInt("RESOURCE_VERSION"));
 
-        Assert.Contains("没有这个剧本", Logged("type test/AVGId 9-9-9", "call test testPelvetec.OnClickInstantiateAVGId"));
+        Assert.Contains("没有这个剧本", Harness.Logged("type test/AVGId 9-9-9", "call test testPelvetec.OnClickInstantiateAVGId"));
         string story = Harness.Play("type test/AVGId 1-1-1", "call test testPelvetec.OnClickInstantiateAVGId", "wait 30", "show Canvas/NewAVG(Clone)");
         Assert.Contains("textDialogueName \"Handgun1\"", story);
     }
@@ -47,7 +36,7 @@ public class ToolTests
     public void LoadAssetTestReadsTheFactoryBundleAndOpensTheFactory()
     {
         Harness.SignIn();
-        string log = Logged("click MessageBox(Clone)/Frame/Button", "wait 10", "scene LoadAssetTest", "wait 60");
+        string log = Harness.Logged("click MessageBox(Clone)/Frame/Button", "wait 10", "scene LoadAssetTest", "wait 60");
         Assert.Contains("共含有0个物体", log);
         // The factory (on the tab it was last left on) with the player's build slots.
         Assert.Equal("Factory", Application.loadedLevelName);
@@ -61,7 +50,7 @@ public class ToolTests
         Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "click Home/Bottom/BottomButton/P1/btnEvent", "wait 60",
             "click MessageBox(Clone)/Frame/Button", "wait 5", "click HomeEvent/Event/Background/Left/CDKey",
             "type HomeEvent/Event/Background/Main/CDKey/info/InputField //notifi");
-        string log = Logged("click HomeEvent/Event/Background/Main/CDKey/info/btnSubmitCDKey", "wait 30");
+        string log = Harness.Logged("click HomeEvent/Event/Background/Main/CDKey/info/btnSubmitCDKey", "wait 30");
         Match notification = Regex.Match(log, @"body:test;delay:10;id:(\d+)");
         Assert.True(notification.Success, log);
         Assert.InRange(int.Parse(notification.Groups[1].Value), 401, 10399);
@@ -79,7 +68,7 @@ public class ToolTests
         File.Copy(Directory.GetFiles(AppContext.BaseDirectory, "GFPatchCode.dll", SearchOption.AllDirectories).Single(), Path.Combine(dir, "GFPatchCode.dll.bytes"));
         typeof(LSScriptsMgr).GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         ResManager.ResClean();
-        string log = Logged("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander",
+        string log = Harness.Logged("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander",
             "click Login/Login/LoginButton", "wait 30", "click Login/EnterGame/EnterButton", "wait 150", "click MessageBox(Clone)/Frame/Button", "wait 10");
         Assert.Contains("LoadModule GFPatchCode.dll done.", log);
         Assert.DoesNotContain("lsharp load error", log);
