@@ -25,7 +25,7 @@ public class BattleTests
     }
 
     // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
-    static void EnterBattle()
+    internal static void EnterBattle()
     {
         Harness.SignIn();
         EnterMission(1);

@@ -10,15 +10,7 @@ public class ReplayTests
     public void ABattlePlayedOnTheMapIsFetchedReplayedAndShownBesideItsRecord()
     {
         // A battle of mission 1-1, as BattleTests plays it; its report is kept by the record server.
-        Harness.SignIn();
-        Harness.Play("click MessageBox(Clone)/Frame/Button");
-        EngineHost.RunGameCode(() =>
-        {
-            GameData.currentSelectedMissionInfo = GameData.listMissionInfo.Find(m => m.id == 1);
-            CommonController.GotoScene("Deployment");
-        });
-        Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
-            "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        BattleTests.EnterBattle();
         Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 3000));
         Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
 
