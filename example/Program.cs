@@ -2,14 +2,19 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
 {
+    // Typed at the start, a wait lasts its frames' time on the wall clock (the game's clock); the tests' waits do not.
+    static bool paced;
+
     public static void Main(string[] args)
     {
+        paced = true;
         Scenes.Register();
         EngineHost.LoadScene(args.Length > 0 ? args[0] : "HotUpdate");
         string line;
@@ -32,7 +37,7 @@ public static class Program
     {
         switch (w[0])
         {
-            case "wait": EngineHost.Run(w.Length > 1 ? int.Parse(w[1]) : 1); break;
+            case "wait": Wait(w.Length > 1 ? int.Parse(w[1]) : 1); break;
             case "show": Show(w.Length > 1 ? Find(Rest(w)).transform : null); break;
             case "click": GameObject target = Find(Rest(w)); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
@@ -42,6 +47,19 @@ public static class Program
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
             case "mouse": Mouse(w[1] == "down", w[2]); break;
             default: System.Console.WriteLine("? click PATH | call PATH Component.Method [ARG] | drag PATH X Y [TARGET] | type PATH TEXT | key NAME | mouse down|up N PATH [X Y] | show [PATH] | scene NAME | wait N | quit"); break;
+        }
+    }
+
+    // N frames; paced, the frame i ends no sooner than i frames' time after the first began.
+    static void Wait(int frames)
+    {
+        if (!paced) { EngineHost.Run(frames); return; }
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 1; i <= frames && !EngineHost.QuitRequested; i++)
+        {
+            EngineHost.Step();
+            int ahead = (int)(i * EngineHost.FrameDelta * 1000 - clock.ElapsedMilliseconds);
+            if (ahead > 0) Thread.Sleep(ahead);
         }
     }
 
