@@ -1,5 +1,6 @@
 // The map editor's scene MapEdit (JOBS M1) as the editor saved it, and the prefabs it makes: spots, routes, the spot's and
 // the route's panels.
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,9 +16,12 @@ public static partial class Scenes
         canvas.transform.localScale = Vector3.one * 10f / Screen.height;
         GameObject view = Child(canvas, "Map");
         GameObject background = Child(view, "Background");
+        // The editor's references are all set here (the others are empty in the scene): the tiles each in its field (map,
+        // leftMap, ...), the background, spots, routes and data.
+        MapEdit edit = new GameObject("MapEdit").AddComponent<MapEdit>();
         foreach (string tile in new[] { "Map", "LeftMap", "RightMap", "UpMap", "DownMap", "LeftDownMap", "LeftUpMap", "RightUpMap", "RightDownMap" })
         {
-            Child<Image>(background, tile);
+            typeof(MapEdit).GetField(char.ToLower(tile[0]) + tile.Substring(1), BindingFlags.NonPublic | BindingFlags.Instance).SetValue(edit, Child<Image>(background, tile));
         }
         Child<MapBackgroundEdit>(background, "MapBackground");
         CursorEdit cursor = Child<CursorEdit>(view, "Cursor");
@@ -30,8 +34,6 @@ public static partial class Scenes
         cursor.DELETETex = Resources.Load<Texture2D>("Cursor/Delete");
         cursor.TimeDtaTex = Resources.Load<Texture2D>("Cursor/TimeDTA");
         cursor.OneSupplyTex = Resources.Load<Texture2D>("Cursor/OneSupply");
-        // The editor's references are all set here (the others are empty in the scene).
-        MapEdit edit = new GameObject("MapEdit").AddComponent<MapEdit>();
         edit.Background = background.transform;
         edit.SpotTransform = Child(view, "Spots").transform;
         edit.CurveTransform = Child(view, "Curves").transform;

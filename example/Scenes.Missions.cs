@@ -13,6 +13,9 @@ public static partial class Scenes
         Canvas();
         MissionSelectionController ms = (MissionSelectionController)Root("MissionSelection", typeof(MissionSelectionController));
         GameObject root = ms.gameObject;
+        // The scene's opening animation (its animator's default state) fills the lists as it ends.
+        ClipAnimator(root, ("Open", 0.5f, "UpdateCampaignData", 0, null));
+        root.AddComponent<DefaultState>();
         Part<MissionSelectionTopController>(root, "Top");
         Part<CommonToggleGroupController>(root, "SecondaryMenu/ToggleGroup");
         foreach (string tab in new[] { "CombatSelection", "OperationSelection", "SimCombatSelection", "SpecialOPSSelection" })

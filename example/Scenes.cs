@@ -185,7 +185,7 @@ public static partial class Scenes
 
     // The saved values of the prefabs several screens make, set as each is made (EngineHost.RegisterPrefab): the rows of
     // the character and equipment lists and those lists themselves, the small equipment card, the item icon, a story's
-    // portrait. The references they keep empty, the code sets.
+    // portrait, the light loader. The references they keep empty, the code sets.
     static void Prefabs_Shared()
     {
         foreach (string path in new[] { "UGUIPrefabs/Common/CharacterListLabel", "UGUIPrefabs/Common/CharacterListLabelEmpty" })
@@ -265,6 +265,12 @@ public static partial class Scenes
             AVGPicController portrait = go.AddComponent<AVGPicController>();
             portrait.picName = portrait.picId = portrait.picPosition = string.Empty;
         });
+        // The light loader (under the scene's canvas): its closing animation starts the load as it ends.
+        EngineHost.RegisterPrefab("GotoScene", go =>
+        {
+            go.AddComponent<CommonLoadController>().animator = ClipAnimator(go, ("Close", 0.1f, "StartLoading", 0, null));
+            go.AddComponent<DefaultState>();
+        });
     }
 
     // An Animator on go whose states each call one function (with its int argument) at a time of their clip; a state with a
@@ -285,6 +291,16 @@ public static partial class Scenes
         }
         animator.runtimeAnimatorController = controller;
         return animator;
+    }
+
+    // The engine's part for an animator's default state (here its first clip's): it plays as the object is enabled.
+    sealed class DefaultState : MonoBehaviour
+    {
+        void OnEnable()
+        {
+            Animator animator = GetComponent<Animator>();
+            animator.Play(animator.runtimeAnimatorController.animationClips[0].name);
+        }
     }
 
     // The systems that live on through scene loads (each keeps itself with DontDestroyOnLoad): made once.

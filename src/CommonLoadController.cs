@@ -60,11 +60,6 @@ public class CommonLoadController : MonoBehaviour {
 
             ResManager.ResClean();
         }
-        else
-        {
-            // The light loader's closing animation (a prefab part missing here) starts the load as it ends.
-            StartLoading();
-        }
     }
 
     public void ShowTipsCircle(){

@@ -92,6 +92,11 @@ public partial class DormFurnitureController : MonoBehaviour, IDormDraggable
         CommonAudioController.PlayUI(AudioUI.UI_DormFurnitureSelect);
     }
 
+    Collider IDormDraggable.GetCollider()
+    {
+        return GetComponent<Collider>();
+    }
+
     #endregion
 
     /// <summary>

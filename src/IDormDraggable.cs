@@ -28,12 +28,7 @@ public interface IDormDraggable
     DormFurnitureBoardController GetBoard();
 
     /// <summary>
-    /// The collider the drag raycast hits. Without an own answer it is the collider on the
-    /// object's GameObject, as for furniture.
+    /// The collider the drag raycast hits.
     /// </summary>
-    Collider GetCollider()
-    {
-        Component component = this as Component;
-        return component != null ? component.GetComponent<Collider>() : null;
-    }
+    Collider GetCollider();
 }

@@ -51,15 +51,6 @@ public class MapEdit : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        map = Background.Find("Map").GetComponent<Image>();
-        leftMap = Background.Find("LeftMap").GetComponent<Image>();
-        rightMap = Background.Find("RightMap").GetComponent<Image>();
-        upMap = Background.Find("UpMap").GetComponent<Image>();
-        downMap = Background.Find("DownMap").GetComponent<Image>();
-        leftDownMap = Background.Find("LeftDownMap").GetComponent<Image>();
-        leftUpMap = Background.Find("LeftUpMap").GetComponent<Image>();
-        rightUpMap = Background.Find("RightUpMap").GetComponent<Image>();
-        rightDownMap = Background.Find("RightDownMap").GetComponent<Image>();
     }
 
     public void ClearMapData()

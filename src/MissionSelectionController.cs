@@ -323,8 +323,6 @@ public class MissionSelectionController : _tBaseUIInstance<MissionSelectionContr
         if (GameData.userInfo.level < 12) {
             extoggleSimCambat.GetComponent<ExToggle>().SwitchDisable(true);
         }
-        // The scene's opening animation (missing here) fills the lists as it ends.
-        UpdateCampaignData(0);
     }
 
     public void UpdateCampaignData(int id) {

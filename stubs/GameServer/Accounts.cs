@@ -1,4 +1,4 @@
-// Stand-in for the game's account server (c=user): sign-in, register, guest, SMS code, token refresh, answered as TorrerioSDK reads them.
+// Stand-in for the game's account server (c=user): sign-in, register, guest, SMS code, answered as TorrerioSDK reads them.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -27,7 +27,6 @@ namespace GameServer
 
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
-        private readonly Dictionary<string, Account> longTokens = new Dictionary<string, Account>();
         private readonly string smsCode;
         private int nextUid = 10001;
         private int guests;
@@ -66,7 +65,6 @@ namespace GameServer
                 case "reg": return Register(call);
                 case "guest": return SignedIn(Add("guest" + (++guests), string.Empty));
                 case "mobileVerfiy": return SendCode(call);
-                case "refreshToken": return Refresh(call);
             }
             return Failed("unknown action " + action);
         }
@@ -122,17 +120,6 @@ namespace GameServer
             return Ok(new JsonObject());
         }
 
-        private Response Refresh(Call call)
-        {
-            Account account;
-            string longToken = call.Field("long_token");
-            if (longToken == null || !longTokens.TryGetValue(longToken, out account))
-            {
-                return Failed("sign in again");
-            }
-            return SignedIn(account);
-        }
-
         private static string CheckForm(string name, string passwordMd5)
         {
             if (name == null || !AccountForm.IsMatch(name))
@@ -149,13 +136,10 @@ namespace GameServer
         private Response SignedIn(Account account)
         {
             string token = Guid.NewGuid().ToString("N");
-            string longToken = Guid.NewGuid().ToString("N");
             tokens[token] = account;
-            longTokens[longToken] = account;
             return Ok(new JsonObject
             {
                 ["token"] = token,
-                ["long_token"] = longToken,
                 ["uid"] = account.Uid,
             });
         }

@@ -32,11 +32,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+        static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
         internal static void Forget() { values = null; }
 
         public static void SetInt(string key, int value) { Put(key, value); }
-        public static void SetFloat(string key, float value) { Put(key, value); }
         public static void SetString(string key, string value) { Put(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -45,13 +44,6 @@ namespace UnityEngine
             JsonElement e;
             int v;
             return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            JsonElement e;
-            return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, ""); }
