@@ -66,6 +66,7 @@ public class BattleTests
         Assert.Same(result.imageRankSprite[0], result.imageRank.sprite);
         Assert.Equal("+15exp", Harness.Text("Canvas/Result(Clone)/textExp"));
         Assert.Equal(expBefore + 90, GameData.listGun.Find(g => g.id == 1).experience + GameData.listGun.Find(g => g.id == 2).experience);
+        Assert.Equal(20, GameData.listGun.Find(g => g.id == 1).level);
 
         Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
         Assert.Equal("Deployment", Application.loadedLevelName);

@@ -90,17 +90,20 @@ public class DormTests
     }
 
     [Fact]
-    public void AGiftRaisesTheCharactersFavorAndIsSpent()
+    public void AGiftRaisesTheCharactersFavorUpToItsCapAndIsSpent()
     {
         DormController dorm = EnterDorm();
         Gift cake = GameData.listGift.Find(g => g.info.id == 1);
-        int favor = dorm.listCharacterCurrentFloor[1].gun.favor;
+        Gun handgun = dorm.listCharacterCurrentFloor[0].gun, smg = dorm.listCharacterCurrentFloor[1].gun;
+        // A cake each: the handgun's favor rises by 3; the SMG's is at its cap (100 before an oath) and stays there.
         Harness.Play("call Canvas DormUIController.OpenBoxes 2", "wait 10",
             "call Canvas/BoxPanel/GiftList/ItemPanel/Holder/GiftListLabel(Clone) CommonGiftListLabelController.GiveGunGift",
+            "call Canvas/InteractionArea/LoveItem ShowGunLoveItem.OnClickGiveGift", "wait 30",
             "call Canvas/InteractionArea/LoveItem(Clone) ShowGunLoveItem.OnClickGiveGift", "wait 30");
-        Assert.Equal(favor + 30000, dorm.listCharacterCurrentFloor[1].gun.favor);
-        Assert.Equal(1, cake.num);
-        Assert.Contains("faverText \"" + (favor + 30000) / 10000 + "\"", Harness.Play("show Canvas/InteractionArea/LoveItem(Clone)"));
+        Assert.Equal(50000 + 30000, handgun.favor);
+        Assert.Equal(smg.currentMaxFavor, smg.favor);
+        Assert.Equal(0, cake.num);
+        Assert.Contains("faverText \"100\"", Harness.Play("show Canvas/InteractionArea/LoveItem(Clone)"));
     }
 
     [Fact]
@@ -126,6 +129,16 @@ public class DormTests
         Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
         Assert.Equal(0, GameData.userInfo.blackCardExchange);
         Assert.Contains(GameData.listGift, g => g.info.id == 2 && g.num == 1);
+
+        // Ten draws cost 100 coins: the coins are offered for gems, the hundred are bought and the ten draws go on.
+        owned = GameData.listFurniture.Count + GameData.listGift.Sum(g => g.num);
+        string offer = Harness.Play("click GashaponController(Clone)/Bottom/PrizeDrawTenBtn", "wait 10", "show ConfirmBox(Clone)",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 10",
+            "click MessageBox(Clone)/Frame/Button", "click GashaponController(Clone)/Bottom/PrizeDrawTenBtn", "wait 30",
+            "click furniturePerformanceObj(Clone)/Main Camera/Canvas/Skip", "wait 5", "click GashaponController(Clone)/GashaponRewardController/ConfirmBtn");
+        Assert.Contains("textGoodNameRight \"Purchase tokenx<color=#ffb400>100</color>   \"", offer);
+        Assert.Equal(90, GameData.userInfo.purchaseCoin);
+        Assert.Equal(owned + 10, GameData.listFurniture.Count + GameData.listGift.Sum(g => g.num));
     }
 
     [Fact]

@@ -30,29 +30,43 @@ public class FactoryTests
             "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close", "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close");
     }
 
+    // Shows the gem offer the code makes for what is short, then buys its single pack.
+    static string BuyTheSinglePack()
+    {
+        return Harness.Play("show ConfirmBox(Clone)", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickMallItem True",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 10");
+    }
+
     [Fact]
     public void BuildsACharacterQuickFinishesItAndWhenShortOffersGemsForTheResources()
     {
         OpenFactory();
-        int guns = GameData.listGun.Count;
-        // 30 manpower, ammo and rations, 999 parts: the server stand-in's pick of that sum is the assault rifle.
+        int guns = GameData.listGun.Count, gem = GameData.userInfo.gem;
+        // 30 manpower, ammo and rations, 999 parts: the server stand-in's pick of that sum is the assault rifle. The
+        // quick-build contracts are short (as after five quick builds): they are offered for gems and one is bought.
+        GameData.userInfo.quickDevelop = 0;
         Harness.Play("call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
             "call " + Resource + "OnChangeManClicked -999", "call " + Resource + "OnChangeAmmoClicked -999",
             "call " + Resource + "OnChangeMreClicked -999", "call " + Resource + "OnChangePartsClicked 999",
             "call " + Resource + "OnCommitClicked", "wait 5",
-            "call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
-            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
+            "call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2");
+        Assert.Contains("textGoodNameRight \"Quick buildx<color=#ffb400>10</color>   \"", BuyTheSinglePack());
+        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
         Assert.Contains("textUnitName \"Assault One\"", Harness.Play("show Canvas/GetNewGun(Clone)"));
         Assert.Equal(guns + 1, GameData.listGun.Count);
         Assert.Equal(1001, GameData.userInfo.part);
 
-        // A second build leaves 2 parts: the third is refused and offered the parts for gems.
+        // A second build leaves 2 parts; for the third the contracts are short (as after ten builds): one is bought for
+        // gems, then the build is refused and offered the parts for gems.
         Harness.Play("call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close", "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close",
-            "call " + GunSlot3 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2", "call " + Resource + "OnCommitClicked", "wait 5",
-            "call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2", "call " + Resource + "OnCommitClicked", "wait 2");
+            "call " + GunSlot3 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2", "call " + Resource + "OnCommitClicked", "wait 5");
+        GameData.userInfo.contract = 0;
+        Harness.Play("call " + GunSlot1 + " DevelopUnlockedSlotController.OnClickButton False", "wait 2", "call " + Resource + "OnCommitClicked", "wait 2");
+        Assert.Contains("textGoodNameLeft \"Character contractx<color=#ffb400>1</color>   \"", BuyTheSinglePack());
         Assert.Contains("当前资源不足", Harness.Play("show ConfirmBox(Clone)"));
         Assert.Single(GameData.listDevelopAction);
         Assert.Equal(2, GameData.userInfo.part);
+        Assert.Equal(gem - 50 - 30, GameData.userInfo.gem);
     }
 
     [Fact]
@@ -61,17 +75,20 @@ public class FactoryTests
         OpenFactory();
         string slot = "Canvas/EquipmentDevelopMain/SlotHolder/FactorySlotUnlocked(Clone)";
         int equips = GameData.listEquip.Count;
+        // The equipment contracts are short (as after ten builds): they are offered for gems and one is bought.
+        GameData.userInfo.equipContract = 0;
         Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnEquipmentDevelop", "wait 2",
             "call " + slot + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
             "call " + Resource + "OnChangeManClicked -999", "call " + Resource + "OnChangeAmmoClicked -999",
             "call " + Resource + "OnChangeMreClicked -999", "call " + Resource + "OnChangePartsClicked -999",
             "call " + Resource + "OnCommitClicked", "wait 5");
+        Assert.Contains("textGoodNameLeft \"Equipment contractx<color=#ffb400>1</color>   \"", BuyTheSinglePack());
         Assert.Contains("textRestTime \"00:15:00\"", Harness.Play("show " + slot));
         Harness.Play("call " + slot + " DevelopUnlockedSlotController.OnClickButton False", "wait 2",
             "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5", "call Canvas/GetNewEquip(Clone) GetEquipItem.Close", "wait 2");
         Assert.Contains("textName \"Hollow points\"", Harness.Play("show Canvas/GetNewEquip(Clone)/equipFrame"));
         Assert.Equal(equips + 1, GameData.listEquip.Count);
-        Assert.Equal(9, GameData.userInfo.equipContract);
+        Assert.Equal(0, GameData.userInfo.equipContract);
     }
 
     [Fact]
@@ -119,17 +136,23 @@ public class FactoryTests
     public void FeedingRaisesTheTargetsStatsAndRemovesTheFedCharacter()
     {
         OpenFactory();
+        for (int i = 0; i < 4; i++) BuildCharacter(30);
         Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnFeed", "wait 2", "call Canvas/Feed FeedController.ClickMainItem", "wait 10",
             "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "wait 2", "call Canvas/Feed FeedController.OnClickAdd", "wait 10",
-            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "call " + List + " CommonCharacterListController.OnClickConfirm", "wait 2");
+            "call " + Holder + " CommonCharacterListLabelHolderController.OnClick", "call " + Holder + "#2 CommonCharacterListLabelHolderController.OnClick",
+            "call " + Holder + "#3 CommonCharacterListLabelHolderController.OnClick", "call " + Holder + "#4 CommonCharacterListLabelHolderController.OnClick",
+            "call " + Holder + "#5 CommonCharacterListLabelHolderController.OnClick", "call " + List + " CommonCharacterListController.OnClickConfirm", "wait 2");
         FeedController feed = FeedController.inst;
         var target = feed.mainGunItem.gun;
-        var fed = feed.listSelectedGunItem.Single().gun;
-        int pow = target.additionPow;
+        var fed = feed.listSelectedGunItem.Select(item => item.gun).ToList();
+        int pow = target.additionPow, rate = target.additionRate;
+        // Five characters of level 1 add to rate what the client's preview shows (80 > 81), and nothing to power.
+        Assert.Contains("textFeedRate \"80 > 81\"", Harness.Play("show Canvas/Feed"));
         Harness.Play("call Canvas/Feed FeedController.OnClickConfirm", "wait 2", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 40");
-        Assert.Equal(pow + 1, target.additionPow);
-        Assert.DoesNotContain(fed, GameData.listGun);
-        Assert.Contains("textFeedPow \"" + target.BaseAndAdditionPow + " > ", Harness.Play("show Canvas/Feed"));
+        Assert.Equal(new[] { pow, rate + 1 }, new[] { target.additionPow, target.additionRate });
+        Assert.Equal(5, fed.Count);
+        Assert.DoesNotContain(GameData.listGun, g => fed.Contains(g));
+        Assert.Contains("textFeedRate \"81 > 81\"", Harness.Play("show Canvas/Feed"));
     }
 
     [Fact]

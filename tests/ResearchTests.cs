@@ -66,11 +66,14 @@ public class ResearchTests
         Repair(Slot);
         Harness.Play("click Canvas/Top/Return", "wait 100", "click Home/Main/Left/btnResearch", "wait 100");
         Train();
+        // The repair's manpower and parts, taken by the client, are taken by the server too.
+        int mp = GameData.userInfo.mp, part = GameData.userInfo.part;
         EngineHost.RunGameCode(ConnectionController.ReLogin);
         Harness.Play("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
             "click Login/EnterGame/EnterButton", "wait 150");
         Assert.Equal("Home", Application.loadedLevelName);
         Assert.Equal(2, Assert.Single(GameData.listFixAction).gunId);
+        Assert.Equal(new[] { mp, part }, new[] { GameData.userInfo.mp, GameData.userInfo.part });
         ResearchAction training = Assert.Single(GameData.listResearchAction);
         Assert.Equal(new long[] { 0, 1, 1 }, new long[] { training.slotId, training.gunId, training.skillNum });
         Assert.InRange(training.endTime - GameData.GetCurrentTimeStamp(), 3590, 3600);

@@ -1,4 +1,5 @@
 // Stand-in for the game server's Dorm endpoints (JOBS H1-H5): the furniture list, patting, the layout, recycling, gifts and outfits, the furniture gacha and the black-card exchange.
+using System;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -43,7 +44,7 @@ namespace GameServer
 
         /// <summary>
         /// A pat of a character living in that dorm, once until the next daily reset (can_click 1
-        /// becomes 2): its favor rises by player.json dorm.pet_favor.
+        /// becomes 2): its favor rises by player.json dorm.pet_favor (up to its cap).
         /// </summary>
         private string DormPet(Call call)
         {
@@ -52,8 +53,7 @@ namespace GameServer
             {
                 return Error(2);
             }
-            long favor = Player.Number(DormSeed["pet_favor"]);
-            Player.Add(gun, "favor", favor);
+            long favor = AddFavor(gun, Player.Number(DormSeed["pet_favor"]));
             Player.Set(gun, "can_click", 2);
             return Reply(new JsonObject { ["favor_click"] = favor });
         }
@@ -149,6 +149,17 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>
+        /// Raises a character's favor, at most to the client's Gun.currentMaxFavor (1000000, after
+        /// the oath 2000000); gives the rise.
+        /// </summary>
+        private static long AddFavor(JsonObject gun, long favor)
+        {
+            long before = Player.Number(gun["favor"]);
+            Player.Set(gun, "favor", Math.Min(before + favor, Player.Number(gun["soul_bond"]) == 1 ? 2000000 : 1000000));
+            return Player.Number(gun["favor"]) - before;
+        }
+
         private JsonObject FavorReply(JsonObject gun, long skinAddFavor)
         {
             return new JsonObject
@@ -159,8 +170,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A normal gift: the character's favor rises by the gift's favor; the reply gives the favor
-        /// after it.
+        /// A normal gift: the character's favor rises by the gift's favor (up to its cap); the reply
+        /// gives the favor after it.
         /// </summary>
         private string GiftToGun(Call call)
         {
@@ -169,7 +180,7 @@ namespace GameServer
             {
                 return Error(2);
             }
-            Player.Add(gun, "favor", Player.Number(info["favor"]));
+            AddFavor(gun, Player.Number(info["favor"]));
             return Reply(FavorReply(gun, 0));
         }
 

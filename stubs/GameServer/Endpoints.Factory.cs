@@ -1,6 +1,7 @@
 // Stand-in for the game server's Factory endpoints (JOBS C1-C7): builds of characters and equipment, their logs and bookmarks, retiring, feeding, dummy-linking.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -391,9 +392,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The character (gun_with_user_id) eats the others (food) and capsules (item9_num): each
-        /// eaten character and capsule adds one to its pow, hit, dodge and rate additions. The reply
-        /// is the new additions.
+        /// The character (gun_with_user_id) eats the others (food) and capsules (item9_num), as the
+        /// client's FeedController.FeedValuleCompute reckons it: each eaten character adds s / (s + M/2)
+        /// to a stat, s its base and addition of that stat and M that stat's gun_grow_M (pow, rate,
+        /// hit, dodge); the sum times gun_grow_N, rounded down, and one per capsule is added, at most
+        /// up to the stat's maxAdd (its type's key_add scaled by its ratio). The reply is the new additions.
         /// </summary>
         private string EatGun(Call call)
         {
@@ -405,9 +408,18 @@ namespace GameServer
                 return Error(2);
             }
             JsonObject reply = new JsonObject();
-            foreach (string key in new[] { "pow", "hit", "dodge", "rate" })
+            string[] keys = { "pow", "rate", "hit", "dodge" }, m = player.Config("gun_grow_M").Split(',');
+            for (int i = 0; i < keys.Length; i++)
             {
-                target[key] = Player.Number(target[key]) + food.Count + capsules;
+                string key = keys[i];
+                float sum = 0f;
+                foreach (JsonObject gun in food)
+                {
+                    float s = Attribute(gun, key, key) + Player.Number(gun[key]);
+                    sum += s / (s + float.Parse(m[i], CultureInfo.InvariantCulture) / 2);
+                }
+                long add = (long)Math.Floor(sum * float.Parse(player.Config("gun_grow_N"), CultureInfo.InvariantCulture)) + capsules;
+                target[key] = Player.Number(target[key]) + Math.Min(Attribute(target, key + "_add", key) - Player.Number(target[key]), add);
                 reply[key] = Player.Number(target[key]);
             }
             foreach (JsonObject gun in food)

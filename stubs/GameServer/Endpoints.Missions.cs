@@ -313,6 +313,16 @@ namespace GameServer
         /// </summary>
         private long FullLife(JsonObject gun)
         {
+            return Attribute(gun, "life", "life") * Math.Max(1, Player.Number(gun["number"]));
+        }
+
+        /// <summary>
+        /// A character's attribute (per dummy link) as the client's Gun works it out: its type's
+        /// value of key, grown to its level where the type gives a key_grow, scaled by its gun_info
+        /// ratio_ of ratio, rounded up.
+        /// </summary>
+        private long Attribute(JsonObject gun, string key, string ratio)
+        {
             JsonObject info = player.FindRow("gun_info", "id", Player.Number(gun["gun_id"]));
             JsonArray types = server.CatchData["gun_type_info"].AsArray();
             int type = info == null ? 0 : (int)Player.Number(info["type"]);
@@ -322,8 +332,9 @@ namespace GameServer
             }
             JsonObject basic = types[type - 1].AsObject();
             long level = Math.Max(1, Player.Number(gun["gun_level"]));
-            double grown = (basic["life"].GetValue<double>() + basic["life_grow"].GetValue<double>() * (level - 1)) * Player.Number(info["ratio_life"]) / 100;
-            return (long)Math.Ceiling(grown) * Math.Max(1, Player.Number(gun["number"]));
+            float grow = basic[key + "_grow"] == null ? 0 : (float)basic[key + "_grow"].GetValue<double>();
+            float grown = (float)basic[key].GetValue<double>() + grow * (level - 1);
+            return (long)Math.Ceiling(grown * Player.Number(info["ratio_" + ratio]) / 100f);
         }
 
         #endregion

@@ -10,8 +10,8 @@ namespace GameServer
     /// Repairs live in user "fix_act_info" (fix_slot, gun_with_user_id, start_time) and end with the
     /// gun's "life" dropped, which the client reads as full life; trainings live in
     /// "upgrade_act_info" (its fields as strings, as GameData reads them). Costs come from the
-    /// catchdata's game_config_info, the same tables the client prices with; repair costs depend on
-    /// the gun's max life, which only the client reckons, so they are left to it.
+    /// catchdata's game_config_info, the same tables the client prices with; repair costs on the
+    /// gun's missing life and rank (gun_info, gun_type_info).
     /// </summary>
     public partial class Endpoints
     {
@@ -36,26 +36,38 @@ namespace GameServer
         #region Repair
 
         /// <summary>
-        /// fix_guns maps gun ids to free slots. A quick repair uses one quick-repair contract (item
-        /// 4) per gun and restores life at once; otherwise each gun takes its slot from now on.
+        /// fix_guns maps gun ids to free slots. Each gun costs what the client's Gun.GetFixInformation
+        /// charges: rank / 10 manpower and rank / 30 parts per missing life point, rounded up. A
+        /// quick repair also uses one quick-repair contract (item 4) per gun and restores life at
+        /// once; otherwise each gun takes its slot from now on.
         /// </summary>
         private string FixGun(Call call)
         {
             JsonObject guns = call.Data["fix_guns"] as JsonObject;
             bool quick = Number(call, "if_quick") == 1;
             JsonArray fixes = player.List("fix_act_info");
-            if (guns == null || guns.Count == 0 || (quick && player.ItemCount(4) < guns.Count))
+            long mp = 0, part = 0;
+            if (guns == null || guns.Count == 0)
             {
                 return Error(2);
             }
             foreach (var pair in guns)
             {
                 long slot = Player.Number(pair.Value);
-                if (player.Owned("gun_with_user_info", long.Parse(pair.Key)) == null || Player.Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
+                JsonObject gun = player.Owned("gun_with_user_info", long.Parse(pair.Key));
+                if (gun == null || Player.Find(fixes, "gun_with_user_id", long.Parse(pair.Key)) != null
                     || (!quick && (Player.Find(fixes, "fix_slot", slot) != null || slot < 1 || slot > Player.Number(player.UserInfo["max_fix_slot"]))))
                 {
                     return Error(2);
                 }
+                long lost = gun.ContainsKey("life") ? Math.Max(0, FullLife(gun) - Player.Number(gun["life"])) : 0;
+                long rank = Player.Number(player.FindRow("gun_info", "id", Player.Number(gun["gun_id"]))["rank"]);
+                mp += (long)Math.Ceiling(lost * rank / 10f);
+                part += (long)Math.Ceiling(lost * rank / 30f);
+            }
+            if (!player.Spend(new Dictionary<string, long> { ["mp"] = mp, ["part"] = part }, quick ? 4 : 0, guns.Count))
+            {
+                return Error(2);
             }
             foreach (var pair in guns)
             {
@@ -63,7 +75,6 @@ namespace GameServer
                 if (quick)
                 {
                     player.Owned("gun_with_user_info", gunId).Remove("life");
-                    player.AddItem(4, -1);
                 }
                 else
                 {
