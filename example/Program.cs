@@ -89,12 +89,14 @@ public static class Program
         }
     }
 
-    // A drag of the object to the screen point (X, Y) in pixels: begin, one move, the drop on TARGET (a path), end.
+    // A drag of the object to the screen point (X, Y) in pixels, where the pointer moves: begin, one move, the drop on TARGET
+    // (a path), end.
     static void Drag(GameObject go, string point)
     {
         string[] xy = point.Split(' ');
         GameObject target = xy.Length > 2 ? Find(xy[2]) : null;
         Vector2 to = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+        Input.mousePosition = to;
         PointerEventData e = new PointerEventData(EventSystem.current) { position = to, dragging = true, pointerDrag = go };
         e.pointerCurrentRaycast = new RaycastResult { screenPosition = to };
         foreach (Component c in go.GetComponents<Component>()) if (c is IBeginDragHandler begin) begin.OnBeginDrag(e);

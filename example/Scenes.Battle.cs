@@ -79,7 +79,14 @@ public static partial class Scenes
     static void Scene_Battle()
     {
         Canvas();
+        // The camera's rig, which the battle moves with the army; its view angle above and behind it, tilted down onto the
+        // field, holds the camera.
+        GameObject rig = new GameObject("CameraPosition");
+        GameObject viewAngle = MapAndBattle.Child(rig, "ViewAngle");
+        viewAngle.transform.localPosition = new Vector3(0f, 10f, -14f);
+        viewAngle.transform.localEulerAngles = new Vector3(40f, 0f, 0f);
         GameObject camera = Camera();
+        camera.transform.SetParent(viewAngle.transform, false);
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         Root("BattleFrameManager", typeof(BattleFrameManager));
@@ -153,12 +160,31 @@ public static partial class Scenes
 
         GameObject cutIn = new GameObject("SkillPerformance");
         BattleSkillPerformanceController skillPerformance = cutIn.AddComponent<BattleSkillPerformanceController>();
-        skillPerformance.transformCamera = camera.transform;
+        skillPerformance.transformCamera = rig.transform;
         skillPerformance.animator = Child(cutIn, "Animator").AddComponent<Animator>();
         skillPerformance.picHolder = Child(cutIn, "Pic").transform;
         skillPerformance.textGunCode = Child(cutIn, "GunCode").AddComponent<Text>();
         skillPerformance.textSkillName = Child(cutIn, "SkillName").AddComponent<Text>();
         skillPerformance.textGunType = Child(cutIn, "GunType").AddComponent<Text>();
+
+        // The pointer's area (a plain object: it holds the characters the player picks): a press on a character's cell of the
+        // grid (the 3 x 3 cells on the ground where the army stands, moving with it) and a drag move the character to another
+        // cell; the marks of the picked and the target cell show while it is dragged.
+        BattleInteractionController interaction = new GameObject("InteractionArea").AddComponent<BattleInteractionController>();
+        GameObject grid = MapAndBattle.Child(battle.friendlyArea.gameObject, "InteractionGrid");
+        BoxCollider gridCollider = grid.AddComponent<BoxCollider>();
+        gridCollider.center = new Vector3(-3.75f, 0f, -1.75f);
+        gridCollider.size = new Vector3(7.5f, 0f, 10.9f);
+        interaction.animatorGrid = grid.AddComponent<Animator>();
+        interaction.selectedFeedback = MapAndBattle.Child(battle.friendlyArea.gameObject, "SelectedFeedback").transform;
+        interaction.targetFeedback = MapAndBattle.Child(battle.friendlyArea.gameObject, "TargetFeedback").transform;
+        interaction.selectedFeedback.gameObject.SetActive(false);
+        interaction.targetFeedback.gameObject.SetActive(false);
+        interaction.transformCameraPosition = rig.transform;
+        interaction.transformViewAngle = viewAngle.transform;
+        interaction.floatingStatusController = floatingStatus;
+        interaction.friendlyTeamData = battle.friendlyTeamHolder;
+        interaction.enemyTeamData = battle.enemyTeamHolder;
     }
 
     // The map's prefabs (spots, teams and their floating panels) and the battle's (characters, life bar, damage text,

@@ -7,9 +7,10 @@ public static partial class Scenes
 {
     static void Scene_Dorm()
     {
-        // The camera on its rig, which DormInteractionController moves over the room.
+        // The camera on its rig, which DormInteractionController moves over the room, tilted down onto the room's middle.
         GameObject rig = new GameObject("CameraRig");
         rig.transform.position = new Vector3(0f, 9.7f, -28f);
+        rig.transform.eulerAngles = new Vector3(16f, 0f, 0f);
         GameObject camera = Camera();
         camera.transform.SetParent(rig.transform, false);
         camera.AddComponent<DormCamera>();
@@ -39,6 +40,8 @@ public static partial class Scenes
         room.matPrefabFloorBG = new Material(Shader.Find("Unlit/Texture"));
         room.matPrefabWallBG = new Material(Shader.Find("Unlit/Texture"));
         GameObject dorm = room.gameObject;
+        // The room (10 x 10 units) lies before the camera, centred on it.
+        Part(dorm, "Boards").transform.position = new Vector3(-5f, 0f, 0f);
         room.highlightPrefab = Prefab<DormBoardHighlightGrid>("DormBoardHighlightGrid");
         Board(dorm, "Boards/MainBoard", 10f, 10f, DormFurnitureBoardController.BoardAxis.X_Z);
         Board(dorm, "Boards/WallBoard", 10f, 4f, DormFurnitureBoardController.BoardAxis.X_Y);

@@ -84,10 +84,14 @@ public class BattleTests
     }
 
     [Fact]
-    public void ASkillIsCastByHandTheBattlePausesAndTheEchelonWithdrawsLosingTheSpot()
+    public void ACharacterIsDraggedToAnotherCellASkillIsCastByHandTheBattlePausesAndTheEchelonWithdrawsLosingTheSpot()
     {
         EnterBattle();
-        BattleCharacterController handgun = Fighter("Handgun1");
+        BattleFriendlyCharacterController handgun = (BattleFriendlyCharacterController)Fighter("Handgun1");
+        // The pointer drags the handgun from its cell (1, 1) of the grid onto the free cell (2, 2), where it goes and stands.
+        Harness.Play("mouse down 0 InteractionArea 738 553", "drag InteractionArea 897 668", "mouse up 0 InteractionArea 897 668");
+        Assert.True(handgun.pos == new GridPos(2, 2));
+        Assert.True(Harness.RunUntil(() => handgun.transform.localPosition == BattleData.GetPositionFromGrid(handgun.pos), 60));
         Assert.True(Harness.RunUntil(() => handgun.status == CharacterStatus.fighting, 600));
 
         // The skill button queues the skill (Focus fire: firepower up for a while); the character casts it on its next attack

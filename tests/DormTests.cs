@@ -44,15 +44,18 @@ public class DormTests
     {
         DormController dorm = EnterDorm();
         string label = "Canvas/BoxPanel/FurnitureList/ItemPanel/Holder/FurnitureListLabel(Clone)";
+        // The pointer picks the chair put on cell (0, 0) and drops it on cell (3, 4).
+        string[] move = { "mouse down 0 Canvas/InteractionArea 204 419", "drag Canvas/InteractionArea 733 485", "mouse up 0 Canvas/InteractionArea 733 485" };
         Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
             "call " + label + " CommonFurnitureListLabelController.PutInHouse");
-        DormFurnitureController chair = dorm.listFurnitureControllerCurrentFloor.Last();
-        Drag(chair, new BoardVector(3, 4));
+        long chair = dorm.listFurnitureControllerCurrentFloor.Last().furniture.id;
+        Harness.Play(move);
         Harness.Play("call Canvas DormUIController.Save", "wait 30");
         Assert.Equal(DormMode.Home, dorm.currentMode);
-        EngineHost.RunGameCode(DormController.RequestDormList);
-        Harness.Play("wait 30");
-        Furniture saved = GameData.listFurniture.Find(f => f.id == chair.furniture.id);
+        // Back in the dorm, the room is read from the server again.
+        Harness.Play("click Canvas/Home/ReturnButton", "wait 60", "click Home/Main/Right/btnDorm", "wait 60");
+        dorm = DormController.instance;
+        Furniture saved = GameData.listFurniture.Find(f => f.id == chair);
         Assert.Equal(1, saved.level);
         Assert.Equal(new BoardVector(3, 4), saved.pos);
 
@@ -60,33 +63,23 @@ public class DormTests
         Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
             "call " + label + " CommonFurnitureListLabelController.PutInHouse");
         DormFurnitureController second = dorm.listFurnitureControllerCurrentFloor.Last();
-        Drag(second, new BoardVector(3, 4));
+        Harness.Play(move);
         Assert.False(second.PosAvilible);
         Assert.Contains("当前有家具的摆放位置重", Harness.Play("call Canvas DormUIController.Save", "wait 30", "show MessageBox(Clone)"));
         Assert.Equal(DormMode.Edit, dorm.currentMode);
 
-        // The second goes back to the warehouse, then is traded for its gift.
-        EngineHost.RunGameCode(() => ((IDormDraggable)second).OnClick());
-        EngineHost.RunGameCode(DormFuRecycle.instance.Recycle);
-        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "call Canvas DormUIController.Save", "wait 30");
+        // A tap on the two chairs picks the first (of hits at one distance, the first in the scene), which alone goes back to
+        // the warehouse; then one is traded for its gift.
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "mouse down 0 Canvas/InteractionArea 736 597", "mouse up 0 Canvas/InteractionArea 736 597",
+            "call FuRecycle DormFuRecycle.Recycle", "wait 10", "call Canvas DormUIController.Save", "wait 30");
         Assert.Equal(DormMode.Home, dorm.currentMode);
+        Assert.Equal(new[] { 3L, second.furniture.id }, dorm.listFurnitureControllerCurrentFloor.Select(f => f.furniture.id).OrderBy(id => id));
         int cakes = GameData.listGift.Find(g => g.info.id == 1).num;
         Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
             "call " + label + " CommonFurnitureListLabelController.SellFu", "click Canvas/ShowSellFuInfo(Clone)/Windows/Sell",
             "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
         Assert.Equal(cakes + 1, GameData.listGift.Find(g => g.info.id == 1).num);
         Assert.Equal(4, GameData.listFurniture.Count);
-    }
-
-    // What DormInteractionController does for a drag that ends on a cell.
-    static void Drag(IDormDraggable piece, BoardVector cell)
-    {
-        EngineHost.RunGameCode(() =>
-        {
-            piece.OnDragBegin(cell);
-            piece.OnDragging(cell);
-            piece.OnDragEnd(cell);
-        });
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.BoxCollider (Unity engine): a box shape's centre and size; physics is no-op.
+// Stand-in for UnityEngine.BoxCollider (Unity engine): a box shape's centre and size, which raycasts hit (Physics).
 namespace UnityEngine
 {
     public class BoxCollider : Collider

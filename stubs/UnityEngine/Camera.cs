@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera (Unity engine): a plain component; screen/world conversions are plain orthographic maths.
+// Stand-in for UnityEngine.Camera (Unity engine): a plain component; screen/world points are plain orthographic maths, its ray
+// a perspective one through its position, rotation and field of view.
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -37,9 +38,12 @@ namespace UnityEngine
             return new Vector3(o.x + (vx - 0.5f) * 2f * orthographicSize * Aspect, o.y + (vy - 0.5f) * 2f * orthographicSize, o.z + position.z);
         }
 
+        // The ray from the camera's position through the screen point, as its rotation and field of view (vertical) aim it.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), Vector3.forward);
+            float tan = (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+            Vector3 through = new Vector3((2f * position.x / Screen.width - 1f) * tan * Aspect, (2f * position.y / Screen.height - 1f) * tan, 1f);
+            return new Ray(Origin, (transform == null ? Quaternion.identity : transform.rotation) * through);
         }
     }
 }

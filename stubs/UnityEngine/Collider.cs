@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider (Unity engine): a physics shape; physics is no-op.
+// Stand-in for UnityEngine.Collider (Unity engine): a physics shape; raycasts hit the enabled ones of active objects (Physics).
 namespace UnityEngine
 {
     public class Collider : Component

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MeshCollider (Unity engine): a mesh shape; physics is no-op.
+// Stand-in for UnityEngine.MeshCollider (Unity engine): a mesh shape; no mesh is kept, so raycasts pass through it.
 namespace UnityEngine
 {
     public class MeshCollider : Collider

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RaycastHit (Unity engine): what a ray hit; physics is no-op, so raycasts leave it empty.
+// Stand-in for UnityEngine.RaycastHit (Unity engine): what a ray hit: the collider and the point (Physics).
 namespace UnityEngine
 {
     public struct RaycastHit

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Texture2D (Unity engine): a blank image of a given size (missing art).
+// Stand-in for UnityEngine.Texture2D (Unity engine): a blank, opaque image of a given size (missing art).
 namespace UnityEngine
 {
     public class Texture2D : Texture
@@ -6,6 +6,6 @@ namespace UnityEngine
         internal Texture2D() { }
         internal Texture2D(int width, int height) { w = width; h = height; }
 
-        public Color GetPixel(int x, int y) { return new Color(0f, 0f, 0f, 0f); }
+        public Color GetPixel(int x, int y) { return Color.white; }
     }
 }
