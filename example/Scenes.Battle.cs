@@ -26,8 +26,9 @@ public static partial class Scenes
         // The map's script and the options beside a spot hold the spots and teams the player picks: plain objects (a
         // placeholder would make stand-ins for those references), with the parts they use.
         GameObject deploymentObject = new GameObject("Deployment");
-        DeploymentController deployment = deploymentObject.AddComponent<DeploymentController>();
+        // The story trigger first: it takes the mission's end before the map's settlement does.
         deploymentObject.AddComponent<AVGTrigger>();
+        DeploymentController deployment = deploymentObject.AddComponent<DeploymentController>();
         deployment.transfromSpots = MapAndBattle.Child(map, "Spots").transform;
         deployment.transformFriendly = MapAndBattle.Child(map, "Friendly").transform;
         deployment.transformEnemy = MapAndBattle.Child(map, "Enemy").transform;

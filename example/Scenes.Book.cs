@@ -37,9 +37,10 @@ public static partial class Scenes
         setting.sliderBGM.onValueChanged.AddListener(v => setting.OnBGMVolumeChanged());
         setting.sliderSE.onValueChanged.AddListener(v => setting.OnSoundVolumeChanged());
         setting.sliderVoice.onValueChanged.AddListener(v => setting.OnVoiceVolumeChanged());
-        BookPair(root, "goMusicMain/BGM", out setting.goBGMOpen, out setting.goBGMClose, setting.OnClickBGM);
-        BookPair(root, "goMusicMain/SE", out setting.goSEOpen, out setting.goSEClose, setting.OnClickSE);
-        BookPair(root, "goMusicMain/Voice", out setting.goVoiceOpen, out setting.goVoiceClose, setting.OnClickVoice);
+        // The shown side of a sound's pair (Open while on) switches it: Open turns it off, Close on.
+        BookPair(root, "goMusicMain/BGM", out setting.goBGMOpen, out setting.goBGMClose, on => setting.OnClickBGM(!on));
+        BookPair(root, "goMusicMain/SE", out setting.goSEOpen, out setting.goSEClose, on => setting.OnClickSE(!on));
+        BookPair(root, "goMusicMain/Voice", out setting.goVoiceOpen, out setting.goVoiceClose, on => setting.OnClickVoice(!on));
         // The game page: the battle options, each an on/off pair.
         BookPair(root, "goGameMain/Switchs/Items/BulletTime", out setting.goBulletTimeOpen, out setting.goBulletTimeClose, setting.OnClickBulletTime);
         BookPair(root, "goGameMain/Switchs/Items/SkillPerformance", out setting.goSkillPerformanceOpen, out setting.goSkillPerformanceClose, setting.OnClickPerformance);

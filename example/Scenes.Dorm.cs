@@ -16,7 +16,7 @@ public static partial class Scenes
 
         // The canvas renders in front of the camera.
         GameObject canvas = Canvas();
-        canvas.transform.position = new Vector3(0f, 9.7f, -27f);
+        canvas.transform.position = InFrontOfCamera;
         DormUIController ui = canvas.AddComponent<DormUIController>();
         ui.FuSprites = new Sprite[2];
         ui.GiftSprites = new Sprite[2];
@@ -49,6 +49,9 @@ public static partial class Scenes
         LabelList(Part(canvas, "BoxPanel/GiftList/ItemPanel"), "UGUIPrefabs/Common/GiftListLabel");
     }
 
+    // Where the dorm's canvases render: in front of the camera on its rig.
+    static readonly Vector3 InFrontOfCamera = new Vector3(0f, 9.7f, -27f);
+
     // The prefabs the dorm opens: the room's cell highlight and furniture templates, whose scripts the code fills; the
     // prize list window and its rows' holders, which start without a label; the labels with their saved arrays (their
     // rank sprites).
@@ -59,9 +62,45 @@ public static partial class Scenes
         {
             EngineHost.RegisterPrefab(name, go => EngineHost.KeepEmpty(go.AddComponent<DormFurnitureController>()));
         }
-        EngineHost.RegisterPrefab("CommonPrizeListController", go => EngineHost.KeepEmpty(go.AddComponent<CommonPrizeListController>()));
+        // The prize list renders in front of the camera; its scroll view brings its grid back into view and has each row
+        // check its place as it moves.
+        EngineHost.RegisterPrefab("CommonPrizeListController", go =>
+        {
+            CommonPrizeListController list = go.AddComponent<CommonPrizeListController>();
+            EngineHost.KeepEmpty(list);
+            go.transform.position = InFrontOfCamera;
+            ScrollRect scroll = Part(go, "GoodListRoot").AddComponent<ScrollRect>();
+            scroll.content = (RectTransform)Part(go, "GoodListRoot/Grid").transform;
+            scroll.onValueChanged.AddPersistentListener(list, "OnListMove");
+        });
+        // A prize's window: two effect lines of a width, the second hidden until the first is full; the prize pool's window
+        // with the parts it finds by name (the title and item templates it copies into its group).
+        EngineHost.RegisterPrefab("GashaponRewardInfo", go =>
+        {
+            GashaponRewardInfo info = go.AddComponent<GashaponRewardInfo>();
+            info.suitEffectText = new Text[2];
+            for (int i = 0; i < 2; i++)
+            {
+                info.suitEffectText[i] = Part(go, "suitEffectText" + i).AddComponent<Text>();
+                info.suitEffectText[i].rectTransform.sizeDelta = new Vector2(400f, 30f);
+            }
+            info.suitEffectText[1].gameObject.SetActive(false);
+        });
+        EngineHost.RegisterPrefab("GashaponRewardPool", go =>
+        {
+            go.AddComponent<GashaponRewardPoolController>();
+            foreach (string part in new[] { "CloseBtn", "TitleBar", "SubItemCell", "RewardGroup" }) Part(go, part);
+        });
         EngineHost.RegisterPrefab("UGUIPrefabs/Common/GashaPrizeListLabelHolder", go => EngineHost.KeepEmpty(go.AddComponent<CommonPrizeListLabelHolderController>()));
-        EngineHost.RegisterPrefab("UGUIPrefabs/Common/FurnitureListLabel", go => go.AddComponent<CommonFurnitureListLabelController>().RanSprites = new Sprite[4]);
+        // A furniture label's tap shows the piece or the prize; a prize row's exchange buttons exchange it.
+        EngineHost.RegisterPrefab("UGUIPrefabs/Common/FurnitureListLabel", go =>
+        {
+            CommonFurnitureListLabelController label = go.AddComponent<CommonFurnitureListLabelController>();
+            label.RanSprites = new Sprite[4];
+            go.GetComponent<Button>().onClick.AddPersistentListener(label, "ShowInfo");
+            Part<Button>(go, "Exchange").onClick.AddPersistentListener(label, "OnShowExchange");
+            Part<Button>(go, "BlackCardExchange").onClick.AddPersistentListener(label, "OnShowExchange");
+        });
         EngineHost.RegisterPrefab("UGUIPrefabs/Common/GiftListLabel", go => go.AddComponent<CommonGiftListLabelController>().RanSprites = new Sprite[4]);
         EngineHost.RegisterPrefab("UGUIPrefabs/Common/ShowSellFuInfo", go => go.AddComponent<ShowSellFuInfo>().rankSprite = new Sprite[4]);
     }

@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         GameObject canvas = Canvas();
         FactoryController factory = (FactoryController)Root("Factory", typeof(FactoryController));
-        Child<FactoryTopController>(canvas, "Top");
+        ResourceCounters(Child<FactoryTopController>(canvas, "Top"));
 
         DevelopController develop = Child<DevelopController>(canvas, "GunDevelopMain");
         develop.slotHolder = Child(develop.gameObject, "SlotHolder").transform;

@@ -1,5 +1,5 @@
-// The scenes Mail and Home as the editor would have saved them (Home: the parts the events panel needs), and the
-// achievements' list prefab.
+// The scenes Mail and Home as the editor would have saved them (Home: the parts the events panel, the echelons' list and
+// the banners need), and the achievements' list prefab.
 using UnityEngine;
 
 public static partial class Scenes
@@ -26,7 +26,14 @@ public static partial class Scenes
     static void Scene_Home()
     {
         Canvas();
-        Root("Home", typeof(HomeController));
+        GameObject home = Root("Home", typeof(HomeController)).gameObject;
+        // The echelons' list the arrow slides in (its TweenPosition moves the list itself) and the banners.
+        HomeTeamListController teamList = Part<HomeTeamListController>(home, "Static/TeamList");
+        teamList.tweenPosition = teamList.GetComponent<TweenPosition>();
+        teamList.tweenPosition.transObject = teamList.transform;
+        // Its banner's template and web window wait hidden.
+        GameObject bar = Part<HomeEventBarController>(home, "Static/EventBar").gameObject;
+        foreach (string part in new[] { "itemBanner", "gobjWeb" }) Part(bar, part).SetActive(false);
         HomeEventController events = (HomeEventController)Root("HomeEvent", typeof(HomeEventController));
         events.canvas = events.gameObject;
         GameObject panel = Part(events.gameObject, "Event");

@@ -11,6 +11,9 @@ public static partial class Scenes
     static void Scene_MissionSelection()
     {
         Canvas();
+        // The camera a dragged tile of the simulator team's grid follows, and that grid's screen.
+        Camera();
+        TileSettingPrefab();
         MissionSelectionController ms = (MissionSelectionController)Root("MissionSelection", typeof(MissionSelectionController));
         GameObject root = ms.gameObject;
         Part<MissionSelectionTopController>(root, "Top");

@@ -10,14 +10,18 @@ public static partial class Scenes
         Camera();
         Root("MelvofenAndroidUserCenter", typeof(MelvofenAndroidUserCenter));
         GameObject mall = Root("Mall", typeof(MallController)).gameObject;
-        MallTopController top = Child<MallTopController>(mall, "Top");
-        // Each resource's change counter of its own.
+        ResourceCounters(Child<MallTopController>(mall, "Top"));
+        Child<MallKalinaFavorController>(mall, "KalinaFavor");
+        Child<KalinaController>(mall, "Kalina");
+    }
+
+    // A top bar's change counters: each resource's of its own.
+    static void ResourceCounters(CommonTopController top)
+    {
         top.exMp = Child<CommonResourceExchangeController>(top.gameObject, "exMp");
         top.exAmmo = Child<CommonResourceExchangeController>(top.gameObject, "exAmmo");
         top.exMre = Child<CommonResourceExchangeController>(top.gameObject, "exMre");
         top.exPart = Child<CommonResourceExchangeController>(top.gameObject, "exPart");
-        Child<MallKalinaFavorController>(mall, "KalinaFavor");
-        Child<KalinaController>(mall, "Kalina");
     }
 
     // A good of the shop: its sold-out mark is hidden until the code shows it.

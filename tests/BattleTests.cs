@@ -44,6 +44,9 @@ public class BattleTests
     public void AnEchelonDeploysMovesWinsItsBattleTakesTheHeadquartersAndWinsTheMission()
     {
         Harness.SignIn();
+        // The stories replay (Setting's option): the won mission's story plays before its settlement.
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Bottom/BottomButton/P2/btnSetting", "wait 60",
+            "click Setting/goGameMain/Switchs/Items/Replay/Open", "click Setting/Top/Return", "wait 60");
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90");
         Assert.Equal(1, Spot(101).friendlyTeamId);
@@ -75,6 +78,9 @@ public class BattleTests
         // The echelon takes the enemy headquarters at the end of the turn: the mission is won.
         Harness.Play("click Canvas/UI/Bottom/EndTurnButton", "wait 200");
         Assert.Equal(Belong.friendly, Spot(102).belong);
+        Assert.Null(GameObject.Find("UICombatSettlement(Clone)"));
+        Assert.Contains("The sortie is over.", Harness.Play("show Canvas/NewAVG(Clone)"));
+        Harness.Play("click Canvas/NewAVG(Clone)", "wait 150");
         Assert.Equal("First sortie", Harness.Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextMissonName"));
         Assert.Equal("1", Harness.Text("Canvas/UICombatSettlement(Clone)/InfoBox/TextBattleDestoryNum"));
         Assert.Equal(Rank.A, GameData.missionResult.rank);

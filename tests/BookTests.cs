@@ -50,17 +50,19 @@ public class BookTests
     }
 
     [Fact]
-    public void SettingsKeepTheSoundVolumeAndABattleOptionAfterARestart()
+    public void SettingsKeepTheSoundSwitchesVolumeAndABattleOptionAfterARestart()
     {
         Harness.SignIn();
         try
         {
+            // Each sound switched off, the voice on again.
             Harness.Play(Home, "click Home/Bottom/BottomButton/P2/btnSetting", "wait 60",
+                "click Setting/goMusicMain/BGM/Open", "click Setting/goMusicMain/SE/Open", "click Setting/goMusicMain/Voice/Open", "click Setting/goMusicMain/Voice/Close",
                 "call Setting/goMusicMain/sliderSE Slider.set_value 0.25", "click Setting/goGameMain/Switchs/Items/BulletTime/Close",
                 "click Setting/Top/Return", "wait 60");
             // A new process: the settings' defaults, the engine started again on the same data folder.
             ConfigData.EffectValue = 0.5;
-            ConfigData.bulletTime = true;
+            ConfigData.bulletTime = ConfigData.playBGM = ConfigData.playEffect = ConfigData.playVoice = true;
             EngineHost.Reset();
             Scenes.Register();
             EngineHost.LoadScene("HotUpdate");
@@ -68,11 +70,13 @@ public class BookTests
                 "click Home/Bottom/BottomButton/P2/btnSetting", "wait 60", "show Setting/goMusicMain");
             Assert.Contains("sliderSE [0.25]", sound);
             Assert.False(ConfigData.bulletTime);
+            Assert.False(ConfigData.playBGM || ConfigData.playEffect);
+            Assert.True(ConfigData.playVoice);
         }
         finally
         {
             ConfigData.EffectValue = 0.5;
-            ConfigData.bulletTime = true;
+            ConfigData.bulletTime = ConfigData.playBGM = ConfigData.playEffect = ConfigData.playVoice = true;
         }
     }
 

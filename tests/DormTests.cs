@@ -7,6 +7,8 @@ using Xunit;
 // H: the Dorm, from Home.
 public class DormTests
 {
+    const string Rows = "CommonPrizeListController(Clone)/GoodListRoot/Grid/GashaPrizeListLabelHolder(Clone)";
+
     static DormController EnterDorm()
     {
         Harness.SignIn();
@@ -114,18 +116,22 @@ public class DormTests
         Assert.Equal(1, GameData.userInfo.exchangeCoin);
         Assert.Equal(owned + 1, GameData.listFurniture.Count + GameData.listGift.Sum(g => g.num));
 
-        // The exchange buttons of the prize rows.
+        // The exchange list's chair row (after the cake) is exchanged with its button.
         int furniture = GameData.listFurniture.Count;
-        EngineHost.RunGameCode(() => GashaponController.Instance.RequestExchange(GameData.listGashaPrizeInfo.Find(p => p.id == 1)));
-        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Harness.Play("click GashaponController(Clone)/Bottom/PrizeExchangeBtn", "wait 30", "click " + Rows + "#2/FurnitureListLabel(Clone)/Exchange", "wait 5",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Contains(Data.GetLang(LanguageConfig.ELANS_TYPE_GASHAPON.兑换成功_20), Harness.Play("show MessageBox(Clone)/text"));
         Assert.Equal(0, GameData.userInfo.exchangeCoin);
         Assert.Equal(furniture + 1, GameData.listFurniture.Count);
         Assert.NotEqual(0, GameData.listFurniture.Last().id);
 
-        EngineHost.RunGameCode(() => GashaponController.Instance.RequestBlackCardExchange(GameData.listBlackCardPrizeInfo.Find(p => p.id == 3)));
-        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        // The black card list's outfit, from its row's window; then the prize pool's window.
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "click CommonPrizeListController(Clone)/Top/ButtonCancel", "click GashaponController(Clone)/Bottom/SkinExchangeBtn",
+            "wait 30", "click " + Rows + "/FurnitureListLabel(Clone)", "wait 10", "click GashaponRewardInfo(Clone)/blackExchangeBtn", "wait 5",
+            "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
         Assert.Equal(0, GameData.userInfo.blackCardExchange);
         Assert.Contains(GameData.listGift, g => g.info.id == 2 && g.num == 1);
+        Assert.Contains("Theme \"Plain set\"", Harness.Play("click GashaponController(Clone)/MainCotentRoot/PrizePoolPrivewBtn", "wait 30", "show GashaponRewardPool(Clone)"));
     }
 
     [Fact]

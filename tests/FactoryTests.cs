@@ -45,6 +45,10 @@ public class FactoryTests
         Assert.Contains("textUnitName \"Assault One\"", Harness.Play("show Canvas/GetNewGun(Clone)"));
         Assert.Equal(guns + 1, GameData.listGun.Count);
         Assert.Equal(1001, GameData.userInfo.part);
+        // The top bar counts each resource's change.
+        string top = Harness.Play("show Canvas/Top");
+        Assert.Contains("exMp \"-30\"", top);
+        Assert.Contains("exPart \"-999\"", top);
 
         // A second build leaves 2 parts: the third is refused and offered the parts for gems.
         Harness.Play("call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close", "call Canvas/GetNewGun(Clone) CommonGetNewGunController.Close",

@@ -45,9 +45,11 @@ public static class Harness
         // A top bar of the last test's scene (Reset sends it no OnDestroy) leaves the resource event.
         CommonTopController.RefershResourceEvent = null;
         // What the last test left that a fresh program starts without: its tutorial battle's id (which keeps any other
-        // simulator of the scene Battle away) and the mission it chose (which a battle reads its echelon by).
+        // simulator of the scene Battle away), the mission it chose (which a battle reads its echelon by) and the stories'
+        // replay setting.
         BattleSimulatorController.tutorialBattleId = -1000;
         GameData.currentSelectedMissionInfo = null;
+        ConfigData.playReplay = false;
         // The last test's scene is unloaded first, as the engine unloads it (Reset drops its objects without their OnDestroy,
         // which would leave the map's and battle's static event listeners behind).
         EngineHost.LoadScene(string.Empty);

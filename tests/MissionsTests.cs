@@ -10,14 +10,14 @@ public class MissionsTests
     const string Detail = "MissionSelection/MissionInfo/UI/Main/";
 
     // Signed in, from Home's combat button to the mission selection.
-    static void Enter()
+    internal static void Enter()
     {
         Harness.SignIn();
         Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "click Home/Main/Left/btnCombat", "wait 60");
     }
 
     // Runs frames while real time passes (the game's clock is the wall clock) until the condition holds.
-    static void Until(Func<bool> condition)
+    internal static void Until(Func<bool> condition)
     {
         for (DateTime end = DateTime.Now.AddSeconds(15); !condition() && DateTime.Now < end; Thread.Sleep(200)) Harness.Play("wait 15");
         Assert.True(condition());
@@ -126,8 +126,12 @@ public class MissionsTests
             "call UICoinBattleSetting(Clone) UICoinBattleSetting.OpenSettingView", "wait 30",
             "call UISimulatorFormation(Clone)/Labels/Label1/Character FormationSimulatorCharacterLabelController.OnClickCharacterLabel", "wait 30",
             "call UISimulatorFormation(Clone)/CharacterList(Clone) CommonCharacterListController.OnListMove", "wait 30");
-        Harness.Play("call " + Harness.CharacterHolder("UISimulatorFormation(Clone)/CharacterList(Clone)", 1) + " CommonCharacterListLabelHolderController.OnClick", "wait 30",
-            "click UISimulatorFormation(Clone)/Top/Return", "wait 30");
+        Harness.Play("call " + Harness.CharacterHolder("UISimulatorFormation(Clone)/CharacterList(Clone)", 1) + " CommonCharacterListLabelHolderController.OnClick", "wait 30");
+        // On the team's grid the character's tile is dragged to the far corner, cell 19 of the battle's grid.
+        string sent = Harness.Logged("call UISimulatorFormation(Clone) UISimulatorFormation.OnClickEditTile", "wait 5",
+            "drag TileSetting(Clone)/tileHolder/0,0 960 540 TileSetting(Clone)/tileHolder/2,2", "wait 2", "call TileSetting(Clone) FormationSettingController.OnClickOK", "wait 10");
+        Assert.Contains("{\"gun_with_user_id\":\"1\",\"position\":19}", sent);
+        Harness.Play("click UISimulatorFormation(Clone)/Top/Return", "wait 30");
         Assert.Contains("Handgun1_small", Harness.Play("show UICoinBattleSetting(Clone)/teamRoot"));
 
         Harness.Play("call UICoinBattleSetting(Clone) UICoinBattleSetting.EnterBattle", "wait 10", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");

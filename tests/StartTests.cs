@@ -32,11 +32,25 @@ public class StartTests
     }
 
     [Fact]
-    public void HomeFetchesTheMailsAndCollectsTheAchievementMail()
+    public void HomeFetchesTheMailsAndBannersAndCollectsTheAchievementMail()
     {
         Harness.SignIn();
         Assert.NotEmpty(GameData.listMail);
         Assert.Contains("First login", Harness.Play("show MessageBox(Clone)"));
+        Assert.Contains("itemBanner(Clone)", Harness.Play("show Home/Static/EventBar/transBannerHolder"));
+    }
+
+    [Fact]
+    public void HomesArrowListsAnEchelonOnLogisticsUntilThePollBringsItBack()
+    {
+        MissionsTests.Enter();
+        Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10", "click MissionSelection/Operation/OperationBars/OperationBar(Clone)",
+            "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 30", "click MissionSelection/Top/Return", "wait 60");
+        string list = Harness.Play("click Home/Static/goArrow/btnArrow", "wait 30", "show Home/Static/TeamList");
+        Assert.Contains("textMissionType \"" + Data.GetLang(LanguageConfig.ELANS_TYPE_OPERATION.作戦展開中_02612) + "\"", list);
+        MissionsTests.Until(() => HomeController.Instance.goArrow.activeSelf);
+        Assert.Empty(GameData.listOperationAction);
+        Assert.False(HomeTeamListController.Instance.gameObject.activeSelf);
     }
 
     [Fact]
