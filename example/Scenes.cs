@@ -43,7 +43,7 @@ public static partial class Scenes
         Keep<UIManager>("UIManager");
         HotUpdateController hot = (HotUpdateController)Root("HotUpdate", typeof(HotUpdateController));
         hot.clientVersion = "1";
-        hot.ResGlobal = HotUpdateController.UsePath.UseResourcesPath;
+        hot.ResGlobal = HotUpdateController.UsePath.UsePersistentDataPath;
     }
 
     static void Scene_Login()

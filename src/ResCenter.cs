@@ -10,11 +10,11 @@ using LitJson;
 using AssetBundles;
 
 /// <summary>
-/// The start's resource check and the scene loads. StartBegin fetches the server list, then reads
-/// the resource index from where currentUsePath says and, on the hot-update path, fetches the
-/// newest index and the bundles that changed, reporting progress in DownLoadProcess; the handler
-/// runs when all of it is done. The index is JSON of AssetBundleDataObject, named
-/// ResConfigData.txt (built-in resources: "ResConfigData").
+/// The start's resource check and the scene loads. StartBegin fetches the server list, then takes
+/// the hot-update path: the kept (or shipped) resource index names the resource server, whose
+/// newest index is fetched, and the bundles not yet held are fetched, reporting progress in
+/// DownLoadProcess; the handler runs when all of it is done. The index is JSON of
+/// AssetBundleDataObject, named ResConfigData.txt.
 /// </summary>
 public class ResCenter : MonoBehaviour
 {
@@ -40,8 +40,7 @@ public class ResCenter : MonoBehaviour
         public const HotUpdateController.UsePath LOCAL_ASSEMBLY = HotUpdateController.UsePath.UseResourcesPath;
     }
 
-    public const string CONFIG_NAME = "ResConfigData";
-    private const string CONFIG_FILE = CONFIG_NAME + ".txt";
+    private const string CONFIG_FILE = "ResConfigData.txt";
     private const string PREFS_JP_VOICE = "ContineJPVoice";
     private const string PREFS_CN_VOICE = "ContineCNVoice";
 
@@ -51,7 +50,7 @@ public class ResCenter : MonoBehaviour
     public static bool NORMAL = false;
 
     /// <summary>
-    /// Show a dialog for update errors instead of only logging them.
+    /// The HotUpdate scene's showDialog; the resource check shows no dialog.
     /// </summary>
     public static bool ShowDebugDialog = false;
 
@@ -78,13 +77,11 @@ public class ResCenter : MonoBehaviour
     public HotUpdateController.UsePath currentUsePath = HotUpdateController.UsePath.UseResourcesPath;
 
     /// <summary>
-    /// The resource index in use; null when the build has none (everything is built in).
+    /// The resource index in use, read by the start's resource check.
     /// </summary>
     public AssetBundleDataObject newResData;
-    private string newResDataText;
 
     private Action startHandler;
-    private bool downloadingJPVoice = false;
 
     /// <summary>
     /// A Japanese voice download was started and has not finished; the next start goes on with it.
@@ -121,12 +118,6 @@ public class ResCenter : MonoBehaviour
         startHandler = handler;
         DownLoadProcess = 0f;
         NDebug.Log(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.开始检查更新_50));
-        if (currentUsePath == HotUpdateController.UsePath.UseAssetBundleManager)
-        {
-            // The web build has its own loader; it fetches the server list and its index itself.
-            WebplayerResCenter.instance.StartGameWithoutLoadResource(FinishStart);
-            return;
-        }
         ServerInfo.Instance.RequestServerList((List<Server> list) =>
         {
             ConnectionController.listServer = list;
@@ -137,22 +128,7 @@ public class ResCenter : MonoBehaviour
     IEnumerator CheckResource()
     {
         NDebug.Log(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.开始加载配置_51));
-        switch (currentUsePath)
-        {
-            case HotUpdateController.UsePath.UseResourcesPath:
-                TextAsset config = Resources.Load<TextAsset>(CONFIG_NAME);
-                SetResData(config != null ? config.text : null);
-                break;
-            case HotUpdateController.UsePath.UseStreamingAssetsPath:
-                yield return StartCoroutine(LoadStreamingResData());
-                break;
-            case HotUpdateController.UsePath.UsePersistentDataPath:
-                yield return StartCoroutine(UpdateExternalResData());
-                break;
-            default:
-                SetResData(ReadPersistentResData());
-                break;
-        }
+        yield return StartCoroutine(UpdateExternalResData());
         FinishStart();
     }
 
@@ -202,14 +178,14 @@ public class ResCenter : MonoBehaviour
     {
         WWW www = new WWW(StreamingConfigUrl);
         yield return www;
-        SetResData(www.error == null ? www.text : null);
+        SetResData(www.text);
         www.Dispose();
     }
 
     /// <summary>
     /// Hot-update path: the kept index (or the shipped one on a first start) names the resource
-    /// server; the newest index is fetched from it, cached bundles that changed are dropped, and
-    /// the bundles of the build (and a voice download left unfinished) are fetched.
+    /// server; the newest index is fetched from it and kept, and the bundles of the build (and a
+    /// voice download left unfinished) are fetched.
     /// </summary>
     IEnumerator UpdateExternalResData()
     {
@@ -218,44 +194,19 @@ public class ResCenter : MonoBehaviour
         {
             yield return StartCoroutine(LoadStreamingResData());
         }
-        AssetBundleDataObject oldData = newResData;
-        if (oldData == null)
-        {
-            yield break;
-        }
+        WWW www = new WWW(newResData.resUrl.TrimEnd('/') + "/" + CONFIG_FILE);
+        yield return www;
+        File.WriteAllText(PersistentConfigPath, www.text);
+        SetResData(www.text);
+        www.Dispose();
 
-        if (!string.IsNullOrEmpty(oldData.resUrl))
-        {
-            WWW www = new WWW(oldData.resUrl.TrimEnd('/') + "/" + CONFIG_FILE);
-            yield return www;
-            AssetBundleDataObject remote = www.error == null ? ParseResData(www.text) : null;
-            if (remote == null)
-            {
-                ReportError(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.网络连接失败是否重试_53) + " " + www.error);
-            }
-            else
-            {
-                UseResData(remote, www.text);
-            }
-            www.Dispose();
-        }
-
-        AssetBundleDataObject data = newResData;
-        DropChangedBundles(oldData, data);
-        File.WriteAllText(PersistentConfigPath, newResDataText);
-
-        List<AssetBundleData> bundles = new List<AssetBundleData>(data.BaseAssetBundles);
+        List<AssetBundleData> bundles = new List<AssetBundleData>(newResData.BaseAssetBundles);
         if (ContineJPVoice)
         {
-            bundles.AddRange(data.JPVoiceAssetBundles);
-        }
-        if (ContineCNVoice)
-        {
-            bundles.AddRange(data.CNVoiceAssetBundles);
+            bundles.AddRange(newResData.JPVoiceAssetBundles);
         }
         yield return StartCoroutine(DownloadBundles(bundles));
-        ContineJPVoice = ContineJPVoice && VoiceMissing(data.JPVoiceAssetBundles);
-        ContineCNVoice = ContineCNVoice && VoiceMissing(data.CNVoiceAssetBundles);
+        ContineJPVoice = ContineJPVoice && VoiceMissing(newResData.JPVoiceAssetBundles);
     }
 
     #endregion
@@ -271,75 +222,14 @@ public class ResCenter : MonoBehaviour
         return File.ReadAllText(PersistentConfigPath);
     }
 
-    AssetBundleDataObject ParseResData(string json)
-    {
-        if (string.IsNullOrEmpty(json))
-        {
-            return null;
-        }
-        try
-        {
-            return JsonMapper.ToObject<AssetBundleDataObject>(json);
-        }
-        catch (Exception e)
-        {
-            ReportError(CONFIG_FILE + ": " + e.Message);
-            return null;
-        }
-    }
-
     /// <summary>
-    /// Takes an index text as the one in use (none when it is missing or unreadable) and rebuilds
-    /// ResManager's tables from it.
+    /// Takes an index text as the one in use (none when it is missing) and rebuilds ResManager's
+    /// tables from it.
     /// </summary>
     void SetResData(string json)
     {
-        UseResData(ParseResData(json), json);
-    }
-
-    void UseResData(AssetBundleDataObject data, string json)
-    {
-        newResData = data;
-        newResDataText = data != null ? json : null;
-        ResManager.ReadResData(data);
-    }
-
-    /// <summary>
-    /// A cached bundle whose hash differs between the kept and the new index is deleted, so it is
-    /// fetched again.
-    /// </summary>
-    void DropChangedBundles(AssetBundleDataObject oldData, AssetBundleDataObject data)
-    {
-        Dictionary<string, string> oldHashes = new Dictionary<string, string>();
-        foreach (AssetBundleData ab in AllBundles(oldData))
-        {
-            oldHashes[ab.assetBundleName] = ab.hashString;
-        }
-        foreach (AssetBundleData ab in AllBundles(data))
-        {
-            string oldHash;
-            string cached = AssetBundleManager.CachePath + ab.assetBundleName;
-            if (oldHashes.TryGetValue(ab.assetBundleName, out oldHash) && oldHash != ab.hashString && File.Exists(cached))
-            {
-                File.Delete(cached);
-            }
-        }
-    }
-
-    static IEnumerable<AssetBundleData> AllBundles(AssetBundleDataObject data)
-    {
-        foreach (AssetBundleData ab in data.BaseAssetBundles)
-        {
-            yield return ab;
-        }
-        foreach (AssetBundleData ab in data.JPVoiceAssetBundles)
-        {
-            yield return ab;
-        }
-        foreach (AssetBundleData ab in data.CNVoiceAssetBundles)
-        {
-            yield return ab;
-        }
+        newResData = string.IsNullOrEmpty(json) ? null : JsonMapper.ToObject<AssetBundleDataObject>(json);
+        ResManager.ReadResData(newResData);
     }
 
     #endregion
@@ -352,10 +242,6 @@ public class ResCenter : MonoBehaviour
     /// </summary>
     IEnumerator DownloadBundles(List<AssetBundleData> bundles)
     {
-        if (bundles.Count == 0)
-        {
-            yield break;
-        }
         AssetBundleManager.SetSourceAssetBundleURL(ResManager.resUrl ?? string.Empty);
         string[] names = new string[bundles.Count];
         for (int i = 0; i < bundles.Count; i++)
@@ -370,14 +256,6 @@ public class ResCenter : MonoBehaviour
             yield return null;
         }
         DownLoadProcess = 1f;
-        foreach (string name in names)
-        {
-            string error;
-            if (AssetBundleManager.m_DownloadingErrors.TryGetValue(name, out error))
-            {
-                ReportError(name + ": " + error);
-            }
-        }
     }
 
     bool VoiceMissing(List<AssetBundleData> voiceBundles)
@@ -413,19 +291,13 @@ public class ResCenter : MonoBehaviour
     /// </summary>
     public void DownLoadJPVoice()
     {
-        if (newResData == null || downloadingJPVoice)
-        {
-            return;
-        }
         ContineJPVoice = true;
         StartCoroutine(DownloadJPVoiceBundles(newResData.JPVoiceAssetBundles));
     }
 
     IEnumerator DownloadJPVoiceBundles(List<AssetBundleData> voiceBundles)
     {
-        downloadingJPVoice = true;
         yield return StartCoroutine(DownloadBundles(new List<AssetBundleData>(voiceBundles)));
-        downloadingJPVoice = false;
         ContineJPVoice = VoiceMissing(voiceBundles);
     }
 
@@ -455,15 +327,6 @@ public class ResCenter : MonoBehaviour
             HotUpdateController.instance.ShowTips();
         }
         StartBegin(startHandler);
-    }
-
-    void ReportError(string message)
-    {
-        NDebug.LogError(message);
-        if (ShowDebugDialog)
-        {
-            CommonController.MessageBox(message);
-        }
     }
 
     #endregion

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.IO;
+using AssetBundles;
 using UnityEngine;
 using Xunit;
 
@@ -50,7 +53,7 @@ public class BookTests
     }
 
     [Fact]
-    public void SettingsKeepTheSoundVolumeAndABattleOptionAfterARestart()
+    public void SettingsKeepTheSoundVolumeAndABattleOptionAfterARestartAndDownloadTheJapaneseVoice()
     {
         Harness.SignIn();
         try
@@ -61,13 +64,23 @@ public class BookTests
             // A new process: the settings' defaults, the engine started again on the same data folder.
             ConfigData.EffectValue = 0.5;
             ConfigData.bulletTime = true;
-            EngineHost.Reset();
-            Scenes.Register();
-            EngineHost.LoadScene("HotUpdate");
+            Harness.Restart();
             string sound = Harness.Play("wait 60", "click Login/EnterGame/EnterButton", "wait 150", Home,
                 "click Home/Bottom/BottomButton/P2/btnSetting", "wait 60", "show Setting/goMusicMain");
             Assert.Contains("sliderSE [0.25]", sound);
             Assert.False(ConfigData.bulletTime);
+
+            // The Japanese voice's bundles are fetched, the download marked unfinished until all are in; Chinese voice is not there.
+            List<AssetBundleData> voices = ResCenter.instance.newResData.JPVoiceAssetBundles;
+            Harness.Play("call Setting SettingController.OnClickJapaneseVoice", "call Setting SettingController.OnClickDownloadVoice");
+            Assert.True(ResCenter.instance.ContineJPVoice);
+            Harness.Play("wait 5");
+            Assert.NotEmpty(voices);
+            Assert.All(voices, ab => Assert.True(File.Exists(AssetBundleManager.CachePath + ab.assetBundleName)));
+            Assert.False(ResCenter.instance.ContineJPVoice);
+            string chinese = Harness.Play("call Setting SettingController.OnClickChineseVoice", "call Setting SettingController.OnClickDownloadVoice",
+                "show MessageBox(Clone)");
+            Assert.Contains("中文语音尚未实装敬请期", chinese);
         }
         finally
         {

@@ -48,7 +48,15 @@ public static class Harness
         // simulator of the scene Battle away) and the mission it chose (which a battle reads its echelon by).
         BattleSimulatorController.tutorialBattleId = -1000;
         GameData.currentSelectedMissionInfo = null;
-        // The last test's scene is unloaded first, as the engine unloads it (Reset drops its objects without their OnDestroy,
+        Restart(scene);
+    }
+
+    /// <summary>The client started again on the same data folder, as a new program (without the last one's resource
+    /// index and bundles), in the scene HotUpdate or the scene named.</summary>
+    public static void Restart(string scene = "HotUpdate")
+    {
+        ResManager.DataClear();
+        // The last scene is unloaded first, as the engine unloads it (Reset drops its objects without their OnDestroy,
         // which would leave the map's and battle's static event listeners behind).
         EngineHost.LoadScene(string.Empty);
         EngineHost.Reset();

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using AssetBundles;
 using UnityEngine;
 using Xunit;
 
@@ -5,13 +8,31 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void StartReadsTheServerListAndReachesLogin()
+    public void StartReadsTheServerListFetchesTheResourcesAndReachesLogin()
     {
         Harness.Start();
+        // The resource check: the shipped index names the resource server, whose index lists the bundles; the progress
+        // runs while they are fetched into the persistent folder.
+        string bundle = AssetBundleManager.CachePath + "resource_pic";
+        Harness.Play("wait 1");
+        Assert.Equal("00.00 %", Harness.Text("HotUpdate/textPercentage"));
+        Assert.False(File.Exists(bundle));
+        Assert.True(Harness.RunUntil(() => Harness.Text("HotUpdate/textPercentage") == "100.00 %", 30));
+        Assert.True(File.Exists(bundle));
         string shown = Harness.Play("wait 60", "show Login");
         Assert.Equal("Login", Application.loadedLevelName);
         Assert.Contains("InputAccount", shown);
         Assert.Single(ConnectionController.listServer);
+
+        // A second start on the same data folder fetches none it holds, and goes on with a voice download left unfinished.
+        DateTime fetched = File.GetLastWriteTimeUtc(bundle);
+        ResCenter.instance.ContineJPVoice = true;
+        Harness.Restart();
+        Harness.Play("wait 60");
+        Assert.Equal("Login", Application.loadedLevelName);
+        Assert.Equal(fetched, File.GetLastWriteTimeUtc(bundle));
+        Assert.All(ResCenter.instance.newResData.JPVoiceAssetBundles, ab => Assert.True(File.Exists(AssetBundleManager.CachePath + ab.assetBundleName)));
+        Assert.False(ResCenter.instance.ContineJPVoice);
     }
 
     [Fact]

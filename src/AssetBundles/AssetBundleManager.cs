@@ -135,10 +135,6 @@ namespace AssetBundles
         /// </summary>
         public static bool isAllAssetBundleDownloaded()
         {
-            if (bundle2DownloadOnGameStart == null)
-            {
-                return true;
-            }
             foreach (string name in bundle2DownloadOnGameStart)
             {
                 if (m_DownloadingWWWs.ContainsKey(name))
@@ -150,15 +146,10 @@ namespace AssetBundles
         }
 
         /// <summary>
-        /// Share of the start bundles done, counting the progress of those on their way; 1 when
-        /// there is nothing to wait for.
+        /// Share of the start bundles done, counting the progress of those on their way.
         /// </summary>
         public static float GetProgress()
         {
-            if (bundle2DownloadOnGameStart == null || bundle2DownloadOnGameStart.Length == 0)
-            {
-                return 1f;
-            }
             float done = 0f;
             foreach (string name in bundle2DownloadOnGameStart)
             {

@@ -70,6 +70,7 @@ namespace GameServer
         public readonly Accounts Accounts;
         public readonly ServerList ServerList;
         public readonly Endpoints Endpoints;
+        public readonly ResourceServer Resources;
         public int Port { get; private set; }
 
         public Server(string dataDir, string playerFile)
@@ -81,6 +82,7 @@ namespace GameServer
             Accounts = new Accounts(Player);
             ServerList = new ServerList(this);
             Endpoints = new Endpoints(this);
+            Resources = new ResourceServer(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(playerFile), "ResConfigData.txt"));
         }
 
         public void Start(int port)
@@ -174,7 +176,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The catchdata file by its path; the notice pages the server list names (player.json
+        /// The catchdata file by its path; the resource server's index and bundles; the notice pages the server list names (player.json
         /// "pages"); a call naming a controller and action (c, a) to the server
         /// list, the account server or the billing; anything else to the game endpoint its path ends with.
         /// </summary>
@@ -184,6 +186,11 @@ namespace GameServer
             if (call.Path.EndsWith("/catchdata.dat", StringComparison.Ordinal))
             {
                 return CatchDataFile(call.Path);
+            }
+            Response resource = Resources.Answer(call.Path);
+            if (resource != null)
+            {
+                return resource;
             }
             JsonNode page = Player.Seed["pages"][call.Path.TrimStart('/')];
             if (page != null)
