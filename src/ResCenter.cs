@@ -135,10 +135,7 @@ public class ResCenter : MonoBehaviour
     void FinishStart()
     {
         DownLoadProcess = 1f;
-        if (newResData != null)
-        {
-            NDebug.Log(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.更新完成当前版本号是_52) + newResData.clientVison);
-        }
+        NDebug.Log(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.更新完成当前版本号是_52) + newResData.clientVison);
         if (startHandler != null)
         {
             startHandler();
@@ -242,7 +239,7 @@ public class ResCenter : MonoBehaviour
     /// </summary>
     IEnumerator DownloadBundles(List<AssetBundleData> bundles)
     {
-        AssetBundleManager.SetSourceAssetBundleURL(ResManager.resUrl ?? string.Empty);
+        AssetBundleManager.SetSourceAssetBundleURL(ResManager.resUrl);
         string[] names = new string[bundles.Count];
         for (int i = 0; i < bundles.Count; i++)
         {
@@ -268,7 +265,7 @@ public class ResCenter : MonoBehaviour
     /// </summary>
     public void DownloadBundle(string assetBundleName, Action handler)
     {
-        AssetBundleManager.SetSourceAssetBundleURL(ResManager.resUrl ?? string.Empty);
+        AssetBundleManager.SetSourceAssetBundleURL(ResManager.resUrl);
         AssetBundleManager.LoadAssetBundle(assetBundleName);
         StartCoroutine(WaitBundle(assetBundleName, handler));
     }
@@ -297,7 +294,7 @@ public class ResCenter : MonoBehaviour
 
     IEnumerator DownloadJPVoiceBundles(List<AssetBundleData> voiceBundles)
     {
-        yield return StartCoroutine(DownloadBundles(new List<AssetBundleData>(voiceBundles)));
+        yield return StartCoroutine(DownloadBundles(voiceBundles));
         ContineJPVoice = VoiceMissing(voiceBundles);
     }
 
@@ -347,20 +344,11 @@ public class ResCenter : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows a loose picture of the build ("Pics/" + name) on an image; the image is left as it is
-    /// when the picture is missing.
+    /// Shows a loose picture of the build ("Pics/" + name) on an image.
     /// </summary>
     public void SetImageTexture(Image image, string textureName)
     {
-        if (image == null)
-        {
-            return;
-        }
         Texture2D texture = ResManager.GetObjectByPath<Texture2D>("Pics/" + textureName, ".png");
-        if (texture == null)
-        {
-            return;
-        }
         image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 
