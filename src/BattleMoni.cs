@@ -681,15 +681,14 @@ public class BattleMoni : MonoBehaviour
 
     public void ReceiveUID(WWW www)
     {
-        if (www.text == null)
+        if (www.text == null || www.text == "[]")
         {
             Debug.LogError("未查询到相关UID数据");
             return;
         }
 
         Debug.Log(www.text);
-        // Expects a JSON array of numbers such as ["12","5"], which becomes "12,5". An empty array
-        // leaves "", and int.Parse throws on it.
+        // Expects a JSON array of numbers such as ["12","5"], which becomes "12,5".
         string uidsStr = www.text.Replace("\"", string.Empty).Trim(new char[2] { '[', ']' });
 
         string[] strUIDs = uidsStr.Split(',');

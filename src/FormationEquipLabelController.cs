@@ -103,7 +103,7 @@ public class FormationEquipLabelController : MonoBehaviour {
     {
         if (listlabel != null)
         {
-            gun.equipList.Find(Equip => Equip.slotWithGun == SlotID).gunId = 0;
+            equip.gunId = 0;
             GameObject.Destroy(listlabel.gameObject);
             Init(gun);
         }

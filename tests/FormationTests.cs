@@ -55,8 +55,10 @@ public class FormationTests
     public void EquipmentComesOffAndGoesBackOnAndALockedSlotIsRefused()
     {
         Harness.SignIn();
-        Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickShowEquipment true", "wait 2",
-            Slot1Of1, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20");
+        string shown = Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickShowEquipment true", "wait 2",
+            Slot1Of1, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20",
+            "show Formation/goFormation/Label1/EquipInfo/transSlotParent/EquipSlotButton(Clone)");
+        Assert.Contains("goUnEquip", shown);
         ReLogin();
         Assert.Equal(0, EquipOf(1).gunId);
 
@@ -65,7 +67,7 @@ public class FormationTests
         Assert.Same(GunOf(1), EquipOf(1).gun);
 
         // The second slot opens at level 50: the detail screen refuses it with that message.
-        string shown = Harness.Play("call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails", "wait 10",
+        shown = Harness.Play("call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails", "wait 10",
             "call GunState(Clone)/goEquipment/Slot2 FormationEquipLabelController.OnClickAdd", "wait 5", "show GunState(Clone)/goEquipment/Slot2");
         Assert.Contains("\"LV.50解锁\"", shown);
         Assert.False(CommonEquipmentListController.instance.gameObject.activeSelf);
@@ -74,11 +76,16 @@ public class FormationTests
     }
 
     [Fact]
-    public void TakeOffAllLeavesTheDetailSlotsEmpty()
+    public void TakeOffOneAndAllLeaveTheDetailSlotsEmpty()
     {
+        const string Add = "call GunState(Clone)/goEquipment/Slot1 FormationEquipLabelController.OnClickAdd";
         Harness.SignIn();
         string shown = Harness.Play(Formation, "wait 60", "call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails",
-            "wait 10", "call GunState(Clone) FormationCharacterStatusController.OnClickTakeOffAllEquip", "wait 10", "show GunState(Clone)/goEquipment/Slot1");
+            "wait 10", Add, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20",
+            "show GunState(Clone)/goEquipment/Slot1");
+        Assert.DoesNotContain("EquipmentListLabel", shown);
+        shown = Harness.Play(Add, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelHolder(Clone)", "wait 20",
+            "call GunState(Clone) FormationCharacterStatusController.OnClickTakeOffAllEquip", "wait 10", "show GunState(Clone)/goEquipment/Slot1");
         Assert.Empty(EngineHost.Errors);
         Assert.DoesNotContain("EquipmentListLabel", shown);
         Assert.Empty(GunOf(1).equipList);

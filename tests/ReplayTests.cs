@@ -30,12 +30,18 @@ public class ReplayTests
     }
 
     [Fact]
-    public void ARegionThatIsNotOneOfTheToolsIsRefusedWithItsMessage()
+    public void ARegionNotOfTheToolIsRefusedAndOneWithNoRecordsIsAnsweredSo()
     {
         Harness.SignIn();
         Harness.Play("scene BattleRecord", "wait 30", "type BattleRecord/Menu/Region 9999");
         Assert.Contains("大区ZID输入错误", Harness.Logged("call BattleRecord BattleMoni.RunZIDData", "wait 30"));
         // Nothing is asked of the record server: no player is listed.
         Assert.Equal(string.Empty, Harness.Text("BattleRecord/Menu/UIDs/Row/Text"));
+        // A region with no records is answered with the code's no-UID line, and the tool takes another region.
+        string logged = Harness.Logged("type BattleRecord/Menu/Region 1002", "call BattleRecord BattleMoni.RunZIDData", "wait 30",
+            "type BattleRecord/Menu/Region 1003", "call BattleRecord BattleMoni.RunZIDData", "wait 30");
+        Assert.Contains("未查询到相关UID数据", logged);
+        Assert.Contains("1003所有战斗记录播放完毕", logged);
+        Assert.Empty(EngineHost.Errors);
     }
 }

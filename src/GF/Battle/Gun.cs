@@ -723,10 +723,8 @@ namespace GF.Battle
         #region 请求
         /// <summary>
         /// Puts equip on this gun in slot slotId (isPutOn) or takes it off. Once the server agrees,
-        /// a put-on is done (the equipment that held the slot and the gun that wore equip let go of
-        /// it, the gun's attributes are worked out again) before callback runs; a take-off is done
-        /// after callback, which still finds equip in its slot (FormationEquipLabelController
-        /// detaches it there itself by its gunId).
+        /// the equipment that held the slot and the gun that wore equip let go of it, the gun's
+        /// attributes are worked out again and callback runs.
         /// </summary>
         public void RequestChangeEquip(Action callback, Equip equip, bool isPutOn, int slotId)
         {
@@ -753,13 +751,13 @@ namespace GF.Battle
                 {
                     PutOnEquip(equip, slotId);
                 }
+                else if (equip.gun == this)
+                {
+                    equip.TakeOffFromGun();
+                }
                 if (callback != null)
                 {
                     callback();
-                }
-                if (!isPutOn && equip.gun == this)
-                {
-                    equip.TakeOffFromGun();
                 }
             });
         }
