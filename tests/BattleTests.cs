@@ -144,11 +144,11 @@ public class BattleTests
     {
         Harness.SignIn();
         // The drill from the simulation tab (which recovers the points the drill spends): its start, echelon 1, fewer than four confirmed.
-        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30",
+        string log = Harness.Logged("click MessageBox(Clone)/Frame/Button", "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/SecondaryMenu/ToggleGroup/SimCombatSelection", "wait 30",
             "click MissionSelection/Sub/SimCampaign/ToggleGroup/Coin 4", "wait 30", "click Canvas/SimCombat/DefenseTrial(Clone)/btnStart", "wait 10",
             "call MissionSelection/EchelonSelection/Main/Echelons/TeamFather/AutoMissionCharacterListLabel(Clone) MissionSelectionAutoMissionCharacterLableController.OnPointerClick", "wait 5",
             "click MissionSelection/TeamInfo/Button/Start", "wait 5", "click MissionSelection/EchelonSelection/Main/DefenseTrialPart/StartMission", "wait 5");
-        Harness.Play("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120");
+        Assert.DoesNotContain("trial_stamina_cost", log + Harness.Logged("call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 120"));
         Assert.Equal("1", Harness.Text("Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/textWave2"));
         int bp = GameData.userInfo.bp;
         Harness.Play("click Canvas/DefenseTrialTeamSelection(Clone)/RightBottom/btnNext", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");

@@ -47,6 +47,8 @@ public class BookTests
         string team = Harness.Play("click RankingList/Main/Items/Holder/1/First", "wait 30", "show Canvas/ShowTeamDetail(Clone)");
         Assert.Contains("TextLevel \"90\"", team);
         Assert.Contains("Num \"X4\"", team);
+        // The event ranking's tab, shown in its config's period, names its list.
+        Assert.Contains("txtRefreshTime \"Frontline relay\"", Harness.Play("click RankingList/Left/LeftButtonToggleGroup/togActivity", "wait 30", "show RankingList/Title"));
     }
 
     [Fact]

@@ -24,19 +24,22 @@ public class FormationTests
     public void EchelonTakesTwoCharactersAndSwapsThem()
     {
         Harness.SignIn();
+        // A character in the second slot only: the return names the echelon that has no leader.
         string shown = Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickTeamLabel 2",
-            "click Formation/goFormation/Label1/Interaction", "wait 20",
+            "click Formation/goFormation/Label2/Interaction", "wait 20",
             "call Formation/listController CommonCharacterListController.OnClickFilterButton 4", "wait 20",
             "click Formation/listController/transformItems/CharacterListLabelHolder(Clone)", "wait 5",
-            "click Formation/goFormation/Label2/Interaction", "wait 20",
+            "click Formation/Top/Return", "wait 10", "show MessageBox(Clone)/text");
+        Assert.Contains("\"第二梯队没有分配队长请先\"", shown);
+        shown = Harness.Play("click MessageBox(Clone)/Frame/Button", "click Formation/goFormation/Label1/Interaction", "wait 20",
             "call Formation/listController CommonCharacterListController.OnClickFilterButton 2", "wait 20");
         shown += Harness.Play("click " + Harness.CharacterHolder("Formation/listController", 2), "wait 5",
-            "show Formation/goFormation/Label2",
+            "show Formation/goFormation/Label1",
             "drag Formation/goFormation/Label1 636 300", "wait 20");
         Assert.Contains("textName \"SMG One\"", shown);
         ReLogin();
-        Assert.Equal(new[] { 2, 2 }, new[] { GunOf(3).teamId, GunOf(3).location });
-        Assert.Equal(new[] { 2, 1 }, new[] { GunOf(2).teamId, GunOf(2).location });
+        Assert.Equal(new[] { 2, 1 }, new[] { GunOf(3).teamId, GunOf(3).location });
+        Assert.Equal(new[] { 2, 2 }, new[] { GunOf(2).teamId, GunOf(2).location });
     }
 
     [Fact]

@@ -49,9 +49,10 @@ public class MissionsTests
     public void LogisticsKeepsTheEchelonOutUntilItsEndThenBringsItsRewards()
     {
         Enter();
-        Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10",
+        // Campaign 2's operations (9 to 12): the first, a quick one.
+        Harness.Play("click MissionSelection/Sub/Campaign/Campaigns/CampaignLabel(Clone)#3", "wait 10", "click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10",
             "click MissionSelection/Operation/OperationBars/OperationBar(Clone)", "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 30");
-        Assert.Contains(GameData.listOperationAction, o => o.operationInfo.id == 5 && o.teamId == 1);
+        Assert.Contains(GameData.listOperationAction, o => o.operationInfo.id == 9 && o.teamId == 1);
         string busy = Harness.Play("click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5", "show MessageBox(Clone)/text");
         Assert.Contains(Data.GetLang(100046), busy);
 
@@ -59,10 +60,17 @@ public class MissionsTests
         int item = GameData.GetItem(3);
         Harness.Play("click MessageBox(Clone)/Frame/Button");
         Until(() => GameObject.Find("UIOperationSettlement(Clone)") != null);
-        Assert.Contains(GameData.userInfo.mp - mp, new[] { 60, 90 });
+        Assert.Contains(GameData.userInfo.mp - mp, new[] { 50, 75 });
         Assert.Equal(item + 1, GameData.GetItem(3));
         Assert.Empty(GameData.listOperationAction);
         Assert.Contains("textMissionState \"" + Data.GetLang(40068) + "\"", Harness.Play("show MissionSelection/Operation/OperationBars/OperationBar(Clone)"));
+
+        // Another one started and recalled: the echelon is free again.
+        Harness.Play("click Canvas/UIOperationSettlement(Clone)", "wait 5", "click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5",
+            "click MissionSelection/TeamInfo/Button/Start", "wait 30");
+        Assert.Contains(GameData.listOperationAction, o => o.operationInfo.id == 10);
+        Harness.Play("click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
+        Assert.Empty(GameData.listOperationAction);
     }
 
     [Fact]

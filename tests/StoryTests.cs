@@ -41,6 +41,10 @@ public class StoryTests
     {
         SignInWithCourse("1");
         Assert.Contains("guideDialogueRightBottom \"Commander, tap Formation", Harness.Play("show Canvas/GuideManager(Clone)"));
+        // Followed into Formation: its guide shows; a tap on an empty slot closes it and the grid's guide follows.
+        Assert.Contains("tap an empty slot", Harness.Play("click Home/Main/Right/btnFormation", "wait 60", "show Canvas/GuideManager(Clone)"));
+        Assert.Contains("grid positions", Harness.Play("mouse down 0 Formation/goFormation/Label3/Interaction",
+            "mouse up 0 Formation/goFormation/Label3/Interaction", "wait 20", "show Canvas/GuideManager(Clone)"));
         Harness.Play("wait 300", "call Canvas/GuideManager(Clone)/Guide GuideManagerController.OnClickSkipButton",
             "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 30");
         Assert.DoesNotContain("GuideManager(Clone)", Harness.Play("show Canvas"));
@@ -49,7 +53,7 @@ public class StoryTests
         Harness.Play("wait 60", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander",
             "click Login/Login/LoginButton", "wait 30", "click Login/EnterGame/EnterButton", "wait 150");
         Assert.Equal("Home", Application.loadedLevelName);
-        Assert.True(CommonGuideController.Instance.CheckGuide(GuideType.isHomeToFormation));
+        Assert.True(CommonGuideController.Instance.CheckGuide(GuideType.isHomeToFormation) && CommonGuideController.Instance.CheckGuide(GuideType.isFormation));
         Assert.DoesNotContain("GuideManager(Clone)", Harness.Play("show Canvas"));
     }
 
@@ -65,5 +69,7 @@ public class StoryTests
         Assert.DoesNotContain("NewAVG(Clone)", after);
         Assert.Equal("Tutorial", Application.loadedLevelName);
         Assert.Contains("textDialogue \"" + Data.GetLang(10025) + "\"", after);
+        // Its first line changed the background (profiles' entry 1): no exception on the way.
+        Assert.Empty(EngineHost.Errors);
     }
 }
