@@ -24,19 +24,22 @@ public class FormationTests
     public void EchelonTakesTwoCharactersAndSwapsThem()
     {
         Harness.SignIn();
+        // A character in the second slot only: the return names the echelon that has no leader.
         string shown = Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickTeamLabel 2",
-            "click Formation/goFormation/Label1/Interaction", "wait 20",
+            "click Formation/goFormation/Label2/Interaction", "wait 20",
             "call Formation/listController CommonCharacterListController.OnClickFilterButton 4", "wait 20",
             "click Formation/listController/transformItems/CharacterListLabelHolder(Clone)", "wait 5",
-            "click Formation/goFormation/Label2/Interaction", "wait 20",
+            "click Formation/Top/Return", "wait 10", "show MessageBox(Clone)/text");
+        Assert.Contains("\"第二梯队没有分配队长请先\"", shown);
+        shown = Harness.Play("click MessageBox(Clone)/Frame/Button", "click Formation/goFormation/Label1/Interaction", "wait 20",
             "call Formation/listController CommonCharacterListController.OnClickFilterButton 2", "wait 20");
         shown += Harness.Play("click " + Harness.CharacterHolder("Formation/listController", 2), "wait 5",
-            "show Formation/goFormation/Label2",
+            "show Formation/goFormation/Label1",
             "drag Formation/goFormation/Label1 636 300", "wait 20");
         Assert.Contains("textName \"SMG One\"", shown);
         ReLogin();
-        Assert.Equal(new[] { 2, 2 }, new[] { GunOf(3).teamId, GunOf(3).location });
-        Assert.Equal(new[] { 2, 1 }, new[] { GunOf(2).teamId, GunOf(2).location });
+        Assert.Equal(new[] { 2, 1 }, new[] { GunOf(3).teamId, GunOf(3).location });
+        Assert.Equal(new[] { 2, 2 }, new[] { GunOf(2).teamId, GunOf(2).location });
     }
 
     [Fact]
@@ -55,8 +58,10 @@ public class FormationTests
     public void EquipmentComesOffAndGoesBackOnAndALockedSlotIsRefused()
     {
         Harness.SignIn();
-        Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickShowEquipment true", "wait 2",
-            Slot1Of1, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20");
+        string shown = Harness.Play(Formation, "wait 60", "call Formation FormationController.OnClickShowEquipment true", "wait 2",
+            Slot1Of1, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20",
+            "show Formation/goFormation/Label1/EquipInfo/transSlotParent/EquipSlotButton(Clone)");
+        Assert.Contains("goUnEquip", shown);
         ReLogin();
         Assert.Equal(0, EquipOf(1).gunId);
 
@@ -65,7 +70,7 @@ public class FormationTests
         Assert.Same(GunOf(1), EquipOf(1).gun);
 
         // The second slot opens at level 50: the detail screen refuses it with that message.
-        string shown = Harness.Play("call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails", "wait 10",
+        shown = Harness.Play("call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails", "wait 10",
             "call GunState(Clone)/goEquipment/Slot2 FormationEquipLabelController.OnClickAdd", "wait 5", "show GunState(Clone)/goEquipment/Slot2");
         Assert.Contains("\"LV.50解锁\"", shown);
         Assert.False(CommonEquipmentListController.instance.gameObject.activeSelf);
@@ -74,11 +79,16 @@ public class FormationTests
     }
 
     [Fact]
-    public void TakeOffAllLeavesTheDetailSlotsEmpty()
+    public void TakeOffOneAndAllLeaveTheDetailSlotsEmpty()
     {
+        const string Add = "call GunState(Clone)/goEquipment/Slot1 FormationEquipLabelController.OnClickAdd";
         Harness.SignIn();
         string shown = Harness.Play(Formation, "wait 60", "call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails",
-            "wait 10", "call GunState(Clone) FormationCharacterStatusController.OnClickTakeOffAllEquip", "wait 10", "show GunState(Clone)/goEquipment/Slot1");
+            "wait 10", Add, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20",
+            "show GunState(Clone)/goEquipment/Slot1");
+        Assert.DoesNotContain("EquipmentListLabel", shown);
+        shown = Harness.Play(Add, "wait 20", "click Canvas/EquipmentList/transformItems/EquipmentListLabelHolder(Clone)", "wait 20",
+            "call GunState(Clone) FormationCharacterStatusController.OnClickTakeOffAllEquip", "wait 10", "show GunState(Clone)/goEquipment/Slot1");
         Assert.Empty(EngineHost.Errors);
         Assert.DoesNotContain("EquipmentListLabel", shown);
         Assert.Empty(GunOf(1).equipList);
