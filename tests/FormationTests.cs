@@ -13,7 +13,7 @@ public class FormationTests
     static Equip EquipOf(long id) { return GameData.listEquip.Find(e => e.id == id); }
 
     // Logs out and signs in again: the player's data comes anew from the server.
-    static void ReLogin()
+    internal static void ReLogin()
     {
         EngineHost.RunGameCode(ConnectionController.ReLogin);
         Harness.Play("wait 60", "click Login/EnterGame/EnterButton", "wait 150");

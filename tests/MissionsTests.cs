@@ -36,13 +36,22 @@ public class MissionsTests
         Assert.Equal("Deployment", Application.loadedLevelName);
         Assert.Equal(1, GameData.currentSelectedMissionInfo.id);
 
-        // Started on the map and left running, the mission is evacuated from its detail.
+        // Started on the map, where the SMG (90/96 life) is repaired in its echelon's panel, and left running, the mission is
+        // evacuated from its detail.
         Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
-            "click Canvas/UI/Top/ReturnButton", "wait 90", "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10");
+            "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Friendly/Handgun1", "wait 5",
+            "click TeamPanel/CharacterLabelHolder/TeamSelectionCharacterLabel(Clone)#2", "wait 5");
+        EngineHost.RunGameCode(GameObject.Find("TeamPanel/Confirm box(Clone)").GetComponent<ReinforcementConfirmBoxController>().OnClickOk);
+        Harness.Play("wait 30", "click Canvas/UI/Top/ReturnButton", "wait 90", "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10");
+        int[] resources = { GameData.userInfo.mp, GameData.userInfo.part };
         Assert.NotNull(GameData.missionAction);
         Harness.Play("click " + Detail + "Evacuate", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 60");
         Assert.Null(GameData.missionAction);
         Assert.Contains("NormalCombat", Harness.Play("call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10", "show " + Detail));
+        // The repair's manpower and parts, taken by the client, are taken by the server too.
+        FormationTests.ReLogin();
+        Assert.Equal(resources, new[] { GameData.userInfo.mp, GameData.userInfo.part });
+        Assert.Equal(96, GameData.listGun.Find(g => g.id == 2).life);
     }
 
     [Fact]

@@ -526,15 +526,22 @@ namespace GameServer
 
         /// <summary>
         /// MissionFix: a damaged character of an echelon on the map is repaired to full on the
-        /// spot with a quick repair contract (item 4); the manpower and parts the repair box shows
-        /// are the client's to count.
+        /// spot with a quick repair contract (item 4) and, as the client's repair box
+        /// (ReinforcementConfirmBoxController.Init) charges an echelon on a spot, twice its repair's
+        /// manpower and parts.
         /// </summary>
         private string MissionFix(Call call)
         {
             JsonObject gun = player.Owned("gun_with_user_info", Number(call, "gun_with_user_id"));
             JsonObject spot = SpotAct(Number(call, "spot_id"));
+            long mp = 0, part = 0;
             if (MissionAct == null || gun == null || spot == null || Player.Number(spot["team_id"]) != Player.Number(gun["team_id"])
-                || !gun.ContainsKey("life") || !player.SpendItem(4, 1))
+                || !gun.ContainsKey("life"))
+            {
+                return Error(2);
+            }
+            AddFixCost(gun, ref mp, ref part);
+            if (!player.Spend(new Dictionary<string, long> { ["mp"] = mp * 2, ["part"] = part * 2 }, 4, 1))
             {
                 return Error(2);
             }

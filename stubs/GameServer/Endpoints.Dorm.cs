@@ -160,11 +160,14 @@ namespace GameServer
             return Player.Number(gun["favor"]) - before;
         }
 
+        /// <summary>
+        /// The favor the client sets (favor_afteradd) and then adds to (skin_add_favor).
+        /// </summary>
         private JsonObject FavorReply(JsonObject gun, long skinAddFavor)
         {
             return new JsonObject
             {
-                ["all_favorup_gun"] = new JsonArray(new JsonObject { ["gun_with_user_id"] = Player.Number(gun["id"]), ["favor_afteradd"] = Player.Number(gun["favor"]) }),
+                ["all_favorup_gun"] = new JsonArray(new JsonObject { ["gun_with_user_id"] = Player.Number(gun["id"]), ["favor_afteradd"] = Player.Number(gun["favor"]) - skinAddFavor }),
                 ["skin_add_favor"] = skinAddFavor,
             };
         }
@@ -187,7 +190,7 @@ namespace GameServer
         /// <summary>
         /// An outfit, for its own character only: the skin is the player's (a black card instead
         /// when it already was), the gift's poster furniture goes to the warehouse and the favor
-        /// rises by the gift's favor.
+        /// rises by the gift's favor (up to its cap).
         /// </summary>
         private string DressToGun(Call call)
         {
@@ -203,7 +206,7 @@ namespace GameServer
             }
             player.AddSkin(skin);
             JsonObject furniture = player.AddFurniture(Player.Number(info["poster"]));
-            JsonObject reply = FavorReply(gun, Player.Number(info["favor"]));
+            JsonObject reply = FavorReply(gun, AddFavor(gun, Player.Number(info["favor"])));
             reply["dorm_with_user_id"] = furniture["dorm_with_user_id"].DeepClone();
             reply["furniture_id"] = furniture["furniture_id"].DeepClone();
             return Reply(reply);

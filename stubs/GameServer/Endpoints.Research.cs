@@ -60,10 +60,7 @@ namespace GameServer
                 {
                     return Error(2);
                 }
-                long lost = gun.ContainsKey("life") ? Math.Max(0, FullLife(gun) - Player.Number(gun["life"])) : 0;
-                long rank = Player.Number(player.FindRow("gun_info", "id", Player.Number(gun["gun_id"]))["rank"]);
-                mp += (long)Math.Ceiling(lost * rank / 10f);
-                part += (long)Math.Ceiling(lost * rank / 30f);
+                AddFixCost(gun, ref mp, ref part);
             }
             if (!player.Spend(new Dictionary<string, long> { ["mp"] = mp, ["part"] = part }, quick ? 4 : 0, guns.Count))
             {
@@ -82,6 +79,18 @@ namespace GameServer
                 }
             }
             return One();
+        }
+
+        /// <summary>
+        /// Adds a character's repair cost as the client's Gun.GetFixInformation charges it: rank / 10
+        /// manpower and rank / 30 parts per missing life point, rounded up.
+        /// </summary>
+        private void AddFixCost(JsonObject gun, ref long mp, ref long part)
+        {
+            long lost = gun.ContainsKey("life") ? Math.Max(0, FullLife(gun) - Player.Number(gun["life"])) : 0;
+            long rank = Player.Number(player.FindRow("gun_info", "id", Player.Number(gun["gun_id"]))["rank"]);
+            mp += (long)Math.Ceiling(lost * rank / 10f);
+            part += (long)Math.Ceiling(lost * rank / 30f);
         }
 
         /// <summary>
