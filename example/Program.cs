@@ -41,7 +41,7 @@ public static class Program
             case "show": Show(w.Length > 1 ? Find(Rest(w)).transform : null); break;
             case "click": GameObject target = Find(Rest(w)); EngineHost.RunGameCode(() => Click(target)); break;
             case "type": InputField field = Find(w[1]).GetComponent<InputField>(); EngineHost.RunGameCode(() => field.text = w.Length > 2 ? w[2] : ""); break;
-            case "call": GameObject callee = Find(w[1]); EngineHost.RunGameCode(() => Call(callee, w[2])); break;
+            case "call": string[] pc = PathAndRest(w); GameObject callee = Find(pc[0]); EngineHost.RunGameCode(() => Call(callee, pc[1])); break;
             case "drag": GameObject dragged = Find(w[1]); EngineHost.RunGameCode(() => Drag(dragged, w[2])); break;
             case "scene": EngineHost.RunGameCode(() => Application.LoadLevel(w[1])); break;
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
@@ -67,6 +67,15 @@ public static class Program
     static string Rest(string[] w)
     {
         return w.Length > 2 ? w[1] + " " + w[2] : w[1];
+    }
+
+    // A path that may hold spaces ("Confirm box(Clone)"), and the rest of the line from its first word with a dot
+    // (Component.Method).
+    static string[] PathAndRest(string[] w)
+    {
+        string[] words = (w[1] + " " + w[2]).Split(' ');
+        int k = Array.FindIndex(words, 1, x => x.Contains('.'));
+        return new[] { string.Join(" ", words, 0, k), string.Join(" ", words, k, words.Length - k) };
     }
 
     // A path from a scene root, as show prints it: "Canvas/Button"; "Name#N" is the N-th object of that name there.

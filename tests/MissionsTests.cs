@@ -40,9 +40,8 @@ public class MissionsTests
         // evacuated from its detail.
         Harness.Play("wait 60", "click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Friendly/Handgun1", "wait 5",
-            "click TeamPanel/CharacterLabelHolder/TeamSelectionCharacterLabel(Clone)#2", "wait 5");
-        EngineHost.RunGameCode(GameObject.Find("TeamPanel/Confirm box(Clone)").GetComponent<ReinforcementConfirmBoxController>().OnClickOk);
-        Harness.Play("wait 30", "click Canvas/UI/Top/ReturnButton", "wait 90", "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10");
+            "click TeamPanel/CharacterLabelHolder/TeamSelectionCharacterLabel(Clone)#2", "wait 5",
+            "call TeamPanel/Confirm box(Clone) ReinforcementConfirmBoxController.OnClickOk", "wait 30", "click Canvas/UI/Top/ReturnButton", "wait 90", "call " + Bars + " MissionSelectionMissionBarController.OnPointerClick", "wait 10");
         int[] resources = { GameData.userInfo.mp, GameData.userInfo.part };
         Assert.NotNull(GameData.missionAction);
         Harness.Play("click " + Detail + "Evacuate", "wait 5", "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 60");
