@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Physics (Unity engine): raycasts hit the enabled box colliders of the active objects (in their
 // objects' frames: positions and scales), nearest first; nothing else moves or collides.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -15,8 +16,7 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            List<float> distances = new List<float>();
+            List<(float distance, RaycastHit hit)> hits = new List<(float, RaycastHit)>();
             foreach (GameObject go in GameObject.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
@@ -24,13 +24,11 @@ namespace UnityEngine
                 {
                     float distance;
                     if (!box.enabled || !Enters(box, ray, out distance) || distance > maxDistance) continue;
-                    int i = distances.FindIndex(d => d > distance);
-                    if (i < 0) i = distances.Count;
-                    distances.Insert(i, distance);
-                    hits.Insert(i, new RaycastHit { collider = box, point = ray.origin + distance * ray.direction });
+                    hits.Add((distance, new RaycastHit { collider = box, point = ray.origin + distance * ray.direction }));
                 }
             }
-            return hits.ToArray();
+            // Nearest first; of hits as near, the earlier object in the scene (a stable sort).
+            return hits.OrderBy(h => h.distance).Select(h => h.hit).ToArray();
         }
 
         // Whether the ray enters the box, and how far along it: the box's three slabs in the collider's frame.
