@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using GF.Battle;
 using UnityEngine;
 using Xunit;
 
@@ -128,6 +129,15 @@ public class MissionsTests
         Assert.Equal(guns + 1, GameData.listGun.Count);
         Assert.Equal(equips + 1, GameData.listEquip.Count);
         Assert.Contains("Outpost raid", Harness.Play("show Canvas/UICombatSimulationSettlement(Clone)/InfoBox/TextMissonName"));
+
+        // The SMG's level (3 at 500 exp) follows its gained experience, on the server too: a new sign-in shows the same.
+        Gun smg = GameData.listGun.Find(g => g.id == 2);
+        Assert.Equal(5, smg.level);
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 62", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+        Gun again = GameData.listGun.Find(g => g.id == 2);
+        Assert.Equal((smg.level, smg.maxLife), (again.level, again.maxLife));
     }
 
     [Fact]

@@ -630,7 +630,7 @@ namespace GameServer
                 else if (win)
                 {
                     long gained = id == mvp ? 2 * exp : exp;
-                    Player.Add(gun, "gun_exp", gained);
+                    AddGunExp(gun, gained);
                     gunExp.Add(new JsonObject { ["gun_with_user_id"] = id.ToString(), ["exp"] = gained.ToString() });
                 }
             }

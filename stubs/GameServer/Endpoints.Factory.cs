@@ -270,6 +270,27 @@ namespace GameServer
         }
 
         /// <summary>
+        /// Adds experience to a character (gun_exp) and sets its gun_level to what the experience
+        /// gives, as the client's Gun.experience counts it: 100 per level up to 25, then
+        /// 100 * floor((level * 0.15)^p) with p 2.4 to 29, 2.5 to 69, 2.6 to 89 and 2.7 above, capped
+        /// by gun_level_limit of its dummy links when the experience is given.
+        /// </summary>
+        private void AddGunExp(JsonObject gun, long exp)
+        {
+            Player.Add(gun, "gun_exp", exp);
+            long left = Player.Number(gun["gun_exp"]);
+            long cap = long.Parse(player.Config("gun_level_limit").Split(',')[Math.Max(1, Player.Number(gun["number"])) - 1]);
+            long level = 0;
+            do
+            {
+                level++;
+                float power = level <= 29 ? 2.4f : level <= 69 ? 2.5f : level <= 89 ? 2.6f : 2.7f;
+                left -= level <= 25 ? level * 100 : 100 * (long)Math.Floor((float)Math.Pow(level * 0.15f, power));
+            } while (left >= 0 && level < cap);
+            Player.Set(gun, "gun_level", level);
+        }
+
+        /// <summary>
         /// The log entries, newest first; devType >= 0 keeps those of that build type.
         /// </summary>
         private string Logs(JsonArray logs, long devType)
@@ -431,8 +452,9 @@ namespace GameServer
 
         /// <summary>
         /// Dummy-links the character (gun_with_user_id) with the characters of the same kind in
-        /// combine: its number goes up by one; the cores for the links not given by a character
-        /// (combine_need_number, combine_need_core of its rank from 2) are taken.
+        /// combine: its number goes up by one and its life, rations and ammo are full, as the client
+        /// sets them; the cores for the links not given by a character (combine_need_number,
+        /// combine_need_core of its rank from 2) are taken.
         /// </summary>
         private string CombineGun(Call call)
         {
@@ -457,6 +479,9 @@ namespace GameServer
                 return Error(2);
             }
             Player.Add(target, "number", 1);
+            Player.Set(target, "life", FullLife(target));
+            Player.Set(target, "mre", 10);
+            Player.Set(target, "ammo", 5);
             foreach (JsonObject gun in guns)
             {
                 RemoveGun(gun);

@@ -260,7 +260,7 @@ namespace GameServer
                 List<JsonObject> guns = EchelonGuns(teamId);
                 foreach (JsonObject gun in guns)
                 {
-                    Player.Add(gun, "gun_exp", experience * 10 / teams.Count / guns.Count);
+                    AddGunExp(gun, experience * 10 / teams.Count / guns.Count);
                     gunExp.Add(new JsonObject
                     {
                         ["gun_with_user_id"] = Player.Number(gun["id"]),
