@@ -24,6 +24,14 @@ public class MissionsTests
         Assert.True(condition());
     }
 
+    // Back to Login as the game's re-login does, then signed in again.
+    internal static void SignInAgain()
+    {
+        EngineHost.RunGameCode(ConnectionController.ReLogin);
+        Harness.Play("wait 62", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
+            "click Login/EnterGame/EnterButton", "wait 150");
+    }
+
     [Fact]
     public void CampaignsListTheirMissionsAndAMissionGoesToItsMap()
     {
@@ -89,9 +97,7 @@ public class MissionsTests
         int start = GameData.GetCurrentTimeStamp();
         Harness.Play("click MissionSelection/SecondaryMenu/ToggleGroup/OperationSelection", "wait 10",
             "click MissionSelection/Operation/OperationBars/OperationBar(Clone)#2", "wait 5", "click MissionSelection/TeamInfo/Button/Start", "wait 30");
-        EngineHost.RunGameCode(ConnectionController.ReLogin);
-        Harness.Play("wait 62", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
-            "click Login/EnterGame/EnterButton", "wait 150");
+        SignInAgain();
         Assert.Equal("Home", Application.loadedLevelName);
         OperationAction operation = Assert.Single(GameData.listOperationAction);
         Assert.Equal(6, operation.operationInfo.id);
@@ -133,9 +139,7 @@ public class MissionsTests
         // The SMG's level (3 at 500 exp) follows its gained experience, on the server too: a new sign-in shows the same.
         Gun smg = GameData.listGun.Find(g => g.id == 2);
         Assert.Equal(5, smg.level);
-        EngineHost.RunGameCode(ConnectionController.ReLogin);
-        Harness.Play("wait 62", "type Login/Login/InputAccount commander", "type Login/Login/InputPassword commander", "click Login/Login/LoginButton", "wait 30",
-            "click Login/EnterGame/EnterButton", "wait 150");
+        SignInAgain();
         Gun again = GameData.listGun.Find(g => g.id == 2);
         Assert.Equal((smg.level, smg.maxLife), (again.level, again.maxLife));
     }
