@@ -213,6 +213,7 @@ public class AVGBackgroundController : AVGEffectController
     /// <param name="imageBackground">要改变的背景组件</param>
     public void ChangeBackgroundImage(Image imageBackground)
     {
+        m_imageBackground = imageBackground;
         //改变背景图片
         if (backgroundInfo.backgroundImageNumber > 0)
         {
