@@ -768,22 +768,30 @@ public class AVGController : MyMonoBehaviour, IPointerClickHandler
 			} else if (currentNode.Value.arrPicInfo.Length == 1) {
 				if (currentPicInfo.picName != string.Empty && currentPicInfo.picId != string.Empty) {
 					// For a single portrait, every shown portrait with a different name fades out.
-					// A new controller is made only when one of those sat in the same position.
+					// A new controller is made when one of those sat in the same position, or when
+					// no shown portrait has the same name.
 					if (listCommonAVGPicController.Count == 0) {
 						InstantiateNewAVGPicController (i);
 						flag = false;
 						break;
 					}
+					bool isPicShown = false;
 					for (int j = 0; j < listCommonAVGPicController.Count; j++) {
 						if (listCommonAVGPicController [j].picName != currentPicInfo.picName) {
 							listCommonAVGPicController [j].SlowInOrDisappear (false);
 							if (listCommonAVGPicController [j].picPosition == currentPicInfo.picPosition) {
 								InstantiateNewAVGPicController (i);
 								flag = false;
+								isPicShown = true;
 							}
 						} else {
 							listCommonAVGPicController [j].UpdatePic (currentPicInfo);
+							isPicShown = true;
 						}
+					}
+					if (!isPicShown) {
+						InstantiateNewAVGPicController (i);
+						flag = false;
 					}
 				} else {
 					// An empty name and an empty id on a single-portrait line clear the middle
