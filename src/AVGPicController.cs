@@ -265,6 +265,7 @@ public class AVGPicController : AVGEffectController
         }
         else if (picInfo.picPosition != "M" && picPosition == "M")
         {
+            isLeft = picInfo.picPosition == "L";
             ChangeBothOrOneModel(false);
         }
         //picPosition为M的话picInfo.picPosition也为M后面的代码都不执行
