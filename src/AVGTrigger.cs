@@ -187,6 +187,11 @@ public class AVGTrigger : MonoBehaviour
         string scriptName = ScriptCampaignSub(id);
         if (end != null)
             scriptName += end;
+        if (id == "-1")
+        {
+            InstantiateAVG(scriptName);
+            return;
+        }
         this.scriptName = scriptName;
         PlayAVG();
     }
