@@ -114,11 +114,11 @@ public class AutoMissionInfo
 		}
 		this.gunPool.Sort(delegate(GunInfo left, GunInfo right)
 		{
-			if (left.isLimit || right.isLimit)
+			if (left.isLimit != right.isLimit)
 			{
-				return -1;
+				return left.isLimit ? -1 : 1;
 			}
-			return (left.rank > right.rank) ? -1 : 1;
+			return (left.rank > right.rank) ? -1 : ((left.rank < right.rank) ? 1 : 0);
 		});
 		// Equip ids are matched with a linear Find over listEquipInfo rather than GetDataById.
 		if (!string.IsNullOrEmpty(jsonAutoMissionInfo["limit_equips"].String))
@@ -181,11 +181,11 @@ public class AutoMissionInfo
 		}
 		this.equipPool.Sort(delegate(EquipInfo left, EquipInfo right)
 		{
-			if (left.isLimit || right.isLimit)
+			if (left.isLimit != right.isLimit)
 			{
-				return -1;
+				return left.isLimit ? -1 : 1;
 			}
-			return (left.rank > right.rank) ? -1 : 1;
+			return (left.rank > right.rank) ? -1 : ((left.rank < right.rank) ? 1 : 0);
 		});
 		// It is registered even when its mission id is missing. That case is only logged.
 		GameData.listAutoMissionInfo.Add(this);
