@@ -124,6 +124,7 @@ public class Badge : MonoBehaviour
             {
                 // A separate overlay canvas draws the badge above the rest of the UI.
                 Canvas cav = GoBadge.AddComponent<Canvas>();
+                cav.overrideSorting = true;
                 cav.renderMode = RenderMode.ScreenSpaceOverlay;
                 cav.sortingOrder = 100;
                 cav.pixelPerfect = false;
@@ -143,6 +144,7 @@ public class Badge : MonoBehaviour
             if (GoBadge.GetComponent<Canvas>() == null)
             {
                 Canvas cav = GoBadge.AddComponent<Canvas>();
+                cav.overrideSorting = true;
                 cav.renderMode = RenderMode.ScreenSpaceOverlay;
                 cav.sortingOrder = 100;
                 cav.pixelPerfect = false;
