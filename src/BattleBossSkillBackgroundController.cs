@@ -98,9 +98,10 @@ public class BattleBossSkillBackgroundController : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the cut-in over about 45 rendered frames. Every tween uses SetUpdate(true), so it runs
-    /// even when timeScale is zero. The spine's mesh renderers are lifted to sorting order 11 for
-    /// the duration and then set to 0, not restored. The handle argument is never invoked here.
+    /// Plays the cut-in over 15 rendered frames and then 1.2 s of unscaled time. Every tween uses
+    /// SetUpdate(true), so it runs even when timeScale is zero. The spine's mesh renderers are
+    /// lifted to sorting order 11 for the duration and then set to 0, not restored. The handle
+    /// argument is never invoked here.
     /// </summary>
     public IEnumerator TriggerSkill(Transform spine, string pic, string skillName, string gunType, string gunCode, Action handle = null)
     {
@@ -180,9 +181,10 @@ public class BattleBossSkillBackgroundController : MonoBehaviour
         //closeAnim
         background.gameObject.GetComponent<Image>().DOFade(0f, 0.4f).SetDelay(0.8f).SetUpdate(true).Play();
 
-        // 30 more frames cover the 0.8 s hold plus the 0.4 s exit tweens before the state is
-        // reset.
-        for (int i = 0; i < 30; i++)
+        // 1.2 s of unscaled time covers the 0.8 s hold plus the 0.4 s exit tweens before the state
+        // is reset.
+        float exitEndTime = Time.realtimeSinceStartup + 1.2f;
+        while (Time.realtimeSinceStartup < exitEndTime)
         {
             yield return null;
         }
