@@ -25,11 +25,11 @@ public class BattleDamagedPerformanceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses m_character, which is a separate field from the one Init stores.
+    /// Uses the character field that Init stores.
     /// </summary>
     public void InitCallbackHander()
     {
-        Init(this.m_character);
+        Init(this.character);
     }
     /// <summary>
     /// The tutorial opens only outside a simulated battle, when no other battle guide is running,
