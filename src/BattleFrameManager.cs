@@ -309,6 +309,8 @@ public class BattleFrameManager : MonoBehaviour
 		// Walks backwards so removing a finished one-shot timer does not skip the next entry.
 		for (int i = count - 1; i >= 0; i--)
 		{
+			if (i >= listFixedTimer.Count)
+				continue;
 			FixedTimer t = listFixedTimer[i];
 			if (t.loopFrame == 0)
 			{
