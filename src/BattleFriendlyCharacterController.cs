@@ -182,15 +182,25 @@ public class BattleFriendlyCharacterController : BattleCharacterController
 		// ones.
 		SubGunType subGunType = (GameData.currentSelectedMissionInfo == null || GameData.currentSelectedMissionInfo.duplicateType != 3) ? SubGunType.main : SubGunType.vice;
 		GridPos pos = ((ExGun)gun).GetPos(subGunType);
-		// A place another gun already holds sends this squad back to (0,0) to search for a free
-		// cell from there.
-		if (BattleController.Instance.listFriendlyGun.Exists((Gun g) => ((ExGun)g).GetPos(subGunType).x == pos.x && ((ExGun)g).GetPos(subGunType).y == pos.y && g != gun))
+		var listGun = BattleController.Instance.listFriendlyGun;
+		int index = listGun.IndexOf(gun);
+		if (index < 0) index = listGun.Count;
+		int skip = 0;
+		bool held;
+		bool moved = false;
+		// A place a gun earlier in the list already holds sends this squad back to (0,0) to search
+		// for a free cell from there; squads sent back before it take the first free cells. The
+		// first gun of a place keeps it.
+		if (listGun.Exists((Gun g) => IsSamePos(g, gun, subGunType) && g != gun && listGun.IndexOf(g) < index))
 		{
 			pos.x = 0;
 			pos.y = 0;
+			moved = true;
+			skip = listGun.FindAll((Gun h) => listGun.IndexOf(h) < index && listGun.FindIndex((Gun g) => IsSamePos(g, h, subGunType)) < listGun.IndexOf(h)).Count;
 		}
-		while (BattleController.Instance.listFriendlyGun.Exists((Gun g) => ((ExGun)g).GetPos(subGunType).x == pos.x && ((ExGun)g).GetPos(subGunType).y == pos.y && g != gun))
+		while (moved && ((held = BattleController.Instance.listFriendlyGun.Exists((Gun g) => ((ExGun)g).GetPos(subGunType).x == pos.x && ((ExGun)g).GetPos(subGunType).y == pos.y && g != gun)) || skip > 0))
 		{
+			if (!held) skip--;
 			// Walks column by column through rows 0 to 2, then on to the next x.
 			pos.y += 1;
 			if (pos.y > 2)
@@ -242,5 +252,12 @@ public class BattleFriendlyCharacterController : BattleCharacterController
             SetMemberAnimation("wait", 1, true);
         }
     }
+
+	private static bool IsSamePos(Gun a, Gun b, SubGunType subGunType)
+	{
+		GridPos pa = ((ExGun)a).GetPos(subGunType);
+		GridPos pb = ((ExGun)b).GetPos(subGunType);
+		return pa.x == pb.x && pa.y == pb.y;
+	}
 
 }
