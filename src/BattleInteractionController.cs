@@ -217,6 +217,8 @@ public class BattleInteractionController : CommonFieldInteractionController
                     {
                         floatingStatusController.Switch(selectedCharacter);
                     }
+                    targetGridPosition = new GridPos(-1, 0, GridPos.GridType.grid3x3);
+                    exchangedCharacter = null;
 				}
 				else
 				{
