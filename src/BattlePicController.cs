@@ -11,10 +11,15 @@ public class BattlePicController : MonoBehaviour
 
     void Awake()
     {
-        // This subscribes to a static event and never unsubscribes, so the handler lives as long
-        // as that event does.
+        // This subscribes to a static event and unsubscribes in OnDestroy, so the handler lives as long
+        // as this component does.
         BattleController.ShowPicEvent += ShowPic;
         pic.SetNativeSize();
+    }
+
+    void OnDestroy()
+    {
+        BattleController.ShowPicEvent -= ShowPic;
     }
 
     void Update()
