@@ -65,8 +65,9 @@ public class BattleRecorderController : MonoBehaviour
                 {
                     return bc.gun.id == this.nextAction.Value.gunId;
                 }) as BattleFriendlyCharacterController;
-                // Actions whose gun is not in the friendly team are skipped but still consumed.
-                if (c != null)
+                // Actions whose gun is not in the friendly team are skipped but still consumed;
+                // auto-skill switches carry no gun and always run.
+                if (c != null || this.nextAction.Value.type == RecordActionType.autoSkillSwitch)
                 {
                     switch (this.nextAction.Value.type)
                     {
