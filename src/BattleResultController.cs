@@ -245,8 +245,11 @@ public class BattleResultController : _tBaseUIInstanceDynamic<BattleResultContro
 			imageRank.sprite = imageRankSprite[4];
 		}
 
-		CommonPicController tpc = CommonController.LoadBigPic(mvpGun, picHolder, mvpGun.currentSkinId);
-		tpc.SwitchDamaged(mvpGun.isDamaged);
+		if(mvpGun != null)
+		{
+			CommonPicController tpc = CommonController.LoadBigPic(mvpGun, picHolder, mvpGun.currentSkinId);
+			tpc.SwitchDamaged(mvpGun.isDamaged);
+		}
 
 		tweenPicPos.Play();
 		tweenPicFade.Play();
