@@ -161,6 +161,8 @@ public class BattleRunRecord : MonoBehaviour
 
     private int fixedFrameId;
 
+    private WWW detailWWW;
+
     /// <summary>
     /// Static, unlike uid and battleid, so the selected region survives the reload of this scene.
     /// </summary>
@@ -353,11 +355,21 @@ public class BattleRunRecord : MonoBehaviour
     IEnumerator GoToScene()
     {
         // The record is filled in asynchronously by ReceiveBattleDetail. Until then it stays
-        // string.Empty, so this waits one frame at a time. If the detail request fails, the record
-        // stays empty and this coroutine keeps waiting.
-        while (battleId_Rec[currentBattleID].record == string.Empty)
+        // string.Empty, so this waits one frame at a time. If the detail request fails or returns
+        // no text, the record stays empty and the battle is skipped.
+        while (battleId_Rec[currentBattleID].record == string.Empty && detailWWW != null && !detailWWW.isDone)
         {
             yield return 0;
+        }
+        if (battleId_Rec[currentBattleID].record == string.Empty)
+        {
+            yield return 0;
+        }
+        if (battleId_Rec[currentBattleID].record == string.Empty)
+        {
+            NDebug.LogError("BattleDetail获取失败" + currentBattleID);
+            LoopBattle();
+            yield break;
         }
         showText.text = "当前ZID" + battleId_Rec[currentBattleID].zid + "/当前UID" + battleId_Rec[currentBattleID].uid + "/当前BattleID" + currentBattleID + "/记录时间" + battleId_Rec[currentBattleID].time;
         NDebug.Log("战斗记录" + battleId_Rec[currentBattleID]);
@@ -999,6 +1011,7 @@ public class BattleRunRecord : MonoBehaviour
         wwwdata.AddField("uid", currentUID);
         wwwdata.AddField("battle_rec_id", currentBattleID);
         var uidwww = new WWW(uidurl, wwwdata);
+        detailWWW = uidwww;
         StartCoroutine(WaitForResult(uidwww, ReceiveBattleDetail));
     }
 
