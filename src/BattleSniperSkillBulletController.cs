@@ -16,7 +16,7 @@ public class BattleSniperSkillBulletController : BattleBulletController
         {
             angle += 180;
         }
-        transform.Rotate(0, 0, angle / 2f);
+        transform.Rotate(0, 0, angle);
     }
     
     void Update() 
