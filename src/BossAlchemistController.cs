@@ -17,8 +17,9 @@ public class BossAlchemistController : BattleMemberController
     int specialAttack = 5;
     int attackCount = 1;
     int spTargetID = -1;
-    public void Awake()
+    public override void Awake()
     {
+        base.Awake();
         isBoss = true;
     }
 
