@@ -13,7 +13,8 @@ public class BossFloatingGunController: BattleMemberController {
     float coldDownTime;
 
     int attackCount = 1;
-    public void Awake() {
+    public override void Awake() {
+        base.Awake();
         isBoss = true;
     }
     public override void Init(BattleCharacterController character) {
