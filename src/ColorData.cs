@@ -23,7 +23,7 @@ public class ColorData : MonoBehaviour {
     /// <summary>
     /// 红色，忠贞小于30
     /// </summary>
-    public static readonly Color red = new Color(0.8f, 1f, 1f);
+    public static readonly Color red = Color.red;
 
     /// <summary>
     /// 响应色，报警
