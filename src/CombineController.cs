@@ -170,7 +170,7 @@ public class CombineController : _tBaseUIElement<CombineController>
                     {
                         // Always takes index 0 as it loops Count times, which assumes each
                         // TakeOffFromGun call shortens equipList.
-                        for (int i = 0; i < item.gun.equipList.Count; i++)
+                        for (int i = 0, n = item.gun.equipList.Count; i < n; i++)
                         {
                             item.gun.equipList[0].TakeOffFromGun();
                         }
