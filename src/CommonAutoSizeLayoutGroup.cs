@@ -47,7 +47,7 @@ public class CommonAutoSizeLayoutGroup : MonoBehaviour {
         }
         // Positions assume a centre pivot. The first cell of a 400-wide panel, 100 wide, sits at x
         // = 0 - 200 + 50 = -150.
-        cellTran.localPosition = new Vector3(widthCount - PanelWidth/2f + cell.width/2, heightCount+PanelHeight - cell.height/2, 0);
+        cellTran.localPosition = new Vector3(widthCount - PanelWidth/2f + cell.width/2, heightCount+PanelHeight/2f - cell.height/2, 0);
         widthCount += cell.width + widthSpace;
         lastCellHeight = cell.height;
         cellTran.gameObject.SetActive(true);
