@@ -44,6 +44,7 @@ public class CommonCharacterListLabelControler : CommonCharacterLabelControler
             return;
         }
         goNormal.SetActive(true);
+        goEmpty.SetActive(false);
 
         textName.text = gun.info.name;
         textLevel.text = gun.level.ToString();
