@@ -475,7 +475,7 @@ public class CommonEquipmentListController : _tBaseUIInstance<CommonEquipmentLis
 					return false;
 				}
 				// Equipment with no bonus types is excluded from the strengthen-main list.
-				string[] tempStr = equip.info.strBounsType.Split(',');
+				string[] tempStr = string.IsNullOrEmpty(equip.info.strBounsType) ? new string[0] : equip.info.strBounsType.Split(',');
 				if( string.IsNullOrEmpty(equip.info.strBounsType) || tempStr.Length == 0 )
 				{
 					return false;
