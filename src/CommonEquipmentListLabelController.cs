@@ -305,8 +305,8 @@ public class CommonEquipmentListLabelController : MonoBehaviour
             textDescription.text = string.Empty;
 
             // Reads only the first two '$'-separated parts; a description with no '$' leaves temp
-            // with one element and index 1 is out of range.
-            for (int i = 0; i < 2; i++)
+            // with one element, so only that part is shown.
+            for (int i = 0; i < 2 && i < temp.Length; i++)
             {
                 if (i == 1)
                 {
