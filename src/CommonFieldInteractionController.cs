@@ -42,9 +42,12 @@ public class CommonFieldInteractionController : MonoBehaviour, IInitializePotent
     
     /// <summary>
     /// Screen aspect relative to 16:9, e.g. 1920x1080 gives 1.0 and 2340x1080 gives about 0.82;
-    /// read once when the component is constructed.
+    /// read each time it is used.
     /// </summary>
-    protected readonly float screenRatio = (1.7777778f / Screen.width) * Screen.height;
+    protected float screenRatio
+    {
+        get { return (1.7777778f / Screen.width) * Screen.height; }
+    }
     public static float scale = 0;
 
     #region unity method
