@@ -186,6 +186,7 @@ public class CommonIconController : _tBaseUIElement<CommonIconController>, IPoin
         order = builder.order;
         tipOrder = builder.tipOrder;
         this.iconType = builder.iconType;
+        m_builder = new CommonIconControllerBuilder { iconType = builder.iconType, itemInfo = builder.itemInfo, gunInfo = builder.gunInfo, equipInfo = builder.equipInfo, furnitureInfo = builder.furnitureInfo, giftInfo = builder.giftInfo, dictParams = builder.dictParams, tipOrder = builder.tipOrder, order = builder.order };
         //选择图样
         Texture2D tex2d = ResManager.GetObjectByPath("Pics/Icons/Item/Checked", ".png") as Texture2D;
         goChecked.GetComponent<Image>().sprite = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(tex2d.width / 2, tex2d.height / 2), 100f);
