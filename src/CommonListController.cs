@@ -84,11 +84,18 @@ public class CommonListController : MonoBehaviour {
             }
             currentHolder.gameObject.SetActive(true);
         }
-        // Holders beyond the data count are hidden and lose their label reference, but the label
-        // object stays under the holder.
+        // Holders beyond the data count are hidden and lose their label reference; in Path mode the
+        // label object is parked under the controller and returned to the label pool.
         while(useholders.Count > 0)
         {
             CommonListHolder holder = useholders.Dequeue();
+            if (currentItemType == itemType.Path && holder.currentLabel != null)
+            {
+                Transform label = holder.currentLabel.transform;
+                label.SetParent(transform, false);
+                label.gameObject.SetActive(false);
+                labelUse.Enqueue(label);
+            }
             holder.currentLabel = null;
             holder.gameObject.SetActive(false);
         }
