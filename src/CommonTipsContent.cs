@@ -128,7 +128,7 @@ public class CommonTipsContent : _tBaseUIElement<CommonTipsContent>
             _inst.rightAnchorTextTitle.gameObject.SetActive(false);
 
             RectTransform rectTransinst = _inst.GetComponent<RectTransform>();
-            rectTransinst.sizeDelta = new Vector2(_inst.rightAnchorTextTitle.GetComponent<Text>().preferredWidth + 250, 220f);
+            rectTransinst.sizeDelta = new Vector2(_inst.textTitle.GetComponent<Text>().preferredWidth + 250, 220f);
 
 
             RectTransform bgRect = _inst.uiHolder.GetUIElement<RectTransform>("BGMask/BG");
