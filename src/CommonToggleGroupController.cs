@@ -13,7 +13,8 @@ public class CommonToggleGroupController : CommonButtonController
 
 		foreach (var i in it) 
 		{
-			_listToggle.Add (i);
+			if (!_listToggle.Contains (i))
+				_listToggle.Add (i);
 		}
 	}
 
