@@ -32,8 +32,8 @@ public class CommonTopController : MonoBehaviour
 
     void OnDestroy()
     {
-        // This removes every subscriber, not only this bar.
-        RefershResourceEvent = null;
+        // This removes only this bar's subscriber.
+        RefershResourceEvent -= RefreshResource;
     }
 
     void Awake()
