@@ -222,9 +222,8 @@ public class ConfigData : MonoBehaviour
 			}
             if (jsonData.Contains("aerialViewSpot"))
             {
-                // The key only has to be present to set this to true; the stored value is not
-                // read.
-                ConfigData.aerialViewSpot = true;
+                // The stored value is read when the key is present.
+                ConfigData.aerialViewSpot = jsonData["aerialViewSpot"].Bool;
             }
 			if (jsonData.Contains("skillPerformance"))
 			{
