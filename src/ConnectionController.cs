@@ -85,8 +85,11 @@ public class Request
             // Clearing existsRequest before EnqueueAndRequest lets the next queued request start
             // straight away.
             case ErrorType.success:
-                ConnectionController.existsRequest = false;
-                ConnectionController.CloseConsole();
+                if (!slient)
+                {
+                    ConnectionController.existsRequest = false;
+                    ConnectionController.CloseConsole();
+                }
                 ConnectionController.EnqueueAndRequest(null);
                 CommonController.CloseQueueMessageBox();
                 if (this.complateHandler != null)
@@ -136,7 +139,8 @@ public class Request
                 {
                     CommonController.CloseQueueMessageBox();
                     CommonController.MessageBox(Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.尝试登陆失败_41));
-                    isQueueAbort = true;
+                    QueueAbortHandler();
+                    ConnectionController.EnqueueAndRequest(null);
                     yield break;
                 }
                 // 确定重试等待时间
@@ -158,25 +162,32 @@ public class Request
                 }
 
                 yield return new WaitForSeconds(queueWaitInterval);
+                if (isQueueAbort)
+                {
+                    yield break;
+                }
                 NDebug.Log(string.Format(Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.第_3) + "{0}" + Data.GetLang(LanguageConfig.ELANS_TYPE_LOGIN.次排队重试_42), queueRetryCounter));
 
                 www.Dispose();
-                // The new form is rebuilt from wwwFormDic only, so this branch throws unless the
-                // request was made from a dictionary. The req_id is also not re-added.
+                // The new form is rebuilt from wwwFormDic when the request was made from a
+                // dictionary; otherwise the previous form is sent again. The req_id is also not re-added.
                 id++; // 排队重试发出新协议前，重新制定请求ID，防止延时问题导致角色被顶下线
 
                 requestIdAccount++;
                 WWWForm newWWWForm = new WWWForm();
-                // Keys whose value is null are skipped, which lets a caller drop a field from
-                // later sends by nulling it.
-                foreach (string key in wwwFormDic.Keys)
+                if (wwwFormDic != null)
                 {
-                    if (wwwFormDic[key] != null)
+                    // Keys whose value is null are skipped, which lets a caller drop a field from
+                    // later sends by nulling it.
+                    foreach (string key in wwwFormDic.Keys)
                     {
-                        newWWWForm.AddField(key, wwwFormDic[key]);
+                        if (wwwFormDic[key] != null)
+                        {
+                            newWWWForm.AddField(key, wwwFormDic[key]);
+                        }
                     }
+                    wwwForm = newWWWForm;
                 }
-                wwwForm = newWWWForm;
                 this.CreateRequset();
                 break;
         }
