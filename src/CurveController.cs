@@ -332,7 +332,7 @@ public class CurveController : MonoBehaviour
                 // Each time the scaled length passes the next multiple of LineLength, an arrow is
                 // placed five samples ahead. j = 0 fires at i = 0, giving t = 0.05. With scale 1
                 // and LineLength 0.8, reaching 0.8 at i = 20 gives rate[1] = 0.25.
-                if (curveLength / MapBackgroundEdit.scale >= LineLength * j && !rate.ContainsKey(j))
+                while (curveLength / MapBackgroundEdit.scale >= LineLength * j && !rate.ContainsKey(j))
                 {
                     rate.Add(j, (i+5) / 100f);
                     j++;
