@@ -170,7 +170,7 @@ public class Data {
     }
 
     /// <summary>
-    /// Removes every "|value" occurrence in one go. This relies on the '|' prefix written by
+    /// Removes every entry equal to value in one go. This relies on the '|' prefix written by
     /// SetPlayerPrefStrings.
     /// </summary>
     public static void DelPlayerPrefStrings(string key, string value)
@@ -180,7 +180,7 @@ public class Data {
             string allRecords = PlayerPrefs.GetString(key);
             if (allRecords.Contains(value))
             {
-                allRecords = allRecords.Replace(string.Format("|{0}", value), string.Empty);
+                allRecords = string.Concat(allRecords.Split('|').Where(s => s.Length > 0 && s != value).Select(s => "|" + s).ToArray());
                 PlayerPrefs.SetString(key, allRecords);
             }
         }
