@@ -642,7 +642,7 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 
 	/// <summary>
 	/// Same replay scheme as PlaySpotTeamCapture, for surround records. When done on the friendly
-	/// turn it centres on the first spot with a friendly team, and this assumes one exists.
+	/// turn it centres on the first spot with a friendly team, if one exists.
 	/// </summary>
 	private void PlaySpotSurroundCapture() {
 		if(GameData.missionAction.queueSpotSurroundCapture.Count == 0) {
@@ -650,7 +650,9 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 				DeploymentSpotController spot = listSpot.Find(delegate (DeploymentSpotController spot1) {
 					return spot1.currentTeam != null && spot1.currentTeam is DeploymentFriendlyTeamController;
 				});
-				TriggerMoveCameraEvent(spot.transform.localPosition);
+				if(spot != null) {
+					TriggerMoveCameraEvent(spot.transform.localPosition);
+				}
 			}
 			AddAndPlayPerformance(null);
 			return;
@@ -2359,9 +2361,9 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 						CreateTeam(fromSpotController, teamid, Belong.enemy);
 					} else if(fromSpotController.currentTeam != null && fromSpotController.spotAction.enemyTeamId != teamid) {
 						NDebug.LogWaring(fromSpotID + "该Spot的TeamID与本次接收TeamID不一致存在" + fromSpotController.spotAction.enemyTeamId + "接收" + teamid);
-						// DestroyImmediate here gets the team component, not its GameObject, so
-						// the old model stays while a new team is created over it.
-						DestroyImmediate(fromSpotController.currentTeam);
+						// The old team's GameObject, model included, is removed before the new
+						// team is created.
+						DestroyImmediate(fromSpotController.currentTeam.gameObject);
 						CreateTeam(fromSpotController, teamid, Belong.enemy);
 						fromSpotController.spotAction.enemyTeamId = teamid;
 					}
@@ -2416,7 +2418,7 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 						//对于团队列表中两个矛盾的，进行模型刷新处理，而数据已经在之前处理过了
 						NDebug.Log("替换敌人" + spot.spotAction.enemyTeamId + "TeamID" + teamid);
 						if(spot.currentTeam != null && spot.currentTeam is DeploymentEnemyTeamController) {
-							DestroyImmediate(spot.currentTeam);
+							DestroyImmediate(spot.currentTeam.gameObject);
 							CreateTeam(spot, teamid, Belong.enemy);
 							spot.spotAction.enemyTeamId = teamid;
 						}
