@@ -169,8 +169,8 @@ public class GunDevelopLog : DevelopLog
         JsonWriter writer = new JsonWriter(stringBuilder);
         writer.WriteObjectStart();
         writer.WritePropertyName("log_id");
-        // Sends logId, not id, so the server removes the bookmark entry this record points to.
-        writer.Write(logId);
+        // Sends logId (or id when logId is unset), so the server removes the bookmark entry this record points to.
+        writer.Write(logId != 0 ? logId : id);
         writer.WriteObjectEnd();
         ConnectionController.CreateConnection(RequestUrls.DelDevelopGunCollect, Data.GetLang(LanguageConfig.ELANS_TYPE_CONNECTION.删除中_6), stringBuilder, new ConnectionController.WWWResultHandler(RequestDelCollectHandle), null, false);
     }
@@ -210,9 +210,11 @@ public class EquipDevelopLog : DevelopLog
             {
                 this.collectTime = 0;
                 this.logId = 0;
-                // Removes only this exact object; an entry that refers to this record by logId
-                // alone stays in the list.
-                GameData.userInfo.listCollectedEquipDevelopLog.Remove(this);
+                // Removes either this exact object or any entry whose logId matches this id.
+                if(GameData.userInfo.listCollectedEquipDevelopLog.Contains(this))
+                    GameData.userInfo.listCollectedEquipDevelopLog.Remove(this);
+                else
+                    GameData.userInfo.listCollectedEquipDevelopLog.RemoveAll(log => log.logId == this.id);
             }
             else
             {
