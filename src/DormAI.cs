@@ -192,7 +192,7 @@ public class DormAI {
 
     #region New
     public void StartAI() {
-        if(!GetCurrentState().isRunning) {
+        if(GetCurrentState() != null && !currentState.isRunning) {
             // isOnStart true places the character at the target instead of walking there.
             GetCurrentState().StartAction(aiController, StartNewState, true);
         }
@@ -200,7 +200,9 @@ public class DormAI {
 
     public void StartNewState() {
         currentState = null;
-        GetCurrentState().StartAction(aiController, StartNewState, false);
+        if(GetCurrentState() != null) {
+            currentState.StartAction(aiController, StartNewState, false);
+        }
     }
 
     public void SuspendCurrentState() {
@@ -240,6 +242,9 @@ public class DormAI {
                 info = aiInfo.actions[i];
                 break;
             }
+        }
+        if(info == null) {
+            return;
         }
 
         DormAIIdleState state = new DormAIIdleState(info, 0);
