@@ -34,6 +34,9 @@ public class DormAIController : MonoBehaviour {
     public void LoadSpine(string spineName, int skinId = 0, bool isRight = true) {
         // UpdateSpine is passed as the callback for GetSpinePrefab, so it can rebuild the spine
         // later from the stored name, skin and facing.
+        m_spineName = spineName;
+        m_skinId = skinId;
+        m_isRight = isRight;
         GameObject prefab = CommonController.GetSpinePrefab(spineName, skinId, UpdateSpine);
         if(prefab == null && skinId != 0) {
             LoadSpine(spineName);
