@@ -147,11 +147,12 @@ public class DormFuRecycle : MonoBehaviour
         {
             DormUIController.Instance.BoxToFuPrepare.Remove(currentfuController.furniture);
         }
-        // The piece is destroyed only after its shrink tween ends; the lambda reads
-        // currentfuController at that time, not at call time.
-        UITweenManager.PlayScaleTween(currentfuController.transform, Vector3.one, Vector3.zero, 0.2f, 0, () =>
+        // The piece is destroyed only after its shrink tween ends; the lambda uses the piece
+        // captured at call time.
+        DormFurnitureController recycledController = currentfuController;
+        UITweenManager.PlayScaleTween(recycledController.transform, Vector3.one, Vector3.zero, 0.2f, 0, () =>
         {
-            GameObject.DestroyImmediate(currentfuController.gameObject);
+            GameObject.DestroyImmediate(recycledController.gameObject);
         });
 
         UITweenManager.PlayScaleTween(this.transform, Vector3.one, Vector3.zero, 0.3f, 0.1f, Hide);
