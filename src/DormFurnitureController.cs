@@ -49,6 +49,10 @@ public partial class DormFurnitureController : MonoBehaviour, IDormDraggable
         int multilple = 100;
         //计算出点击位置在图片上的坐标（本地坐标转像素坐标）
         Vector3 posOnImage = this.transform.InverseTransformPoint(hit.point) * multilple / SCALE_SIZE;
+        if (alphatex == null)
+        {
+            return true;
+        }
         // Halving assumes the alpha texture is half the size of the sprite texture.
         int x = (int)(posOnImage.x + alphatex.width) / 2;
         //这里估算出家具z值的变化，暂时还不知道怎么算才能精确
