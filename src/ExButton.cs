@@ -131,7 +131,7 @@ public class ExButton : Button
     public void AddOnClickBack(UnityAction backAction = null, AudioUI audio = AudioUI.UI_cancel)
     {
         // With no UIManager, the default Home action is never filled in, so a null backAction
-        // throws when clicked.
+        // does nothing when clicked.
         if (UIManager.Instance != null) {
             if (backAction == null){
                 backAction = new UnityAction(() => CommonController.GotoScene("Home"));
@@ -156,7 +156,7 @@ public class ExButton : Button
         else
         {
             onClick.AddListener(() => {
-                backAction();
+                backAction?.Invoke();
             });
         }
     }
