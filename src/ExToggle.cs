@@ -83,7 +83,7 @@ public class ExToggle : _tBaseUIElement<ExToggle>
         }
 
         // The colour highlight applies only when no "on" sprite is set in slot 1; otherwise Switch
-        // does nothing.
+        // swaps between the sprites in slots 0 and 1.
         if (arrSprite[1] == null){
             if (isOn){
                 image.color = new Color32(255, 180, 0, 255);
@@ -91,6 +91,9 @@ public class ExToggle : _tBaseUIElement<ExToggle>
             else{
                 image.color = Color.white;
             }
+        }
+        else{
+            SwitchSprite(isOn ? 1 : 0);
         }
     }
 
