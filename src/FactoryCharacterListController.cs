@@ -58,11 +58,12 @@ public class FactoryCharacterListController : MonoBehaviour
     }
 
     /// <summary>
-    /// Existing items are destroyed before the sort check, so pressing the already active button
-    /// leaves the list empty until CreateList runs again.
+    /// Pressing the already active button keeps the existing items; otherwise they are destroyed
+    /// and the list is rebuilt.
     /// </summary>
     public void OnClickSortBotton(int type)
     {
+        if (this.sortType == (SortType)type) return;
         foreach (FactoryCharacterListItemController factoryCharacterListItemController in this.listItem)
         {
             UnityEngine.Object.Destroy(factoryCharacterListItemController.gameObject);
@@ -123,15 +124,15 @@ public class FactoryCharacterListController : MonoBehaviour
             case SortType.level:
                 {
                     // All three comparers sort descending: highest level, newest id or highest
-                    // rank first. They return 1 on ties rather than 0, so equal units have no
-                    // stable order.
+                    // rank first. They return 0 on ties.
                     listFilteredGun.Sort((Gun left, Gun right) =>
                     {
                         if (left.level > right.level)
                         {
                             return -1;
                         }
-                        return 1;
+                        if (left.level < right.level) return 1;
+                        return 0;
                     });
                 }
                 break;
@@ -143,7 +144,8 @@ public class FactoryCharacterListController : MonoBehaviour
                         {
                             return -1;
                         }
-                        return 1;
+                        if (left.id < right.id) return 1;
+                        return 0;
                     });
                 }
                 break;
@@ -155,7 +157,8 @@ public class FactoryCharacterListController : MonoBehaviour
                         {
                             return -1;
                         }
-                        return 1;
+                        if (left.info.rank < right.info.rank) return 1;
+                        return 0;
                     });
                 }
                 break;
