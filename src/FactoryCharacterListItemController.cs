@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class FactoryCharacterListItemController : MonoBehaviour
+public class FactoryCharacterListItemController : MonoBehaviour, UnityEngine.EventSystems.IPointerClickHandler
 {
     public delegate void SelectHandler(Gun gunData);
 
