@@ -508,6 +508,7 @@ public class FactoryDevelopLogController : _tBaseUIInstance<FactoryDevelopLogCon
     //点击改变装备筛选条件
     public void OnClickChangeFilter(int type)
     {
+        buttonType.gameObject.SetActive(true);
         switch(type)
         {
             case 1:
