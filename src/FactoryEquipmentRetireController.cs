@@ -24,6 +24,8 @@ public class FactoryEquipmentRetireController : MonoBehaviour {
 
 	public List<FactorySmallEquipItemController> listSelectedEquipItem = new List<FactorySmallEquipItemController>();
 
+	private int nextItemId = 0;
+
 	/// <summary>
 	/// Upper bound on equipment ids per request; a longer selection is sent over several requests
 	/// in turn.
@@ -77,9 +79,9 @@ public class FactoryEquipmentRetireController : MonoBehaviour {
 	{
 		foreach (Equip target in listAddedEquip) {
 			FactorySmallEquipItemController go = Instantiate (prefabEquipItem).GetComponent<FactorySmallEquipItemController> ();
-			// The id passed is the list count at insertion time; OnClickClear later finds the item
+			// The id passed is a running counter, unique per added item; OnClickClear later finds the item
 			// by this id.
-			go.Init (listSelectedEquipItem.Count, target,OnClickClear,itemHolder);
+			go.Init (nextItemId++, target,OnClickClear,itemHolder);
 			listSelectedEquipItem.Add (go);
 		}
 		UpdateResourcePreview ();
