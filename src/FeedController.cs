@@ -61,6 +61,7 @@ public class FeedController : MonoBehaviour
 
     void OnDestroy()
     {
+        FactoryController.ResetFormEvent -= FactoryController_ResetFormEvent;
         inst = null;
     }
 
@@ -357,9 +358,9 @@ public class FeedController : MonoBehaviour
         // animate.
         foreach (var gunItemController in listSelectedGunItem)
         {
-            for (int i = 0; i < gunItemController.gun.equipList.Count; i++)
+            for (int i = gunItemController.gun.equipList.Count - 1; i >= 0; i--)
             {
-                gunItemController.gun.equipList[0].TakeOffFromGun();
+                gunItemController.gun.equipList[i].TakeOffFromGun();
             }
             GameData.listGun.Remove(gunItemController.gun);
         }
