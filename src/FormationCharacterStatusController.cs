@@ -735,6 +735,13 @@ public class FormationCharacterStatusController : _tBaseUIInstanceDynamic<Format
 			return right.info.id > left.info.id ? 1 : -1;
 		});
 
+        //清除旧的服装名标签
+        for (int i = tweenClothNamePosition.transform.childCount - 1; i >= 0; i--)
+        {
+            var oldClothName = tweenClothNamePosition.transform.GetChild(i);
+            if (oldClothName.name == "ClothName(Clone)")
+                DestroyImmediate(oldClothName.gameObject);
+        }
         //遍历对应的GunId的所有皮肤列表，来生成所拥有的服装的列表
         for (int i = 0; i < listCurrentGunSkinInfo.Count; i++)
         {
