@@ -141,6 +141,8 @@ public class FormationSettingController : _tBaseUIInstanceDynamic<FormationSetti
         this.teamId = teamId;
 
         subGunType = gunType;
+        m_teamId = teamId;
+        m_subGunType = gunType;
 
         this.textTeam.text = Data.GetLang(1003) + ((ChineseNumber)this.teamId) + Data.GetLang(1004);
         textTeam.gameObject.SetActive(gunType != SubGunType.Simultor);
@@ -208,8 +210,8 @@ public class FormationSettingController : _tBaseUIInstanceDynamic<FormationSetti
     }
 
     /// <summary>
-    /// Re-runs Init with the stored team and type fields, not the ones most recently passed to
-    /// Init.
+    /// Re-runs Init with the stored team and type fields, which Init records each time it is
+    /// called.
     /// </summary>
     public void InitCallbackHandler()
     {
