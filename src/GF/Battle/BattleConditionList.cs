@@ -84,12 +84,13 @@ namespace GF.Battle
 		}
 
 		/// <summary>
-		/// Assumes the condition was added. If it is already gone the count is left alone, but
-		/// OnDisable still runs.
+		/// Assumes the condition was added. If it is already gone the count is left alone and
+		/// OnDisable does not run.
 		/// </summary>
 		public void Remove(CharacterCondition condition)
 		{
-			mListCondition.Remove(condition);
+			if(!mListCondition.Remove(condition))
+				return;
 
 			int key = (int)condition.conditionType;
 			if(mDicTypeCount.ContainsKey(key))
@@ -137,6 +138,8 @@ namespace GF.Battle
 		void ConditionActive(object[] args)
 		{
 			CharacterCondition condition = (CharacterCondition)args[0];
+			if(!mListCondition.Contains(condition))
+				return;
 
 			condition.active = true;
 			OnActive(condition);
