@@ -628,7 +628,10 @@ namespace GF.Battle
                 {
                     _jsonWriterRequestData.Write(boss.gun.life);
                     currentSpotAction.bossHp = boss.gun.life;
-                    GameData.missionAction.bossHp = boss.gun.life;
+                    if (GameData.missionAction != null)
+                    {
+                        GameData.missionAction.bossHp = boss.gun.life;
+                    }
                 }
                 else
                 {
@@ -640,7 +643,7 @@ namespace GF.Battle
                         life += c.gun.life;
                     }
                     _jsonWriterRequestData.Write(life);
-                    if (hasBoss == true)
+                    if (hasBoss == true && GameData.missionAction != null)
                     {
                         GameData.missionAction.bossHp = 0;
                     }
