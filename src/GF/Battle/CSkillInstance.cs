@@ -142,9 +142,9 @@ namespace GF.Battle
                             // animation.
                             if (skilll != null && !skilll.CanSwtichSkillInstance(this)) continue;
                             member.SetSpine(SkillAniName, 1, false, false);
-                            // Other members take the raw event speed, not the guarded value above,
-                            // so a zero speed leaves their animation frozen.
-                            member.skeletonAnimation.timeScale = pEvent.Speed;
+                            // Other members take the same guarded speed as the caster, so a zero
+                            // or negative speed falls back to 1.
+                            member.skeletonAnimation.timeScale = pEvent.Speed < float.Epsilon ? 1.0f : pEvent.Speed;
                         }
                     }
                 }
@@ -374,7 +374,7 @@ namespace GF.Battle
                 case enumScrType.eTeleport: // 瞬移到达最后一帧，恢复角色位置
                     mSelf.transform.position = (Vector3)effect.ScrData;
                     effect.ScrData = null;
-                    mCanMove = false;
+                    mCanMove = true;
                     mSelf.character.IsTeleport = false;
                     // Restarts the move animation only when the character is in the move state, so
                     // the animation is not set twice.
@@ -669,8 +669,8 @@ namespace GF.Battle
             //--- 当此HURT的CD为0的时候产生伤害特效
             if (hurtCfg.triggerCreationId != 0)
             {
-                // The creation is looked up by the hurt id, not by triggerCreationId.
-                var cfg = GameData.listBTCreationInfo.GetDataById((int)hurtid);
+                // The creation is looked up by triggerCreationId.
+                var cfg = GameData.listBTCreationInfo.GetDataById((int)hurtCfg.triggerCreationId);
                 EffectManager.Instance.AddEffect(cfg, hitEffect); // 需要法人子特效
             }
 
@@ -1100,9 +1100,9 @@ namespace GF.Battle
 
             //监测目标是否还存活,若有(存活/复活)的则把目标替换为存活的
             _UpdateTarget();
-            // An empty target list interrupts the cast, including position-only casts, which never
-            // fill mTargets.
-            if (mTargets.Count == 0)
+            // An empty target list interrupts the cast, unless the cast still has target
+            // positions; position-only casts never fill mTargets.
+            if (mTargets.Count == 0 && mTargetPoses.Count == 0)
             { // 随机结果目标都没有，那么无法放技能了
                 InterruptSkill();
                 return;
