@@ -55,7 +55,7 @@ namespace GF.Battle
         /// </summary>
         private void _Clear()
         {
-            foreach ( KeyValuePair<int, CSkillActions> pair in mSkillMap )
+            foreach ( KeyValuePair<int, CSkillActions> pair in new List<KeyValuePair<int, CSkillActions>>( mSkillMap ) )
             {
                 mSkillMap[pair.Key] = null;
             }
