@@ -292,7 +292,7 @@ namespace GF.Battle
 			// Time to travel, e.g. distance 10 at speed 5 takes 2 s.
 			mTotalTime = distance / speed;
 			mStartTime = Time.time;
-			mEndFrame = mStartFrame + Mathf.CeilToInt (mTotalTime / Time.fixedDeltaTime) - 1;
+			mEndFrame = mStartFrame + Mathf.Max (Mathf.CeilToInt (mTotalTime / Time.fixedDeltaTime), 1) - 1;
 		}
 		//===================================
 		public override bool FrameMove (int curFrame, gsEffect effect)
@@ -324,7 +324,7 @@ namespace GF.Battle
 			float distance = Vector2.Distance (new Vector2(mSrcPos.x, mSrcPos.z), new Vector2(desPos.x, desPos.z));
 			mTotalTime = distance / speed;
 			mStartTime = Time.time;
-			mEndFrame = mStartFrame + Mathf.CeilToInt (mTotalTime / Time.fixedDeltaTime) - 1;
+			mEndFrame = mStartFrame + Mathf.Max (Mathf.CeilToInt (mTotalTime / Time.fixedDeltaTime), 1) - 1;
 		}
 		//===================================
 		private float _GetHeightByPecent(float fPercent, float start, float top, float end)
