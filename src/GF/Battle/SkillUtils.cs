@@ -392,6 +392,7 @@ namespace GF.Battle
 				if (selectCfg.selectOrder == 10)
 				{
                     int num = 0;
+                    bool hasNum = false;
                     for(int i = 0; i < sSortScout.Count; i++)
                     {
                         if(sSortScout[i].IsWithDraw())
@@ -399,7 +400,8 @@ namespace GF.Battle
                         // Distances are rounded to hundredths so targets in the same column
                         // compare equal.
                         int dif = Mathf.RoundToInt((sScoutSelf.transform.position.x - sSortScout[i].transform.position.x) * 100);
-                        if(i == 0) {
+                        if(!hasNum) {
+                            hasNum = true;
                             num = dif;
                             SkillUtils.sScoutRes.Add(sSortScout[i]);
                             continue;
@@ -407,9 +409,12 @@ namespace GF.Battle
                         if(dif == num)
                             SkillUtils.sScoutRes.Add(sSortScout[i]);
                     }
-					BattleCharacterController chosen = SkillUtils.sScoutRes[Random.Range(0, sScoutRes.Count - 1)];
-					SkillUtils.sScoutRes.Clear();
-					SkillUtils.sScoutRes.Add(chosen);
+					if (SkillUtils.sScoutRes.Count > 0)
+					{
+						BattleCharacterController chosen = SkillUtils.sScoutRes[Random.Range(0, sScoutRes.Count - 1)];
+						SkillUtils.sScoutRes.Clear();
+						SkillUtils.sScoutRes.Add(chosen);
+					}
 				}
 				else
 				{
@@ -426,7 +431,7 @@ namespace GF.Battle
 				// Random fill; the counter caps the number of iterations at targetNumber+1.
 				while (SkillUtils.sScoutRes.Count < selectCfg.targetNumber)
 				{
-                    int index = Random.Range(0, sSortScout.Count - 1);
+                    int index = Random.Range(0, sSortScout.Count);
 					SkillUtils.sScoutRes.Add(SkillUtils.sSortScout[index]);
 					SkillUtils.sSortScout.RemoveAt(index);
 
