@@ -37,8 +37,12 @@ namespace GF.LSharp
         }
 
         public bool SetDelegate(UnityEngine.MonoBehaviour obj, string method, bool hasUserData = false) {
+            mClassType = null;
+            mMethod = null;
+            mClassThis = null;
             mMonoObj = obj;
             mMethodName = method;
+            mHasUserData = hasUserData;
             return true;
         }
 
