@@ -1124,7 +1124,7 @@ public class GameData : MonoBehaviour
         }
 
          
-        List<SkillInfo> listSkillInfo = new List<SkillInfo>();
+        listSkillInfo = new List<SkillInfo>();
 
         try
         {
