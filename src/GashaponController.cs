@@ -448,6 +448,11 @@ public class GashaponController : _tBaseUIInstanceDynamic<GashaponController>
 
     private void InitView()
     {
+        if (GameData.listGashaInfo.Count == 0)
+        {
+            CommonController.MessageBox("该活动已结束!", new UnityAction(this.CloseWindow), null, 0f, 0, false, "MessageBox");
+            return;
+        }
         this.StartDateTimeDown();
         this.RefreshTitle();
         for (int i = 0; i < this.SelectionToggleGroup.transform.childCount; i++)
@@ -497,8 +502,8 @@ public class GashaponController : _tBaseUIInstanceDynamic<GashaponController>
         // and returns early, so the last gasha in the list is always selected when the view is
         // built.
         this.gashaTypeIdx = -1;
-        // This indexes Count - 1 with no guard. An empty listGashaInfo, for example after a reply
-        // with no activity_list, throws here.
+        // This indexes Count - 1. An empty listGashaInfo, for example after a reply with no
+        // activity_list, is handled at the start of InitView.
         this.RefreshView(GameData.listGashaInfo[GameData.listGashaInfo.Count - 1].type);
         for (int j = 0; j < this.enumBtnTrans.Count; j++)
         {
