@@ -395,7 +395,6 @@ public class GetEquipItem : MonoBehaviour
                 action();
                 action = null;
             }
-            GameData.DequeuePerformance();
             Utility.Destroy(gameObject);
         }
         else
