@@ -24,8 +24,8 @@ public class GraphicBreathe : MonoBehaviour
         {
             if (image == null)
             {
-                // Only an Image is looked up here, although the required component is any Graphic.
-                image = GetComponent<UnityEngine.UI.Image>();
+                // Any Graphic is looked up here, matching the required component.
+                image = GetComponent<UnityEngine.UI.Graphic>();
             }
             return image;
         }
@@ -62,6 +62,10 @@ public class GraphicBreathe : MonoBehaviour
         {
             base.StopCoroutine(this.coroutine);
             this.coroutine = null;
+            if (this.sourceColor != this.originalColor)
+            {
+                this.targetColor = this.sourceColor;
+            }
         }
     }
 
@@ -78,7 +82,7 @@ public class GraphicBreathe : MonoBehaviour
                 t += Time.deltaTime;
                 yield return 0;
             }
-            // Swaps the ends so the next pass fades back; targetColor keeps the swapped value
+            // Swaps the ends so the next pass fades back; EndBreathe restores targetColor
             // afterwards.
             Color tmpColor = this.sourceColor;
             this.sourceColor = this.targetColor;
