@@ -623,7 +623,14 @@ public class HomeEventController : _tBaseUIInstance<HomeEventController>
         SetButtonStatus(2, (mg.restNumber > 0) ? false : true);
 
         textExchangeTitle.text = Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.累计充值_238);
-        textExchangeCount.text = string.Format("{0}/{1}" + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.钻石_44), GameData.userRecord.spendPoint, ss1.needSpendPoint);
+        if (ss1 != null)
+        {
+            textExchangeCount.text = string.Format("{0}/{1}" + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.钻石_44), GameData.userRecord.spendPoint, ss1.needSpendPoint);
+        }
+        else
+        {
+            textExchangeCount.text = string.Empty;
+        }
         textMarketTitle.text = string.Format(Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.原价_213) + "{0}" + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.钻石_44), mg.originalPrice);
         textMarketCount.text = string.Format(Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.折扣价_214) + "{0}" + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.钻石_44), mg.gemPrice);
 
