@@ -33,6 +33,13 @@ public class IllustratedBookCharacterListController : _tBaseUIInstance<Illustrat
 		gameObject.SetActive(true);
 		// Stops any download chain from a previous build before the list is rebuilt.
 		StopAllCoroutines();
+		foreach (var old in listItem)
+		{
+			if (old != null)
+				Destroy(old.gameObject);
+		}
+		listItem.Clear();
+		m_gun2DownloadList.Clear();
 		dctGunCollectInfo = GameData.userInfo.dctGunCollect;
 		for (int i = 0, imax = GameData.listGunInfo.Count; i < imax; i++)
 		{
