@@ -44,11 +44,11 @@ public class ItemListController : MonoBehaviour {
         showPropPlayerHas.Add(new PropItemInfo(42, GameData.userInfo.exchangeCoin));
         showPropPlayerHas.Add(new PropItemInfo(43, GameData.userInfo.blackCardExchange));
         showPropPlayerHas.Add(new PropItemInfo(44, GameData.userInfo.equipCalibration));
-        // Items with sort 0 are hidden; remaining items are shown by ascending sort. A null info
-        // would throw here, before the null check in Start is reached.
+        // Items with sort 0 are hidden; remaining items are shown by ascending sort. Entries with
+        // a null info are dropped here as well.
         showPropPlayerHas.RemoveAll(Propinfo =>
         {
-            return Propinfo.info.sort == 0;
+            return Propinfo.info == null || Propinfo.info.sort == 0;
         });
 
         showPropPlayerHas.Sort((left, right) =>
