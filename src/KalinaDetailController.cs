@@ -131,11 +131,13 @@ public class KalinaDetailController : _tBaseUIInstanceDynamic<KalinaDetailContro
 
 		// Builds one name per outfit; when the equipped one is found at index i, the slider is
 		// shifted i steps so it appears selected.
+		LinkedListNode<GunSkinInfo> equippedNode = linkedListGunSkinInfo.First;
 		for(int i=0; i < linkedListGunSkinInfo.Count;i++)
 		{
 			sliderText.InstantiateClothName(currentSkinNode.Value.name, Data.IsCurrentSkinIsUnLocked(npcInfo.id, currentSkinNode.Value.id));
 			if(currentSkinNode.Value.id == GameData.kalinaFavorInfo.currentSkinId)
 			{
+				equippedNode = currentSkinNode;
 				for(int j=0; j<i;j++)
 				{
 					sliderText.MoveClothNameText(false);
@@ -144,9 +146,9 @@ public class KalinaDetailController : _tBaseUIInstanceDynamic<KalinaDetailContro
 			currentSkinNode = currentSkinNode.Next;
 		}
 
-		// The node and ids are reset to the first entry even if the slider was shifted to the
-		// equipped outfit.
-		currentSkinNode = linkedListGunSkinInfo.First;
+		// The node and ids are set to the equipped outfit, matching the slider, or to the first
+		// entry when none matched.
+		currentSkinNode = equippedNode;
 		currentSkinId = currentSkinNode.Value.id;
 		InitSkinId = currentSkinId;
 		
