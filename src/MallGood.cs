@@ -125,6 +125,8 @@ public class MallGood
 
     public MallGood(JsonData jsonData)
     {
+        restNumber = -1;
+        endTime = -1;
         id = jsonData["id"].Int;
 		type = jsonData["type"].ToEnum<GoodType>();
 		gem  = jsonData["gem"].Int;
