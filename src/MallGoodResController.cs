@@ -123,8 +123,18 @@ public class MallGoodResController : MonoBehaviour
 
         JsonData max_cost_list = Json["max_cost_list"];
 
-        // The per-field lists are appended to and never cleared here, so each refresh adds the
-        // server entries again.
+        listMaxCostTeam.Clear();
+
+        listMaxCostDorm.Clear();
+
+        listMaxCostGunBuild.Clear();
+
+        listMaxCostEquipBuild.Clear();
+
+        listMaxCostFix.Clear();
+
+        // The per-field lists are cleared above, so each refresh holds only the latest server
+        // entries.
         for (int i = 0; i < max_cost_list.Count; i++)
 
         {
