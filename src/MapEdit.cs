@@ -485,6 +485,15 @@ public class MapEdit : MonoBehaviour
             return;
         }
 
+        if (startSpotLine.routMapSpots.Contains(endSpotLine) || startSpotLine.spotInfo.controlPos.ContainsKey(endSpotLine.spotInfo.id) || endSpotLine.spotInfo.controlPos.ContainsKey(startSpotLine.spotInfo.id))
+        {
+            NDebug.LogError("两点之间已存在链接");
+            BrigeLine.enabled = false;
+            startSpotLine = null;
+            endSpotLine = null;
+            return;
+        }
+
         NDebug.Log("创建桥接" + startSpotLine.name + "-" + endSpotLine.name);
 
         // The link is recorded in three parallel places on both ends: the editor neighbour list,
@@ -499,8 +508,8 @@ public class MapEdit : MonoBehaviour
         startSpotLine.spotInfo.listRouteSpotInfo.Add(endSpotLine.spotInfo);
         endSpotLine.spotInfo.listRouteSpotInfo.Add(startSpotLine.spotInfo);
 
-        // Dictionary.Add throws if the pair is already linked, so linking the same two spots twice
-        // fails here. By then the route lists above already hold the duplicate.
+        // Dictionary.Add would throw if the pair were already linked; such a pair is rejected
+        // above before any list is changed.
         startSpotLine.spotInfo.controlPos.Add(endSpotLine.spotInfo.id, Vector3.zero);
         endSpotLine.spotInfo.controlPos.Add(startSpotLine.spotInfo.id, Vector3.zero);
 
