@@ -158,7 +158,7 @@ public class MelvofenAndroidUserCenter : MonoBehaviour {
     		}
             // A malformed price throws, and then the callback is not reached for any item.
             MelvofenItemDetail detail = new MelvofenItemDetail(singleItemParams[0], 
-                float.Parse(singleItemParams[1]), singleItemParams[2], singleItemParams[3]);
+                float.Parse(singleItemParams[1], System.Globalization.CultureInfo.InvariantCulture), singleItemParams[2], singleItemParams[3]);
             list.Add(detail);
     	}
         s_onGetItemInfoCallback(list);
