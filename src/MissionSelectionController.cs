@@ -117,6 +117,9 @@ public class MissionSelectionController : _tBaseUIInstance<MissionSelectionContr
 
     public GameObject coin;
     private bool isFirstUpdate = true;
+    private Vector3? missionToggleBasePos;
+    private Vector3? simToggleBasePos;
+    private Vector3? campaignBarBasePos;
 
     static public bool jumpToSimultorDeploy;
 
@@ -381,24 +384,30 @@ public class MissionSelectionController : _tBaseUIInstance<MissionSelectionContr
 
         animeAccessshow.Play();
 
+        if (missionToggleBasePos == null) {
+            missionToggleBasePos = missionToggleGroup.localPosition;
+            simToggleBasePos = simToggleGroup.localPosition;
+            campaignBarBasePos = campaignBarHolder.localPosition;
+        }
+
         // When the pending mission action is in this mode and campaign with a sub above 3, the
         // toggle group moves up 1000 units; otherwise it moves down 1000. The shift is relative to
-        // the current position, so repeated calls keep adding to it.
+        // the position recorded on the first rebuild, so repeated calls do not add up.
         if (GameData.missionAction != null && GameData.missionAction.missionInfo.missionType == currentMissionType &&
             GameData.missionAction.missionInfo.campaign == currentSelectedCampaignId && GameData.missionAction.missionInfo.sub > 3) {
-            missionToggleGroup.localPosition = missionToggleGroup.localPosition + new Vector3(0, 1000);
+            missionToggleGroup.localPosition = missionToggleBasePos.Value + new Vector3(0, 1000);
         } else {
-            missionToggleGroup.localPosition = missionToggleGroup.localPosition - new Vector3(0, 1000);
+            missionToggleGroup.localPosition = missionToggleBasePos.Value - new Vector3(0, 1000);
         }
 
         // Campaigns from 6 up scroll the campaign bar by 150 units per step past 5. For example,
-        // campaign 8 adds 150 * 3 = 450. The shift is added to the current position, not set
-        // outright.
+        // campaign 8 adds 150 * 3 = 450. The shift is added to the position recorded on the first
+        // rebuild, not to the current one.
         if (currentSelectedCampaignId >= 6) {
-            campaignBarHolder.localPosition += new Vector3(0f, 150f * (currentSelectedCampaignId - 5));
+            campaignBarHolder.localPosition = campaignBarBasePos.Value + new Vector3(0f, 150f * (currentSelectedCampaignId - 5));
         }
 
-        simToggleGroup.localPosition = simToggleGroup.localPosition - new Vector3(0, 1000);
+        simToggleGroup.localPosition = simToggleBasePos.Value - new Vector3(0, 1000);
 
         tweenMissionBarFade.Play();
         tweenSimBarFade.Play();
