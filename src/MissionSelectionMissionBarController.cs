@@ -76,6 +76,8 @@ public class MissionSelectionMissionBarController : MonoBehaviour
             }
             return;
         }
+        arrBackground[2].SetActive(false);
+        normalPart.SetActive(true);
         if(currentMissionType == global::MissionType.Night)
         {
             for (int i = 0; i < arrBackground.Length; i++)
