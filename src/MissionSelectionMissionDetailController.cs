@@ -100,7 +100,7 @@ public class MissionSelectionMissionDetailController : _tBaseUIInstance<MissionS
                 imageMiddleBar.gameObject.SetActive(true);
                 // The auto-run summary (minimum points and experience) is shown only when both
                 // medals are earned and the best rank is S.
-                if (mission.medal1 == true && mission.medal2 == true && mission.bestRank == Rank.S)
+                if (mission.medal1 == true && mission.medal2 == true && mission.bestRank == Rank.S && currentAutoMissionInfo != null)
                 {
                     goNormalNote.SetActive(true);
                     textMinPoint.text = currentAutoMissionInfo.minPoint.ToString();
