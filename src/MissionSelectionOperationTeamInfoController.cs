@@ -192,6 +192,7 @@ public class MissionSelectionOperationTeamInfoController : _tBaseUIElement<Missi
     public void Show(MissionSelectionEchelonController MSEC)
     {
         this.MSEC = MSEC;
+        this.minPoint = 0;
         gameObject.SetActive(true);
         goOperationRequire.SetActive(false);
         goFairy.SetActive(true);
