@@ -123,14 +123,15 @@ public class MyMonoBehaviour : MonoBehaviour
             ListCoroutine.Clear();
         }
         else {
-            // Only the first entry matching the delegate is stopped; if there is none, Find
-            // returns null and this throws.
-            StopCoroutine(ListCoroutine.Find(delegate (MyMonoBehaviour.InvokeListItem iLI){
+            // Every entry matching the delegate is stopped and removed; none matching does nothing.
+            foreach (MyMonoBehaviour.InvokeListItem item in ListCoroutine.FindAll(delegate (MyMonoBehaviour.InvokeListItem iLI){
                 return iLI.invokeAction == function;
-            }).coroutine);
-            ListCoroutine.Remove(ListCoroutine.Find(delegate (MyMonoBehaviour.InvokeListItem iLI){
+            })) {
+                StopCoroutine(item.coroutine);
+            }
+            ListCoroutine.RemoveAll(delegate (MyMonoBehaviour.InvokeListItem iLI){
                 return iLI.invokeAction == function;
-            }));
+            });
         }
     }
 
