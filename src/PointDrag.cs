@@ -16,6 +16,7 @@ public class PointDrag: MonoBehaviour,IDragHandler,IPointerDownHandler,IPointerU
     public SpotEdit spotUse;
     public SpotEdit spotOpposite;
     bool show=true;
+    Coroutine checkLine;
 
     Vector3 startpos;
     public void Start()
@@ -123,10 +124,10 @@ public class PointDrag: MonoBehaviour,IDragHandler,IPointerDownHandler,IPointerU
         show = true;
         StartCoroutine(ShowCursor());
         // Watching for mouse release starts only when a drag-line began on some spot; the
-        // coroutine ends once creatBrige is cleared.
+        // coroutine ends once creatBrige is cleared or the cursor leaves this handle.
         if (CursorEdit.currentState == CursorEdit.State.DragLine&&MapEdit.Instance.startSpotLine!=null)
         {
-            StartCoroutine(CheckLine());
+            checkLine = StartCoroutine(CheckLine());
         }
         foreach (CurveController curve in curveControllers)
         {
@@ -176,6 +177,11 @@ public class PointDrag: MonoBehaviour,IDragHandler,IPointerDownHandler,IPointerU
     public void OnPointerExit(PointerEventData eventData)
     {
         show = false;
+        if (checkLine != null)
+        {
+            StopCoroutine(checkLine);
+            checkLine = null;
+        }
         foreach (CurveController curve in curveControllers)
         {
             // Null checks guard against routes already destroyed, e.g. after a deletion.
