@@ -45,6 +45,9 @@ public class RankingListUIController : _tBaseUIInstance<RankingListUIController>
     public static readonly int dataLength = 20;
     //是否获取数据（获取时不可再获取）
     public static bool getData = false;
+    // List and tab of the request in flight.
+    private static int requestListType = 1;
+    private static int requestDiffType = 0;
     #endregion
 
     /// <summary>
@@ -639,6 +642,8 @@ public class RankingListUIController : _tBaseUIInstance<RankingListUIController>
             return;
         else
             getData = true;
+        requestListType = type;
+        requestDiffType = diffType;
 
         NDebug.Log("访问数据请求" + "Type:" + type + "DiffType:" + diffType + "Index:" + index + "Length:" + length, string.Empty);
 
@@ -668,8 +673,9 @@ public class RankingListUIController : _tBaseUIInstance<RankingListUIController>
     /// <param name="www"></param>
     static void RequestGetData(WWW www)
     {
-        // The reply is stored under the list and tab that are current when it arrives. The type
-        // and tab sent in the request are not read back.
+        // The reply is stored under the list and tab that were sent in the request.
+        int currentListType = requestListType;
+        int currentDiffcultyType = requestDiffType;
         JsonData decodeFatherResult = ConnectionController.DecodeAndMapJson(www.text);
         NDebug.LogWaring(decodeFatherResult.ToJson());
 
@@ -793,8 +799,10 @@ public class RankingListUIController : _tBaseUIInstance<RankingListUIController>
             }
         }
 
-        // When the screen is closed, the data is still cached but nothing is redrawn.
-        if (Instance != null)
+        // When the screen is closed or shows another list or tab, the data is still cached but
+        // nothing is redrawn.
+        if (Instance != null && currentListType == RankingListUIController.currentListType &&
+            currentDiffcultyType == RankingListUIController.currentDiffcultyType)
             Instance.RefreshData();
 
         // The callback is cleared after it runs, so it fires only once.
