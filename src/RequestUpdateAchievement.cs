@@ -35,7 +35,7 @@ public class RequestUpdateAchievement : tBaseRquest<RequestUpdateAchievement>
 			if (key.Equals("accomplish_achievement_ids"))
 			{
 				// Stored as a count of comma-separated ids, e.g. "3,7,9" gives 3.
-				GameData.dictionaryAchievementProgress.Add("accomplish_achievement_count", jsonData[key].String.Split(new char[] { ',' }).Length);
+				GameData.dictionaryAchievementProgress.Add("accomplish_achievement_count", jsonData[key].String.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length);
 			}
 			else
 			{
