@@ -354,8 +354,11 @@ public class Package : tBaseData
         else if (this.listEquipId != null && this.listEquipId.Count != 0)
         {
             EquipInfo equipInfo = GameData.listEquipInfo.Find((EquipInfo ei) => ei.id == this.listEquipId[0]);
-            // Find returns null for an unknown equip id, and equipInfo.name would then throw.
-            commonIconControllerBuilder.SetEquip(equipInfo).SetType(string.Empty).SetIntroduction(equipInfo.name);
+            // Find returns null for an unknown equip id, so the equip is set only when found.
+            if (equipInfo != null)
+            {
+                commonIconControllerBuilder.SetEquip(equipInfo).SetType(string.Empty).SetIntroduction(equipInfo.name);
+            }
             commonIconControllerBuilder.SetOrder(1);
         }
         else if (this.listFurnitureInfo.Count != 0)
