@@ -410,8 +410,7 @@ public class ResearchEquipmentCalibrationController : _tBaseUIInstance<ResearchE
     }
 
     /// <summary>
-    /// Keeping the result resets the view and immediately sends another calibration request for the
-    /// same equipment.
+    /// Keeping the result resets the view for the same equipment.
     /// </summary>
     public void OnConfirmClicked()
     {
@@ -425,7 +424,6 @@ public class ResearchEquipmentCalibrationController : _tBaseUIInstance<ResearchE
         this.SetEquipPropertyLineAfter(null);
         this.dictBounsProperty.Clear();
         this.SetEquipProperty(true);
-        this.RequestCalibrationEquipment();
     }
 
     public void OnCancelClicked()
@@ -1278,7 +1276,7 @@ public class ResearchEquipmentCalibrationController : _tBaseUIInstance<ResearchE
         this.dictBounsProperty.Clear();
         this.SetEquipPropertyLineAfter(null);
         this.SetEquipProperty(true);
-        if (!this.currentEquip.CheckPropertyAllMax())
+        if (this.currentEquip.CheckPropertyAllMax())
         {
             this.currentLabel.ShowPropertyMax();
         }
