@@ -22,6 +22,8 @@ public class ResearchEquipmentStrengthenController : _tBaseUIInstance<ResearchEq
     const int MAX_RETIRE_NUM = 50;
     public List<FactorySmallEquipItemController> listSelectedEquipItem = new List<FactorySmallEquipItemController>();
     private int expFromFeedEquipment = 20;
+    private int nextFeedItemId;
+    private int batchAddExp;
     private Equip currentEquip;
     private List<GameObject> listRateUpItem = new List<GameObject>();
     public List<FactorySmallEquipItemController> listEquipItemToBeDestroyed = new List<FactorySmallEquipItemController>();
@@ -211,7 +213,7 @@ public class ResearchEquipmentStrengthenController : _tBaseUIInstance<ResearchEq
         foreach (var addedEquip in listAddedEquip)
         {
             FactorySmallEquipItemController feedEquipItem = UnityEngine.Object.Instantiate(prefabEquipItem).GetComponent<FactorySmallEquipItemController>();
-            feedEquipItem.Init(this.listSelectedEquipItem.Count, addedEquip, OnClickClear, itemHolder);
+            feedEquipItem.Init(this.nextFeedItemId++, addedEquip, OnClickClear, itemHolder);
             this.listSelectedEquipItem.Add(feedEquipItem);
         }
         UpdateResourcePreview();
@@ -555,6 +557,7 @@ public class ResearchEquipmentStrengthenController : _tBaseUIInstance<ResearchEq
 
     public void StartLevelUpEquipment()
     {
+        this.batchAddExp = 0;
         RequestLevelUpEquipment();
     }
 
@@ -589,7 +592,8 @@ public class ResearchEquipmentStrengthenController : _tBaseUIInstance<ResearchEq
         JsonData json = ConnectionController.DecodeAndMapJson(www.text);
         if (json.Contains("equip_add_exp"))
         {
-            int equipAddExp = json["equip_add_exp"].Int;
+            this.batchAddExp += json["equip_add_exp"].Int;
+            int equipAddExp = this.batchAddExp;
             foreach (var item in this.listSelectedEquipItem)
             {
                 item.transform.SetParent(this.transform);
