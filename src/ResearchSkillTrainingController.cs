@@ -259,7 +259,7 @@ public class ResearchSkillTrainingController : _tBaseUIInstance<ResearchSkillTra
     public bool isQuickFinish = true;
     /// <summary>
     /// Finishes training for a unit: it frees the slot, sets the unit back to normal and raises
-    /// skill 1 by one level. The quick-training item is used up only when isQuickFinish is true;
+    /// the trained skill by one level. The quick-training item is used up only when isQuickFinish is true;
     /// the flag is then set back to true for the next call.
     /// </summary>
     public void SlotAndGunStatusToNormal(Gun gun)
@@ -280,7 +280,8 @@ public class ResearchSkillTrainingController : _tBaseUIInstance<ResearchSkillTra
 
         //枪牌属性
         gun.status = GunStatus.normal;
-        Skill skill = gun.GetSkill(enumSkill.eSkill1);
+        int trainedSkillNum = researchAction != null ? researchAction.skillNum : currentSelectSkillNum;
+        Skill skill = gun.GetSkill(trainedSkillNum == 2 ? enumSkill.eSkill2 : enumSkill.eSkill1);
         skill.level++;
         if (skill.info != null)
         {
