@@ -247,7 +247,12 @@ public class ResearchUnlockSlotController : _tBaseUIElement<ResearchUnlockSlotCo
     private Gun m_gun;
     public void SetSlotBeginSkillTrainingCallbackHandler()
     {
-        SetSlotBeginSkillTraining(m_gun);
+        ResearchAction researchAction = GameData.listResearchAction.Find(ra => ra.slotId == slotId);
+        m_gun = researchAction != null ? researchAction.Gun : null;
+        if (m_gun != null)
+        {
+            SetSlotBeginSkillTraining(m_gun);
+        }
     }
 
     private void Count()
