@@ -31,6 +31,7 @@ public class RetireController : MonoBehaviour
     public int mre;
     public int part;
     public int core;
+    private int nextItemId;
     void Awake()
     {
         FactoryController.ResetFormEvent += new FactoryController.ResetForm(FactoryController_ResetFormEvent);
@@ -77,10 +78,9 @@ public class RetireController : MonoBehaviour
         {
             var obj = Instantiate(ResManager.GetObjectByPath("UGUIPrefabs/Factory/SmallGunItem", ".prefab", null)) as GameObject;
             var item = obj.GetComponent<FactorySmallGunItemController>();
-            // The current count is passed as the item id, and OnClickClear finds items by that id;
-            // after a removal a later add can reuse an id that is still in the list, and Find then
-            // returns the first match.
-            item.Init(listSelectedGunItem.Count, gun, OnClickClear, itemHolder);
+            // Each item gets an id from a running counter, and OnClickClear finds items by that id;
+            // ids are never reused, so Find returns the matching item even after removals.
+            item.Init(nextItemId++, gun, OnClickClear, itemHolder);
             listSelectedGunItem.Add(item);
         }
         UpdateResourcePreview();
