@@ -100,6 +100,8 @@ public class ShowFurnitureInfo : _tBaseUIInstance<ShowFurnitureInfo>
         AddListener();
         gameObject.SetActive(true);
         fuInfo = fu;
+        numText.transform.parent.gameObject.SetActive(true);
+        classinfoButton.gameObject.SetActive(true);
         numText.text = "x" + fu.num.ToString();
         nameText.text = fu.info.name;
         classText.text = fu.info.collection.name + Data.GetLang(LanguageConfig.ELANS_TYPE_COMMON.套装_212);
