@@ -12,7 +12,7 @@ public class SkillDetail
 	{
 		this.title = title;
 		bool isPercent = title.Contains("%");
-		bool isSeconds = title.Contains("s");
+		bool isSeconds = title.EndsWith("s");
 		bool isFlat = title.EndsWith("f");
 		if (isPercent || isSeconds || isFlat)
 		{
