@@ -14,6 +14,7 @@ public class SpotNightQuad : MonoBehaviour {
 
     public void OpenBrightArea(float size,float time = 1f)
     {
+        transform.DOKill();
         gameObject.SetActive(true);
         // Every open restarts from zero, even if the area is already showing.
         transform.localScale = Vector3.zero;
