@@ -58,7 +58,21 @@ public class TweenPlay : MonoBehaviour
     {
         if (currentMode == playMode.激活模式)
         {
-            transform.DOKill(false);
+            KillTweens();
+        }
+    }
+
+    private void KillTweens()
+    {
+        transform.DOKill(false);
+        Image img = GetComponent<Image>();
+        if (img != null) img.DOKill(false);
+        Text txt = GetComponent<Text>();
+        if (txt != null) txt.DOKill(false);
+        if (useChild)
+        {
+            foreach (Image child in transform.GetComponentsInChildren<Image>(true)) child.DOKill(false);
+            foreach (Text child in transform.GetComponentsInChildren<Text>(true)) child.DOKill(false);
         }
     }
 
@@ -119,6 +133,8 @@ public class TweenPlay : MonoBehaviour
     {
         if (currentMode == playMode.脚本模式)
         {
+            StopAllCoroutines();
+            KillTweens();
             StartCoroutine(PlayTweenDelay());
         }
     }
