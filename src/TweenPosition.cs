@@ -82,6 +82,13 @@ public class TweenPosition : MonoBehaviour
         }
         else
         {
+            // A new tween sits at its start, so it is moved to its end before running backwards.
+            // Reaching the start again fires OnRewind rather than OnComplete.
+            TweenCallback rewound = callBack;
+            callBack = null;
+            myAnime.SetAutoKill(false);
+            myAnime.Goto(loop < 0 ? myAnime.Duration(false) : myAnime.Duration(), false);
+            myAnime.OnRewind(() => { myAnime.Kill(); if (rewound != null) rewound(); });
             myAnime.PlayBackwards();
         }
 

@@ -24,6 +24,7 @@ namespace DG.Tweening
         internal TweenCallback onStart;
         internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
+        internal TweenCallback onRewind;
 
         // Reads the start value from the target (once, when the tween first runs after its delay).
         internal abstract void Startup();
@@ -42,6 +43,23 @@ namespace DG.Tweening
         bool Finite { get { return loops >= 0; } }
 
         float EndPosition { get { return duration * loops; } }
+
+        internal float FullDuration(bool includeLoops)
+        {
+            return !includeLoops ? duration : Finite ? EndPosition : float.PositiveInfinity;
+        }
+
+        // Sets the position without firing callbacks; the tween plays on from there only if asked.
+        internal void DoGoto(float position, bool andPlay)
+        {
+            if (killed) return;
+            EnsureStarted();
+            delayElapsed = delay;
+            fullPosition = Finite && position > EndPosition ? EndPosition : position;
+            ApplyAt(fullPosition);
+            isComplete = Finite && fullPosition >= EndPosition;
+            isPlaying = andPlay;
+        }
 
         internal void Step(float dt)
         {
@@ -65,11 +83,12 @@ namespace DG.Tweening
                 if (killed || !isPlaying) return;
             }
             fullPosition += isBackwards ? -dt : dt;
-            bool done = false;
+            bool done = false, rewound = false;
             if (isBackwards && fullPosition <= 0f)
             {
                 fullPosition = 0f;
                 isPlaying = false;
+                rewound = true;
             }
             else if (!isBackwards && Finite && fullPosition >= EndPosition)
             {
@@ -79,6 +98,7 @@ namespace DG.Tweening
             ApplyAt(fullPosition);
             if (onUpdate != null) onUpdate();
             if (done && !killed) Finish();
+            if (rewound && onRewind != null) onRewind();
         }
 
         void EnsureStarted()

@@ -64,6 +64,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // Runs when a tween playing backwards reaches its start.
+        public static T OnRewind<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onRewind = action;
+            return t;
+        }
+
         // The target jumps to the given end value now and tweens back to where it was.
         public static T From<T>(this T t) where T : Tweener
         {
