@@ -24,8 +24,8 @@ public class TweenText : MonoBehaviour {
 
     public void Play()
     {
-        // The label's current text becomes the string to reveal, replacing whatever ToString held.
-        if (useNowString)
+        // When no reveal is in progress, the label's current text becomes the string to reveal, replacing whatever ToString held.
+        if (useNowString && !DOTween.IsTweening(textChange))
         {
             ToString = textChange.text;
         }

@@ -67,6 +67,12 @@ namespace DG.Tweening
             return ForTarget(null, t => t.DoComplete());
         }
 
+        // Whether a live tween has this target (playing, or paused as well unless alsoCheckIfIsPlaying).
+        public static bool IsTweening(object target, bool alsoCheckIfIsPlaying = false)
+        {
+            return tweens.Exists(t => !t.killed && !t.isComplete && ReferenceEquals(t.target, target) && (t.isPlaying || !alsoCheckIfIsPlaying));
+        }
+
         public static int Pause(object target)
         {
             return ForTarget(target, t => t.DoPause());
