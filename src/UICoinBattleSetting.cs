@@ -42,8 +42,8 @@ public class UICoinBattleSetting : _tBaseUIInstanceDynamic<UICoinBattleSetting>
         }
 
         InitTeam();
-        // InitTeam runs at once while the spine model is delayed 0.4 s; Show also calls both, so
-        // both can run.
+        // InitTeam runs at once while the spine model is delayed 0.4 s; Show also calls both and
+        // cancels the pending delayed model.
         Invoke("InitSpine", 0.4f);
         InitExTextElement();
     }
@@ -77,6 +77,7 @@ public class UICoinBattleSetting : _tBaseUIInstanceDynamic<UICoinBattleSetting>
             Destroy(gunRoot.GetChild(i).gameObject);
         }
 
+        CancelInvoke("InitSpine");
         InitTeam();
         InitSpine();
     }
