@@ -184,13 +184,15 @@ public class UISimulatorBattleResultController : _tBaseUIInstanceDynamic<UISimul
         }
 
         //第一個武器圖資
-        var currentShowDamageGunInfo = listGun[0];
-        // Shows the art of the top damage dealer; with no damage entries listGun is empty and
-        // listGun[0] throws.
-        var pic = CommonController.LoadBigPic(currentShowDamageGunInfo, picHolder, currentShowDamageGunInfo.currentSkinId);
-        pic.SwitchDamaged(false);
-        tweenPicPos.Play();
-        tweenPicFade.Play();
+        if (listGun.Count > 0)
+        {
+            var currentShowDamageGunInfo = listGun[0];
+            // Shows the art of the top damage dealer; skipped when there are no damage entries.
+            var pic = CommonController.LoadBigPic(currentShowDamageGunInfo, picHolder, currentShowDamageGunInfo.currentSkinId);
+            pic.SwitchDamaged(false);
+            tweenPicPos.Play();
+            tweenPicFade.Play();
+        }
 
         // At most five bars; slots past listGun.Count stay at id 0 and value 0.
         long[] id = new long[5];
