@@ -133,6 +133,9 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
         return LoadCanvasAsync("WebPlayerUICanvas/" + Application.loadedLevelName + "/" + canvasName, replacePath, refreshCleanUGUI, objController);
     }
     string m_canvasPath = string.Empty;
+    string m_canvasReplacePath = "Canvas";
+    bool m_canvasRefreshCleanUGUI = true;
+    GameObject m_canvasController = null;
     /// <summary>
     /// Returns true when the canvas is replaced or a clone is already present. Returns false when
     /// the prefab is not loaded yet (a retry is scheduled through the callback) or the target is
@@ -154,6 +157,9 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
             }
         } 
         m_canvasPath = path;
+        m_canvasReplacePath = replacePath;
+        m_canvasRefreshCleanUGUI = refreshCleanUGUI;
+        m_canvasController = objController;
         GameObject go = ResManager.GetObjectByPath(path, ".prefab", LoadCanvasAsyncCallbackHandler) as GameObject;
         if (go == null)
         {
@@ -205,8 +211,7 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
 
     public void LoadCanvasAsyncCallbackHandler()
     { 
-        // Retries with every default argument, so the original replacePath, flag and controller
-        // are not carried over.
-        LoadCanvasAsync(m_canvasPath); 
+        // Retries with the replacePath, flag and controller stored by the last call.
+        LoadCanvasAsync(m_canvasPath, m_canvasReplacePath, m_canvasRefreshCleanUGUI, m_canvasController); 
     }
 }
