@@ -474,29 +474,43 @@ public class WebplayerResCenter : MonoBehaviour
             while (!CheckDownloadPriority(downloadingObj))
             {
                 yield return new WaitForSeconds(AsynDownloadManger.s_waitValue);
+                RemoveErroredDownloads();
             }
         }
         AssetBundleManager.LoadAssetBundle(assetBundleName);
 
 
         while (!AssetBundleManager.CheckBundleDownloaded(assetBundleName)) {
+            if (AssetBundleManager.m_DownloadingErrors.ContainsKey(assetBundleName))
+            {
+                downloadingAssetBundle.Remove(assetBundleName);
+                yield break;
+            }
             yield return new WaitForSeconds(0.1f);
         }
         // The entry is removed before callbacks, so a callback can queue the same bundle again.
         downloadingAssetBundle.Remove(assetBundleName);
         // A callback whose target is a destroyed Unity object compares equal to null, so it is
-        // skipped. A static callback has a null Target, and Equals would throw on it.
-        if (afterDownload != null && !afterDownload.Target.Equals(null))
+        // skipped. A static callback has a null Target and is invoked directly.
+        if (afterDownload != null && (afterDownload.Target == null || !afterDownload.Target.Equals(null)))
         {
             afterDownload();
         }
         else
         {
-            if (callbackActionContainer != null && !callbackActionContainer.callback.Target.Equals(null))
+            if (callbackActionContainer != null && (callbackActionContainer.callback.Target == null || !callbackActionContainer.callback.Target.Equals(null)))
             {
                 callbackActionContainer.callback(callbackActionContainer.selectedSpot,
                     callbackActionContainer.teamId, callbackActionContainer.belong, callbackActionContainer.grow);                
             }
+        }
+    }
+
+    private void RemoveErroredDownloads()
+    {
+        foreach (string errorAssetbundleName in AssetBundleManager.m_DownloadingErrors.Keys)
+        {
+            downloadingAssetBundle.Remove(errorAssetbundleName);
         }
     }
 
