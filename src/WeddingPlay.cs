@@ -377,10 +377,10 @@ public class WeddingPlay : MonoBehaviour {
             dialogTxt.text = string.Empty;
             while (current < length)
             {
-                // Remove(current) keeps the first current characters, so the text grows by one
-                // character per step, starting from empty.
-                string currenttext = weddingtexs[i].Remove(current);
+                // Substring(0, current) keeps the first current characters, so the text grows by one
+                // character per step, ending with the whole line.
                 ++current;
+                string currenttext = weddingtexs[i].Substring(0, current);
                 dialogTxt.text = currenttext;
                 yield return new WaitForSeconds(eachTime);
             }
@@ -411,8 +411,8 @@ public class WeddingPlay : MonoBehaviour {
             CommonAudioController.PlayBattle(AudioBT.TypeWriter);
             while (current < length)
             {
-                string currenttext = textes[i].Remove(current);
                 ++current;
+                string currenttext = textes[i].Substring(0, current);
                 dialogTxt.text = currenttext;
                 yield return new WaitForSeconds(eachTime);
             }
