@@ -336,9 +336,8 @@ namespace GF.Battle
 				{
 					return SkillUtils.sScoutRes;
 				}
-				// Random.Range with int bounds excludes the maximum, so the last living candidate
-				// is never picked unless it is the only one.
-				SkillUtils.sScoutRes.Add(sSortScout[Random.Range(0, sSortScout.Count - 1)]);
+				// Random.Range with int bounds excludes the maximum, so the full count is passed.
+				SkillUtils.sScoutRes.Add(sSortScout[Random.Range(0, sSortScout.Count)]);
 				SkillUtils.sSortScout.Clear();
 				return SkillUtils.sScoutRes;
 			case 5:
@@ -354,7 +353,7 @@ namespace GF.Battle
 				{
 					return SkillUtils.sScoutRes;
 				}
-				SkillUtils.sScoutRes.Add(SkillUtils.sSortScout[Random.Range(0, sSortScout.Count - 1)]);
+				SkillUtils.sScoutRes.Add(SkillUtils.sSortScout[Random.Range(0, sSortScout.Count)]);
 				SkillUtils.sSortScout.Clear();
 				return SkillUtils.sScoutRes;
 			}
@@ -411,7 +410,7 @@ namespace GF.Battle
                     }
 					if (SkillUtils.sScoutRes.Count > 0)
 					{
-						BattleCharacterController chosen = SkillUtils.sScoutRes[Random.Range(0, sScoutRes.Count - 1)];
+						BattleCharacterController chosen = SkillUtils.sScoutRes[Random.Range(0, sScoutRes.Count)];
 						SkillUtils.sScoutRes.Clear();
 						SkillUtils.sScoutRes.Add(chosen);
 					}
