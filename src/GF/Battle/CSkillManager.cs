@@ -61,7 +61,7 @@ namespace GF.Battle
             }
             mSkillMap.Clear();
 
-            foreach ( KeyValuePair<int, CSkillHurtCfg> pair in mSkillHurtMap )
+            foreach ( KeyValuePair<int, CSkillHurtCfg> pair in new List<KeyValuePair<int, CSkillHurtCfg>>( mSkillHurtMap ) )
             {
                 mSkillHurtMap[pair.Key] = null;
             }
