@@ -776,7 +776,7 @@ namespace GF.Battle
 
             if (hurtCfg.triggerCreationId != 0)
             {
-                var cfg = GameData.listBTCreationInfo.GetDataById((int)hurtid);
+                var cfg = GameData.listBTCreationInfo.GetDataById((int)hurtCfg.triggerCreationId);
                 EffectManager.Instance.AddEffect(cfg, hitEffect); // 需要法人子特效
             }
             var isCriticalHit = _IsCriticalHit(mSelf.character.realtimeCrit,hurtCfg); // 是否造成暴击
