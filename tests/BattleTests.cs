@@ -128,6 +128,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void ACharacterDroppedBackOnItsOwnCellLeavesNoSwapForTheNextTap()
+    {
+        EnterBattle();
+        BattleFriendlyCharacterController handgun = (BattleFriendlyCharacterController)Fighter("Handgun1");
+        BattleFriendlyCharacterController smg = (BattleFriendlyCharacterController)Fighter("Smg1");
+        // The handgun is dragged and dropped back on its own cell (1, 1), then the smg on (0, 0) is tapped: both stay.
+        Harness.Play("mouse down 0 InteractionArea 738 553", "drag InteractionArea 738 553", "mouse up 0 InteractionArea 738 553",
+            "mouse down 0 InteractionArea 505 366", "mouse up 0 InteractionArea 505 366");
+        Assert.True(handgun.pos == new GridPos(1, 1));
+        Assert.True(smg.pos == new GridPos(0, 0));
+    }
+
+    [Fact]
     public void ADataSamplingSimulationFightsTheBossTeamAndShowsItsRankAndData()
     {
         Harness.SignIn();
