@@ -25,9 +25,10 @@ public class BattleTests
     }
 
     // From the map into the battle at spot 102 (the echelon deployed at 101 moves onto the enemy).
-    internal static void EnterBattle()
+    internal static void EnterBattle(Action afterSignIn = null)
     {
         Harness.SignIn();
+        if (afterSignIn != null) EngineHost.RunGameCode(afterSignIn);
         EnterMission(1);
         Harness.Play("click CanvasMap/Map/Spots/101", "wait 5", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
             "click CanvasMap/Map/Friendly/Handgun1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
@@ -138,6 +139,15 @@ public class BattleTests
             "mouse down 0 InteractionArea 505 366", "mouse up 0 InteractionArea 505 366");
         Assert.True(handgun.pos == new GridPos(1, 1));
         Assert.True(smg.pos == new GridPos(0, 0));
+    }
+
+    [Fact]
+    public void TwoCharactersStoredOnTheSameCellStandOnDifferentCells()
+    {
+        // The smg's stored cell is the handgun's (1, 1): the handgun keeps it, the smg goes to the first free cell.
+        EnterBattle(() => GameData.listGun.Find(g => g.info.code == "Smg1").pos = new GridPos(1, 1));
+        Assert.True(((BattleFriendlyCharacterController)Fighter("Handgun1")).pos == new GridPos(1, 1));
+        Assert.True(((BattleFriendlyCharacterController)Fighter("Smg1")).pos == new GridPos(0, 0));
     }
 
     [Fact]
