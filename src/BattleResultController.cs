@@ -166,9 +166,10 @@ public class BattleResultController : _tBaseUIInstanceDynamic<BattleResultContro
 			// Clearing the enemy team marks the spot as won.
 			battleController.currentSpotAction.enemyTeamId = 0;
 			NDebug.Log("获胜队伍" + battleController.currentSpotAction.friendlyTeamId,"");
-			// This needs an MVP unit in GameData.listGun; the lookup returns null if the
-			// top-damage id is not among the player's units.
-			CommonAudioController.PlayCharacterVoice(mvpGun.info.code, VoiceType._WIN_, true);
+			// The lookup returns null if the top-damage id is not among the player's units; then no
+			// voice plays.
+			if(mvpGun != null)
+				CommonAudioController.PlayCharacterVoice(mvpGun.info.code, VoiceType._WIN_, true);
 			objwin.SetActive(true);
 			objlose.SetActive(false);
 		}
