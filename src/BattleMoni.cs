@@ -35,6 +35,8 @@ public class BattleMoni : MonoBehaviour
 
     private int fixedFrameId;
 
+    private WWW detailWWW;
+
     public static int seed;
 
     public static string[] recordPaths;
@@ -335,10 +337,20 @@ public class BattleMoni : MonoBehaviour
     {
         // Spins one frame at a time until ReceiveBattleDetail fills the record; the entry starts
         // as an empty string in ReceiveBattleID. If the detail request fails or returns null text,
-        // record stays empty and this coroutine never finishes, so the playback queue stalls.
-        while (battleId_Rec[currentBattleID].record == string.Empty)
+        // record stays empty and the battle is skipped.
+        while (battleId_Rec[currentBattleID].record == string.Empty && detailWWW != null && !detailWWW.isDone)
         {
             yield return 0;
+        }
+        if (battleId_Rec[currentBattleID].record == string.Empty)
+        {
+            yield return 0;
+        }
+        if (battleId_Rec[currentBattleID].record == string.Empty)
+        {
+            NDebug.LogError("BattleDetail获取失败" + currentBattleID);
+            LoopBattle();
+            yield break;
         }
 
         showText.text = "当前ZID" + battleId_Rec[currentBattleID].zid + "/当前UID" + battleId_Rec[currentBattleID].uid + "/当前BattleID" + currentBattleID + "/记录时间" + battleId_Rec[currentBattleID].time;
@@ -917,6 +929,7 @@ public class BattleMoni : MonoBehaviour
         form.AddField("battle_rec_id", currentBattleID);
 
         WWW www = new WWW(url, form);
+        detailWWW = www;
 
         // No follow-up handler is passed, unlike FindUID and FindBattleID. Playback instead waits
         // by polling the record in GoToScene.
