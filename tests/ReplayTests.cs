@@ -30,6 +30,26 @@ public class ReplayTests
     }
 
     [Fact]
+    public void TheAutoSkillSwitchesOfTheBattleAreReplayed()
+    {
+        // In the battle the player turns the skills to auto and back to manual, which stays the saved choice.
+        BattleTests.EnterBattle();
+        Harness.Play("click Canvas/UI/ManualSkill/Setting/Manual", "wait 10", "click Canvas/UI/ManualSkill/Setting/Auto");
+        Assert.False(GF.Battle.SkillUtils.AutoSkill);
+        Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 3000));
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+
+        // The replay starts on manual and turns the skills to auto where the player did. (The tool's cache of an earlier
+        // test's records, which a fresh program starts without, is dropped first.)
+        foreach (var region in BattleMoni.cid_uid_reccords.Values) region.Clear();
+        BattleMoni.battleId_Rec.Clear();
+        Harness.Play("scene BattleRecord", "wait 30", "type BattleRecord/Menu/Region 1001", "call BattleRecord BattleMoni.RunZIDData");
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Battle", 300));
+        Assert.True(Harness.RunUntil(() => Application.loadedLevelName != "Battle" || GF.Battle.SkillUtils.AutoSkill, 3000));
+        Assert.Equal("Battle", Application.loadedLevelName);
+    }
+
+    [Fact]
     public void ARegionNotOfTheToolIsRefusedAndOneWithNoRecordsIsAnsweredSo()
     {
         Harness.SignIn();
