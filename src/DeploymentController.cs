@@ -2410,7 +2410,7 @@ public class DeploymentController : _tBaseUIInstance<DeploymentController> {
 						//判断是新创建的敌人
 						//对于历史上由于移动离开显示区域，但没有被摧毁的将不做模型删除处理,对这些敌人进行排除
 						if(spot.currentTeam != null && spot.currentTeam is DeploymentEnemyTeamController) {
-							DestroyImmediate(spot.currentTeam);
+							DestroyImmediate(spot.currentTeam.gameObject);
 						}
 						CreateTeam(spot, teamid, Belong.enemy);
 						spot.spotAction.enemyTeamId = teamid;
