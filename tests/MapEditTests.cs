@@ -41,6 +41,17 @@ public class MapEditTests
     }
 
     [Fact]
+    public void LinkingTwoLinkedSpotsAgainKeepsOneRoute()
+    {
+        OpenWithNewSpot();
+        string link = "mouse down 0 CanvasMap/Map/Spots/204/Image";
+        Harness.Play("key F1", link, "mouse up 0 CanvasMap/Map/Spots/101/Image", link, "mouse up 0 CanvasMap/Map/Spots/101/Image",
+            "call MapEdit MapEditData.Save");
+        JsonData added = JsonMapper.ToObject(File.ReadAllText(MapEditData.FilePath))["spot_info"].Cast<JsonData>().Single(s => (string)s["id"] == "204");
+        Assert.Equal(new[] { "101", "101" }, new[] { (string)added["route"], (string)added["map_route"] });
+    }
+
+    [Fact]
     public void AnIdThatExistsIsRefusedWithTheEditorsMessage()
     {
         OpenWithNewSpot();
