@@ -285,7 +285,7 @@ public class EquipDevelopLog : DevelopLog
         JsonWriter writer = new JsonWriter(stringBuilder);
         writer.WriteObjectStart();
         writer.WritePropertyName("log_id");
-        writer.Write(logId);
+        writer.Write(logId != 0 ? logId : id);
         writer.WriteObjectEnd();
         ConnectionController.CreateConnection(RequestUrls.DelDevelopEquipCollect, Data.GetLang(LanguageConfig.ELANS_TYPE_CONNECTION.删除中_6), stringBuilder, new ConnectionController.WWWResultHandler(RequestDelCollectHandle), null, false);
     }
