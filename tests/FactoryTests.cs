@@ -171,9 +171,17 @@ public class FactoryTests
         var target = combine.mainGunItem.gun;
         var linked = combine.arrItem[0].gun;
         Assert.Equal(target.info, linked.info);
+        // The linked character wears two spare pieces of equipment; the link takes both off.
+        var worn = GameData.listEquip.FindAll(e => e.gun == null).Take(2).ToList();
+        linked.RequestChangeEquip(null, worn[0], true, 1);
+        linked.RequestChangeEquip(null, worn[1], true, 2);
+        Harness.Play("wait 5");
+        Assert.Equal(2, linked.equipList.Count);
         Harness.Play("call Canvas/Combine CombineController.OnClickCombine", "wait 5");
         Assert.Equal(2, target.number);
         Assert.DoesNotContain(linked, GameData.listGun);
+        Assert.All(worn, e => Assert.Null(e.gun));
+        Assert.Empty(linked.equipList);
         Assert.Contains("textCurrentNumber \"2\"", Harness.Play("show Canvas/Combine"));
     }
 
@@ -193,5 +201,28 @@ public class FactoryTests
             "call ConfirmBox(Clone) CommonConfirmBoxController.OnClickOk", "wait 5");
         Assert.DoesNotContain(spare, GameData.listEquip);
         Assert.Equal(mp + spare.info.retireMp, GameData.userInfo.mp);
+    }
+
+    [Fact]
+    public void EquipmentTakenOutOfTheRetireSelectionIsTheOneTapped()
+    {
+        OpenFactory();
+        string list = "Canvas/EquipmentList", item = "Canvas/EquipmentRetire/ItemHolder/SmallEquipItem(Clone)";
+        string holder = list + "/Items/EquipmentListLabelHolder(Clone)";
+        // Two pieces are picked, the older card is taken out, a third piece is picked and its card is taken out again.
+        Harness.Play("click Factory/SecondaryMenu/ToggleGroup/btnEquipmentRetire", "wait 2",
+            "call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickAdd", "wait 10",
+            "call " + holder + " CommonEquipmentListLabelHolderController.OnClick", "call " + holder + "#2 CommonEquipmentListLabelHolderController.OnClick",
+            "call " + list + " CommonEquipmentListController.OnClickConfirm", "wait 2",
+            "call " + item + "#2 FactorySmallEquipItemController.OnClickCancel", "wait 2");
+        FactoryEquipmentRetireController retire = GameObject.Find("Canvas/EquipmentRetire").GetComponent<FactoryEquipmentRetireController>();
+        Equip kept = Assert.Single(retire.listSelectedEquipItem).equip;
+        Harness.Play("call Canvas/EquipmentRetire FactoryEquipmentRetireController.OnClickAdd", "wait 10",
+            "call " + holder + " CommonEquipmentListLabelHolderController.OnClick",
+            "call " + list + " CommonEquipmentListController.OnClickConfirm", "wait 2");
+        Equip added = retire.listSelectedEquipItem.Last().equip;
+        Assert.NotEqual(kept, added);
+        Harness.Play("call " + item + " FactorySmallEquipItemController.OnClickCancel", "wait 2");
+        Assert.Equal(kept, Assert.Single(retire.listSelectedEquipItem).equip);
     }
 }
