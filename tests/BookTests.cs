@@ -55,6 +55,19 @@ public class BookTests
     }
 
     [Fact]
+    public void ARankingTabOpenedWhileAnotherLoadsKeepsTheRowsOfItsOwnList()
+    {
+        Harness.SignIn();
+        // The data-sampling tab is opened before the collection's list has come: that list is kept as the collection's.
+        Harness.Play(Home, "click Home/Bottom/BottomButton/P1/btnRanking", "wait 60",
+            "click RankingList/Left/LeftButtonToggleGroup/togCharacterCollect", "click RankingList/Left/LeftButtonToggleGroup/togDataSample", "wait 30",
+            "click RankingList/Left/LeftButtonToggleGroup/togCharacterCollect", "wait 30");
+        string sampling = Harness.Play("click RankingList/Left/LeftButtonToggleGroup/togDataSample", "wait 30", "show RankingList/Main/PlayerRankItem");
+        Assert.Contains("Failure", sampling);
+        Assert.DoesNotContain("Rank \"3.\"", sampling);
+    }
+
+    [Fact]
     public void SettingsKeepTheSoundSwitchesVolumeAndABattleOptionAfterARestartAndDownloadTheJapaneseVoice()
     {
         Harness.SignIn();

@@ -85,6 +85,27 @@ public class DormTests
     }
 
     [Fact]
+    public void APieceTappedWhileAnotherIsBeingRecycledStaysInTheRoom()
+    {
+        DormController dorm = EnterDorm();
+        string label = "Canvas/BoxPanel/FurnitureList/ItemPanel/Holder/FurnitureListLabel(Clone)";
+        // One chair moved to cell (3, 4) and saved, a second left where it is put; the first goes back and the second is
+        // tapped at once.
+        Harness.Play("call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
+            "call " + label + " CommonFurnitureListLabelController.PutInHouse",
+            "mouse down 0 Canvas/InteractionArea 204 419", "drag Canvas/InteractionArea 733 485", "mouse up 0 Canvas/InteractionArea 733 485",
+            "call Canvas DormUIController.Save", "wait 30",
+            "call Canvas DormUIController.ReturnEdit", "call Canvas DormUIController.OpenBoxes 1", "wait 10",
+            "call " + label + " CommonFurnitureListLabelController.PutInHouse");
+        DormFurnitureController second = dorm.listFurnitureControllerCurrentFloor.Last();
+        Harness.Play("mouse down 0 Canvas/InteractionArea 736 597", "mouse up 0 Canvas/InteractionArea 736 597", "call FuRecycle DormFuRecycle.Recycle",
+            "mouse down 0 Canvas/InteractionArea 204 419", "mouse up 0 Canvas/InteractionArea 204 419", "wait 10");
+        Assert.Same(second, DormFuRecycle.instance.currentfuController);
+        Assert.True(second != null);
+        Assert.Contains(second, dorm.listFurnitureControllerCurrentFloor);
+    }
+
+    [Fact]
     public void AGiftRaisesTheCharactersFavorUpToItsCapAndIsSpent()
     {
         DormController dorm = EnterDorm();
