@@ -69,6 +69,7 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
 
     }
     string m_backgroundPath = string.Empty;
+    string m_backgroundReplacePath = "Canvas/Background";
     /// <summary>
     /// Builds the path from the scene name, for example scene "Home" gives
     /// "BackgroundPrefabs/HomeBackground".
@@ -82,6 +83,7 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
         // The path is stored so that DisplayBackgroundCallbackHandler can retry the same
         // background after its bundle arrives.
         m_backgroundPath = path;
+        m_backgroundReplacePath = replacePath;
         GameObject go = ResManager.GetObjectByPath(path, ".prefab", DisplayBackgroundCallbackHandler) as GameObject;
         if (go == null)
         {
@@ -114,8 +116,8 @@ public class WebplayerGUIPrefabLoader : MonoBehaviour
     }
     public void DisplayBackgroundCallbackHandler()
     {
-        // Retries with the default replace path, not the one passed to the first call.
-        DisplayBackground(m_backgroundPath, "Canvas/Background");
+        // Retries with the replace path stored by the last call.
+        DisplayBackground(m_backgroundPath, m_backgroundReplacePath);
     }
     public bool LoadDefaultCanvas(bool refreshCleanUGUI = true, GameObject objController = null)
     {
