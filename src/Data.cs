@@ -133,14 +133,14 @@ public class Data {
 
     /// <summary>
     /// Keeps a set of values in one PlayerPrefs string as "|a|b|c", with each value prefixed by
-    /// '|'. A value already found in the stored text is not added again.
+    /// '|'. A value already stored as an entry is not added again.
     /// </summary>
     public static void SetPlayerPrefStrings(string key, string value)
     {
         if (PlayerPrefs.HasKey(key))
         {
             string allRecords = PlayerPrefs.GetString(key);
-            if (!allRecords.Contains(value))
+            if (!(allRecords + "|").Contains(string.Format("|{0}|", value)))
             {
                 allRecords += string.Format("|{0}", value);
                 PlayerPrefs.SetString(key, allRecords);
@@ -153,15 +153,14 @@ public class Data {
     }
 
     /// <summary>
-    /// Checks by text containment in the stored "|a|b" string. It does not split the string into
-    /// entries.
+    /// Checks for a whole entry in the stored "|a|b" string, so "1" is not found in "|12".
     /// </summary>
     public static bool GetPlayerPrefStringsExists(string key, string value)
     {
         if (PlayerPrefs.HasKey(key))
         {
             string allRecords = PlayerPrefs.GetString(key);
-            return allRecords.Contains(value);
+            return (allRecords + "|").Contains(string.Format("|{0}|", value));
         }
         else
         {
