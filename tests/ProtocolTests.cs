@@ -1,5 +1,6 @@
 using AC;
 using LitJson;
+using UnityEngine;
 using Xunit;
 
 // The client/server message encoding that every job's request rests on.
@@ -14,5 +15,21 @@ public class ProtocolTests
         Assert.Equal(12, reply["gem"].Int);
         Assert.Equal(string.Empty, AuthCode.Decode(AuthCode.Encode("{}", "sign-2"), "sign-1"));
         Assert.True(ConnectionController.CheckONE("1"));
+    }
+
+    [Fact]
+    public void ASilentReplyLeavesTheSlotOfTheVisibleRequestStillInFlight()
+    {
+        Harness.SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10");
+        bool slotTakenAtSilentReply = false;
+        EngineHost.RunGameCode(() =>
+        {
+            ConnectionController.CreateConnection(RequestUrls.CheckNewMail, string.Empty, www => slotTakenAtSilentReply = ConnectionController.existsRequest, null, true);
+            ConnectionController.CreateConnection(RequestUrls.CheckNewMail, "mail", www => { });
+        });
+        Harness.Play("wait 10");
+        Assert.True(slotTakenAtSilentReply);
+        Assert.False(ConnectionController.existsRequest);
     }
 }
