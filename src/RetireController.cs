@@ -37,6 +37,11 @@ public class RetireController : MonoBehaviour
         FactoryController.ResetFormEvent += new FactoryController.ResetForm(FactoryController_ResetFormEvent);
     }
 
+    void OnDestroy()
+    {
+        FactoryController.ResetFormEvent -= new FactoryController.ResetForm(FactoryController_ResetFormEvent);
+    }
+
     void FactoryController_ResetFormEvent()
     {
         OnClickClearAll();
