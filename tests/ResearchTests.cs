@@ -143,6 +143,29 @@ public class ResearchTests
     }
 
     [Fact]
+    public void AFeedTakenOffPutBackAndTakenOffAgainLeavesTheOtherFeed()
+    {
+        Open("btnResearch");
+        string add = Strengthen + "/Right/Resource/Mask/GridLayoutGroup/SmallEmptyItem";
+        // The newest feed is the first card of the grid.
+        string newest = "call " + Strengthen + "/Right/Resource/Mask/GridLayoutGroup/SmallEquipItem(Clone)";
+        Harness.Play("click Research/Left/LeftButtonToggleGroup/btnEquipStrengthen", "wait 10");
+        Harness.Play(PickFirst(Strengthen + "/Left/MainEquipBackground"));
+        Harness.Play(PickFirst(add));
+        Harness.Play("call " + EquipList + " CommonEquipmentListController.OnClickConfirm", "wait 5");
+        Harness.Play(PickFirst(add));
+        Harness.Play("call " + EquipList + " CommonEquipmentListController.OnClickConfirm", "wait 5");
+        // The first feed (3) is taken off, put on again and taken off again: the second (4) is fed.
+        Harness.Play(newest + "#2 FactorySmallEquipItemController.OnClickCancel", "wait 2");
+        Harness.Play(PickFirst(add));
+        Harness.Play("call " + EquipList + " CommonEquipmentListController.OnClickConfirm", "wait 5");
+        Harness.Play(newest + " FactorySmallEquipItemController.OnClickCancel", "wait 2");
+        Harness.Play("click " + Strengthen + "/Right/Confirm", "wait 60");
+        Assert.NotNull(GameData.listEquip.Find(e => e.id == 3));
+        Assert.Null(GameData.listEquip.Find(e => e.id == 4));
+    }
+
+    [Fact]
     public void CalibrationDrawsWithinTheRangesAndResetPutsTheOldValuesBack()
     {
         Open("btnResearch");
@@ -163,5 +186,18 @@ public class ResearchTests
         Harness.Play("click " + Calibration + "/Right/buttonCalibration", "wait 10");
         Assert.Contains(Data.GetLang(54018), Message());
         Assert.Equal(1, plate.adjust_count);
+    }
+
+    [Fact]
+    public void KeepingACalibrationDrawsNoOther()
+    {
+        Open("btnResearch");
+        Harness.Play("click Research/Left/LeftButtonToggleGroup/btnEquipCalibration", "wait 10");
+        Harness.Play(PickFirst(Calibration + "/Right/Resource/Left/Empty"));
+        Harness.Play("click " + Calibration + "/Right/buttonCalibration", "wait 30");
+        // Keeping the result asks for no further calibration (which would tell that the tickets are used up).
+        Harness.Play("click " + Calibration + "/Right/buttonConfirm", "wait 30");
+        Assert.Null(GameObject.Find("MessageBox(Clone)"));
+        Assert.Equal(1, GameData.listEquip.Find(e => e.id == 2).adjust_count);
     }
 }
