@@ -95,6 +95,18 @@ public class FormationTests
     }
 
     [Fact]
+    public void TheDetailListsEachOutfitOnceAfterAnEquipmentChange()
+    {
+        Harness.SignIn();
+        Harness.Play(Formation, "wait 60", "call Formation/goFormation/Label1 FormationCharacterLabelController.ShowCharacterDetails", "wait 10",
+            "call GunState(Clone)/goEquipment/Slot1 FormationEquipLabelController.OnClickAdd", "wait 20",
+            "click Canvas/EquipmentList/transformItems/EquipmentListLabelEmpty(Clone)", "wait 20");
+        Assert.Empty(GunOf(1).equipList);
+        // The leader has one outfit besides the default one: its name is listed once.
+        Assert.Single(GameObject.Find("GunState(Clone)/tweenClothNamePosition").transform.Cast<Transform>(), t => t.name == "ClothName(Clone)");
+    }
+
+    [Fact]
     public void DetailChangesTheSkinAndSealsTheOath()
     {
         Harness.SignIn();
