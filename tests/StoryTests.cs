@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -71,5 +72,22 @@ public class StoryTests
         Assert.Contains("textDialogue \"" + Data.GetLang(10025) + "\"", after);
         // Its first line changed the background (profiles' entry 1): no exception on the way.
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void APortraitMovesToTheSideItsLineNamesAndAPortraitAloneShowsWhenTheOthersLeave()
+    {
+        Harness.SignIn();
+        // A story of three lines: a portrait alone (middle), then it beside a second (left and right), then a third alone.
+        File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "Resources", "AVGTxt", "Portraits.txt"),
+            "Handgun1(0)||:One.\r\nHandgun1(0);Smg1(0)||:Two.\r\nM4A1(0)||:Three.\r\n");
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "wait 10", "scene test", "wait 30", "type test/AVGId Portraits",
+            "call test testPelvetec.OnClickInstantiateAVGId", "wait 30", "click " + Story, "wait 150");
+        AVGPicController handgun = AVGController.Instance.listCommonAVGPicController.Find(p => p.picName == "Handgun1");
+        Assert.Equal("L", handgun.picPosition);
+        // From the middle it slides to the left's place (-271), not to the right's (371).
+        Assert.Equal(-271, handgun.tweenPosition.transObject.localPosition.x, 1);
+        Assert.Contains("textDialogueName \"M4A1\"", Harness.Play("click " + Story, "wait 150", "show " + Story));
+        Assert.Equal("M4A1", Assert.Single(AVGController.Instance.listCommonAVGPicController).picName);
     }
 }
