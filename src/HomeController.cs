@@ -783,7 +783,8 @@ public class HomeController : _tBaseUIInstance<HomeController>
 	{
 		CommonController.InvokeRepeating (CheckFixAndOperation, 1, 5, this);
 		UpdateDialogText ("<color=#FFBB00>" + gun.info.name + Data.GetLang (20035));
-		gun.GetSkill (enumSkill.eSkill1).level++;
+		ResearchAction action = GameData.listResearchAction.Find (ra => ra.Gun == gun);
+		gun.GetSkill (action != null && action.skillNum == 2 ? enumSkill.eSkill2 : enumSkill.eSkill1).level++;
 		gun.status = GunStatus.normal;
 		ArrowIn ();
 	}
