@@ -1,4 +1,4 @@
-// The scenes of the map and the battle (JOBS G), as the editor would have saved them: the map's layers and panels, the
+// The scenes of the map and the battle, as the editor would have saved them: the map's layers and panels, the
 // battle field with its team holders, the buttons the missing layout wires in the inspector, and the saved values of the
 // map's and battle's prefabs (Prefabs_Battle).
 using System;

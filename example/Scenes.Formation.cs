@@ -1,4 +1,4 @@
-// The scenes Formation and StoreRoom (JOBS D) as the editor saved them: the objects their controllers are joined to,
+// The scenes Formation and StoreRoom as the editor saved them: the objects their controllers are joined to,
 // the sizes of the sprite and label arrays their code indexes, and the prefabs these screens make, with their arrays and
 // their wired events.
 using UnityEngine;

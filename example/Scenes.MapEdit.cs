@@ -1,4 +1,4 @@
-// The map editor's scene MapEdit (JOBS M1) as the editor saved it, and the prefabs it makes: spots, routes, the spot's and
+// The map editor's scene MapEdit as the editor saved it, and the prefabs it makes: spots, routes, the spot's and
 // the route's panels.
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The scenes MissionSelection and SpecialOPS (JOBS F) as the editor saved them: the objects their controllers are joined
+// The scenes MissionSelection and SpecialOPS as the editor saved them: the objects their controllers are joined
 // to, the array sizes their code indexes, the buttons the inspector wired, and the prefabs these screens make.
 using UnityEngine;
 using UnityEngine.UI;

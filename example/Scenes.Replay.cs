@@ -1,4 +1,4 @@
-// The tools' scenes of the battle replay and check (JOBS M2), as the editor would have saved them: the record browser
+// The tools' scenes of the battle replay and check, as the editor would have saved them: the record browser
 // (BattleMoni: its menu, fields and lists) and the battle simulator (BattleMoniController with its characters, BattleMoniSet).
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using GF.Battle;
 using UnityEngine;
 using Xunit;
 
-// G1-G3: a mission on the map, its battles, the defense drill; then the battle rules they rest on.
+// A mission on the map, its battles, the defense drill; then the battle rules they rest on.
 [Collection("engine")]
 public class BattleTests
 {

@@ -4,7 +4,7 @@ using AssetBundles;
 using UnityEngine;
 using Xunit;
 
-// L1 illustrated book, L2 ranking, L3 settings, B2 adjutant: from Home by typed lines.
+// The illustrated book, the ranking, the settings, the adjutant: from Home by typed lines.
 public class BookTests
 {
     const string Home = "click MessageBox(Clone)/Frame/Button";

@@ -4,7 +4,7 @@ using GF.Battle;
 using UnityEngine;
 using Xunit;
 
-// H: the Dorm, from Home.
+// The Dorm, from Home.
 public class DormTests
 {
     const string Rows = "CommonPrizeListController(Clone)/GoodListRoot/Grid/GashaPrizeListLabelHolder(Clone)";

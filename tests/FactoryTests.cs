@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C: the Factory scene from Home's factory button.
+// The Factory scene from Home's factory button.
 public class FactoryTests
 {
     const string GunSlot1 = "Canvas/GunDevelopMain/SlotHolder/FactorySlotUnlocked(Clone)";

@@ -3,7 +3,7 @@ using GF.Battle;
 using UnityEngine;
 using Xunit;
 
-// D: formation, equipment, character detail, warehouse; each change is read back from the server after a re-login.
+// Formation, equipment, character detail, warehouse; each change is read back from the server after a re-login.
 public class FormationTests
 {
     const string Formation = "click Home/Main/Right/btnFormation";

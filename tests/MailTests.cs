@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J: mail, quests, events panel (sign-in, CD key, lottery), carnival, share, achievements.
+// Mail, quests, events panel (sign-in, CD key, lottery), carnival, share, achievements.
 public class MailTests
 {
     static void Home()

@@ -3,7 +3,7 @@ using System.Linq;
 using LitJson;
 using Xunit;
 
-// M1 the map editor, opened on its own scene: mission 1's map from the static tables, edited by the keys and the mouse.
+// The map editor, opened on its own scene: mission 1's map from the static tables, edited by the keys and the mouse.
 public class MapEditTests
 {
     const string Area = "CanvasMap/Map/Background/MapBackground";

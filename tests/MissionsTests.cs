@@ -4,7 +4,7 @@ using GF.Battle;
 using UnityEngine;
 using Xunit;
 
-// F: mission selection (F1), logistics (F2), auto-battle (F3), combat simulation (F4), special operations (F5).
+// Mission selection, logistics, auto-battle, combat simulation, special operations.
 public class MissionsTests
 {
     const string Bars = "MissionSelection/Combat/MissionBars/MissionBar(Clone)";

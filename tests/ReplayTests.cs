@@ -2,7 +2,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// M2: the battle replay tool (scene BattleRecord) replays a battle the record server kept and shows it beside the record.
+// The battle replay tool (scene BattleRecord) replays a battle the record server kept and shows it beside the record.
 [Collection("engine")]
 public class ReplayTests
 {

@@ -2,7 +2,7 @@ using GF.Battle;
 using UnityEngine;
 using Xunit;
 
-// E1 repair, E2 skill training, E3 equipment enhancement, E4 calibration: from Home, by the player's taps.
+// Repair, skill training, equipment enhancement, calibration: from Home, by the player's taps.
 public class ResearchTests
 {
     const string Slot = "Reinforcement/holderLabel/ReinforcementCharacterLabel(Clone)";

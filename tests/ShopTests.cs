@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// I: the shop. Buy with gems, buy with money (billing answers unpaid), Kalina's affection.
+// The shop. Buy with gems, buy with money (billing answers unpaid), Kalina's affection.
 public class ShopTests
 {
     static void OpenMall()

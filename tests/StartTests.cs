@@ -4,7 +4,7 @@ using AssetBundles;
 using UnityEngine;
 using Xunit;
 
-// A: start, sign in, log out. B1: Home.
+// Start, sign in, log out; Home.
 public class StartTests
 {
     [Fact]

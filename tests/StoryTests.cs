@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// K1: tutorial. K2: guides. K3: story scenes.
+// The tutorial, the guides, the story scenes.
 public class StoryTests
 {
     const string Story = "Canvas/NewAVG(Clone)";

@@ -7,7 +7,7 @@ using GF.LSharp;
 using UnityEngine;
 using Xunit;
 
-// M3: the test panel (scene test), LoadAssetTest, the console of the CD-key box; M4: the hot-update patch (GF/LSharp).
+// The test panel (scene test), LoadAssetTest, the console of the CD-key box; the hot-update patch (GF/LSharp).
 public class ToolTests
 {
     [Fact]

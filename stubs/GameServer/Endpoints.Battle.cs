@@ -1,4 +1,4 @@
-// Stand-in for the game server's map and battle endpoints (JOBS G1, G2): a mission's start, moves, turns, supply, reinforcement, withdrawal, repair, abort and the battles' results.
+// Stand-in for the game server's map and battle endpoints: a mission's start, moves, turns, supply, reinforcement, withdrawal, repair, abort and the battles' results.
 using System;
 using System.Collections.Generic;
 using System.Linq;

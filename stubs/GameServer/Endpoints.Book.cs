@@ -1,4 +1,4 @@
-// Stand-in for the game server's ranking and adjutant endpoints (JOBS L2, B2): the ranking lists of the players it holds, one entry's team, the adjutant change.
+// Stand-in for the game server's ranking and adjutant endpoints: the ranking lists of the players it holds, one entry's team, the adjutant change.
 using System;
 using System.Collections.Generic;
 using System.Linq;

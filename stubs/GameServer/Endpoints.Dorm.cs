@@ -1,4 +1,4 @@
-// Stand-in for the game server's Dorm endpoints (JOBS H1-H5): the furniture list, patting, the layout, recycling, gifts and outfits, the furniture gacha and the black-card exchange.
+// Stand-in for the game server's Dorm endpoints: the furniture list, patting, the layout, recycling, gifts and outfits, the furniture gacha and the black-card exchange.
 using System;
 using System.Text.Json.Nodes;
 

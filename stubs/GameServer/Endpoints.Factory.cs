@@ -1,4 +1,4 @@
-// Stand-in for the game server's Factory endpoints (JOBS C1-C7): builds of characters and equipment, their logs and bookmarks, retiring, feeding, dummy-linking.
+// Stand-in for the game server's Factory endpoints: builds of characters and equipment, their logs and bookmarks, retiring, feeding, dummy-linking.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

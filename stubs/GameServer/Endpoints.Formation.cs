@@ -1,4 +1,4 @@
-// Stand-in for the game server's formation, equipment, character and warehouse endpoints (JOBS D1-D5): echelon members and order, grid cells, equipment worn, skin, oath, lock flags.
+// Stand-in for the game server's formation, equipment, character and warehouse endpoints: echelon members and order, grid cells, equipment worn, skin, oath, lock flags.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Stand-in for the game server's Home endpoints (JOBS B1): new-mail check, mail list, one mail, a mail's attachment, resource recovery, the mall list.
+// Stand-in for the game server's Home endpoints: new-mail check, mail list, one mail, a mail's attachment, resource recovery, the mall list.
 using System;
 using System.Text.Json.Nodes;
 

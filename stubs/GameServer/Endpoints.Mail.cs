@@ -1,4 +1,4 @@
-// Stand-in for the game server's endpoints of quests, events, carnival, share and achievements (JOBS J2-J6); the mail's are Home's.
+// Stand-in for the game server's endpoints of quests, events, carnival, share and achievements; the mail's are Home's.
 using System;
 using System.Text.Json.Nodes;
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server's mission-selection endpoints (JOBS F2-F4): logistics, auto-battles, simulation points and the simulator team.
+// Stand-in for the game server's mission-selection endpoints: logistics, auto-battles, simulation points and the simulator team.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Stand-in for the battle record server (JOBS M2): keeps each battle a client reports (battleFinish) and gives them to the replay tool (BattleMoni).
+// Stand-in for the battle record server: keeps each battle a client reports (battleFinish) and gives them to the replay tool (BattleMoni).
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;

@@ -1,4 +1,4 @@
-// Stand-in for the game server's repair and research endpoints (JOBS E1-E4): repair slots, skill training, equipment enhancement and calibration.
+// Stand-in for the game server's repair and research endpoints: repair slots, skill training, equipment enhancement and calibration.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

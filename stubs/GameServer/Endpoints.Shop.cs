@@ -1,4 +1,4 @@
-// Stand-in for the game server's shop endpoints (JOBS I1-I3): gem purchases, the money products and their orders, Kalina's affection.
+// Stand-in for the game server's shop endpoints: gem purchases, the money products and their orders, Kalina's affection.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for the game server's guide endpoint (JOBS K1, K2): keeps the guide steps done that the client sends and gives them back at the next login.
+// Stand-in for the game server's guide endpoint: keeps the guide steps done that the client sends and gives them back at the next login.
 using System;
 using System.Text.Json.Nodes;
 
