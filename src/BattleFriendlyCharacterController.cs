@@ -198,7 +198,7 @@ public class BattleFriendlyCharacterController : BattleCharacterController
 			moved = true;
 			skip = listGun.FindAll((Gun h) => listGun.IndexOf(h) < index && listGun.FindIndex((Gun g) => IsSamePos(g, h, subGunType)) < listGun.IndexOf(h)).Count;
 		}
-		while (moved && ((held = BattleController.Instance.listFriendlyGun.Exists((Gun g) => ((ExGun)g).GetPos(subGunType).x == pos.x && ((ExGun)g).GetPos(subGunType).y == pos.y && g != gun)) || skip > 0))
+		while (moved && ((held = listGun.Exists((Gun g) => ((ExGun)g).GetPos(subGunType).x == pos.x && ((ExGun)g).GetPos(subGunType).y == pos.y && g != gun)) || skip > 0))
 		{
 			if (!held) skip--;
 			// Walks column by column through rows 0 to 2, then on to the next x.
