@@ -101,7 +101,7 @@ public class CursorEdit : MonoBehaviour
             currentState = State.DragLine;         
         }
         //拖拽营地状态
-        else if (Input.GetKeyUp(KeyCode.F1))
+        else if (Input.GetKeyUp(KeyCode.F8))
         {
             currentState = State.HQ;
         }

@@ -41,6 +41,16 @@ public class MapEditTests
     }
 
     [Fact]
+    public void TheHeadquartersKeyPlacesAHeadquartersSpot()
+    {
+        Harness.Start("MapEdit");
+        Harness.Play("wait 30", "call MapEdit MapEdit.ReadData 1", "wait 10",
+            "key F8", "mouse down 0 " + Area + " 1200 700", "mouse up 0 " + Area, "call MapEdit MapEditData.Save");
+        JsonData added = JsonMapper.ToObject(File.ReadAllText(MapEditData.FilePath))["spot_info"].Cast<JsonData>().Single(s => (string)s["id"] == "204");
+        Assert.Equal("1", (string)added["type"]);
+    }
+
+    [Fact]
     public void LinkingTwoLinkedSpotsAgainKeepsOneRoute()
     {
         OpenWithNewSpot();

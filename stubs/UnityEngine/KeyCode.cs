@@ -12,6 +12,7 @@ namespace UnityEngine
         F5 = 286,
         F6 = 287,
         F7 = 288,
+        F8 = 289,
         LeftControl = 306
     }
 }
