@@ -88,6 +88,7 @@ public class DeploymentMapDragController : MonoBehaviour, IEventSystemHandler, I
 		bool flag = GameData.missionAction != null;
 		if (flag)
 		{
+			this.targetPosition = DeploymentMapDragController.LastPos;
 			this.map.transform.localPosition = DeploymentMapDragController.LastPos * DeploymentMapDragController.basescale;
 			this.map.transform.localScale = new Vector3(DeploymentMapDragController.LastScale.x, DeploymentMapDragController.LastScale.y, 1f) * DeploymentMapDragController.basescale;
 		}

@@ -129,6 +129,38 @@ public class BattleTests
     }
 
     [Fact]
+    public void TheMapEnteredAgainWithNoEchelonOnItPansOnFromWhereItWasLeft()
+    {
+        // Echelon 2 (the assault rifle, put in it on Formation) goes alone onto the enemy at 102 and withdraws from the
+        // battle: no echelon is left on the map, so nothing centres the view when the map is entered again.
+        Harness.SignIn();
+        Harness.Play("click MessageBox(Clone)/Frame/Button", "click Home/Main/Right/btnFormation", "wait 60", "call Formation FormationController.OnClickTeamLabel 2",
+            "click Formation/goFormation/Label1/Interaction", "wait 20", "call Formation/listController CommonCharacterListController.OnClickFilterButton 4", "wait 20",
+            "click Formation/listController/transformItems/CharacterListLabelHolder(Clone)", "wait 5", "click Formation/Top/Return", "wait 60",
+            "click Home/Main/Left/btnCombat", "wait 60", "click MissionSelection/Sub/Campaign/Campaigns/CampaignLabel(Clone)#2", "wait 10",
+            "call MissionSelection/Combat/MissionBars/MissionBar(Clone) MissionSelectionMissionBarController.OnPointerClick", "wait 10",
+            "click MissionSelection/MissionInfo/UI/Main/NormalCombat", "wait 60", "click CanvasMap/Map/Spots/101", "wait 5",
+            "call TeamPanel DeploymentTeamInfoController.OnClickTeamLabel 2", "click TeamPanel/DeployButton", "click Canvas/UI/Bottom/StartButton", "wait 90",
+            "click CanvasMap/Map/Friendly/Assault1", "wait 5", "click CanvasMap/Map/Enemy/Ripper0");
+        Assert.True(Harness.RunUntil(() => BattleController.Instance != null && BattleController.Instance.friendlyTeamHolder.listCharacter.Count > 0, 300));
+        Harness.Play("call Canvas/UI/Pause BattleUIPauseController.OnClickWithdraw");
+        Assert.True(Harness.RunUntil(() => BattleResultController.Instance != null, 300));
+        Harness.Play("call Canvas/Result(Clone) BattleResultController.OnClick", "wait 150");
+
+        // The map is dragged up, left to the mission selection and entered again: it shows where it was left, and a drag of
+        // 20 pixels down moves it on from there by 20 pixels.
+        Harness.Play("mouse down 0 CanvasMap 960 540", "drag CanvasMap 960 600", "wait 1", "drag CanvasMap 960 700", "wait 1", "mouse up 0 CanvasMap 960 700", "wait 5",
+            "click Canvas/UI/Top/ReturnButton", "wait 90",
+            "call MissionSelection/Combat/MissionBars/MissionBar(Clone) MissionSelectionMissionBarController.OnPointerClick", "wait 10",
+            "click MissionSelection/MissionInfo/UI/Main/GotoBattle", "wait 60");
+        Transform map = DeploymentMapDragController.Instance.map.transform;
+        float left = map.localPosition.y;
+        Assert.True(left > 0);
+        Harness.Play("mouse down 0 CanvasMap 960 540", "drag CanvasMap 960 520", "wait 1", "drag CanvasMap 960 500", "wait 1", "mouse up 0 CanvasMap 960 500", "wait 5");
+        Assert.Equal(left - 20f * 2048f / Screen.width * DeploymentMapDragController.basescale, map.localPosition.y, 3);
+    }
+
+    [Fact]
     public void ACharacterDroppedBackOnItsOwnCellLeavesNoSwapForTheNextTap()
     {
         EnterBattle();
