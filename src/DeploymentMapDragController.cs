@@ -370,10 +370,9 @@ public class DeploymentMapDragController : MonoBehaviour, IEventSystemHandler, I
 			bool flag = single;
 			if (!flag)
 			{
-				// Pan time is the larger axis delta over 800, e.g. (1600, 400) gives 2 seconds.
-				// The larger delta is signed, so a backward pan can pick the smaller magnitude,
-				// and an unchanged target gives 0.
-				DeploymentMapDragController.mDuration = Mathf.Abs(Mathf.Max(endTarget.y - startTarget.y, endTarget.x - startTarget.x) / 800f);
+				// Pan time is the larger axis distance over 800, e.g. (-1600, 400) gives 2 seconds;
+				// an unchanged target gives 0.
+				DeploymentMapDragController.mDuration = Mathf.Max(Mathf.Abs(endTarget.y - startTarget.y), Mathf.Abs(endTarget.x - startTarget.x)) / 800f;
 				NDebug.Log("mDuration:" + DeploymentMapDragController.mDuration + "秒", string.Empty);
 				base.StartCoroutine(this.LerpTarget(endTarget));
 			}
