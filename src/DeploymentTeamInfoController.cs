@@ -480,9 +480,13 @@ public class DeploymentTeamInfoController : _tBaseUIInstance<DeploymentTeamInfoC
     private void RequestReinforceHandle(WWW www) {
         NDebug.Log(www.text);
         NDebug.Log("接收增援数据");
+        // An error reply (the server refused the reinforcement) changes nothing here.
+        if (www.text.StartsWith("error:")) {
+            return;
+        }
 
-        // Manpower is deducted only when the reply arrives, using the cost stored when the request
-        // was sent.
+        // Manpower is deducted only when the reply accepts it, using the cost stored when the
+        // request was sent.
         GameData.userInfo.mp -= costMp;
 
         GameData.listSpotAction.Find(sa => sa.spotInfo.id == currentSelectedSpot.spotAction.spotInfo.id).friendlyTeamId = currentSelectedTeamId;
