@@ -48,11 +48,11 @@ public enum CharacterConditionType
     /// <summary>
     /// 伤害无敌
     /// </summary>
-    damagedInvincible = 107,
+    damagedInvincible = 122,
     /// <summary>
     /// 连击
     /// </summary>
-    combo = 108,
+    combo = 123,
 
     //debuff
     /// <summary>

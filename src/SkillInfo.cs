@@ -177,12 +177,12 @@ public class SkillInfo
 		case SkillType.Invincible:
 			return CharacterConditionType.skillInvincible;
 		case SkillType.SuperInvincible:
-			return CharacterConditionType.piercingBuff;
+			return CharacterConditionType.damagedInvincible;
 		case SkillType.comboBuff:
 		case SkillType.nightcomboBuff:
 		case SkillType.comboBuffSelf:
 		case SkillType.nightcomboBuffSelf:
-			return CharacterConditionType.armorBuff;
+			return CharacterConditionType.combo;
 		}
 		// Any type not listed falls back to critBuff.
 		return CharacterConditionType.critBuff;

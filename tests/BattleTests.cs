@@ -332,4 +332,33 @@ public class BattleTests
             BRIRETO.Battle.EffectManager.Instance.InvokerLoop(shooter);
         }
     }
+
+    // A buff or debuff of the type on the character for 9000 frames (a battle_buff_info row as the server
+    // sends it, with no skill behind it).
+    static void Condition(BattleCharacterController character, CharacterConditionType type)
+    {
+        BattleBuffCfg cfg = new BattleBuffCfg(LitJson.JsonMapper.ToObject("{\"id\": 90, \"name\": \"\", \"description\": \"\", \"conflict_type\": 0, "
+            + "\"max_tier\": 1, \"type\": " + (int)type + ", \"duration_type\": 1, \"duration\": \"9000\", \"delay\": 0, \"probability\": 100, "
+            + "\"boss_available\": 1, \"pow_number\": \"0\", \"dodge_number\": \"0\", \"hit_number\": \"0\", \"rate_number\": \"0\", "
+            + "\"move_number\": \"0\", \"critical_number\": \"0\", \"armor_reduce_number\": \"0\", \"damage_reduce_number\": \"0\", "
+            + "\"damage_return_number\": \"0\", \"trigger_creation_id\": \"0\", \"trigger_creation_delay\": \"0\", \"is_form_play\": 0, "
+            + "\"buff_animation\": \"\", \"buff_description\": \"\"}"));
+        character.conditionListSelf.Add(new CharacterCondition(null, cfg));
+    }
+
+    [Fact]
+    public void APiercingBuffLeavesACharacterHurtAndDamageInvincibilityDoesNot()
+    {
+        EnterBattle();
+        BattleFrameManager.GamePause(true);
+        BattleCharacterController handgun = Fighter("Handgun1");
+        BattleCharacterController smg = Fighter("Smg1");
+        Condition(handgun, CharacterConditionType.piercingBuff);
+        Condition(smg, CharacterConditionType.damagedInvincible);
+        int handgunLife = handgun.gun.life, smgLife = smg.gun.life;
+        handgun.Hurted(5, false, false);
+        smg.Hurted(5, false, false);
+        Assert.Equal(handgunLife - 5, handgun.gun.life);
+        Assert.Equal(smgLife, smg.gun.life);
+    }
 }

@@ -568,7 +568,7 @@ namespace GF.Battle
 		public bool Hurted(int damage, bool isAOE, bool isCrit, bool isMiss = false, ArmorDefenseType adType = ArmorDefenseType.Close) {
             //碰撞态无敌，则不损失生命
             if (this.status == CharacterStatus.withdraw || this.conditionListSelf.Exists(CharacterConditionType.skillInvincible)
-                || this.conditionListSelf.Exists(CharacterConditionType.piercingBuff))
+                || this.conditionListSelf.Exists(CharacterConditionType.damagedInvincible))
             {
                 return false;
             }
