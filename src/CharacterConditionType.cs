@@ -104,7 +104,7 @@ public enum CharacterConditionType
     /// <summary>
     /// 致盲
     /// </summary>
-    blindDebuff = 206,
+    blindDebuff = 223,
     /// <summary>
     /// 嘲讽Debuff
     /// </summary>

@@ -173,7 +173,7 @@ public class SkillInfo
 		case SkillType.nighttargetspeedDebuff:
 			return CharacterConditionType.moveDebuff;
 		case SkillType.Flashbomb:
-			return CharacterConditionType.critDebuff;
+			return CharacterConditionType.blindDebuff;
 		case SkillType.Invincible:
 			return CharacterConditionType.skillInvincible;
 		case SkillType.SuperInvincible:

@@ -361,4 +361,21 @@ public class BattleTests
         Assert.Equal(handgunLife - 5, handgun.gun.life);
         Assert.Equal(smgLife, smg.gun.life);
     }
+
+    [Fact]
+    public void ACritDebuffLeavesTheShooterHittingAndBlindnessMakesItMiss()
+    {
+        EnterBattle();
+        BattleCharacterController shooter = Fighter("Handgun1");
+        BattleFrameManager.GamePause(true);
+        BattleCharacterController sure = Target(shooter, 0);
+        Condition(shooter, CharacterConditionType.critDebuff);
+        Shoot(shooter, sure);
+        Assert.True(sure.gun.life < 10000);
+
+        BattleCharacterController other = Target(shooter, 0);
+        Condition(shooter, CharacterConditionType.blindDebuff);
+        Shoot(shooter, other);
+        Assert.Equal(10000, other.gun.life);
+    }
 }

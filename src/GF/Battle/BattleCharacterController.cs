@@ -206,7 +206,7 @@ namespace GF.Battle
         {
             get
             {
-                return conditionListSelf.Exists(CharacterConditionType.critDebuff);
+                return conditionListSelf.Exists(CharacterConditionType.blindDebuff);
             }
         }
 
