@@ -378,4 +378,24 @@ public class BattleTests
         Shoot(shooter, other);
         Assert.Equal(10000, other.gun.life);
     }
+
+    [Fact]
+    public void ATauntDrawsTheEnemiesThatSeeTheCharacterAndACritDebuffDoesNot()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        BattleCharacterController smg = Fighter("Smg1");
+        // An enemy ahead of the handgun that sees both characters takes the nearer one, the handgun.
+        BattleFrameManager.GamePause(true);
+        BattleCharacterController enemy = Target(handgun, 0);
+        enemy.gun.range = 100;
+        enemy.Scout();
+        Assert.Same(handgun, enemy.target);
+        Assert.Contains(smg, enemy.targetInRange);
+
+        Condition(smg, CharacterConditionType.critDebuff);
+        Assert.Same(handgun, enemy.target);
+        Condition(smg, CharacterConditionType.taunted);
+        Assert.Same(smg, enemy.target);
+    }
 }

@@ -214,7 +214,7 @@ namespace GF.Battle
         {
             get
             {
-                return conditionListSelf.Exists(CharacterConditionType.critDebuff);
+                return conditionListSelf.Exists(CharacterConditionType.taunted);
             }
         }
 
