@@ -398,4 +398,14 @@ public class BattleTests
         Condition(smg, CharacterConditionType.taunted);
         Assert.Same(smg, enemy.target);
     }
+
+    [Fact]
+    public void APushStartedWhenTheLastOneEndsRunsToItsEnd()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        bool secondEnded = false;
+        ForceManager.Instance.AddForce(handgun, 0.5f, 2, () => ForceManager.Instance.AddForce(handgun, 0.5f, 2, () => secondEnded = true));
+        Assert.True(Harness.RunUntil(() => secondEnded, 30));
+    }
 }

@@ -67,13 +67,13 @@ namespace GF.Battle
         {
             cForceUnit force = mForceList[index];
 
-            // 完成回调
-            if (force.finishcb != null)
-                force.finishcb();
-
             // 删除绑定记录
             if (force.target!=null)
                 mForceIndex.Remove(force.target.gun.id);
+
+            // 完成回调
+            if (force.finishcb != null)
+                force.finishcb();
 
             // 移除
             mForceList.RemoveAt(index);
