@@ -56,6 +56,7 @@ public class RifleGrenadeController : ThrowController
 
     public override void OnSkill()
     {
+        skill = sourceGun.GetSkill(enumSkill.eSkill1);
         // Converts seconds to fixed frames, rounding up so the wait is never shorter. For example,
         // effect3 = 1 with a 0.02 step gives 50 frames.
         AddFixedTimer(OnSkillEnd, Mathf.CeilToInt(skill.effect3 / Time.fixedDeltaTime));

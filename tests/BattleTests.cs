@@ -408,4 +408,21 @@ public class BattleTests
         ForceManager.Instance.AddForce(handgun, 0.5f, 2, () => ForceManager.Instance.AddForce(handgun, 0.5f, 2, () => secondEnded = true));
         Assert.True(Harness.RunUntil(() => secondEnded, 30));
     }
+
+    [Fact]
+    public void ARifleGrenadeLandsAndIsGoneAfterItsSkillsTime()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        // The handgun's skill, for this battle, lingers 1 second (its third value).
+        BattleSkillCfg skill = handgun.gun.GetSkill(enumSkill.eSkill1).info;
+        skill.dataPool1 = new[] { skill.dataPool1[0], skill.dataPool1[1], 1f };
+        RifleGrenadeController grenade = new GameObject("RifleGrenade").AddComponent<RifleGrenadeController>();
+        grenade.spriteRenderer = grenade.gameObject.AddComponent<SpriteRenderer>();
+        grenade.duration = 0.1f;
+        grenade.Init(handgun, handgun.transform.position + new Vector3(3, 0, 0));
+        Assert.True(Harness.RunUntil(() => !grenade.spriteRenderer.enabled, 30));
+        Assert.NotNull(grenade);
+        Assert.True(Harness.RunUntil(() => grenade == null, 90));
+    }
 }
