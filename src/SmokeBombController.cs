@@ -39,6 +39,7 @@ public class SmokeBombController : ThrowController
 
     public override void OnSkill()
     {
+        skill = sourceGun.GetSkill(enumSkill.eSkill1);
         // Timers count fixed frames. The spray must have started before OnSkillEnd runs, because
         // OnSkillEnd uses effectSpray and effectParticle.
         AddFixedTimer(StartSpray, 15);

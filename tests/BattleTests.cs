@@ -425,4 +425,19 @@ public class BattleTests
         Assert.NotNull(grenade);
         Assert.True(Harness.RunUntil(() => grenade == null, 90));
     }
+
+    [Fact]
+    public void ASmokeBombSpraysForItsSkillsTimeThenFadesAndIsGone()
+    {
+        EnterBattle();
+        BattleCharacterController handgun = Fighter("Handgun1");
+        // The handgun's skill, for this battle, lingers 1 second (its third value).
+        BattleSkillCfg skill = handgun.gun.GetSkill(enumSkill.eSkill1).info;
+        skill.dataPool1 = new[] { skill.dataPool1[0], skill.dataPool1[1], 1f };
+        SmokeBombController bomb = new GameObject("SmokeBomb").AddComponent<SmokeBombController>();
+        bomb.duration = 0.1f;
+        bomb.Init(handgun, handgun.transform.position + new Vector3(3, 0, 0));
+        // It lands (0.1 s), sprays, stops after its second and fades for 150 frames.
+        Assert.True(Harness.RunUntil(() => bomb == null, 210));
+    }
 }
