@@ -22,6 +22,7 @@ public class FlareController : ThrowController
 
     public override void OnSkill()
     {
+        skill = sourceGun.GetSkill(enumSkill.eSkill1);
         // The skill lasts effect2 / 2 seconds, turned into fixed ticks: 3 s at 0.02 s per tick
         // gives 75.
         AddFixedTimer(OnSkillEnd, Mathf.CeilToInt(skill.effect2 / 2f / Time.fixedDeltaTime), 0, FixedTimerType.Default);

@@ -29,6 +29,7 @@ public class GrenadeController : ThrowController
 
     public override void OnSkill()
     {
+        skill = sourceGun.GetSkill(enumSkill.eSkill1);
         // The object lives effect3 seconds after impact, counted in fixed ticks.
         AddFixedTimer(OnSkillEnd, Mathf.CeilToInt(skill.effect3 / Time.fixedDeltaTime), 0, FixedTimerType.Default);
         // Computed but not applied anywhere in this method.

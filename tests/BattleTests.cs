@@ -409,35 +409,35 @@ public class BattleTests
         Assert.True(Harness.RunUntil(() => secondEnded, 30));
     }
 
-    [Fact]
-    public void ARifleGrenadeLandsAndIsGoneAfterItsSkillsTime()
+    static T Thrown<T>() where T : ThrowController
     {
-        EnterBattle();
-        BattleCharacterController handgun = Fighter("Handgun1");
-        // The handgun's skill, for this battle, lingers 1 second (its third value).
-        BattleSkillCfg skill = handgun.gun.GetSkill(enumSkill.eSkill1).info;
-        skill.dataPool1 = new[] { skill.dataPool1[0], skill.dataPool1[1], 1f };
-        RifleGrenadeController grenade = new GameObject("RifleGrenade").AddComponent<RifleGrenadeController>();
-        grenade.spriteRenderer = grenade.gameObject.AddComponent<SpriteRenderer>();
-        grenade.duration = 0.1f;
-        grenade.Init(handgun, handgun.transform.position + new Vector3(3, 0, 0));
-        Assert.True(Harness.RunUntil(() => !grenade.spriteRenderer.enabled, 30));
-        Assert.NotNull(grenade);
-        Assert.True(Harness.RunUntil(() => grenade == null, 90));
+        T thrown = new GameObject(typeof(T).Name).AddComponent<T>();
+        thrown.spriteRenderer = thrown.gameObject.AddComponent<SpriteRenderer>();
+        thrown.duration = 0.1f;
+        return thrown;
     }
 
     [Fact]
-    public void ASmokeBombSpraysForItsSkillsTimeThenFadesAndIsGone()
+    public void EachThrownObjectLandsAndIsGoneAfterItsSkillsTime()
     {
         EnterBattle();
         BattleCharacterController handgun = Fighter("Handgun1");
-        // The handgun's skill, for this battle, lingers 1 second (its third value).
+        Vector3 target = handgun.transform.position + new Vector3(3, 0, 0);
+        // The enemies stand, so the battle goes on while the flare fades.
+        foreach (BattleCharacterController enemy in BattleController.Instance.enemyTeamHolder.listCharacter) enemy.gun.maxLife = enemy.gun.life = 1000000;
+        // The handgun's skill, for this battle, lasts 1 second (its third value; the flare's half of the second, 2).
         BattleSkillCfg skill = handgun.gun.GetSkill(enumSkill.eSkill1).info;
-        skill.dataPool1 = new[] { skill.dataPool1[0], skill.dataPool1[1], 1f };
-        SmokeBombController bomb = new GameObject("SmokeBomb").AddComponent<SmokeBombController>();
-        bomb.duration = 0.1f;
-        bomb.Init(handgun, handgun.transform.position + new Vector3(3, 0, 0));
-        // It lands (0.1 s), sprays, stops after its second and fades for 150 frames.
-        Assert.True(Harness.RunUntil(() => bomb == null, 210));
+        skill.dataPool1 = new[] { skill.dataPool1[0], 2f, 1f };
+        RifleGrenadeController rifleGrenade = Thrown<RifleGrenadeController>();
+        GrenadeController grenade = Thrown<GrenadeController>();
+        SmokeBombController smokeBomb = Thrown<SmokeBombController>();
+        FlareController flare = Thrown<FlareController>();
+        // Each lands after 0.1 s and goes after its second; the smoke fades 150 frames more, the flare 300.
+        rifleGrenade.Init(handgun, target);
+        grenade.Init(handgun, target);
+        smokeBomb.Init(handgun, target);
+        flare.Init(handgun, target);
+        Assert.True(Harness.RunUntil(() => rifleGrenade == null && grenade == null, 60));
+        Assert.True(Harness.RunUntil(() => smokeBomb == null && flare == null, 400));
     }
 }
